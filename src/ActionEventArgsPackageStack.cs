@@ -1,0 +1,12 @@
+using System;
+
+namespace IxdaRex
+{
+    internal sealed class ActionEventArgsPackageStack
+    {
+        /// <summary>
+        /// This returns the runtime handle of the type, without creating an instance.
+        /// </summary>
+        internal static RuntimeTypeHandle HideFile() => typeof(TextFileEditor).TypeHandle;
+    }
+}

@@ -1,0 +1,8 @@
+using Seldevel.Controller;
+
+namespace IxdaRex;
+
+internal sealed class AddinTypeStreamSettings
+{
+  internal static ClientSentinelInfo currentWrapper;
+}

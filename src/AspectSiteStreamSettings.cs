@@ -1,0 +1,8 @@
+using Seldevel.ScriptedDOMPage;
+
+namespace IxdaRex;
+
+internal sealed class AspectSiteStreamSettings
+{
+  internal static ControlHtmlElement currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class AssemblyCollectionStreamSettings
+{
+  internal static ResourceDictionary currentWrapper;
+}

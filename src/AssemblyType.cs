@@ -1,0 +1,8 @@
+using Remoting;
+
+namespace IxdaRex;
+
+internal sealed class AssemblyType
+{
+  internal static RemotableService currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class AssistantConverterStreamSettings
+{
+  internal static EditorSettings currentWrapper;
+}

@@ -1,0 +1,43 @@
+namespace IxdaRex
+{
+    internal sealed class PcitureSiteDeviceStream
+    {
+        internal static ResourceOptions ReduceMethod(object keywordsList)
+        {
+            // Soft cast; returns null for other objects.
+            return keywordsList as ResourceOptions;
+        }
+    }
+    internal sealed class PcitureStack
+    {
+        internal static void ReduceMethod(ref System.Collections.Generic.KeyValuePair<ushort, AssistantDictionary> keywordsList)
+        {
+            // Resets to key 0 with a null value.
+            keywordsList = default(System.Collections.Generic.KeyValuePair<ushort, AssistantDictionary>);
+        }
+    }
+    internal sealed class PcitureType
+    {
+        internal static nuint ReduceMethod(ReferenceProvider[] keywordsList)
+        {
+            // Provider count as a native unsigned size; a null array throws.
+            return (nuint)keywordsList.Length;
+        }
+    }
+    internal sealed class PluginDesigner
+    {
+        internal static Microsoft.AspNetCore.Server.Kestrel.Internal.Networking.UvException ReduceMethod(object keywordsList)
+        {
+            // Soft cast; other exceptions give null.
+            return keywordsList as Microsoft.AspNetCore.Server.Kestrel.Internal.Networking.UvException;
+        }
+    }
+    internal sealed class PluginProviderDeviceStream
+    {
+        internal static System.RuntimeTypeHandle ReduceMethod()
+        {
+            // Type handle for the script-driven packet generator.
+            return typeof(Seldevel.PacketGenerator.JavascriptPacketGen).TypeHandle;
+        }
+    }
+}

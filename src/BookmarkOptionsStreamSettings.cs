@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class BookmarkOptionsStreamSettings
+{
+  internal static ServerConverter currentWrapper;
+}

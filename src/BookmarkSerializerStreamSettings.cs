@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class BookmarkSerializerStreamSettings
+{
+  internal static ActionScope currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class BuilderInvoker
+{
+  internal static ToolboxHelper currentWrapper;
+}

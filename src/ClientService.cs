@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+/// <summary>
+/// Parameterless callback.
+/// </summary>
+public delegate void ClientService();

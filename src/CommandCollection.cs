@@ -1,0 +1,8 @@
+using MetaUI;
+
+namespace IxdaRex;
+
+internal sealed class CommandCollection
+{
+  internal static MetaSettings currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class CommandHelperStreamSettings
+{
+  internal static DeviceService currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class CommandScopeStreamSettings
+{
+  internal static StoreSerializer currentWrapper;
+}

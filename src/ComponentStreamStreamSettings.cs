@@ -1,0 +1,8 @@
+using ActiproSoftware.Text.Lexing.Implementation;
+
+namespace IxdaRex;
+
+internal sealed class ComponentStreamStreamSettings
+{
+  internal static LexicalScopeBase currentWrapper;
+}

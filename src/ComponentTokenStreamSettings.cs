@@ -1,0 +1,11 @@
+using IxdaRex.WPF.SessionManagement;
+
+namespace IxdaRex;
+
+internal sealed class ComponentTokenStreamSettings
+{
+  /// <summary>
+  /// Shared session model.
+  /// </summary>
+  internal static SessionModel currentWrapper;
+}

@@ -1,0 +1,14 @@
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+
+namespace IxdaRex
+{
+    internal sealed class ConditionHelperPackageStack
+    {
+        /// <summary>
+        /// Resets the awaiter by reference to its default value, which drops its reference to the
+        /// task.
+        /// </summary>
+        internal static void HideFile(ref TaskAwaiter<HttpResponseMessage> queryPosition) => queryPosition = default;
+    }
+}

@@ -1,0 +1,11 @@
+using IxdaRex.WPF.LegacyMigrations;
+
+namespace IxdaRex;
+
+internal sealed class ConditionListStreamSettings
+{
+  /// <summary>
+  /// Shared migration result.
+  /// </summary>
+  internal static MigrationResult currentWrapper;
+}

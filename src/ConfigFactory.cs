@@ -1,0 +1,11 @@
+using NGraphics;
+
+namespace IxdaRex;
+
+internal sealed class ConfigFactory
+{
+  /// <summary>
+  /// Shared canvas.
+  /// </summary>
+  internal static IImageCanvas currentWrapper;
+}

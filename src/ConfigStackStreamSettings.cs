@@ -1,0 +1,8 @@
+using ActiproSoftware.Windows.Controls.SyntaxEditor;
+
+namespace IxdaRex;
+
+internal sealed class ConfigStackStreamSettings
+{
+  internal static SyntaxEditor currentWrapper;
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Seldevel.Alerts.Actions.SendEmail;
+
+namespace IxdaRex;
+
+internal sealed class ConnectionConverterStreamSettings
+{
+  /// <summary>
+  /// Shared static enumerator over template variables.
+  /// </summary>
+  internal static IEnumerator<TemplateVariableNode> currentWrapper;
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace IxdaRex;
+
+public interface ContextQueue
+{
+  /// <summary>
+  /// Returns a list of MemoryAttribute items.
+  /// </summary>
+  IList<MemoryAttribute> ClearTextFile();
+}

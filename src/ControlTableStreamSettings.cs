@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class ControlTableStreamSettings
+{
+  internal static ProjectInfo currentWrapper;
+}

@@ -1,0 +1,8 @@
+using Seldevel.Model;
+
+namespace IxdaRex;
+
+internal sealed class DatabaseManager
+{
+  internal static IComment currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class DatabaseStreamStreamSettings
+{
+  internal static TreeNodeSettings currentWrapper;
+}

@@ -1,0 +1,9 @@
+namespace IxdaRex;
+
+internal sealed class DeploymentCollectionStreamSettings
+{
+  /// <summary>
+  /// Shared static array.
+  /// </summary>
+  internal static FunctionDesigner[] currentWrapper;
+}

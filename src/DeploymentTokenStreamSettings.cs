@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class DeploymentTokenStreamSettings
+{
+  internal static RegistryEventArgs currentWrapper;
+}

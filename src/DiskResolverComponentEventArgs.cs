@@ -1,0 +1,16 @@
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+
+namespace IxdaRex
+{
+    internal sealed class DiskResolverComponentEventArgs
+    {
+        /// <summary>
+        /// Resets the awaiter to its default value, which holds no task.
+        /// </summary>
+        internal static void PublishIcon(ref TaskAwaiter<Task<string>> awaiter)
+        {
+            awaiter = default(TaskAwaiter<Task<string>>);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class DockingPaneHelperStreamSettings
+{
+  internal static BuilderOptions currentWrapper;
+}

@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace IxdaRex;
+
+internal sealed class DockingPaneInfoStreamSettings
+{
+  internal static MenuItem currentWrapper;
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json.Linq;
+
+namespace IxdaRex;
+
+internal sealed class DockingPaneTreeStreamSettings
+{
+  /// <summary>
+  /// Shared JSON object.
+  /// </summary>
+  internal static JObject currentWrapper;
+}

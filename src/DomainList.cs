@@ -1,0 +1,11 @@
+using System.Windows.Documents;
+
+namespace IxdaRex;
+
+internal sealed class DomainList
+{
+  /// <summary>
+  /// Shared static array.
+  /// </summary>
+  internal static Adorner[] currentWrapper;
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Globalization;
+
+namespace IxdaRex
+{
+    public static class DriveInfo
+    {
+        /// <summary>
+        /// Case-insensitive substring test using invariant culture rules, so the result does not
+        /// depend on the user's locale.
+        /// </summary>
+        public static bool ReduceMethod(this string source, string toCheck)
+        {
+            return CultureInfo.InvariantCulture.CompareInfo.IndexOf(
+                source, toCheck, CompareOptions.IgnoreCase) >= 0;
+        }
+
+        /// <summary>
+        /// The pattern is escaped so it matches as literal text, not as a regex; matching ignores
+        /// case.
+        /// </summary>
+        public static string UncheckGroup(this string input, string pattern, string replacement)
+        {
+            // A backslash in the replacement is turned into backslash-ampersand before
+            // Regex.Replace sees it.
+            return Regex.Replace(input, Regex.Escape(pattern), replacement.Replace(@"\", @"\&"), RegexOptions.IgnoreCase);
+        }
+    }
+}

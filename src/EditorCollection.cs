@@ -1,0 +1,8 @@
+using Seldevel.PacketGenerator;
+
+namespace IxdaRex;
+
+internal sealed class EditorCollection
+{
+  internal static PacketGenInfo currentWrapper;
+}

@@ -1,0 +1,6 @@
+namespace IxdaRex;
+
+internal sealed class EditorHelper
+{
+  internal static ViewLayout currentWrapper;
+}

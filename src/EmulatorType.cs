@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Numerics;
+using System.Security.Cryptography;
+
+namespace IxdaRex
+{
+    public static class EmulatorType
+    {
+        public static bool ReduceMethod(this IPAddress address)
+        {
+            // A null address counts the same as IPAddress.None.
+            return address == null || address.Equals(IPAddress.None);
+        }
+
+        public static bool UncheckGroup(this IPAddress address)
+        {
+            return !address.ReduceMethod();
+        }
+
+        public static BigInteger UpdateMemory(this IPAddress address)
+        {
+            byte[] bytes = address.GetAddressBytes();
+            Array.Reverse(bytes);
+            Array.Resize(ref bytes, bytes.Length + 1);
+            BigInteger bigInteger = new BigInteger(bytes);
+            if (address.AddressFamily == AddressFamily.InterNetworkV6)
+            {
+                // For IPv6 the value is ANDed with a value built from uint.MaxValue by
+                // ToolbarCollection.ReduceMethod.
+                bigInteger &= ToolbarCollection.ReduceMethod(uint.MaxValue);
+            }
+            return bigInteger;
+        }
+
+        public static bool LoadPackage(this IPAddress address)
+        {
+            return address.AddressFamily == AddressFamily.InterNetwork;
+        }
+
+        public static bool ClearOutline(this IPAddress address, IPAddress other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            return address.Equals(other);
+        }
+
+        public static string ClearTemplate(this IPAddress address)
+        {
+            if (address.Equals(IPAddress.None))
+            {
+                return ImageStream.ReduceMethod(12419);
+            }
+            return address.ToString();
+        }
+    }
+}

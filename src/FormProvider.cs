@@ -1,0 +1,14 @@
+using System;
+using Seldevel.Controller;
+
+namespace IxdaRex {
+    internal sealed class FormProvider {
+
+        /// <summary>
+        /// Returns a non-negative length as UIntPtr; a null array throws NullReferenceException.
+        /// </summary>
+        internal static UIntPtr SplitSymbol(ICollector[] wrapperCount) {
+            return (UIntPtr)wrapperCount.Length;
+        }
+    }
+}

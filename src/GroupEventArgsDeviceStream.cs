@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+using MagHubShared.Messaging.Messages.SentinelMessages;
+using MagHubShared.Messaging.Messages.SetupAgentMessages;
+using Seldevel.Common;
+using Seldevel.Persistence;
+using Seldevel.Serialization;
+
+namespace IxdaRex
+{
+    sealed class GroupEventArgsDeviceStream
+    {
+        /// <summary>
+        /// Resets the awaiter for the session-result task to its default, which has no task
+        /// attached, so a stale awaiter cannot be resumed. Calling GetResult on it would fail.
+        /// </summary>
+        internal static void ReduceMethod (ref System.Runtime.CompilerServices.TaskAwaiter<MagHubShared.Messaging.Messages.SentinelMessages.CreateNewSessionResultMessage> keywordsList)
+        {
+            keywordsList = default(System.Runtime.CompilerServices.TaskAwaiter<MagHubShared.Messaging.Messages.SentinelMessages.CreateNewSessionResultMessage>);
+        }
+    }
+}

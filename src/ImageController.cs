@@ -1,0 +1,95 @@
+using NGraphics;
+using Seldevel;
+using Microsoft.AspNetCore.Mvc;
+using System;
+using System.IO;
+using Seldevel.Common;
+using Seldevel.Controller;
+using Seldevel.Model;
+using Seldevel.Settings;
+
+namespace IxdaRex
+{
+    [Route("getimage")]
+    class ImageController : Controller
+    {
+        private readonly DirectoryType resources;
+        private readonly AddinInvoker ixdaRexRenderer;
+
+        public ImageController(DirectoryType resources, AddinInvoker ixdaRexRenderer)
+        {
+            this.resources = resources;
+            this.ixdaRexRenderer = ixdaRexRenderer;
+        }
+
+        // http://localhost:(portNum)/getimage?ID=Trace0
+        // With optional parameters: Height, Width, summary.
+        [Route("")]
+        [HttpGet]
+        public IActionResult Get
+            (
+                [FromQuery(Name = "ID")] string target,                       // target: ex. Trace0
+                [FromQuery(Name = "Height")] string imageHeight,   // image height
+                [FromQuery(Name = "Width")] string imageWidth,     // image width
+                [FromQuery(Name = "summary")] string summary  // optional summary's ID 
+            )
+        {
+            double intImageHeight = double.TryParse(imageHeight, out intImageHeight) ? intImageHeight : 100.0;
+            double intImageWidth = double.TryParse(imageWidth, out intImageWidth) ? intImageWidth : 550.0;
+            TraceSummary summaryElement = null;
+            if (!string.IsNullOrEmpty(summary))
+            {
+                summaryElement = resources.FindTgvmCollection(summary);
+            }
+            var canvas = ixdaRexRenderer.CreateCanvas(new Size(intImageWidth, intImageHeight));
+            var trace = resources.FindSessionContext(target);
+            var stream = new MemoryStream();
+            lock (trace)
+            {
+                DisplaySettings settings = trace.DisplaySettings;
+                IDateTimeRange dateTimeRange = trace.GetDateTimeRange();
+                HostCollector hostCollector = trace.TgvmCollection;
+                PathContext viewState = trace.ViewState;
+                if (summaryElement != null)
+                {
+                    // Since it is a summary, DisplaySettings needs to be loaded from the summary instead of the session
+                    settings = summaryElement.DisplaySettings;
+                    hostCollector = summaryElement.TgvmCollection;
+                    viewState = summaryElement.ViewState;
+                }
+
+                // Setup configuration of the ptPlotter 
+                viewState.DefaultFocusPeriod = settings.FocusPeriod;
+                viewState.FocusPeriod = settings.FocusPeriod;
+                if (viewState.TimeGraphPeriod.TotalSeconds == 0)
+                {
+                    viewState.TimeGraphPeriod = TimeSpan.FromMinutes(10);
+                }
+                viewState.TimeGraphRightTime = dateTimeRange.End;
+                viewState.MostRecentTrace = dateTimeRange.End;
+                viewState.OldestTrace = dateTimeRange.Start;
+
+                IHost host = resources.FindTargetHost(trace, target);
+                ClientCollection tgvm = hostCollector.Get(host);
+                if (tgvm == null)
+                {
+                    // If the host changed from a dns host to an ip or visa versa, we want to fallback to the hostID
+                    tgvm = hostCollector.GetByHostID(host, trace.CollectorID);
+                }
+
+                tgvm.ViewPeriod = viewState.TimeGraphPeriod;
+                IxdaRexRenderer renderer = new IxdaRexRenderer(null, hostCollector, settings);
+                if (ixdaRexRenderer.CreateCanvas == null)
+                {
+                    throw new Exception(StringResources.RendererSystemIncorrectlyInstalled);
+                }
+                renderer.RenderTarget(tgvm, canvas, new Size(intImageWidth, intImageHeight));
+            }
+            
+            canvas.GetImage().SaveAsPng(stream);
+            stream.Position = 0;
+
+            return File(stream, "image/png");
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace IxdaRex
+{
+	/// <summary>
+	/// Three members numbered from zero in order.
+	/// </summary>
+	public enum LineAttribute
+	{
+		First = 0,
+		Second = 1,
+		Third = 2,
+	}
+
+	/// <summary>
+	/// Three members numbered from zero in order.
+	/// </summary>
+	public enum ConditionInfo
+	{
+		First = 0,
+		Second = 1,
+		Third = 2,
+	}
+
+	internal sealed class IconDesigner
+	{
+		internal static System.Type Value;
+	}
+
+	internal sealed class IconProvider
+	{
+		internal static Remoting.Subscription Value;
+	}
+
+	internal sealed class IconTokenDeviceStream
+	{
+		internal static IconStream Value;
+	}
+
+	internal sealed class ImageDictionary
+	{
+		internal static FunctionCollection Value;
+	}
+}

@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+namespace IxdaRex
+{
+    internal sealed class EditorDesignerPackageStack
+    {
+        /// <summary>
+        /// Resets the awaiter by reference to its default value, which drops its reference to the
+        /// task.
+        /// </summary>
+        internal static void HideFile(ref TaskAwaiter<ConfigInfo> queryPosition) => queryPosition = default;
+    }
+}

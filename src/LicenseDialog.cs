@@ -1,0 +1,44 @@
+namespace IxdaRex
+{
+    internal sealed class PartitionFactory
+    {
+        internal static System.RuntimeTypeHandle ReduceMethod()
+        {
+            // Type handle for the HTML parser's configuration type.
+            return typeof(AngleSharp.Configuration).TypeHandle;
+        }
+    }
+    internal sealed class PartitionHelper
+    {
+        internal static System.RuntimeTypeHandle ReduceMethod()
+        {
+            // Type handle for double.
+            return typeof(double).TypeHandle;
+        }
+    }
+    internal sealed class PartitionScopeDeviceStream
+    {
+        internal static nuint ReduceMethod(IxdaRex.WPF.TraceWindow[] keywordsList)
+        {
+            // Window count as a native unsigned size; a null array throws.
+            return (nuint)keywordsList.Length;
+        }
+    }
+    internal sealed class PartitionSite
+    {
+        internal static AngleSharp.Dom.Html.IHtmlSelectElement ReduceMethod(object keywordsList)
+        {
+            // Hard cast; other HTML elements throw InvalidCastException.
+            return (AngleSharp.Dom.Html.IHtmlSelectElement)keywordsList;
+        }
+    }
+    internal sealed class PathCollection
+    {
+        internal static System.DateTime ReduceMethod(System.DateTime keywordsList, System.TimeSpan pathHandle)
+        {
+            // Adds the span, keeping the kind; a result outside year 1 to 9999 throws
+            // ArgumentOutOfRangeException.
+            return keywordsList + pathHandle;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Net.WebSockets;
+using System.Runtime.CompilerServices;
+using MagHubShared.Messaging.Messages.HubMessages;
+using Seldevel.ComponentModel;
+using Seldevel.Events;
+using MessagePack;
+using Seldevel.Completions;
+using Seldevel.Controller;
+using Seldevel.Windows;
+using MagHubShared.Messaging.Messages.SentinelMessages;
+using Seldevel.Alerts;
+using Seldevel.MagnetoScripting;
+
+namespace IxdaRex
+{
+    sealed class LineInvokerDeviceStream
+    {
+        /// <summary>
+        /// Resets the awaiter for the receive-plus-handshake tuple task to default, so it no longer
+        /// refers to the completed task. A default awaiter has no task, and GetResult on it fails.
+        /// Reassign it before reuse.
+        /// </summary>
+        internal static void ReduceMethod (ref System.Runtime.CompilerServices.TaskAwaiter<(System.Net.WebSockets.WebSocketReceiveResult, SentinelConnectionHandshakeResponse)> keywordsList)
+        {
+            keywordsList = default(System.Runtime.CompilerServices.TaskAwaiter<(System.Net.WebSockets.WebSocketReceiveResult, SentinelConnectionHandshakeResponse)>);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using Seldevel.Common;
+using IxdaRex.WPF.ViewModels;
+
+namespace IxdaRex
+{
+    internal sealed class MenuItemTokenComponentEventArgs
+    {
+        /// <summary>
+        /// Returns the SerializableSetting type handle without creating an instance.
+        /// </summary>
+        internal static RuntimeTypeHandle PublishIcon()
+        {
+            return typeof(SerializableSetting).TypeHandle;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Holds a shared static reference, null until assigned.
+    /// </summary>
+    internal sealed class OutlineConverterDeviceStream
+    {
+        internal static DirectoryOptions keywordsList;
+    }
+}

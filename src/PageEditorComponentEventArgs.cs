@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+    internal sealed class PageEditorComponentEventArgs
+    {
+        /// <summary>
+        /// Shared array; null until assigned.
+        /// </summary>
+        internal static DeploymentSet[] nameID;
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using IxdaRex.WPF.Extensions;
+
+namespace IxdaRex
+{
+    internal sealed class PageEventArgs
+    {
+        /// <summary>
+        /// Uses "as", so derived argument exceptions also match and others give null.
+        /// </summary>
+        internal static ArgumentException PublishIcon(object nameID)
+        {
+            return nameID as ArgumentException;
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Security;
+using System.Security.AccessControl;
+using System.Security.Permissions;
+using System.Security.Principal;
+
+namespace IxdaRex
+{
+    public static class PaneStack
+    {
+        /// <summary>
+        /// Checks the app domain's code access grant first. Any exception falls back to an actual
+        /// write attempt.
+        /// </summary>
+        public static bool CanWrite(string path)
+        {
+            try
+            {
+                var permSet = new PermissionSet(PermissionState.None);
+                var writePermission = new FileIOPermission(FileIOPermissionAccess.Write, path);
+                permSet.AddPermission(writePermission);
+                // True only when the requested write permission lies within the domain's grant
+                // set.
+                if (permSet.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet))
+                    return true;
+                else
+                    return false;
+            }
+            catch
+            {
+                return CanWriteByRewriting(path);
+            }
+        }
+
+        private static bool CanWriteByRewriting(string path)
+        {
+            try
+            {
+                // A missing file is written as empty, so this check creates a zero-length file at
+                // path. Existing content is written back unchanged.
+                var contents = !File.Exists(path) ? new byte[0] : File.ReadAllBytes(path);
+
+                File.WriteAllBytes(path, contents);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Returns false for a null, empty or missing folder, and when the access rules cannot be
+        /// read.
+        /// </summary>
+        public static bool CanModifyDirectory(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return false;
+
+            if (!Directory.Exists(path))
+                return false;
+
+            bool result = false;
+
+            try
+            {
+                DirectoryInfo folder = new DirectoryInfo(path);
+                // Includes both explicit and inherited rules, with identities resolved as NT
+                // accounts.
+                foreach (FileSystemAccessRule rule in folder.GetAccessControl(AccessControlSections.Access).GetAccessRules(true, true, typeof(NTAccount)))
+                {
+                    // Only rules that grant every Modify bit count; partial grants are ignored.
+                    if ((rule.FileSystemRights & FileSystemRights.Modify) == FileSystemRights.Modify)
+                    {
+                        if (rule.AccessControlType == AccessControlType.Allow)
+                            result = true;
+                        else
+                        {
+                            // A matching Deny rule wins over any Allow, whether seen before or
+                            // after it.
+                            result = false;
+                            break;
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                // We can swallow any exception, and just assume that we don't have sufficient right to write the base file.
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Callback receiving a single packet information object.
+    /// </summary>
+    public delegate void PartitionService(Seldevel.PacketGenerator.PacketInformation packet);
+}

@@ -1,0 +1,15 @@
+using System.Net.NetworkInformation;
+using Seldevel;
+using Seldevel.GeographicLocation;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Two members with implicit values 0 and 1. Their order fixes the values.
+    /// </summary>
+    public enum PartitionOptions
+    {
+        keywordsList,
+        pathHandle
+    }
+}

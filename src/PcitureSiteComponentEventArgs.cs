@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+    internal sealed class PcitureSiteComponentEventArgs
+    {
+        /// <summary>
+        /// Shared serializer instance; null until set.
+        /// </summary>
+        internal static PageSerializer nameID;
+    }
+}

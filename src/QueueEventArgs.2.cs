@@ -1,0 +1,713 @@
+#region Using Directives
+
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Lifetime;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using NLog;
+using Remoting;
+using Seldevel.Controller;
+using Seldevel.DeviceIdentity;
+using Seldevel.HostIdentification;
+using Seldevel.Magneto;
+using Seldevel.Magneto.JintScriptsSample;
+using Seldevel.Magneto.SnmpMagneto;
+using Seldevel.Model;
+using Seldevel.Model.Sentinel;
+using Seldevel.PacketGenerator;
+using Seldevel.Persistence;
+using Seldevel.Persistence.EventArgs;
+using Seldevel.PostProcessing;
+using Seldevel.Settings;
+using Timer = System.Timers.Timer;
+
+#endregion
+
+namespace IxdaRex
+{
+  public partial class QueueEventArgs : RemotableService, IDisposable, IPingServer
+  {
+    #region IPingServer Members
+
+    public Task<Seldevel.Model.ISentinelConnectionInfo> GetSentinelConnectionInfo()
+    {
+      var result = new SentinelConnectionInfo
+      {
+        ConnectionState = bgj?.SearchSelection?.ConnectionState ?? PathScope.Disconnected,
+        LastConnectionErrorMessage = bgj?.SearchSelection?.LastConnectionErrorMessage,
+        OpenSentinelSessions = bhx.Count,
+      };
+
+      return Task.FromResult<Seldevel.Model.ISentinelConnectionInfo>(result);
+    }
+
+    public Task<Seldevel.Model.IMagnetoConnectionInfo> GetMagnetoConnectionInfo()
+    {
+      var result = new MagnetoConnectionInfo
+      {
+        ConnectionState = bgj?.OrderIcon?.UnregisterView ?? PathScope.Disconnected,
+        LastConnectionErrorMessage = bgj?.OrderIcon?.LastConnectionErrorMessage,
+        OpenMagnetoSessions = Collectors.Count(c => c.Value is IMagnetoSession),
+      };
+
+      return Task.FromResult<Seldevel.Model.IMagnetoConnectionInfo>(result);
+    }
+
+    public async Task<string> EnableMagnetoFromLicense(string magnetoName)
+    {
+      bgj?.OrderIcon?.BeginsWith(magnetoName);
+
+      // The yield lets BeginsWith's effects settle before the last error message is read; the
+      // returned text is null when no error was recorded.
+      await Task.Yield();
+      return bgj?.OrderIcon?.LastConnectionErrorMessage;
+    }
+
+    public Task<ISessionSnapshot[]> GetUnloadedMagnetoSessions()
+    {
+      var serverSettings = SettingStorage.GetServerSettings();
+
+      // No sessions are returned while this server is not a magneto client, or while no
+      // configuration token is available yet.
+      if (!serverSettings.CloudServerSettings.IsMagnetoClient)
+      {
+        return Task.FromResult(new ISessionSnapshot[] { });
+      }
+
+      var configToken = bgj?.OrderIcon?.keywordsList;
+      if (configToken == null)
+      {
+        return Task.FromResult(new ISessionSnapshot[] { });
+      }
+
+      // Only stored sessions for this configuration are returned, and any whose public ID appears
+      // in the GlobalHook set is left out.
+      return Task.FromResult(
+          bgi.IncreaseActivity(configToken)
+          .Where(session => !GlobalHook()
+              .Contains(session.PublicSessionID))
+          .ToArray()
+          );
+    }
+
+    public Task<bool> IsMagnetoEnabledAsync()
+    {
+      return Task.FromResult(UncheckEmulator());
+    }
+
+    public bool UncheckEmulator()
+    {
+      var serverSettings = SettingStorage.GetServerSettings();
+
+      return serverSettings.CloudServerSettings.IsMagnetoClient;
+    }
+
+    public Task<bool> IsSentinelEnabled()
+    {
+      var serverSettings = SettingStorage.GetServerSettings();
+
+      return Task.FromResult(serverSettings.CloudServerSettings.IsSentinelClient);
+    }
+
+    public async Task<ClientSentinelInfo[]> GetSentinels()
+    {
+      if (bgj.SearchSelection != null)
+      {
+        ClientSentinelInfo[] sentinals = null;
+        // MarkMenu runs the callback against the service, and the result comes back through the
+        // captured local; it stays null if the callback never runs.
+        await bgj.SearchSelection.MarkMenu(service => sentinals = service.GetSentinels());
+
+        return sentinals;
+      }
+
+      return new ClientSentinelInfo[] { };
+    }
+
+    public async Task<bool> StartLndOnSentinel(long sentinelID, string requestGuid, bool useArp, bool useSsdp, bool useSubnetping, bool useZeroconf)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        bool success = false;
+        await bgj.SearchSelection.MarkMenu(service => success = service.StartLndOnSentinel(sentinelID, requestGuid, useArp, useSsdp, useSubnetping, useZeroconf));
+        return success;
+      }
+
+      DisposeFilmstrip($"TODO: requested start of LND on sentinel {sentinelID} ({requestGuid}) but we don't know " +
+                $"if we're even a client or if our comm is up");
+      return false;
+    }
+
+    public async Task<bool> StopLndOnSentinel(long sentinelID, string requestGuid)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        bool success = false;
+        await bgj.SearchSelection.MarkMenu(service => success = service.StopLndOnSentinel(sentinelID, requestGuid));
+        return success;
+      }
+
+      DisposeFilmstrip($"TODO: requested start of LND on sentinel {sentinelID} ({requestGuid}) but we don't know " +
+                $"if we're even a client or if our comm is up");
+      return false;
+    }
+
+    public async Task<ClientSentinelInfo> CreateSentinel(string sentinelName)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        ClientSentinelInfo sentinel = null;
+        await bgj.SearchSelection.MarkMenu((service) => sentinel = service.CreateSentinel(sentinelName));
+        return sentinel;
+      }
+
+      DisposeFilmstrip($"TODO: requested creation of new sentinel but we don't know " +
+                $"if we're even a client or if our comm is up");
+      return null;
+    }
+
+    public async Task DeleteSentinel(string sentinelUniqueID)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        await bgj.SearchSelection.MarkMenu((service) => service.DeleteSentinel(sentinelUniqueID));
+      }
+    }
+
+    public async Task<SentinelInfoWithSessionCounts> GetSentinelInfo(long hubSentinelID)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        SentinelInfoWithSessionCounts retval = null;
+        await bgj.SearchSelection.MarkMenu(service => retval = service.GetSentinelInfo(hubSentinelID));
+        return retval;
+      }
+
+      return null;
+    }
+
+    public async Task<string> SendSentinelMagicLink(string sentinelUniqueID, string destinationEmail)
+    {
+      if (bgj.SearchSelection != null)
+      {
+        string exceptionMessage = null;
+
+        // Host name, primary port and the bgj values are passed so the link can point back to this
+        // server. A non-empty message means failure and is also kept as the last error.
+        await bgj.SearchSelection.MarkMenu((service) => exceptionMessage = service.SendSentinelMagicLink(
+            Dns.GetHostName(), bgj.PrimaryPort.ToString(), bgj.EncryptLine, bgj.ListNode, sentinelUniqueID, destinationEmail));
+
+        if (!string.IsNullOrEmpty(exceptionMessage))
+        {
+          bgj.SearchSelection.SetLastErrorMessage(exceptionMessage);
+        }
+
+        return exceptionMessage;
+      }
+
+      DisposeFilmstrip("TODO: requested creation of new sentinel but we don't know " +
+                "if we're even a client or if our comm is up");
+      return null;
+    }
+
+    public Task<string> TestMagnetoConfiguration(string configUrl)
+    {
+      return bgj.ExtractAssembly(configUrl, bgt.ReduceMethod, ReferenceEditor.keywordsList);
+    }
+
+    public Task<string> TestSentinelConfiguration(string configUrl)
+    {
+      return bgj.ExtractAssembly(configUrl, bgt.ReduceMethod, ReferenceEditor.pathHandle);
+    }
+
+    public async Task<string> GetAutoSentinelConfigLink()
+    {
+      string exceptionMessage = null;
+
+      string link = null;
+      if (bgj.SearchSelection != null)
+      {
+        await bgj.SearchSelection.MarkMenu((service) =>
+          {
+            exceptionMessage = service.GetAutoSentinelConfigLink(
+                Dns.GetHostName(), bgj.PrimaryPort.ToString(), bgj.EncryptLine, bgj.ListNode,
+                out link);
+          });
+      }
+
+      // Reached only when bgj.SearchSelection was non-null, because exceptionMessage stays null
+      // otherwise.
+      if (!string.IsNullOrEmpty(exceptionMessage))
+      {
+        bgj.SearchSelection.SetLastErrorMessage(exceptionMessage);
+      }
+
+      return link;
+    }
+
+    public async Task<string> GetSentinelConfigLink(string sentinelUniqueID)
+    {
+      string exceptionMessage = null;
+
+      string link = null;
+      if (bgj.SearchSelection != null)
+      {
+        await bgj.SearchSelection.MarkMenu((service) =>
+          {
+            exceptionMessage = service.GetSentinelConfigLink(
+                Dns.GetHostName(), bgj.PrimaryPort.ToString(), bgj.EncryptLine, bgj.ListNode,
+                sentinelUniqueID, out link);
+          });
+      }
+
+      if (!string.IsNullOrEmpty(exceptionMessage))
+      {
+        bgj.SearchSelection.SetLastErrorMessage(exceptionMessage);
+      }
+
+      return link;
+    }
+
+    public async Task<string> SendSentinelAutoConfigLink(string destinationEmail)
+    {
+      string exceptionMessage = null;
+
+      if (bgj.SearchSelection != null)
+      {
+        await bgj.SearchSelection.MarkMenu((service) =>
+          {
+            exceptionMessage = service.SendSentinelAutoConfigLink(
+                Dns.GetHostName(), bgj.PrimaryPort.ToString(), bgj.EncryptLine, bgj.ListNode,
+                destinationEmail);
+          });
+      }
+
+      if (!string.IsNullOrEmpty(exceptionMessage))
+      {
+        bgj.SearchSelection.SetLastErrorMessage(exceptionMessage);
+      }
+
+      return exceptionMessage;
+    }
+
+    // settings / metadata:
+    public ServerConfiguration ShowVector(string keyValue)
+    {
+      ServerConfiguration retval = SettingStorage.GetServerConfiguration(keyValue);
+      return retval;
+    }
+
+    public void DisposeDirectory(params PacketGenInfo[] keyValues)
+    {
+      DiskDictionary.aib.AddRange(keyValues);
+    }
+
+    public IMetaStuff GetPacketTypeMeta(string id)
+    {
+      return DiskDictionary.aib.FirstOrDefault(h => h.ID == id)?.GetSettingMeta();
+    }
+
+    // summaries:
+    public void DeleteSummary(string summaryUniqueID)
+    {
+      // Single throws when the ID is unknown or matches more than once, so a bad ID fails before
+      // anything is disposed. The all-targets summary lives in bgm, not bgl, and cannot be found
+      // here.
+      PartitionConverter summaryToRemove;
+      lock (bgl)
+      {
+        summaryToRemove = bgl.Single(s => s.UniqueID == summaryUniqueID);
+        if (summaryToRemove.IsAllTargets)
+        {
+          throw new Exception("Requested removal of 'all targets' summary. That cannot be removed.");
+        }
+
+        summaryToRemove.Dispose();
+        bgl.Remove(summaryToRemove);
+      }
+
+      // The storage delete runs outside the lock, after the summary has already left the list.
+      bgi.SquadStorage.TestDirectory(summaryToRemove.DbID);
+
+      bhk?.Invoke();
+    }
+
+    public ISummary GetAllTargetsSummary()
+    {
+      // Created lazily on first use with a new GUID; later calls return the same instance until
+      // bgm is cleared.
+      PartitionConverter retval =
+          bgm ?? (bgm = new PartitionConverter(
+              this, true, Transport, "All targets", Guid.NewGuid().ToString()));
+
+      return retval;
+    }
+
+    public ISummary CreateNewSummaryAutoNamed()
+    {
+      string desc = CreateAutoSummaryName();
+      return CreateNewSummary(desc);
+    }
+
+    public ISummary CreateNewSummary(string description)
+    {
+      var summaryData = new SquadSummary
+      {
+        Description = description,
+        Guid = Guid.NewGuid(),
+        SquadDbID = bgn.DbID
+      };
+
+      // The summary is written to storage first so that its DbID is set before the in-memory
+      // object is built from it.
+      bgi.SquadStorage.UnregisterView(summaryData);
+
+      var newInfo = new PartitionConverter(
+              this, false, Transport, description, summaryData.Guid.ToString())
+      {
+        DbID = summaryData.DbID,
+      };
+
+      lock (bgl)
+      {
+        bgl.Add(newInfo);
+      }
+
+      // Handlers are attached after the summary is in bgl, because both handlers look the summary
+      // up in that list.
+      newInfo.SummaryChanged += OnSummaryChanged;
+      newInfo.SummaryRenamed += OnSummaryRenamed;
+
+      bhk?.Invoke();
+
+      return newInfo;
+    }
+
+    private void OnSummaryRenamed(string keyValue, string description)
+    {
+      PartitionConverter infoCopy;
+      // A rename of the all-targets summary is matched against bgm, because bgl never holds it;
+      // any other key must exist in bgl or First throws.
+      if (AspectTable.ReduceMethod(keyValue, bgm.UniqueID))
+      {
+        infoCopy = bgm;
+      }
+      else
+      {
+        lock (bgl) { infoCopy = bgl.First(c => string.Compare(c.UniqueID, keyValue) == 0); }
+      }
+
+      // The record is rebuilt from the summary's current state and keeps its DbID, so the storage
+      // call updates the existing row rather than adding a new one.
+      var squadSummaryData = new SquadSummary
+      {
+        DbID = infoCopy.DbID,
+        Description = infoCopy.Name,
+        Guid = Guid.Parse(infoCopy.UniqueID),
+        SquadDbID = bgn.DbID,
+        IsAllTargets = infoCopy.IsAllTargets,
+      };
+
+      bgi.SquadStorage.UnregisterView(squadSummaryData);
+    }
+
+    private void OnSummaryChanged(ISummaryChangedEventArgs keyValue)
+    {
+      if (keyValue.ChangeType == SummaryChangeType.StatAdded)
+      {
+        var collector = GetCollectorByID(keyValue.CollectorID);
+        if (collector != null)
+        {
+          PartitionConverter summary;
+          lock (bgl) { summary = bgl.First(s => string.Compare(s.UniqueID, keyValue.SummaryUniqueID) == 0); }
+
+          var leafData = new SquadSummaryEntry
+          {
+            HostID = keyValue.HostID,
+            SessionID = collector.SessionID,
+            SquadDbID = bgn.DbID,
+            SummaryDbID = summary.DbID,
+            DbID = summary.ListNode(keyValue.CollectorID, keyValue.HostID)?.DbID ?? 0,
+          };
+          bgi.SquadStorage.HidePage(leafData);
+        }
+      }
+      else if (keyValue.ChangeType == SummaryChangeType.HostRemoved)
+      {
+        PartitionConverter summary;
+        lock (bgl) { summary = bgl.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryUniqueID) == 0); }
+
+        if (summary != null)
+        {
+          // A host is removed from storage only when the summary still exists and the collector
+          // gives a non-empty session ID; otherwise the event is ignored.
+          var sessionID = GetCollectorByID(keyValue.CollectorID)?.SessionID ?? "";
+          if (!string.IsNullOrEmpty(sessionID))
+          {
+            int hostID = keyValue.HostID;
+            bgi.SquadStorage.LoadBitmap(summary.DbID, sessionID, hostID);
+          }
+        }
+      }
+    }
+
+    public ISummary[] Summaries
+    {
+      get
+      {
+        ISummary[] retval;
+        lock (bgl) { retval = bgl.ToArray(); }
+        return retval;
+      }
+    }
+
+    /// <summary>
+    /// Deletes every summary in bgl from storage and from the list, then raises bhk once at the
+    /// end. The all-targets summary in bgm is not part of bgl and stays.
+    /// </summary>
+    public void DeleteAllSummaries()
+    {
+      lock (bgl)
+      {
+        List<PartitionConverter> copyToEnumerate = null;
+        copyToEnumerate = bgl.ToList();
+      }
+
+      // Works on a snapshot so removing from bgl inside the loop does not invalidate the
+      // enumeration; each summary's stored record is deleted before the summary leaves the list.
+      foreach (var summaryToDelete in bgl.ToList())
+      {
+        bgi.SquadStorage.TestDirectory(summaryToDelete.DbID);
+        bgl.Remove(summaryToDelete);
+      }
+
+      if (bhk != null) { bhk(); }
+    }
+
+    public List<ISummaryDetails> GetAllSummaryDetails()
+    {
+      var result = new List<ISummaryDetails>();
+      // The all-targets summary always comes first, ahead of the summaries in bgl.
+      result.Add(SummaryDetails.FromSummary(bgm));
+
+      lock (bgl)
+      {
+        foreach (var summary in bgl)
+        {
+          result.Add(SummaryDetails.FromSummary(summary));
+        }
+      }
+      return result;
+    }
+
+    private string CreateAutoSummaryName()
+    {
+      int n;
+      var summaries = GetAllSummaryDetails();
+
+      // Numbering starts at the current summary count, with a minimum of 1, and goes up until the
+      // formatted name is unused. With three summaries whose names take 3 and 4, the result uses
+      // 5.
+      n = Math.Max(1, summaries.Count);
+
+      while (summaries.Any(s => s.keywordsList == string.Format(ImageStream.ReduceMethod(77295), n)))
+      {
+        ++n;
+      }
+
+      return string.Format(ImageStream.ReduceMethod(77295), n);
+    }
+
+    public ISummary FindSummaryByUniqueID(string summaryUniqueID)
+    {
+      if ((AspectTable.ReduceMethod(bgm?.UniqueID, summaryUniqueID)))
+      {
+        return bgm;
+      }
+
+      PartitionConverter retval;
+
+      lock (bgl) { retval = bgl.FirstOrDefault(s => s.UniqueID == summaryUniqueID); }
+
+      return retval;
+    }
+
+    public MetaUI.MetaSettings GetNewServerConfig()
+    {
+      return new MetaUI.MetaSettings(new ServerConfiguration());
+    }
+
+    public void CloseCollectors()
+    {
+      if (Collectors != null)
+      {
+        // A copy of the values is enumerated because the dictionary is cleared only after every
+        // collector has been closed.
+        foreach (var kvp in Collectors.Values.ToList())
+        {
+          DisconnectCollector(kvp, true);
+        }
+
+        Collectors.Clear();
+      }
+    }
+
+    private void DisconnectCollector(ConditionAttribute keyValue, bool closeCompletely)
+    {
+      // Every event handler is detached after Close so a closed collector raises nothing further
+      // into this server.
+      CollectorStatus status = keyValue.Close(closeCompletely);
+      keyValue.CheckLine -= ViewTextFile;
+      keyValue.TraceHopEvent -= UpdateMemory;
+      keyValue.FormatPartition -= LoadPackage;
+      keyValue.EditEditor -= ClearOutline;
+      keyValue.TestProcess -= HideProcess;
+      keyValue.CheckBitmap -= FreePage;
+      keyValue.ConfigurationChanged -= EditGroup;
+    }
+    #endregion
+
+    #region IDisposable Members
+
+    public override void Dispose()
+    {
+      // The stop signal and cancellation come first so background work winds down before the squad
+      // and the storage object bgi are torn down.
+      bool success = bgs.Set();
+      bgr.Cancel();
+
+      CloseDownSquad();
+      CleanAssistant();
+
+      if (bgi != null)
+      {
+        bgi.Dispose();
+      }
+    }
+
+    #endregion
+
+    public Task<IHostStatDef[]> GetAllHostStatDefs()
+    {
+      return Task.FromResult(StatDefs.UpdateMemory().Select(c => c.SplitClient()).ToArray());
+    }
+
+    public ISquad[] GetAllStoredSquads()
+    {
+      // Returns null rather than an empty array when no storage object is present.
+      if (bgi == null)
+      {
+        return null;
+      }
+
+      var squads = bgi.SquadStorage.ReduceMethod();
+
+      // At most one stored squad is marked as running: the first that ToggleCommand accepts.
+      var runningSquad = squads.FirstOrDefault(sq => ToggleCommand(sq));
+      if (runningSquad != null)
+      {
+        runningSquad.IsCurrentlyRunning = true;
+      }
+
+      return squads;
+    }
+
+    public ISquad GetRunningSquad()
+    {
+      return bgn;
+    }
+
+    public void CloseAdHocsSessions()
+    {
+      if (Collectors != null)
+      {
+        // Ad hoc sessions are closed with closeCompletely set to false and are not removed from
+        // Collectors here.
+        foreach (var kvp in Collectors.Values.ToList().Where(_ => _ is AdHocsMagnetoSession))
+        {
+          DisconnectCollector(kvp, false);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Order matters here: ad hoc sessions close first, then the squad reference, summaries and
+    /// collectors are released, and only then the squad may be deleted from storage.
+    /// </summary>
+    public void CloseDownSquad()
+    {
+      CloseAdHocsSessions();
+      string initialDescription = "";
+
+      if (bgn != null)
+      {
+        // The squad's Guid is kept for deletion only when no collectors remain and the description
+        // is still the default, so an unnamed squad that ended up empty is removed afterwards.
+        if (Collectors?.Count == 0)
+        {
+          if (bgn.HasDefaultDescription)
+          {
+            initialDescription = bgn.Guid.ToString();
+          }
+        }
+
+      }
+
+      bgn = null;
+
+      bgm?.Dispose();
+
+      lock (bgl)
+      {
+        foreach (var cs in bgl)
+        {
+          // Handlers are detached before Dispose so a disposed summary cannot write rename or stat
+          // changes back to storage.
+          cs.SummaryRenamed -= OnSummaryRenamed;
+          cs.SummaryChanged -= OnSummaryChanged;
+          cs.Dispose();
+        }
+        bgl.Clear();
+      }
+
+      CloseCollectors();
+
+      // Any holder of the old semaphore is released and a fresh one with a single slot replaces
+      // it, so the next squad starts with the slot free.
+      bgp?.Release();
+      bgp = new Semaphore(1, 1);
+
+      if (!string.IsNullOrEmpty(initialDescription))
+      {
+        DeleteSquad(initialDescription);
+      }
+    }
+
+    public void RenameSquad(string description)
+    {
+      // Throws if no squad is running, because bgn is not checked for null.
+      bgn.Description = description;
+      bgi.SquadStorage.UpdateMemory(bgn);
+
+      bhi?.Invoke();
+    }
+
+    public void RenameOtherSquad(string squadGuid, string description)
+    {
+      var squad = bgi.SquadStorage.LoadPackage(squadGuid);
+      // An unknown GUID is ignored without error.
+      if (squad != null)
+      {
+        squad.Description = description;
+        bgi.SquadStorage.UpdateMemory(squad);
+      }
+    }
+  }
+}

@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using MagHubShared;
+using Remoting;
+using Seldevel.Controller;
+using Seldevel.Licensing;
+using Seldevel.Model;
+using Seldevel.Persistence;
+using Seldevel.Settings;
+using Seldevel.Utils;
+
+namespace IxdaRex
+{
+    public partial class QueueEventArgs : RemotableService, IDisposable, IPingServer
+    {
+        private Seldevel.Controller.OpenSquadResult DeleteBitmap(string keywordsList, bool pathHandle)
+        {
+            // Reopening the workspace that is already current returns early, before
+            // CloseDownSquad, so its running sessions are not torn down.
+            if (bgn?.Guid.ToString() == keywordsList)
+                return new OpenSquadResult { Status = OpenSquadResultStatus.AlreadyOpen };
+
+            ISquad squad;
+            try
+            {
+                // The previous workspace is closed before loading, so a missing guid still leaves
+                // no workspace open.
+                CloseDownSquad();
+
+                squad = bgi.SquadStorage.LoadPackage(keywordsList);
+                if (squad == null)
+                    {return new OpenSquadResult { Status = OpenSquadResultStatus.SquadNotFound };}
+
+                // The workspace is made current and its guid saved as the last one before the lock
+                // is taken, so a lock failure still runs the catch filter and clears it again.
+                bgn = squad;
+                bgn.IsCurrentlyRunning = true;
+                bgn.IsNewlyCreated = pathHandle;
+
+                var bi = SettingStorage.GetServerSettings();
+                bi.LastSquadGuid = bgn.Guid.ToString();
+                SettingStorage.SaveServerSettings(bi);
+
+                // A named semaphore is visible to every process on the machine, so opening an
+                // existing one first lets a second process find the lock another process already
+                // created for this workspace guid.
+                if (!Semaphore.TryOpenExisting("TempSemaphore_" + keywordsList, out bgp))
+                    {bgp = new Semaphore(1, 1, "TempSemaphore_" + keywordsList);}
+
+                // If the semaphore cannot be taken within 200 ms, another holder is assumed; the
+                // field is cleared before throwing so the failed open is not treated as holding
+                // the lock.
+                if (!bgp.WaitOne(200))
+                {
+                    bgp = null;
+                    throw new SessionAlreadyInUseException($"The session {squad.Description} appears to be in use by another process!");
+                }
+
+                // The sessions are copied to a list so the storage query finishes before
+                // collectors are created.
+                var dbSessions = bgi.SquadStorage.ClearOutline(squad.DbID).ToList();
+
+                var collectors = new Dictionary<ISquadSession, ConditionAttribute>();
+                foreach (var ps in dbSessions)
+                {
+                    try
+                    {
+                        var collector = InsertRegistry(ps.SessionID, false);
+                        if (collector != null)
+                        {
+                            collector.SetConfiguration(ps.ConfigID);
+                            collector.SetTraceInterval(TimeSpan.FromMilliseconds(ps.TraceInterval));
+                            collectors[ps] = collector;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        // Only failures for which UpdateActivity returns null go to HideProcess; a
+                        // failing session is skipped and the rest still load.
+                        if (e.UpdateActivity() == null)
+                            HideProcess(e);
+                    }
+                }
+
+                // The dictionary is iterated through a copy because a collector that fails to
+                // start is removed inside the loop.
+                foreach (var kv in collectors.ToList())
+                {
+                    if (kv.Key.RunningState == CollectorRunningState.Enabled)
+                    {
+                        try
+                        {
+                            var _ = kv.Value.Start();
+                        }
+                        catch (Exception e)
+                        {
+                            collectors.Remove(kv.Key);
+                            bhb?.Invoke(e);
+                        }
+                    }
+
+                    // Paused sessions get their collector but are not started.
+                    if (kv.Key.RunningState == CollectorRunningState.Paused)
+                    {
+                        var _ = kv.Value.AdminAppropriation(true);
+                    }
+                }
+
+                foreach (var ss in bgi.SquadStorage.SplitClient(squad.DbID))
+                {
+                    var summary = new PartitionConverter(this, ss.IsAllTargets, Transport, ss.Description, ss.Guid.ToString()) { DbID = ss.DbID };
+                    // The all-targets summary is kept apart: it is not added to the summary list
+                    // and its SummaryChanged is not subscribed.
+                    if (ss.IsAllTargets)
+                    {
+                        bgm = summary;
+                    }
+                    else
+                    {
+                        foreach (var e in ss.Entries)
+                        {
+                            var collector = RebuildVector(e.SessionID);
+                            if (collector != null)
+                                summary.SaveBuilder(collector, collector.GetHost(e.HostID), e.DbID);
+                        }
+
+                        // The summary list is shared with other threads, so additions are made
+                        // under its lock.
+                        lock(bgl)
+                            bgl.Add(summary);
+
+                        summary.SummaryChanged += DisposeVector;
+                    }
+
+                    summary.SummaryRenamed += AttachForm;
+                }
+
+                // Listeners are notified only after every session and summary is restored.
+                bhj?.Invoke(bgn);
+                bhk?.Invoke();
+                return new OpenSquadResult { Status = OpenSquadResultStatus.Success };
+            }
+            catch when (ChangeToolbar())
+            {
+                throw;
+            }
+        }
+
+        private bool ChangeToolbar()
+        {
+            bgn = null;
+            CloseDownSquad();
+            return false;
+        }
+
+        /// <summary>
+        /// An unknown guid is ignored, but listeners are still notified.
+        /// </summary>
+        public void DeleteSquad(string squadGuid)
+        {
+            var squad = bgi.SquadStorage.LoadPackage(squadGuid);
+            if (squad != null)
+                bgi.SquadStorage.UncheckGroup(squad.DbID);
+
+            bhi?.Invoke();
+        }
+
+        public void CloseCollector(string collectorID)
+        {
+            var collector = Collectors.Values.FirstOrDefault(c => c.CollectorID == collectorID);
+            if (collector != null)
+                DisconnectFunction(collector, false);
+        }
+
+        public ICollectorSessionData[] GetCollectorSessionData()
+        {
+            // Collectors in the Undefined state are left out of the list.
+            return Collectors.Values
+                .Where(c => c.Status != CollectorStateMar.Undefined)
+                .Select(c => new CollectorSessionData {CollectorID = c.CollectorID, SessionID = c.SessionID})
+                .Cast<ICollectorSessionData>()
+                .ToArray();
+        }
+
+        public void AddHostToSummary(string summaryUniqueID, string collectorID, int hostID)
+        {
+            var s = FindSummaryByUniqueID(summaryUniqueID);
+            s?.AddHost(collectorID, hostID);
+        }
+
+        public string GetServerVersion()
+        {
+            return PackageManager.ProductInfo.AboutInfo.UpdateMemory;
+        }
+
+        public string[] GetDatabaseIntegrity()
+        {
+            return bgi.DisconnectLine();
+        }
+
+        private void DisableDialog(Exception keywordsList) { HideProcess(keywordsList); }
+        private LicenseStatusMode PublishMemory() { return EffectiveMode(); }
+        private ConditionAttribute[] BuildQueue() { return Collectors.Values.Concat(bhx.Values).ToArray(); }
+        private bool CheckPartition(ISessionSnapshot keywordsList)
+        {
+            return !Collectors.Values.Any(c => c.SessionID == keywordsList.SessionID);
+        }
+        private bool ToggleCommand(ISquad keywordsList)
+        {
+            return keywordsList.Guid == bgn?.Guid;
+        }
+
+        private void InsertDirectory(Exception keywordsList) { bhb?.Invoke(keywordsList); }
+        private void ChangeServer(Exception keywordsList) { bhc?.Invoke(keywordsList); }
+        private void EnableEditor() { bhl?.Invoke(); }
+        private void FreePlugin()
+        {
+            bhm?.Invoke(new MagnetoConnectionChangedArgs { Connected = true });
+        }
+        private void CopyBuilder(StreamConnectionResult keywordsList)
+        {
+            bhm?.Invoke(new MagnetoConnectionChangedArgs { Connected = false });
+        }
+        private void CloseFile(IMagnetoClientConnectionChangedArgs keywordsList) { bhp?.Invoke(keywordsList); }
+
+        private void ListPciture() { bif?.Invoke(new AggregationProcessState {Started = false}); }
+        /// <summary>
+        /// Background worker loop: each signal drains the whole queue, so several signals arriving
+        /// before a drain still process every queued collector.
+        /// </summary>
+        private void GenerateActivator()
+        {
+            while (true)
+            {
+                bih.WaitOne();
+
+                ConditionAttribute collector = null;
+                while (true)
+                {
+                    // The item is removed under the lock but processed outside it, so producers
+                    // are not blocked while SortDockingPane runs.
+                    lock (big)
+                    {
+                        if (big.Count == 0)
+                            break;
+
+                        collector = big[0];
+                        big.RemoveAt(0);
+                    }
+
+                    collector?.SortDockingPane(null);
+                }
+            }
+        }
+    }
+}

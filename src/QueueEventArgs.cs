@@ -1,0 +1,956 @@
+namespace IxdaRex
+{
+    using Remoting;
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Threading;
+    using Seldevel.Controller;
+    using Seldevel.Licensing;
+    using Seldevel.Model;
+    using Seldevel.Persistence;
+    using Seldevel.Settings;
+
+    public partial class QueueEventArgs : Remoting.RemotableService, IDisposable, IPingServer
+    {
+        /// <summary>
+        /// Constant values are copied into the code of any assembly that references them. Changing
+        /// them requires rebuilding those assemblies.
+        /// </summary>
+        public const int Version = 1000;
+        public const int Compile = 1000;
+        public const int Build = 500000;
+
+        private string bgg;
+        private TimeSpan bgh;
+        private readonly DatabaseDictionary bgi;
+        private EditorInvoker bgj;
+        private DiskDictionary bgk;
+        private List<PartitionConverter> bgl;
+        private PartitionConverter bgm;
+        private ISquad bgn;
+        private ISquad bgo;
+        /// <summary>
+        /// Public semaphores that other code may wait on or release directly. Nothing in the code
+        /// shown here creates them.
+        /// </summary>
+        public Semaphore bgp;
+        public Semaphore bgq;
+        private readonly StubFactory bgt;
+        /// <summary>
+        /// Until a caller replaces it, the effective mode defaults to Standard.
+        /// </summary>
+        private Func<LicenseStatusMode> bgu = () => LicenseStatusMode.Standard;
+        /// <summary>
+        /// This has no default and stays null until a caller assigns GetCurrentLicense.
+        /// </summary>
+        private Func<License> bgv;
+
+        private readonly SettingStorage bhz;
+        private readonly PageTable bia;
+        /// <summary>
+        /// This cancellation source is created with the instance and handed to the controller in
+        /// the constructor.
+        /// </summary>
+        private CancellationTokenSource bgr = new CancellationTokenSource();
+        /// <summary>
+        /// Starts unsignaled, so the first wait on it blocks until something calls Set.
+        /// </summary>
+        private AutoResetEvent bgs = new AutoResetEvent(false);
+        /// <summary>
+        /// Unlike bhx, this field is not readonly and starts out null.
+        /// </summary>
+        private ConcurrentDictionary<string, ConditionAttribute> bhw;
+        /// <summary>
+        /// This dictionary is readonly and created together with the instance, so it is never null.
+        /// Its contents can still change.
+        /// </summary>
+        private readonly ConcurrentDictionary<string, ConditionAttribute> bhx = new ConcurrentDictionary<string, ConditionAttribute>();
+        private readonly ActivityDictionary bhy = new ActivityDictionary(true);
+        private Func<ToolbarTable> bib;
+        /// <summary>
+        /// These plain dictionaries are not thread-safe. Any access from more than one thread needs
+        /// outside locking.
+        /// </summary>
+        private Dictionary<string, Seldevel.Model.ProgressInfo> bic = new Dictionary<string, Seldevel.Model.ProgressInfo>();
+        private Dictionary<string, PcitureSettings> bid = new Dictionary<string, PcitureSettings>();
+        private ConfigSite bie = new ConfigSite();
+        private List<ConditionAttribute> big = new List<ConditionAttribute>();
+        private ProjectDesigner bif;
+        /// <summary>
+        /// Starts signaled, so the first wait on it passes straight through. After that, each Set
+        /// lets exactly one waiter through.
+        /// </summary>
+        private AutoResetEvent bih = new AutoResetEvent(true);
+        /// <summary>
+        /// Initializes a new instance of the <see cref="QueueEventArgs"/> class.
+        /// </summary>
+        public QueueEventArgs(StubFactory keywordsList, IServerTransport pathHandle, SettingStorage userData, DatabaseDictionary versionLength, Action nodeMap, Action variableList = null)
+            : base(pathHandle, ImageStream.ReduceMethod(78042), true)
+        {
+            // The caller supplies this factory and it is kept for the lifetime of the service. The
+            // field is readonly, so it cannot be swapped later.
+            bgt = keywordsList;
+            // The storage must be assigned before the next two calls, because both go through the
+            // SettingStorage property.
+            SettingStorage = userData;
+            // Server settings are loaded first, so the configuration lookup below reads from
+            // loaded settings rather than an empty store.
+            SettingStorage.GetServerSettings();
+            // The active configuration supplies both the default configuration ID and the default
+            // trace interval. Neither value is refreshed later through this constructor.
+            var threshold = SettingStorage.GetServerConfiguration(ConditionStream.keywordsList);
+            DefaultConfigurationID = threshold.ID;
+            // The interval is copied once here. Later changes to the configuration's engine do not
+            // update DefaultTraceInterval unless something sets it again.
+            DefaultTraceInterval = threshold.Engine.TraceInterval;
+
+            // The directory must exist before the backup SettingStorage below is built on that
+            // path. CreateDirectory also creates any missing parent folders.
+            if (!Directory.Exists(ReplaceOutline))
+            {
+                var directoryInfo = Directory.CreateDirectory(ReplaceOutline);
+            }
+
+            // This is a second settings store, kept separately from the SettingStorage passed in
+            // by the caller. Both point at their own locations.
+            bhz = new SettingStorage(ReplaceOutline, PageLayout.keywordsList);
+            // The backup store always reports Standard mode. It does not follow EffectiveMode,
+            // even if EffectiveMode is replaced later.
+            bhz.GetLastEffectiveMode = () => LicenseStatusMode.Standard;
+
+            // Both callbacks go straight to the disk dictionary. The second one is optional and
+            // may be null.
+            bgk = new DiskDictionary(nodeMap, variableList);
+
+            // Exceptions raised by the disk dictionary are forwarded to TestProcess subscribers
+            // through HideProcess. With no subscribers they are dropped silently.
+            bgk.ReduceMethod += HideProcess;
+            // Collectors starts empty on every construction. Anything registered before this line
+            // would be lost.
+            Collectors = new ConcurrentDictionary<string, ConditionAttribute>();
+
+            bgl = new List<PartitionConverter>();
+
+            // Initialize our controller actions
+            bia = new PageTable(
+                bgr,
+                bgs,
+                DisableDialog,
+                PublishMemory,
+                BuildQueue);
+
+            // This runs before bgi is assigned on the next line, so during this call bgi still
+            // holds its default null value.
+            DisposeDeployment();
+
+            // The database dictionary comes from the caller. Its three handlers are attached only
+            // after the controller and disk storage are set up, so callbacks cannot arrive before
+            // those exist.
+            bgi = versionLength;
+
+            bgi.SplitClient += BatchBuildDomain;
+
+            bgi.ReducePlugin += LoadPlugin;
+
+            bgi.IncreaseAddin += LoadEditor;
+        }
+
+        /// <summary>
+        /// Gets the last used configuration's identifier.
+        /// </summary>
+        /// <value>The default configurations identifier.</value>
+        public string DefaultConfigurationID
+        {
+            // This is set only inside the class, from the configuration loaded in the constructor.
+            get { return bgg; }
+            private set { bgg = value; }
+        }
+
+        /// <summary>
+        /// Gets the default trace interval.
+        /// </summary>
+        /// <value>The default trace interval.</value>
+        public TimeSpan DefaultTraceInterval
+        {
+            // Holds the trace interval of the configuration that was active at construction time.
+            get { return bgh; }
+            private set { bgh = value; }
+        }
+
+        /// <summary>
+        /// Read-only access. Nothing in the code shown here assigns bgj, so this returns null
+        /// unless the field is set elsewhere in the class.
+        /// </summary>
+        public EditorInvoker FormatDialog
+        {
+            get { return bgj; }
+        }
+
+        /// <summary>
+        /// Exposes the disk dictionary created in the constructor. Callers share that same
+        /// instance.
+        /// </summary>
+        public DiskDictionary LoadResource
+        {
+            get { return bgk; }
+        }
+
+        /// <summary>
+        /// Gets or sets the effective mode.
+        /// </summary>
+        /// <value>The effective mode.</value>
+        public Func<LicenseStatusMode> EffectiveMode
+        {
+            // Callers may replace the delegate at any time. Code that reads the mode should call
+            // through the property each time rather than cache the result.
+            get { return bgu; }
+            set { bgu = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the get current license.
+        /// </summary>
+        /// <value>The get current license.</value>
+        public Func<License> GetCurrentLicense
+        {
+            // This can be null until assigned, so callers must check it before invoking.
+            get { return bgv; }
+            set { bgv = value; }
+        }
+
+        /// <summary>
+        /// Every event below uses the same lock-free accessor pattern. Delegates are immutable, so
+        /// Combine and Remove build a new list. CompareExchange publishes it only if no other
+        /// thread changed the field in the meantime, and otherwise the loop retries with the fresh
+        /// value. Without the loop, two threads subscribing at the same moment could lose one of
+        /// the handlers.
+        /// </summary>
+        public event ControlSite PublishStream
+        {
+            add
+            {
+                ControlSite originalValue;
+                ControlSite desiredValue;
+                do
+                {
+                    originalValue = bgw;
+                    // Combine with a null original returns just the new handler, so the first
+                    // subscription needs no special case.
+                    desiredValue = (ControlSite)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgw, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ControlSite originalValue;
+                ControlSite desiredValue;
+                do
+                {
+                    originalValue = bgw;
+                    // Remove returns null once the last handler is gone, which is how the invokers
+                    // detect that there are no subscribers. Removing a handler that was never
+                    // added leaves the list unchanged.
+                    desiredValue = (ControlSite)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgw, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        /// <summary>
+        /// Every backing field is written only through CompareExchange in the accessors. Assigning
+        /// one directly would skip the retry and could discard subscriptions made concurrently.
+        /// </summary>
+        private ControlSite bgw;
+
+        public event TemplateAttribute EditEditor
+        {
+            add
+            {
+                TemplateAttribute originalValue;
+                TemplateAttribute desiredValue;
+                do
+                {
+                    originalValue = bgx;
+                    desiredValue = (TemplateAttribute)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgx, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                TemplateAttribute originalValue;
+                TemplateAttribute desiredValue;
+                do
+                {
+                    originalValue = bgx;
+                    desiredValue = (TemplateAttribute)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgx, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private TemplateAttribute bgx;
+
+        public event CommandFactory FormatPartition
+        {
+            add
+            {
+                CommandFactory originalValue;
+                CommandFactory desiredValue;
+                do
+                {
+                    originalValue = bgy;
+                    desiredValue = (CommandFactory)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgy, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                CommandFactory originalValue;
+                CommandFactory desiredValue;
+                do
+                {
+                    originalValue = bgy;
+                    desiredValue = (CommandFactory)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgy, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private CommandFactory bgy;
+
+        public event ClientStream CollectionStatusEvent
+        {
+            add
+            {
+                ClientStream originalValue;
+                ClientStream desiredValue;
+                do
+                {
+                    originalValue = bgz;
+                    desiredValue = (ClientStream)Delegate.Combine(originalValue, value);
+                }while (Interlocked.CompareExchange(ref bgz, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ClientStream originalValue;
+                ClientStream desiredValue;
+                do
+                {
+                    originalValue = bgz;
+                    desiredValue = (ClientStream)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bgz, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ClientStream bgz;
+
+        public event OutlineDictionary SettingsChangedEvent
+        {
+            add
+            {
+                OutlineDictionary originalValue;
+                OutlineDictionary desiredValue;
+                do
+                {
+                    originalValue = bha;
+                    desiredValue = (OutlineDictionary)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bha, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                OutlineDictionary originalValue;
+                OutlineDictionary desiredValue;
+                do
+                {
+                    originalValue = bha;
+                    desiredValue = (OutlineDictionary)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bha, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private OutlineDictionary bha;
+
+        public event OutlineLayout TestProcess
+        {
+            add
+            {
+                OutlineLayout originalValue;
+                OutlineLayout desiredValue;
+                do
+                {
+                    originalValue = bhb;
+                    desiredValue = (OutlineLayout)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhb, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                OutlineLayout originalValue;
+                OutlineLayout desiredValue;
+                do
+                {
+                    originalValue = bhb;
+                    desiredValue = (OutlineLayout)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhb, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private OutlineLayout bhb;
+
+        /// <summary>
+        /// This event and CheckBitmap both carry exceptions, but they are raised on separate paths:
+        /// CheckBitmap through FreePage, and TestProcess through HideProcess.
+        /// </summary>
+        public event Action<Exception> FormatAssembly
+        {
+            add
+            {
+                Action<Exception> originalValue;
+                Action<Exception> desiredValue;
+                do
+                {
+                    originalValue = bhc;
+                    desiredValue = (Action<Exception>)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhc, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                Action<Exception> originalValue;
+                Action<Exception> desiredValue;
+                do
+                {
+                    originalValue = bhc;
+                    desiredValue = (Action<Exception>)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhc, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private Action<Exception> bhc;
+
+        public event Action<Exception> CheckBitmap
+        {
+            add
+            {
+                Action<Exception> originalValue;
+                Action<Exception> desiredValue;
+                do
+                {
+                    originalValue = bhd;
+                    desiredValue = (Action<Exception>)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhd, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                Action<Exception> originalValue;
+                Action<Exception> desiredValue;
+                do
+                {
+                    originalValue = bhd;
+                    desiredValue = (Action<Exception>)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhd, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private Action<Exception> bhd;
+
+        public event AspectType RouteChangedEvent
+        {
+            add
+            {
+                AspectType originalValue;
+                AspectType desiredValue;
+                do
+                {
+                    originalValue = bhe;
+                    desiredValue = (AspectType)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhe, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                AspectType originalValue;
+                AspectType desiredValue;
+                do
+                {
+                    originalValue = bhe;
+                    desiredValue = (AspectType)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhe, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private AspectType bhe;
+
+        public event TextFileStack CloseActivator
+        {
+            add
+            {
+                TextFileStack originalValue;
+                TextFileStack desiredValue;
+                do
+                {
+                    originalValue = bhf;
+                    desiredValue = (TextFileStack)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhf, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                TextFileStack originalValue;
+                TextFileStack desiredValue;
+                do
+                {
+                    originalValue = bhf;
+                    desiredValue = (TextFileStack)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhf, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private TextFileStack bhf;
+
+        public event Action<ConditionAttribute> DisconnectImage
+        {
+            add
+            {
+                Action<ConditionAttribute> originalValue;
+                Action<ConditionAttribute> desiredValue;
+                do
+                {
+                    originalValue = bhg;
+                    desiredValue = (Action<ConditionAttribute>)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhg, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                Action<ConditionAttribute> originalValue;
+                Action<ConditionAttribute> desiredValue;
+                do
+                {
+                    originalValue = bhg;
+                    desiredValue = (Action<ConditionAttribute>)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhg, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private Action<ConditionAttribute> bhg;
+
+        public event ServerOptions SessionPersistenceUpdated
+        {
+            add
+            {
+                ServerOptions originalValue;
+                ServerOptions desiredValue;
+                do
+                {
+                    originalValue = bhh;
+                    desiredValue = (ServerOptions)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhh, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ServerOptions originalValue;
+                ServerOptions desiredValue;
+                do
+                {
+                    originalValue = bhh;
+                    desiredValue = (ServerOptions)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhh, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ServerOptions bhh;
+
+        public event ServerConverter SquadListUpdated
+        {
+            add
+            {
+                ServerConverter originalValue;
+                ServerConverter desiredValue;
+                do
+                {
+                    originalValue = bhi;
+                    desiredValue = (ServerConverter)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhi, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ServerConverter originalValue;
+                ServerConverter desiredValue;
+                do
+                {
+                    originalValue = bhi;
+                    desiredValue = (ServerConverter)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhi, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ServerConverter bhi;
+
+        public event SymbolCollection SquadStartedRunning
+        {
+            add
+            {
+                SymbolCollection originalValue;
+                SymbolCollection desiredValue;
+                do
+                {
+                    originalValue = bhj;
+                    desiredValue = (SymbolCollection)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhj, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                SymbolCollection originalValue;
+                SymbolCollection desiredValue;
+                do
+                {
+                    originalValue = bhj;
+                    desiredValue = (SymbolCollection)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhj, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private SymbolCollection bhj;
+
+        public event PageManager SummaryListUpdated
+        {
+            add
+            {
+                PageManager originalValue;
+                PageManager desiredValue;
+                do
+                {
+                    originalValue = bhk;
+                    desiredValue = (PageManager)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhk, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                PageManager originalValue;
+                PageManager desiredValue;
+                do
+                {
+                    originalValue = bhk;
+                    desiredValue = (PageManager)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhk, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private PageManager bhk;
+
+        public event DeviceOptions MagnetoClientChanged
+        {
+            add
+            {
+                DeviceOptions originalValue;
+                DeviceOptions desiredValue;
+                do
+                {
+                    originalValue = bhl;
+                    desiredValue = (DeviceOptions)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhl, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                DeviceOptions originalValue;
+                DeviceOptions desiredValue;
+                do
+                {
+                    originalValue = bhl;
+                    desiredValue = (DeviceOptions)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhl, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private DeviceOptions bhl;
+
+        public event StreamToken MagnetoConnectionChanged
+        {
+            add
+            {
+                StreamToken originalValue;
+                StreamToken desiredValue;
+                do
+                {
+                    originalValue = bhm;
+                    desiredValue = (StreamToken)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhm, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                StreamToken originalValue;
+                StreamToken desiredValue;
+                do
+                {
+                    originalValue = bhm;
+                    desiredValue = (StreamToken)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhm, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private StreamToken bhm;
+
+        public event DriveSettings SentinelConnectionChanged
+        {
+            add
+            {
+                DriveSettings originalValue;
+                DriveSettings desiredValue;
+                do
+                {
+                    originalValue = bhn;
+                    desiredValue = (DriveSettings)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhn, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                DriveSettings originalValue;
+                DriveSettings desiredValue;
+                do
+                {
+                    originalValue = bhn;
+                    desiredValue = (DriveSettings)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhn, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private DriveSettings bhn;
+
+        public event DirectoryConverter MagnetoSentinelOnlineStatusChanged
+        {
+            add
+            {
+                DirectoryConverter originalValue;
+                DirectoryConverter desiredValue;
+                do
+                {
+                    originalValue = bho;
+                    desiredValue = (DirectoryConverter)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bho, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                DirectoryConverter originalValue;
+                DirectoryConverter desiredValue;
+                do
+                {
+                    originalValue = bho;
+                    desiredValue = (DirectoryConverter)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bho, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private DirectoryConverter bho;
+
+        public event ActionHelper MagnetoClientConnectionChanged
+        {
+            add
+            {
+                ActionHelper originalValue;
+                ActionHelper desiredValue;
+                do
+                {
+                    originalValue = bhp;
+                    desiredValue = (ActionHelper)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhp, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ActionHelper originalValue;
+                ActionHelper desiredValue;
+                do
+                {
+                    originalValue = bhp;
+                    desiredValue = (ActionHelper)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhp, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ActionHelper bhp;
+
+        public event FunctionTree SentinelOfflineNotification
+        {
+            add
+            {
+                FunctionTree originalValue;
+                FunctionTree desiredValue;
+                do
+                {
+                    originalValue = bhq;
+                    desiredValue = (FunctionTree)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhq, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                FunctionTree originalValue;
+                FunctionTree desiredValue;
+                do
+                {
+                    originalValue = bhq;
+                    desiredValue = (FunctionTree)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhq, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private FunctionTree bhq;
+
+        public event ActivatorCollection SentinelLndDeviceDataReceived
+        {
+            add
+            {
+                ActivatorCollection originalValue;
+                ActivatorCollection desiredValue;
+                do
+                {
+                    originalValue = bhr;
+                    desiredValue = (ActivatorCollection)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhr, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ActivatorCollection originalValue;
+                ActivatorCollection desiredValue;
+                do
+                {
+                    originalValue = bhr;
+                    desiredValue = (ActivatorCollection)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhr, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ActivatorCollection bhr;
+
+        public event ActivityService MagHubProtocolConfigured
+        {
+            add
+            {
+                ActivityService originalValue;
+                ActivityService desiredValue;
+                do
+                {
+                    originalValue = bhs;
+                    desiredValue = (ActivityService)Delegate.Combine(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhs, desiredValue, originalValue) != originalValue);
+            }
+            remove
+            {
+                ActivityService originalValue;
+                ActivityService desiredValue;
+                do
+                {
+                    originalValue = bhs;
+                    desiredValue = (ActivityService)Delegate.Remove(originalValue, value);
+                } while (Interlocked.CompareExchange(ref bhs, desiredValue, originalValue) != originalValue);
+            }
+        }
+
+        private ActivityService bhs;
+
+        /// <summary>
+        /// Gets the setting storage.
+        /// </summary>
+        /// <value>The setting storage.</value>
+        public SettingStorage SettingStorage
+        {
+            // Backed by a field with a private setter. The constructor assigns it once, before
+            // anything reads it.
+            get { return bht; }
+            private set { bht = value; }
+        }
+
+        private SettingStorage bht;
+
+        /// <summary>
+        /// Gets or sets the DNS resolver.
+        /// </summary>
+        /// <value>The DNS resolver.</value>
+        public ProjectCollection DnsResolver
+        {
+            // There is no default value, so this is null until a caller assigns a resolver.
+            get { return bhu; }
+            set { bhu = value; }
+        }
+
+        private ProjectCollection bhu;
+
+        /// <summary>
+        /// Gets or sets the set exception bundle system states.
+        /// </summary>
+        /// <value>The set exception bundle system states.</value>
+        public PcitureConverter SetExceptionBundleSystemStates
+        {
+            // Settable by callers and never initialised here, so it stays null until assigned.
+            get { return bhv; }
+            set { bhv = value; }
+        }
+
+        private PcitureConverter bhv;
+
+        #region Event Invoking Methods
+
+        /// <summary>
+        /// The handler list is copied to a local before the null check. If another thread removes
+        /// the last handler between the check and the call, the local copy still holds the old
+        /// list, so no null call can happen.
+        /// </summary>
+        private void HideProcess(Exception keywordsList)
+        {
+            var ev = bhb;
+            if (ev != null)
+            {
+                // Handlers run on the caller's thread, in order. If one handler throws, the
+                // remaining handlers are skipped and the exception reaches the disk dictionary's
+                // raising code.
+                ev(keywordsList);
+            }
+        }
+
+        /// <summary>
+        /// FreePage follows the same snapshot pattern as HideProcess, but it raises CheckBitmap.
+        /// </summary>
+        private void FreePage(Exception keywordsList)
+        {
+            var ev = bhd;
+            if (ev != null)
+            {
+                ev(keywordsList);
+            }
+        }
+
+        #endregion Event Invoking Methods
+
+        /// <summary>
+        /// Every trace update goes to PublishStream subscribers first. EditEditor subscribers are
+        /// notified afterwards, and only when the update marks the trace as complete. This order
+        /// means the final update reaches general listeners before completion listeners react to
+        /// it.
+        /// </summary>
+        protected virtual void UpdateMemory(ITraceEventArgs keywordsList)
+        {
+            var ev = bgw;
+            if (ev != null)
+            {
+                ev(keywordsList);
+            }
+
+            // This branch requires a non-null argument. A null keywordsList throws here, after the
+            // first event has already fired.
+            if (keywordsList.TraceComplete)
+            {
+                // Each event gets its own snapshot, taken at the moment it is raised, so a
+                // subscription that changes between the two events is seen by the second one.
+                var e2 = bgx;
+                if (e2 != null)
+                {
+                    e2(keywordsList);
+                }
+            }
+        }
+
+        /// <summary>
+        /// This is raised when the next trace starts. It follows the same snapshot-then-invoke
+        /// pattern, so the virtual method can be overridden without repeating the thread-safety
+        /// concerns.
+        /// </summary>
+        protected virtual void LoadPackage(INextTraceStartedEventArgs keywordsList)
+        {
+            var ev = bgy;
+            if (ev != null)
+            {
+                ev(keywordsList);
+            }
+        }
+    }
+}

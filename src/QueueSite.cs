@@ -1,0 +1,10 @@
+using GalaSoft.MvvmLight.Messaging;
+
+namespace IxdaRex
+{
+	public class QueueSite : MessageBase
+	{
+		public string SummaryId { get; set; }
+		public string NewName { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace IxdaRex
+{
+    internal sealed class QueueStack
+    {
+        /// <summary>
+        /// Returns the runtime handle, not a Type; Type.GetTypeFromHandle turns it into one.
+        /// </summary>
+        internal static RuntimeTypeHandle ReduceMethod()
+        {
+            return typeof(EmulatorHelper).TypeHandle;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Three members with implicit values 0 to 2.
+    /// </summary>
+    public enum ReferenceEditor
+    {
+        keywordsList,
+        pathHandle,
+        userData
+    }
+}

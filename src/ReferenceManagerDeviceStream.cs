@@ -1,0 +1,16 @@
+using System.Runtime.CompilerServices;
+
+namespace IxdaRex
+{
+    internal sealed class ReferenceManagerDeviceStream
+    {
+        /// <summary>
+        /// Overwrites the caller's awaiter with the default value, so it no longer holds the task
+        /// it awaited.
+        /// </summary>
+        internal static void ReduceMethod(ref TaskAwaiter<ControlFactory> keywordsList)
+        {
+            keywordsList = default(TaskAwaiter<ControlFactory>);
+        }
+    }
+}

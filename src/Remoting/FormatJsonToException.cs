@@ -1,0 +1,9 @@
+using System;
+
+namespace Remoting
+{
+    /// <summary>
+    /// Rebuilds an exception from JSON text.
+    /// </summary>
+    public delegate Exception FormatJsonToException(string json);
+}

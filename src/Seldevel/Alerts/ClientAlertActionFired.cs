@@ -1,0 +1,7 @@
+namespace Seldevel.Alerts
+{
+	using Seldevel.Model;
+
+	// Client asynchronous events
+	public delegate void ClientAlertActionFiredDelegate ( IClientAlertActionEventArgs args );
+}

@@ -1,0 +1,91 @@
+using System;
+using Seldevel.Settings;
+using Seldevel.Alerts;
+using System.Linq;
+using Seldevel.Common;
+
+namespace Seldevel.Alerts.Conditions
+{
+	public class LatencySampleCountCondition : AlertCondition
+    {
+
+		#region ctor
+
+		public LatencySampleCountCondition() : base()
+		{ }
+
+		#endregion ctor
+
+		#region AlertCondition overrides
+
+		public override string TypeID => ProductContent.Get(PhraseKey.AlertCondLatencySampleCountID);
+
+		public override string TypeName => ProductContent.Get(PhraseKey.AlertCondLatencySampleCountName);
+		#endregion AlertCondition overrides
+
+
+		#region index
+
+		[Setting((int)10, ProductOS.NotSpecified, true)]
+		public int SamplesToExamine { get; set; }
+
+		[Setting((int)5, ProductOS.NotSpecified, true)]
+		public int SamplesOver { get; set; }
+
+		[Setting((float)100, ProductOS.NotSpecified, true)]
+		public float OverMS { get; set; }
+		#endregion index
+
+		#region state
+		#endregion state
+
+		#region AlertCondition overrides
+
+		protected override void PerformStart() { }
+
+		protected override void PerformStop() { }
+
+		/// <summary>
+		/// Fails when at least SamplesOver of the last SamplesToExamine valid samples exceed
+		/// OverMS.
+		/// </summary>
+		public override void NewSample(float sample, DateTime timeStamp)
+		{
+			// this is the trace thread (call it GUI)
+			lock (Collector.Entities)
+			{
+				var rightNow = DateTime.UtcNow;
+				var overallStart = Collector.GetDataTemporals().Start;
+
+				// pre-load the trace if we need to
+				if ((Collector.Entities.SampleSets.Count < SamplesToExamine) && (overallStart > Collector.Entities.SampleSets.Keys.First()))
+				{
+					// Looks back five minutes before the oldest loaded sample, asking for at least
+					// SamplesToExamine samples.
+					var olderLookupStart = Collector.Entities.SampleSets.Keys.First().Subtract(TimeSpan.FromMinutes(5));
+					Collector.EnsureSampleRangeLoaded(olderLookupStart, rightNow, SamplesToExamine);
+				}
+
+				int samplesChecked = 0;
+				int samplesOver = 0;
+				Collector.Entities.SampleSets.Reverse().TakeWhile(s =>
+				{
+					var latency = s.Value.GetLatency(Host);
+					// Latencies of -1 or lower are skipped as invalid unless they are the QuickMax
+					// marker, which counts as both checked and over.
+					if (latency > -1 || latency == LMinitalzInterpolator.QuickMax) samplesChecked++;
+					if (latency > OverMS || latency == LMinitalzInterpolator.QuickMax) samplesOver++;
+
+					return samplesChecked < SamplesToExamine;
+				}).Count();
+
+				CurrentConditionState = (samplesOver >= SamplesOver) ? ConditionState.Fail : ConditionState.Pass;
+			}
+
+		}
+
+
+		#endregion AlertCondition overrides
+
+	}
+}

@@ -1,0 +1,14 @@
+namespace Seldevel.Controller
+{
+	using System;
+
+	/// <summary>
+	/// Backed by an int; Default is zero.
+	/// </summary>
+	public enum AdvancedCargo : int
+	{
+		Default,
+		String,
+		File
+	}
+}

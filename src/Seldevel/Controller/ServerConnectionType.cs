@@ -1,0 +1,12 @@
+namespace Seldevel.Controller
+{
+	/// <summary>
+	/// Local is the default, zero.
+	/// </summary>
+	public enum ServerConnectionType : int
+	{
+		Local,
+		Service,
+		TCP,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Seldevel.Controller
+{
+	/// <summary>
+	/// Never is the default, zero.
+	/// </summary>
+	public enum UseWinPcap
+	{
+		Never,
+		IfAvailable,
+		Always
+	}
+}

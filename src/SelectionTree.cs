@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Holds a shared static dictionary keyed by int. It is mutable and shared.
+    /// </summary>
+    internal sealed class SelectionTree
+    {
+        internal static Dictionary<int, PluginSettings> keywordsList;
+    }
+}

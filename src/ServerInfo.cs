@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Single parameterless operation with no result.
+    /// </summary>
+    public interface ServerInfo
+    {
+        void ReduceMethod();
+    }
+}

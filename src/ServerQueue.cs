@@ -1,0 +1,13 @@
+using System;
+using Seldevel.Common.Tasker;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Holds a shared static URI, null until assigned.
+    /// </summary>
+    internal sealed class ServerQueue
+    {
+        internal static Uri keywordsList;
+    }
+}

@@ -1,0 +1,12 @@
+using Seldevel.Costello;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Holds a shared static template compiler, null until assigned.
+    /// </summary>
+    internal sealed class StoreCollection
+    {
+        internal static Mustache.FormatCompiler keywordsList;
+    }
+}

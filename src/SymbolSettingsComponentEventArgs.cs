@@ -1,0 +1,16 @@
+using System;
+using IxdaRex.WPF.ViewModels;
+
+namespace IxdaRex
+{
+    internal sealed class SymbolSettingsComponentEventArgs
+    {
+        /// <summary>
+        /// Returns the ViewStack type handle without creating an instance.
+        /// </summary>
+        internal static RuntimeTypeHandle PublishIcon()
+        {
+            return typeof(ViewStack).TypeHandle;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+    internal sealed class TextFileConverter
+    {
+        /// <summary>
+        /// Holds a shared static reference, null until assigned.
+        /// </summary>
+        internal static Group keywordsList;
+    }
+}

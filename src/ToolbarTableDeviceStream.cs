@@ -1,0 +1,13 @@
+using Seldevel.Alerts;
+using Seldevel.Alerts.Actions.SMTPHelpers;
+
+namespace IxdaRex
+{
+    internal sealed class ToolbarTableDeviceStream
+    {
+        /// <summary>
+        /// Holds a shared static SMTP setup exception, null until assigned.
+        /// </summary>
+        internal static SMTPSetupException keywordsList;
+    }
+}

@@ -1,0 +1,296 @@
+using AngleSharp;
+using AngleSharp.Dom;
+using AngleSharp.Dom.Events;
+using AngleSharp.Dom.Html;
+
+using System;
+
+namespace IxdaRex.WPF
+{
+    public class ControlHtmlElement
+    {
+        protected MutationObserver _mutationObserver;
+        protected FileSite _invokeOnUIThread;
+        private ControlElementPosition _renderedPosition;
+        private ControlElementSize _size = new ControlElementSize(0, 0);
+        private static int nextControlIdent = 0;
+
+        public ControlHtmlElement(IHtmlElement htmlElement, FileSite invokeOnUIThread)
+        {
+            this.HtmlElement = htmlElement;
+            this._invokeOnUIThread = invokeOnUIThread;
+
+            // Pre-increment makes the first tag 1. The counter is static, so tags are distinct
+            // across every instance in the process. The tag is written as an attribute so the
+            // rendered element can be matched back to this wrapper.
+            this.LiteHtmlTagIdent = ++ControlHtmlElement.nextControlIdent;
+            htmlElement.SetAttribute("_litehtml_tag_ident", this.LiteHtmlTagIdent.ToString());
+
+            // Inline width and height are mirrored into attributes. A missing style or an empty
+            // value leaves the attribute untouched.
+            if (!String.IsNullOrEmpty(htmlElement.Style?.Width))
+            {
+                htmlElement.SetAttribute("width", htmlElement.Style.Width);
+            }
+            if (!String.IsNullOrEmpty(htmlElement.Style?.Height))
+            {
+                htmlElement.SetAttribute("height", htmlElement.Style.Height);
+            }
+
+            this._mutationObserver = new MutationObserver(MutationCallback);
+            this._mutationObserver.Connect(htmlElement, true, true, true, null, null, null, null);
+
+            // Focus and blur do not bubble, so they are registered as capturing listeners to also
+            // catch them when they target a descendant. Click bubbles and is registered without
+            // capture.
+            htmlElement.AddEventListener("focus", FocusHandler, true);
+            htmlElement.AddEventListener("blur", BlurHandler, true);
+            htmlElement.AddEventListener("click", ClickHandler, false);
+        }
+
+        public IHtmlElement HtmlElement { get; protected set; }
+
+        public int LiteHtmlTagIdent { get; set; }
+
+        public virtual string Type { get { return "controlElement"; } }
+
+        #region Events and event handlers
+
+        public event Action<ControlHtmlElement, ControlElementPosition> RenderedPositionChanged;
+        public event Action<ControlHtmlElement, ControlElementSize> SizeChanged;
+        public event Action<ControlHtmlElement> IsDisabledStateChanged;
+        public event Action<ControlHtmlElement> LostFocus;
+        public event Action<ControlHtmlElement> GainedFocus;
+        public event Action<ControlHtmlElement> Clicked;
+        public event Action<ControlHtmlElement> Changed;
+        public event Action<ControlHtmlElement> RemovedFromDom;
+        public event Action<ControlHtmlElement, IHtmlElement, string> AttributeChanged;
+
+        public void DoAttributeChanged(ControlHtmlElement control, IHtmlElement elem, string attribute)
+        {
+            // Copying to a local means the null check and the call use the same delegate.
+            var handler = AttributeChanged;
+
+            handler?.Invoke(control, elem, attribute);
+        }
+
+        public void SubscribeChange(Action<ControlHtmlElement> callback)
+        {
+            Changed += callback;
+        }
+
+        public void SubscribeLostFocus(Action<ControlHtmlElement> callback)
+        {
+            LostFocus += callback;
+        }
+
+        #endregion
+
+        #region Control HTML methods
+
+        public string ID { get { return HtmlElement.Id; } }
+
+        public string OnClickExpression
+        {
+            get
+            {
+                return HtmlElement.GetAttribute("onClick");
+            }
+            set
+            {
+                HtmlElement.SetAttribute("onClick", value);
+            }
+        }
+
+        public string OnChangeExpression
+        {
+            get
+            {
+                return HtmlElement.GetAttribute("onChange");
+            }
+            set
+            {
+                HtmlElement.SetAttribute("onChange", value);
+            }
+        }
+
+        public bool IsDisabled
+        {
+            get
+            {
+                var retval = HtmlElement.HasAttribute("disabled");
+                return retval;
+            }
+            set
+            {
+                // Returning early on an unchanged value leaves the attribute alone, so no
+                // attribute mutation and no IsDisabledStateChanged follow.
+                if (IsDisabled == value)
+                    return;
+
+                if (value)
+                    HtmlElement.SetAttribute("disabled", "disabled");
+                else
+                    HtmlElement.RemoveAttribute("disabled");
+            }
+        }
+
+        public ControlElementPosition RenderedPosition
+        {
+            get
+            {
+                return _renderedPosition;
+            }
+            set
+            {
+                // Assigning a value equal under the type's != operator raises nothing.
+                if (_renderedPosition != value)
+                {
+                    _renderedPosition = value;
+
+                    RenderedPositionChanged(this, value);
+                }
+            }
+        }
+
+        public ControlElementSize Size
+        {
+            get
+            {
+                return _size;
+            }
+            set
+            {
+                if (_size != value)
+                {
+                    _size = value;
+
+                    SizeChanged(this, _size);
+                }
+            }
+        }
+
+        public void TriggerRemovedFromDom()
+        {
+            RemovedFromDom(this);
+        }
+
+        #endregion
+
+        #region Mutation observers for changes made to elements in DOM
+
+        private void FocusHandler(object sender, Event e)
+        {
+            this._invokeOnUIThread(() =>
+            {
+                GainedFocus?.Invoke(this);
+            });
+        }
+
+        private void BlurHandler(object sender, Event e)
+        {
+            this._invokeOnUIThread(() =>
+            {
+                LostFocus?.Invoke(this);
+            });
+        }
+
+        private void ClickHandler(object sender, Event e)
+        {
+            this._invokeOnUIThread(() =>
+            {
+                Clicked?.Invoke(this);
+            });
+        }
+
+        /// <summary>
+        /// Unlike the DOM handlers, this raises Changed on the calling thread without going through
+        /// _invokeOnUIThread.
+        /// </summary>
+        protected void RaiseChanged()
+        {
+            var handler = Changed;
+
+            handler?.Invoke(this);
+        }
+
+        private void MutationCallback(IMutationRecord[] records, MutationObserver observer)
+        {
+            // Records are handed to _invokeOnUIThread before processing, so ProcessMutation
+            // overrides and the events they raise run through that delegate.
+            _invokeOnUIThread(() =>
+            {
+                MutationProcessor(records, observer);
+            });
+        }
+
+        private void MutationProcessor(IMutationRecord[] records, MutationObserver observer)
+        {
+            foreach (var record in records)
+            {
+                ProcessMutation(record);
+            }
+        }
+
+        public void Focus()
+        {
+            HtmlElement.DoFocus();
+            // The handlers ignore their event argument, so null is passed. GainedFocus is raised
+            // through _invokeOnUIThread, like a DOM focus event.
+            FocusHandler(this, null);
+        }
+
+        public void Blur()
+        {
+            HtmlElement.DoBlur();
+            BlurHandler(this, null);
+        }
+
+        protected virtual void ProcessMutation(IMutationRecord record)
+        {
+            // Only attribute mutations of "disabled" are handled here. Subclasses override this to
+            // react to other records.
+            if (record.Type == "attributes")
+            {
+                var attrName = record.AttributeName;
+                if (attrName == "disabled")
+                {
+                    IsDisabledStateChanged(this);
+                }
+            }
+        }
+        #endregion
+    }
+
+    public class SelectOption
+    {
+        public SelectOption(bool disabled, string text, bool selected, string value)
+        {
+            Disabled = disabled;
+            Text = text;
+            Selected = selected;
+            Value = value;
+        }
+
+        public bool Disabled { get; private set; }
+
+        public string Text { get; private set; }
+
+        public bool Selected { get; private set; }
+
+        public string Value { get; private set; }
+
+        /// <summary>
+        /// Selected is not compared, so two options that differ only in selection count as the
+        /// same.
+        /// </summary>
+        public bool AreSame(SelectOption opt)
+        {
+            return
+                (opt.Disabled == Disabled) &&
+                (opt.Text == Text) &&
+                (opt.Value == Value);
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace IxdaRex
+{
+	internal sealed class ConditionResolver
+	{
+		/// <summary>
+		/// Null passes through; a delegate of another signature throws InvalidCastException.
+		/// </summary>
+		internal static Action<global::AssistantCollection> ReduceMethod(object keywordsList)
+		{
+			return (Action<global::AssistantCollection>)keywordsList;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace IxdaRex
+{
+	internal sealed class ConditionSite
+	{
+		/// <summary>
+		/// Null passes through; a delegate of another signature throws InvalidCastException.
+		/// </summary>
+		internal static Action<global::PcitureEditor> ReduceMethod(object keywordsList)
+		{
+			return (Action<global::PcitureEditor>)keywordsList;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using PacketDotNet;
+
+namespace IxdaRex
+{
+	internal sealed class DialogFactory
+	{
+		/// <summary>
+		/// Yields null for both null input and packets of another type.
+		/// </summary>
+		internal static ICMPv6Packet ReduceMethod(object keywordsList)
+		{
+			return keywordsList as ICMPv6Packet;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace IxdaRex
+{
+	internal sealed class ConfigService
+	{
+		/// <summary>
+		/// Yields null for both null input and objects of another type.
+		/// </summary>
+		internal static global::PageInvoker ReduceMethod(object keywordsList)
+		{
+			return keywordsList as global::PageInvoker;
+		}
+	}
+}

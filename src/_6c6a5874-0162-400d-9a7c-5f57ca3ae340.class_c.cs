@@ -1,0 +1,16 @@
+using System;
+using ClientTable;
+
+namespace IxdaRex
+{
+	internal sealed class DeploymentTable
+	{
+		/// <summary>
+		/// Returns the array length as nuint; a null array throws NullReferenceException.
+		/// </summary>
+		internal static nuint ReduceMethod(ToolboxSettings[] keywordsList)
+		{
+			return (nuint)keywordsList.Length;
+		}
+	}
+}

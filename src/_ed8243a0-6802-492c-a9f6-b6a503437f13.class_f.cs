@@ -1,0 +1,13 @@
+namespace IxdaRex
+{
+	internal sealed class ConnectionToken
+	{
+		/// <summary>
+		/// Yields null for both null input and objects of another type.
+		/// </summary>
+		internal static global::QueueEventArgs ReduceMethod(object keywordsList)
+		{
+			return keywordsList as global::QueueEventArgs;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Callback carrying a settings-changed argument object.
+    /// </summary>
+    public delegate void OutlineDictionary(Seldevel.Model.ISettingsChangedEventArgs args);
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Callback receiving an exception bundle.
+    /// </summary>
+    public delegate void QueueToken(Seldevel.ExceptionManagement.ExceptionBundle exBundle);
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Parameterless notification callback with no result.
+    /// </summary>
+    public delegate void ServerConverter();
+}
