@@ -7,6 +7,9 @@ namespace IxdaRex
     /// </summary>
     internal class ConfigSet : StreamSet
     {
+        /// <summary>Hidden string: an opaque token of its own for each number.</summary>
+        internal static string PublishIcon(int id) { return "c" + id.ToString(System.Globalization.CultureInfo.InvariantCulture); }
+
         public ConfigSet(ServerConnection server) : base(server, "IxdaRex.Resources.template.html")
         {
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 
+using IxdaRex;
+
 namespace Seldevel.Common
 {
     /// <summary>Stores a set of four floating-point numbers that represent the location and size of a rectangle.</summary>
