@@ -39,7 +39,7 @@ public class ClientTable
 		{
 			// Scans downward, so it returns the highest qualifying index that is not past
 			// TargetPositioningHop. Returns 0 when no index qualifies.
-			for (int num = DeploymentTable.ReduceMethod(Results) - 1; num >= 0; num--)
+			for (int num = (int)DeploymentTable.ReduceMethod(Results) - 1; num >= 0; num--)
 			{
 				if (Results[num] != null && !NetworkSet.UpdateMemory(Results[num].edx) && num <= TargetPositioningHop)
 				{
@@ -62,7 +62,7 @@ public class ClientTable
 		}
 	}
 
-	public bool UncheckGroup => DeploymentTable.ReduceMethod(Results) == keywordsList + 1;
+	public bool UncheckGroup => (int)DeploymentTable.ReduceMethod(Results) == keywordsList + 1;
 
 	public bool UpdateMemory
 	{
@@ -227,7 +227,7 @@ public class ClientTable
 	public void HidePage(int keywordsList)
 	{
 		ToolboxSettings[] array = Results;
-		Array.Resize(ref array, DeploymentTable.ReduceMethod(Results) + keywordsList);
+		Array.Resize(ref array, (int)DeploymentTable.ReduceMethod(Results) + keywordsList);
 		Results = array;
 	}
 

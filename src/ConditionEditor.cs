@@ -64,10 +64,10 @@ namespace IxdaRex {
             cancellationToken = cancellationSource.Token;
             // The process id is cut to 16 bits to fit the ICMP identifier field; replies carrying
             // any other identifier are ignored.
-            identifier        = (ushort) Process.GetCurrentProcess().Id;
-            echoTemplate      = new ConditionEditor.ToolbarContext {
-                keywordsList = ConditionEditor.StreamLayout.pathHandle, dpe = 0, dpf = 0, pathHandle = 0, dpg = ToolbarProvider.ReduceMethod(1)
-            }.ReduceMethod();
+            identifier        = (ushort) System.Diagnostics.Process.GetCurrentProcess().Id;
+            echoTemplate      = new ToolbarSet.BookmarkDesigner {
+                wrapperCount = ToolbarSet.FileToken.addressAvailable, dpe = 0, dpf = 0, addressAvailable = 0, dpg = ToolbarProvider.ReduceMethod(1)
+            }.SplitSymbol();
 
             // Each loop blocks on a socket, a queue or a wait handle, so each gets its own
             // long-running thread rather than a pool thread.
@@ -171,28 +171,26 @@ namespace IxdaRex {
         }
 
         private void HandleReply(byte[] buffer, int length, IPAddress replyAddress) {
-            var _ = replyAddress.AddressFamily;
+            // A raw ICMPv6 socket delivers no IPv6 header, so its ICMP header starts at 0.
+            var isIPv6 = replyAddress.AddressFamily == AddressFamily.InterNetworkV6;
             try {
                 var now = DateTime.UtcNow.Ticks;
 
                 // Offset 20 skips a 20-byte IPv4 header to reach the ICMP type and code bytes.
-                var icmpType = (ConditionEditor.StreamLayout) buffer[20];
-                var icmpSubCode = buffer[21];
+                var icmpStart = isIPv6 ? 0 : 20;
+                var icmpType = buffer[icmpStart];
+                var icmpSubCode = buffer[icmpStart + 1];
 
                 int payloadStart;
-                switch (icmpType) {
-                    // An echo reply carries its own identifier and sequence; the other accepted
-                    // type is read 28 bytes further on, past the quoted 20-byte IP header and
-                    // 8-byte ICMP header.
-                    case 0:
-                        payloadStart = 20;
-                        break;
-                    case ConditionEditor.StreamLayout.dataID:
-                        payloadStart = 48;
-                        break;
-                    default:
-                        return;
-                }
+                // An echo reply carries its own identifier and sequence; a time exceeded reply
+                // quotes our request after its 8-byte ICMP header and the quoted IP header (20
+                // bytes for IPv4, 40 for IPv6).
+                if (icmpType == (isIPv6 ? (byte) ToolbarSet.StoreInfo.previousId : (byte) ToolbarSet.FileToken.wrapperCount))
+                    payloadStart = icmpStart;
+                else if (icmpType == (isIPv6 ? (byte) ToolbarSet.StoreInfo.lockDisposed : (byte) ToolbarSet.FileToken.fontCache))
+                    payloadStart = icmpStart + (isIPv6 ? ToolbarSet.containerList : ToolbarSet.lockDisposed);
+                else
+                    return;
 
                 // The identifier and sequence sit 4 and 6 bytes into the ICMP header, so for an
                 // echo reply they are read at buffer offsets 24 and 26.
@@ -284,9 +282,12 @@ namespace IxdaRex {
         /// Tries a datagram ICMP socket first and falls back to a raw socket, which may need
         /// elevated rights; only the second failure is reported and thrown.
         /// </summary>
+        private static readonly bool LinuxPingSockets = System.IO.File.Exists("/proc/sys/net/ipv4/ping_group_range");
+
         private Socket CreateIpv4Socket() {
             try {
-                try {
+                // A Linux ping socket hides time exceeded replies, so Linux goes straight to raw.
+                if (!LinuxPingSockets) try {
                     return new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Icmp);
                 } catch (SocketException) { }
 
@@ -304,7 +305,8 @@ namespace IxdaRex {
 
         private Socket CreateIpv6Socket() {
             try {
-                try {
+                // A Linux ping socket hides time exceeded replies, so Linux goes straight to raw.
+                if (!LinuxPingSockets) try {
                     return new Socket(AddressFamily.InterNetworkV6, SocketType.Dgram, ProtocolType.IcmpV6);
                 } catch (SocketException) { }
 
@@ -325,22 +327,20 @@ namespace IxdaRex {
         /// 0x20 bytes so the IP packet is PacketSize bytes long.
         /// </summary>
         private void SendIpv4(PacketInformation packet, ushort sequence) {
-            var fuller = new ConditionEditor.ToolbarContext {
-                keywordsList = ConditionEditor.StreamLayout.pathHandle,
+            var fuller = new ToolbarSet.BookmarkDesigner {
+                wrapperCount = ToolbarSet.FileToken.addressAvailable,
                 dpe = 0,
                 dpf = identifier,
-                pathHandle = sequence,
+                addressAvailable = sequence,
                 dpg = Enumerable.Repeat((byte) 0x20, packet.PacketSize - 28).ToArray()
             };
 
-            var requestBuffer = fuller.ReduceMethod();
+            var requestBuffer = fuller.SplitSymbol();
 
             // The entry is registered before sending so that a fast reply always finds it; setting
             // the signal lets the timeout loop pick up the new deadline.
             if (!pendingPackets.TryAdd(sequence, packet))
                 throw new Exception($"An entry already existed for #{sequence}");
-
-            pendingSignal.Set();
 
 
             try {
@@ -349,6 +349,8 @@ namespace IxdaRex {
                 ipv4Socket.Ttl = (short) packet.Hop;
 
                 packet.SetSentNow();
+                // The deadline exists only once sent, so the timeout loop is woken now.
+                pendingSignal.Set();
                 // A SocketException here is swallowed, so the request stays pending and is later
                 // reported as a timeout.
                 var sent = ipv4Socket.SendTo(requestBuffer, new IPEndPoint(packet.TargetAddress, 0));
@@ -360,24 +362,23 @@ namespace IxdaRex {
 
         private void SendIpv6(PacketInformation packet, ushort sequence) {
             try {
-                var cmpBuilder = new ConditionEditor.BuilderManager {
-                    keywordsList = ConditionEditor.BitmapDesigner.nodeMap,
+                var cmpBuilder = new ToolbarSet.DeploymentList {
+                    wrapperCount = ToolbarSet.StoreInfo.activeVersion,
                     dpb = 0,
-                    pathHandle = identifier,
-                    userData = sequence,
+                    addressAvailable = identifier,
+                    lockDisposed = sequence,
                     dpd = DockingPaneLoader.UncheckGroup(packet.PacketSize - 48, packet.Cargo)
                 };
 
-                var requestBuffer = cmpBuilder.ReduceMethod();
+                var requestBuffer = cmpBuilder.SplitSymbol();
 
                 if (!pendingPackets.TryAdd(sequence, packet))
                     throw new Exception($"An entry already existed for #{sequence}");
 
-                pendingSignal.Set();
-
                 ipv6Socket.Ttl = (short) packet.Hop;
 
                 packet.SetSentNow();
+                pendingSignal.Set();
                 var sent = ipv6Socket.SendTo(requestBuffer, new IPEndPoint(packet.TargetAddress, 0));
             } catch (Exception exc) {
                 ContextException.Invoke(exc,  packet.CollectorID);

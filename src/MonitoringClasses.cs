@@ -1,4 +1,3 @@
-using IxdaRex.Configuration.Settings.ProjectConfig;
 using IxdaRex.Core.Global;
 using Remoting;
 using System;

@@ -894,7 +894,7 @@ namespace IxdaRex
         private bool GenerateFile(int[] routeHostIDs)
         {
             // A missing previous list or a different length counts as a change.
-            if (this._lastTraceHostIDs == null || Bitmap.ReduceMethod(this._lastTraceHostIDs) != (int)Bitmap.ReduceMethod(routeHostIDs))
+            if (this._lastTraceHostIDs == null || (int)Bitmap.ReduceMethod(this._lastTraceHostIDs) != (int)Bitmap.ReduceMethod(routeHostIDs))
                 return true;
 
             for (int i = 0; i < (int)Bitmap.ReduceMethod(this._lastTraceHostIDs); i++)

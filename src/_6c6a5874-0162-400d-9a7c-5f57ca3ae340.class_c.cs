@@ -1,5 +1,5 @@
 using System;
-using ClientTable;
+using static IxdaRex.ClientTable;
 
 namespace IxdaRex
 {

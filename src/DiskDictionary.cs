@@ -10,7 +10,7 @@ using static System.Math;
 
 namespace IxdaRex
 {
-	public class DomainProvider : IDisposable
+	public class DiskDictionary : IDisposable
 	{
 		private DomainOptions exceptionHandlers;
 
@@ -33,7 +33,7 @@ namespace IxdaRex
 		private readonly Queue<PacketInformation> responses = new Queue<PacketInformation>();
 		private readonly AutoResetEvent responseSignal = new AutoResetEvent(false);
 
-		private readonly List<SelectionConverter> schedules = new List<SelectionConverter>();
+		private readonly List<DeploymentManager> schedules = new List<DeploymentManager>();
 		private readonly object schedulesLock = new object();
 		private readonly AutoResetEvent scheduleSignal = new AutoResetEvent(false);
 
@@ -42,7 +42,7 @@ namespace IxdaRex
 		private long lastSendTicks;
 		private long sendIntervalTicks;
 
-		public DomainProvider ( Action threadPrioritySetter , Action sendThreadStarted)
+		public DiskDictionary ( Action threadPrioritySetter , Action sendThreadStarted)
 		{
 			this.threadPrioritySetter = threadPrioritySetter;
 			this.sendThreadStarted = sendThreadStarted;
@@ -56,7 +56,7 @@ namespace IxdaRex
 		/// Lock-free add and remove: the combined delegate is swapped in only if no other thread
 		/// changed the field meanwhile, otherwise the loop retries.
 		/// </summary>
-		public event DomainOptions ClearTextFile
+		public event DomainOptions ReduceMethod
 		{
 			add
 			{
@@ -66,7 +66,7 @@ namespace IxdaRex
 				do
 				{
 					origError = exceptionHandlers;
-					temp = NetworkResolver.ClearTextFile(Delegate.Combine(origError, value));
+					temp = (DomainOptions)Delegate.Combine(origError, value);
 				} while (Interlocked.CompareExchange(ref exceptionHandlers, temp, origError) != origError);
 			}
 
@@ -78,7 +78,7 @@ namespace IxdaRex
 				do
 				{
 					origError = exceptionHandlers;
-					temp = NetworkResolver.ClearTextFile(Delegate.Remove(origError, value));
+					temp = (DomainOptions)Delegate.Remove(origError, value);
 				} while (Interlocked.CompareExchange(ref exceptionHandlers, temp, origError) != origError);
 			}
 		}
@@ -88,16 +88,16 @@ namespace IxdaRex
 		/// target probes are always kept. Iterates backwards so RemoveAt does not shift unvisited
 		/// entries.
 		/// </summary>
-		public void CopyPciture(string collectorId , DateTime traceDateTime , ushort maxHop)
+		public void UncheckGroup(string collectorId , DateTime traceDateTime , ushort maxHop)
 		{
 			lock (pendingLock)
 			{
 				for (var index = pendingPackets.Count - 1; index >= 0; index--)
 				{
 					PacketInformation dispatch = pendingPackets[index];
-					if (ImageLoader.ClearTextFile(dispatch.CollectorID , collectorId))
+					if (dispatch.CollectorID == collectorId)
 					{
-						if (PackageLoader.ClearTextFile(dispatch.TraceDateTime , traceDateTime))
+						if (dispatch.TraceDateTime == traceDateTime)
 						{
 							if (!dispatch.IsTargetProbe && dispatch.Hop > maxHop)
 							{
@@ -111,7 +111,7 @@ namespace IxdaRex
 
 		private void ScheduleLoop()
 		{
-			BuilderSerializer.ClearTextFile(StoreTree.ClearTextFile(43502));
+			Thread.CurrentThread.Name = StoreTree.ClearTextFile(43502);
 			long? noSchedule = default;
 			while (!cancellation.IsCancellationRequested)
 			{
@@ -120,7 +120,7 @@ namespace IxdaRex
 				var delta = 0L;
 				var hops = 0L;
 				var fastestTracePeriodTicks = long.MaxValue;
-				SelectionConverter selectedOptics = StoreLayout.currentWrapper;
+				DeploymentManager selectedOptics = null;
 
 
 				// Schedules are only drained once the pending queue is empty, so a new trace round
@@ -129,7 +129,7 @@ namespace IxdaRex
 				{
 					lock (schedulesLock)
 					{
-						now = DeviceSet.ClearTextFile();
+						now = MethodSet.ReduceMethod();
 
 						var prevOptics = schedules.FirstOrDefault();
 						// Only the earliest schedule is taken, and only once its due time has
@@ -137,7 +137,7 @@ namespace IxdaRex
 						if (prevOptics != null && prevOptics.When <= now)
 						{
 							selectedOptics = prevOptics;
-							foreach (SelectionConverter optics in schedules)
+							foreach (DeploymentManager optics in schedules)
 							{
 								hops += optics.MostRecentHopCount;
 								if (optics.TraceInterval.Ticks < fastestTracePeriodTicks)
@@ -153,7 +153,7 @@ namespace IxdaRex
 						var nextOptics = schedules.FirstOrDefault();
 						if (nextOptics == null)
 						{
-							DirectoryConverter.ClearTextFile(ref noSchedule);
+							noSchedule = null;
 							nextWhen = noSchedule;
 						}
 						else
@@ -191,7 +191,7 @@ namespace IxdaRex
 			}
 		}
 
-		public void IncreaseTextFile ( SelectionConverter schedule ) 
+		public void LoadPackage ( DeploymentManager schedule ) 
 		{
 			lock ( schedulesLock ) 
 			{
@@ -213,10 +213,10 @@ namespace IxdaRex
 		{
 			lock ( schedulesLock ) 
 			{
-				SelectionConverter selectedOptics = StoreLayout.currentWrapper ;
-				foreach ( SelectionConverter optics in schedules ) 
+				DeploymentManager selectedOptics = null ;
+				foreach ( DeploymentManager optics in schedules ) 
 				{
-					if ( ImageLoader.ClearTextFile ( optics.CollectorID , collectorId ) ) 
+					if ( optics.CollectorID == collectorId ) 
 					{
 						selectedOptics = optics ;
 						break ;
@@ -249,7 +249,7 @@ namespace IxdaRex
 				return;
 			}
 
-			if (IconScope.ClearTextFile(exception) != null && ( PathProvider.ClearTextFile ( exception ).InnerExceptions.Count == 1)) 
+			if (IconScope.ClearTextFile(exception) != null && ( IconScope.ClearTextFile ( exception ).InnerExceptions.Count == 1)) 
 			{
 				exception = exception.InnerException;
 			}
@@ -279,7 +279,7 @@ namespace IxdaRex
 
 		private void ResponseLoop()
 		{
-			BuilderSerializer.ClearTextFile(StoreTree.ClearTextFile(43551));
+			Thread.CurrentThread.Name = StoreTree.ClearTextFile(43551);
 			try
 			{
 				var available = new List<PacketInformation>();
@@ -321,7 +321,7 @@ namespace IxdaRex
 			}
 		}
 
-		public void ViewResource(params PacketInformation[] packets)
+		public void TestDirectory(params PacketInformation[] packets)
 		{
 			lock (pendingLock)
 			{
@@ -370,7 +370,7 @@ namespace IxdaRex
 		{
 			if (!generators.TryGetValue(packetTypeId , out var generator)) 
 			{
-				var info = aib.FirstOrDefault ( node => ImageLoader.ClearTextFile( node.ID , packetTypeId ) ) ;
+				var info = aib.FirstOrDefault ( node => node.ID == packetTypeId ) ;
 
 				if( info != null ) 
 				{
@@ -394,36 +394,11 @@ namespace IxdaRex
 		/// Creates and registers the batching generator once, adding its info to the shared list so
 		/// lookups by id find it.
 		/// </summary>
-		public DeviceManager BuildQueue()
-		{
-			if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out var batcher))
-			{
-
-				var ui = new PacketGenInfo
-				{
-					ID = StoreTree.ClearTextFile(43845),
-					Name = StoreTree.ClearTextFile(43866),
-					CreateGenerator = _ => new DeviceManager(),
-					CreateSettings = _ => new Drive()
-				};
-
-				aib.Add(ui);
-				batcher = ui.CreateGenerator(ui);
-				batcher.OnPacketResponse += OnPacketResponse;
-				batcher.ContextException += OnContextException;
-				generators.Add(StoreTree.ClearTextFile(43845), batcher);
-			}
-
-			batcher.EnsureStarted();
-
-			return ViewCollection.ClearTextFile(batcher);
-		}
-
 		private void SendLoop()
 		{
-			BuilderSerializer.ClearTextFile(StoreTree.ClearTextFile(43889));
+			Thread.CurrentThread.Name = StoreTree.ClearTextFile(43889);
 			sendThreadStarted?.Invoke();
-			PacketInformation desiredPacket = MenuTree.currentWrapper;
+			PacketInformation desiredPacket = null;
 
 			var overScheduled = false;
 			var overScheduledWaiter = new ManualResetEventSlim();
@@ -439,7 +414,7 @@ namespace IxdaRex
 
 				lock (pendingLock)
 				{
-					now = DeviceSet.ClearTextFile();
+					now = MethodSet.ReduceMethod();
 
 					// A packet is taken only after the interval set by the previous send has
 					// elapsed.
@@ -461,7 +436,7 @@ namespace IxdaRex
 									overScheduled = true;
 								}
 
-								desiredPacket = MenuTree.currentWrapper;
+								desiredPacket = null;
 							}
 							else
 							{
@@ -498,7 +473,7 @@ namespace IxdaRex
 						var packets = BuilderLoader.ClearTextFile(1);
 						packets[0] = desiredPacket;
 						generator.SendPackets(packets);
-						generator.PacketsSent = PartitionEditor.ClearTextFile(generator.PacketsSent);
+						generator.PacketsSent++;
 						lastSendTicks = now;
 						// The next send is delayed by this packet's own TimeToSend, which becomes
 						// the throttle for whatever follows.
@@ -508,7 +483,7 @@ namespace IxdaRex
 					{
 						exceptionHandlers?.Invoke(ex);
 					}
-					desiredPacket = MenuTree.currentWrapper;
+					desiredPacket = null;
 				}
 
 				// A positive value is the remaining time before the next send is allowed.
@@ -545,7 +520,7 @@ namespace IxdaRex
 		/// Signals are set so every loop wakes and sees the cancellation; failures while stopping a
 		/// generator are ignored so the rest still stop.
 		/// </summary>
-		public void QuoteBuilder ( ) 
+		public void CleanFile ( ) 
 		{
 			var ignore = responseSignal.Set ( ) ;
 			cancellation.Cancel ( ) ;
@@ -567,7 +542,17 @@ namespace IxdaRex
 
 		public void Dispose ( ) 
 		{
-			QuoteBuilder ( ) ;
+			CleanFile ( ) ;
+		}
+
+		/// <summary>
+		/// What a collector registers: where its responses and its generators' exceptions go.
+		/// </summary>
+		public class DockingPaneSettings
+		{
+			public Action<PacketInformation> PacketResponseCallback { get; set; }
+
+			public Action<Exception> EngineContextExceptionCallback { get; set; }
 		}
 	}
 } 

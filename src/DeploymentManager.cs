@@ -7,11 +7,11 @@ namespace IxdaRex
 	/// One collector's pending trace round: when it is due, its trace interval and the hop count of
 	/// its latest trace.
 	/// </summary>
-	public class SelectionConverter
+	public class DeploymentManager
 	{
 		private long  when;
 		private DateTime forcePausedThreshold;
-		private SolutionContext callback;
+		private Action<TimeSpan, bool, DateTime> callback;
 		private string collectorId;
 		private TimeSpan traceInterval;
 
@@ -34,7 +34,7 @@ namespace IxdaRex
 			set => forcePausedThreshold = value;
 		}
 
-		public SolutionContext Callback
+		public Action<TimeSpan, bool, DateTime> Callback
 		{
 			private get => callback;
 			set => callback = value;

@@ -1,0 +1,12 @@
+namespace Seldevel.Controller
+{
+	/// <summary>
+	/// What happened to a comment.
+	/// </summary>
+	public enum CommentAction
+	{
+		Add,
+		Update,
+		Remove
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Seldevel.Model
+{
+	public interface INextTraceStartedEventArgs
+	{
+		DateTime TraceDatime { get; set; }
+		TimeSpan TraceInterval { get; set; }
+	}
+}

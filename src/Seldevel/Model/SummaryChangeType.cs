@@ -1,0 +1,11 @@
+namespace Seldevel.Model
+{
+	public enum SummaryChangeType
+	{
+		HostAdded,
+		HostRemoved,
+		HostUpdated,
+		HostIPChanged,
+		StatAdded
+	}
+}
