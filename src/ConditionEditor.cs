@@ -216,8 +216,11 @@ namespace IxdaRex {
             // there and not in Start.
             ipv4Socket = CreateIpv4Socket();
             ipv4Socket.Blocking = true;
-            ipv6Socket = CreateIpv6Socket();
-            ipv6Socket.Blocking = true;
+            // Without IPv6 on the machine IPv4 probes still go out; IPv6 probes then time out.
+            try {
+                ipv6Socket = CreateIpv6Socket();
+                ipv6Socket.Blocking = true;
+            } catch (Exception) { }
 
             try {
                 foreach (var packet in sendQueue.GetConsumingEnumerable()) {

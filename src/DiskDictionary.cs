@@ -470,7 +470,7 @@ namespace IxdaRex
 						}
 						var generator = GetGenerator(desiredPacket.PacketTypeID);
 						generator.EnsureStarted();
-						var packets = BuilderLoader.ClearTextFile(1);
+						var packets = new PacketInformation[1];
 						packets[0] = desiredPacket;
 						generator.SendPackets(packets);
 						generator.PacketsSent++;

@@ -19,9 +19,16 @@ namespace Seldevel.Controller
 
 		public CollectorSettings()
 		{
+			TraceInterval = TimeSpan.FromSeconds(2.5);
 			Timeout = TimeSpan.FromSeconds(5);
 			InterHopDelay = TimeSpan.Zero;
 		}
+
+		/// <summary>
+		/// Time between the starts of two traces.
+		/// </summary>
+		[Setting]
+		public TimeSpan TraceInterval { get; set; }
 
 		[Setting(TemplateService.keywordsList, ProductOS.NotSpecified, true)]
 		public string PingTypeID { get; set; }

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Remoting;
+using Seldevel.Controller;
+using Seldevel.Model;
+using Seldevel.Settings;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// The collector of one traced target: it holds the target's hosts and samples, runs its
+    /// ToolboxFactory through the scheduler, and reports hops, traces and status changes.
+    /// </summary>
+    public class ConditionAttribute
+    {
+        private readonly QueueEventArgs _pingServer;
+        private readonly DiskDictionary _traceMgr;
+        private readonly List<PartitionEventArgs> _recentRoutes = new List<PartitionEventArgs>();
+        private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
+        private readonly TaskCompletionSource<bool> _firstTrace = new TaskCompletionSource<bool>();
+        private ToolboxFactory _factory;
+        private CollectorSettings _settings = new CollectorSettings();
+        private string _configurationID;
+        private TimeSpan _traceInterval;
+        private bool _registered;
+        private bool _started;
+
+        public ConditionAttribute(QueueEventArgs pingServer, DiskDictionary traceMgr, IServerTransport transport, CollectorMode collectorMode, string sessionID, long hubSessionID)
+        {
+            _pingServer = pingServer;
+            _traceMgr = traceMgr;
+            bda = collectorMode;
+            CollectorID = Guid.NewGuid().ToString();
+            SessionID = string.IsNullOrEmpty(sessionID) ? CollectorID : sessionID;
+            HubSessionID = hubSessionID;
+            Entities = new TreeNodeStream();
+            Hosts = new Hosts();
+            Status = CollectorStatus.Uninitialized;
+        }
+
+        /// <summary>
+        /// Status changes, with the collector that changed.
+        /// </summary>
+        public event Action<ICollectorStatusEventArgs, ConditionAttribute> CheckLine;
+
+        /// <summary>
+        /// Each hop's result.
+        /// </summary>
+        public event ControlSite TraceHopEvent;
+
+        /// <summary>
+        /// A new trace started.
+        /// </summary>
+        public event CommandFactory FormatPartition;
+
+        /// <summary>
+        /// The last hop of a complete trace.
+        /// </summary>
+        public event ControlSite EditEditor;
+
+        /// <summary>
+        /// Exceptions caught while tracing.
+        /// </summary>
+        public event Action<Exception> TestProcess;
+
+        /// <summary>
+        /// Exceptions raised by the packet generators for this collector.
+        /// </summary>
+        public event Action<Exception> CheckBitmap;
+
+        public event PartitionSet ConfigurationChanged;
+
+        public event FormDictionary TraceIntervalChanged;
+
+        public string CollectorID { get; private set; }
+
+        public string SessionID { get; private set; }
+
+        public long HubSessionID { get; set; }
+
+        public CollectorMode bda { get; private set; }
+
+        public TreeNodeStream Entities { get; private set; }
+
+        public Hosts Hosts { get; private set; }
+
+        public CollectorStatus Status { get; private set; }
+
+        /// <summary>
+        /// The target host.
+        /// </summary>
+        public AssistantDictionary UnregisterDomain => Hosts.TargetHost;
+
+        public TimeSpan TraceInterval
+        {
+            get { return _traceInterval; }
+            set
+            {
+                if (_traceInterval == value) return;
+                _traceInterval = value;
+                TraceIntervalChanged?.Invoke(new TraceIntervalChangedArgs { CollectorID = CollectorID, Interval = value });
+            }
+        }
+
+        public void SetTraceInterval(TimeSpan interval)
+        {
+            TraceInterval = interval;
+        }
+
+        public string GetConfigurationID() => _configurationID;
+
+        /// <summary>
+        /// Takes the engine settings of the configuration.
+        /// </summary>
+        public void SetConfiguration(string configID)
+        {
+            var configuration = _pingServer.ShowVector(configID);
+            _configurationID = configID;
+            if (configuration != null && configuration.Engine != null)
+                _settings = configuration.Engine;
+            ConfigurationChanged?.Invoke(new ConfigurationChangedArgs { CollectorID = CollectorID, ConfigurationID = configID });
+        }
+
+        /// <summary>
+        /// Sets the target: the given address, or else the host name resolved as the program
+        /// prefers (IPv4 first).
+        /// </summary>
+        public void ReduceDialog(string targetDescription, IPAddress targetIP, string targetHostname)
+        {
+            if (targetIP == null)
+            {
+                var addresses = Dns.GetHostAddresses(targetHostname);
+                targetIP = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses.First();
+            }
+            var host = Hosts.GetOrAddHost(targetHostname ?? string.Empty, targetIP, string.Empty);
+            Hosts.SetTargetHost(host);
+        }
+
+        /// <summary>
+        /// Completes once the first trace has started, or when the token is cancelled.
+        /// </summary>
+        public Task UnregisterHandler(CancellationToken cancellationToken)
+        {
+            return Task.WhenAny(_firstTrace.Task, Task.Delay(Timeout.Infinite, cancellationToken));
+        }
+
+        public CollectorStatus Start()
+        {
+            if (Status == CollectorStatus.Running || Status == CollectorStatus.Closed)
+                return Status;
+
+            if (_factory == null)
+            {
+                _factory = new ToolboxFactory(Entities, Hosts, _recentRoutes, _traceMgr, CollectorID, () => TraceInterval, () => Status, () => _settings, _cancellation.Token);
+                _factory.ReduceMethod += ex => TestProcess?.Invoke(ex);
+                _factory._control = OnTraceHop;
+                _factory.SendInvoker = OnNextTraceStarted;
+            }
+
+            if (!_registered)
+            {
+                _traceMgr.RebuildMenuItem(CollectorID, new DiskDictionary.DockingPaneSettings
+                {
+                    PacketResponseCallback = _factory.HidePage,
+                    EngineContextExceptionCallback = ex => CheckBitmap?.Invoke(ex)
+                });
+                _registered = true;
+            }
+
+            bool firstTime = !_started;
+            _started = true;
+            SetStatus(CollectorAction.Started, CollectorStatus.Running, firstTime);
+            _traceMgr.LoadPackage(_factory.IncreaseActivity(true));
+            return Status;
+        }
+
+        /// <summary>
+        /// Stops scheduling traces; a trace already sent completes.
+        /// </summary>
+        public CollectorStatus Pause()
+        {
+            if (Status != CollectorStatus.Running)
+                return Status;
+            _traceMgr.BatchBuildPage(CollectorID);
+            SetStatus(CollectorAction.Paused, CollectorStatus.Paused, false);
+            return Status;
+        }
+
+        public CollectorStatus Close(bool allCollectorsClosing)
+        {
+            if (Status == CollectorStatus.Closed)
+                return Status;
+            _traceMgr.BatchBuildPage(CollectorID);
+            if (_registered)
+                _traceMgr.AddNode(CollectorID);
+            _registered = false;
+            _cancellation.Cancel();
+            SetStatus(CollectorAction.Closed, CollectorStatus.Closed, false);
+            return Status;
+        }
+
+        public CollectorStatus GetStatus() => Status;
+
+        private void SetStatus(CollectorAction action, CollectorStatus status, bool firstTimeStarted)
+        {
+            Status = status;
+            CheckLine?.Invoke(new CollectorStatusEventArgs { CollectorID = CollectorID, Action = action, NewStatus = status, FirstTimeStarted = firstTimeStarted }, this);
+        }
+
+        private void OnNextTraceStarted(INextTraceStartedEventArgs args)
+        {
+            _firstTrace.TrySetResult(true);
+            FormatPartition?.Invoke(args);
+        }
+
+        private void OnTraceHop(ITraceEventArgs args)
+        {
+            TraceHopEvent?.Invoke(args);
+            if (args.TraceComplete)
+                EditEditor?.Invoke(args);
+        }
+    }
+}
