@@ -29,6 +29,7 @@ namespace IxdaRex
         private TimeSpan _traceInterval;
         private bool _registered;
         private bool _started;
+        private bool _persisted;
 
         public ConditionAttribute(QueueEventArgs pingServer, DiskDictionary traceMgr, IServerTransport transport, CollectorMode collectorMode, string sessionID, long hubSessionID)
         {
@@ -41,6 +42,9 @@ namespace IxdaRex
             Entities = new TreeNodeStream();
             Hosts = new Hosts();
             Status = CollectorStatus.Uninitialized;
+            SortActivity = new ProcessStack(null, null, 0, ex => TestProcess?.Invoke(ex));
+            SortActivity.SessionID = SessionID;
+            SortActivity.CollectorMode = collectorMode;
         }
 
         /// <summary>
@@ -84,6 +88,19 @@ namespace IxdaRex
         public long HubSessionID { get; set; }
 
         public CollectorMode bda { get; private set; }
+
+        public string SentinelID { get; set; }
+
+        public long HubSentinelID { get; set; }
+
+        public string MagnetoID { get; set; }
+
+        /// <summary>
+        /// The session: a stored one once FormatAspect hands it over, else an unstored one.
+        /// </summary>
+        public EmulatorLoader SortActivity { get; private set; }
+
+        public ResourceSerializer AggregateRequests { get; set; }
 
         public TreeNodeStream Entities { get; private set; }
 
@@ -142,6 +159,20 @@ namespace IxdaRex
         }
 
         /// <summary>
+        /// Takes over the stored session, which then keeps each complete trace; null keeps the
+        /// unstored one.
+        /// </summary>
+        public void FormatAspect(EmulatorLoader sessionSnapshot)
+        {
+            if (sessionSnapshot == null)
+                return;
+            if (string.IsNullOrEmpty(sessionSnapshot.OriginalTarget))
+                sessionSnapshot.OriginalTarget = SortActivity.OriginalTarget;
+            SortActivity = sessionSnapshot;
+            _persisted = true;
+        }
+
+        /// <summary>
         /// Completes once the first trace has started, or when the token is cancelled.
         /// </summary>
         public Task UnregisterHandler(CancellationToken cancellationToken)
@@ -160,6 +191,7 @@ namespace IxdaRex
                 _factory.ReduceMethod += ex => TestProcess?.Invoke(ex);
                 _factory._control = OnTraceHop;
                 _factory.SendInvoker = OnNextTraceStarted;
+                _factory.UncheckGroup += OnTraceComplete;
             }
 
             if (!_registered)
@@ -216,6 +248,12 @@ namespace IxdaRex
         {
             _firstTrace.TrySetResult(true);
             FormatPartition?.Invoke(args);
+        }
+
+        private void OnTraceComplete(object sender, MenuList trace)
+        {
+            if (_persisted)
+                SortActivity.LoadBitmap(trace, Entities, Hosts);
         }
 
         private void OnTraceHop(ITraceEventArgs args)

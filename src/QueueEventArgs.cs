@@ -9,6 +9,7 @@ namespace IxdaRex
     using Seldevel.Controller;
     using Seldevel.Licensing;
     using Seldevel.Model;
+    using Seldevel.PacketGenerator;
     using Seldevel.Persistence;
     using Seldevel.Settings;
 
@@ -123,6 +124,11 @@ namespace IxdaRex
             // Both callbacks go straight to the disk dictionary. The second one is optional and
             // may be null.
             bgk = new DiskDictionary(nodeMap, variableList);
+
+            // The packet types this engine sends; the disk dictionary finds each probe's generator
+            // among them by the configuration's PingTypeID.
+            if (!DiskDictionary.aib.Exists(info => info.ID == TemplateService.keywordsList))
+                DisposeDirectory(new PacketGenInfo { ID = TemplateService.keywordsList, Name = TemplateService.keywordsList, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() });
 
             // Exceptions raised by the disk dictionary are forwarded to TestProcess subscribers
             // through HideProcess. With no subscribers they are dropped silently.
