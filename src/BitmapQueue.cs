@@ -98,7 +98,7 @@ namespace IxdaRex
 		private void RunDispatcherThread()
 		{
 			dispatcher = Dispatcher.CurrentDispatcher;
-			SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(dispatcher));
+			try { SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(dispatcher)); } catch (NotImplementedException) { } // not in Mono's WindowsBase
 			dispatcher.UnhandledException += OnDispatcherUnhandledException;
 			ProcessExceptionQueue();
 			Dispatcher.Run();
@@ -139,12 +139,8 @@ namespace IxdaRex
 				}
 				else
 				{
-					var closed = new TaskCompletionSource<object>();
-					var win = new TextFileDictionary(exceiptionBundle, this) { ShowInTaskbar = true, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-					win.Show();
-					win.Closed += (sender, args) => closed.SetResult(true);
-					// 会显示一个非模式（非模式dialog不会阻塞UI线程）dialog
-					await closed.Task;
+					// Without WPF (Mono) the bundle stays in the exception log only.
+					try { await ShowExceptionWindow(exceiptionBundle); } catch (FileNotFoundException) { }
 				}
 
 				{ // Skip queued reports with the same stack trace; the first different one is handled next
@@ -163,6 +159,16 @@ namespace IxdaRex
 			}
 		}
 
+		private Task ShowExceptionWindow(Seldevel.ExceptionManagement.ExceptionBundle exceiptionBundle)
+		{
+			var closed = new TaskCompletionSource<object>();
+			var win = new ResourceScope(exceiptionBundle, this) { ShowInTaskbar = true, WindowStartupLocation = WindowStartupLocation.CenterScreen };
+			win.Show();
+			win.Closed += (sender, args) => closed.SetResult(true);
+			// 会显示一个非模式（非模式dialog不会阻塞UI线程）dialog
+			return closed.Task;
+		}
+
 		private void EnqueueBundle(Seldevel.ExceptionManagement.ExceptionBundle bundle)
 		{
 			_ = exceptionQueue.Post(bundle);
@@ -171,7 +177,7 @@ namespace IxdaRex
 		private void Shutdown()
 		{
 			_ = exceptionQueue.TryReceiveAll(out var _);
-			dispatcher?.BeginInvokeShutdown(DispatcherPriority.Send);
+			dispatcher?.BeginInvoke(DispatcherPriority.Send, new Action(() => dispatcher.InvokeShutdown()));
 		}
 
 		#region 暴露给第三者
@@ -220,7 +226,7 @@ namespace IxdaRex
 				return;
 			}
 
-			var dialog = new TextFileDictionary(CreateBundle(exception), this) { ShowInTaskbar = true };
+			var dialog = new ResourceScope(CreateBundle(exception), this) { ShowInTaskbar = true };
 			_ = dialog.ShowDialog();
 		}
 
@@ -239,7 +245,7 @@ namespace IxdaRex
 			}
 
 			Seldevel.ExceptionManagement.ExceptionBundle exceiptionBundle;
-			var boundary = BookmarkFactory.UncheckGroup(exception);
+			var boundary = ExceptionFactory.get_current_exception_bundle(exception);
 			if (boundary != null)
 			{
 				exceiptionBundle = boundary.Bundle;

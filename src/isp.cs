@@ -16,6 +16,14 @@ namespace IxdaRex
 
 			return ex.GetExceptionBundle()?.contains<T>() ?? false;
 		}
+
+		/// <summary>
+		/// The exception itself when it carries a bundle from a remote server, else null.
+		/// </summary>
+		public static ExceptionFactory GetExceptionBundle(this Exception ex)
+		{
+			return ex as ExceptionFactory;
+		}
 	}
 
 	/// <summary>

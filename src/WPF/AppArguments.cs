@@ -44,7 +44,8 @@ namespace IxdaRex.WPF {
             
             // Showing help blocks on the message box and then ends the process with exit code 0,
             // so Parse never returns in that case.
-            parser.SetupHelp("?", "/help").Callback(text => { var resultx = MessageBox.Show(text); Environment.Exit(0);})
+            // Without WPF (Mono) the help goes to the console only.
+            parser.SetupHelp("?", "/help").Callback(text => { Console.WriteLine(text); try { ShowHelp(text); } catch (FileNotFoundException) { } Environment.Exit(0);})
                 .WithHeader($"IxdaRex v{Assembly.GetExecutingAssembly().GetName().Version}")
                 .WithCustomFormatter(new MyFormatter());
 
@@ -88,6 +89,10 @@ namespace IxdaRex.WPF {
                 r.ServiceCommand = ActionVerb.UnRegServer;
 
             return r;
+        }
+
+        private static void ShowHelp(string text) {
+            var resultx = MessageBox.Show(text);
         }
     }
 }

@@ -1,0 +1,121 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Windows.Threading;
+
+using NLog;
+using NLog.Targets;
+
+using IxdaRex.WPF;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// The application object: one a process, reachable as Current. It owns the dispatcher loop of
+    /// the thread that created it, the program-wide statics (arguments, log, exception handler,
+    /// options) and builds and takes down the engine (MethodQueue.Solution.cs). It derives from no
+    /// WPF type, so the service path loads it without PresentationFramework.
+    /// </summary>
+    public partial class MethodQueue
+    {
+        public const string AppName = "IxdaRex";
+
+        private static readonly Lazy<FileTarget> nLogFileTarget = new Lazy<FileTarget>(() => new FileTarget("file")
+        {
+            FileName = OptionsInfo.ClearTemplate(OptionsInfo.DiskEditor.userData),
+            Layout = "${longdate} ${level:uppercase=true} ${logger} ${message}${onexception:${newline}${exception:format=tostring}}",
+        });
+
+        private static readonly Lazy<Logger> logger = new Lazy<Logger>(() =>
+        {
+            var config = new NLog.Config.LoggingConfiguration();
+            config.AddTarget(NLogFileTarget);
+            config.LoggingRules.Add(new NLog.Config.LoggingRule("*", LogLevel.Info, NLogFileTarget));
+            return new LogFactory(config).GetLogger(AppName);
+        });
+
+        private DispatcherFrame frame;
+        private int activity;
+
+        public MethodQueue()
+        {
+            Current = this;
+            Dispatcher = Dispatcher.CurrentDispatcher;
+        }
+
+        public static MethodQueue Current { get; private set; }
+
+        public static AppArguments AppArguments { get; set; }
+
+        /// <summary>The named file target that writes the log into the user-data folder.</summary>
+        public static FileTarget NLogFileTarget => nLogFileTarget.Value;
+
+        public static Logger Logger => logger.Value;
+
+        public static BitmapQueue ExceptionHandler { get; set; }
+
+        public static DriveEditor EphemeralSettings { get; set; }
+
+        public static string MachineMD5
+        {
+            get
+            {
+                using (var md5 = MD5.Create())
+                    return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName))).Replace("-", "");
+            }
+        }
+
+        /// <summary>Whether one of the program's windows is the active one; the UI keeps it.</summary>
+        public static bool ApplicationIsActivated { get; set; }
+
+        public Dispatcher Dispatcher { get; }
+
+        /// <summary>True while an activity (such as a settings migration) is under way.</summary>
+        public bool IsBusy => activity > 0;
+
+        /// <summary>
+        /// Runs the dispatcher loop of this object's thread until Shutdown. It uses its own frame
+        /// (not Dispatcher.Run), so another thread's dispatcher may run its loop at the same time.
+        /// </summary>
+        public void Run()
+        {
+            frame = new DispatcherFrame();
+            Dispatcher.PushFrame(frame);
+        }
+
+        /// <summary>Ends the loop that Run started; from any thread.</summary>
+        public void Shutdown()
+        {
+            if (Dispatcher.CheckAccess())
+            {
+                if (frame != null)
+                    frame.Continue = false;
+            }
+            else
+            {
+                Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(Shutdown));
+            }
+        }
+
+        /// <summary>
+        /// Takes the cleanup service as the program's exception handler and takes down an engine
+        /// built before, so BuildSolution can build it anew.
+        /// </summary>
+        public void UncheckGroup(BitmapQueue cleanupService)
+        {
+            ExceptionHandler = cleanupService;
+            ClearTemplate();
+        }
+
+        public void IncreaseActivity()
+        {
+            Interlocked.Increment(ref activity);
+        }
+
+        public void UnregisterView()
+        {
+            Interlocked.Decrement(ref activity);
+        }
+    }
+}
