@@ -13,7 +13,7 @@ using NLog;
 
 namespace IxdaRex
 {
-	public class BitmapQueue
+	public partial class BitmapQueue
 	{
 		public BitmapQueue()
 		{
@@ -86,7 +86,7 @@ namespace IxdaRex
 		/// </summary>
 		private static void GrantEveryoneAccess(string directoryPath)
 		{
-			var directoryInfo = new DirectoryInfo(directoryPath);
+			var directoryInfo = new System.IO.DirectoryInfo(directoryPath);
 			var directorySecurity = directoryInfo.GetAccessControl();
 			directorySecurity.AddAccessRule(
 				new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
@@ -139,8 +139,10 @@ namespace IxdaRex
 				}
 				else
 				{
-					// Without WPF (Mono) the bundle stays in the exception log only.
-					try { await ShowExceptionWindow(exceiptionBundle); } catch (FileNotFoundException) { }
+					// Without WPF (Mono, or a build without the window) the bundle stays in the exception log only.
+					Task closed = Task.CompletedTask;
+					try { ShowExceptionWindow(exceiptionBundle, ref closed); } catch (FileNotFoundException) { }
+					await closed;
 				}
 
 				{ // Skip queued reports with the same stack trace; the first different one is handled next
@@ -159,15 +161,11 @@ namespace IxdaRex
 			}
 		}
 
-		private Task ShowExceptionWindow(Seldevel.ExceptionManagement.ExceptionBundle exceiptionBundle)
-		{
-			var closed = new TaskCompletionSource<object>();
-			var win = new ResourceScope(exceiptionBundle, this) { ShowInTaskbar = true, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-			win.Show();
-			win.Closed += (sender, args) => closed.SetResult(true);
-			// 会显示一个非模式（非模式dialog不会阻塞UI线程）dialog
-			return closed.Task;
-		}
+		/// <summary>Shows the bug-report window for the bundle; closed completes when it closes (BitmapQueue.ExceptionWindow.cs).</summary>
+		partial void ShowExceptionWindow(Seldevel.ExceptionManagement.ExceptionBundle exceiptionBundle, ref Task closed);
+
+		/// <summary>Shows the bug-report window for the bundle as a dialog (BitmapQueue.ExceptionWindow.cs).</summary>
+		partial void ShowExceptionDialog(Seldevel.ExceptionManagement.ExceptionBundle exceiptionBundle);
 
 		private void EnqueueBundle(Seldevel.ExceptionManagement.ExceptionBundle bundle)
 		{
@@ -194,7 +192,7 @@ namespace IxdaRex
 
 		public void TestDirectory(Exception exception)
 		{
-			if (TemplateSite.ReduceMethod(exception) != null)
+			if (exception is OperationCanceledException)
 			{
 				return;
 			}
@@ -210,7 +208,7 @@ namespace IxdaRex
 
 		public void SplitClient(Exception exception)
 		{
-			if (TemplateSite.ReduceMethod(exception) != null)
+			if (exception is OperationCanceledException)
 			{
 				return;
 			}
@@ -221,13 +219,12 @@ namespace IxdaRex
 
 		public void ReducePlugin(Exception exception)
 		{
-			if (TemplateSite.ReduceMethod(exception) != null)
+			if (exception is OperationCanceledException)
 			{
 				return;
 			}
 
-			var dialog = new ResourceScope(CreateBundle(exception), this) { ShowInTaskbar = true };
-			_ = dialog.ShowDialog();
+			ShowExceptionDialog(CreateBundle(exception));
 		}
 
 		private Seldevel.ExceptionManagement.ExceptionBundle CreateBundle(Exception exception, bool? createScreenshotOverride = null)
@@ -297,7 +294,7 @@ namespace IxdaRex
 			}
 			catch (Exception ex)
 			{
-				var systemState = TreeNodeQueue.ReduceMethod(1);
+				var systemState = new string[1];
 				systemState[0] = PackageConverter.ReduceMethod(ImageStream.ReduceMethod(92940), ex.ToString());
 				bundle.SystemState = new List<string>(systemState);
 			}
@@ -331,20 +328,11 @@ namespace IxdaRex
 				innermost = EditorEventArgs.ReduceMethod(innermost).InnerException;
 			}
 
-			if (TemplateSite.ReduceMethod(innermost) != null ||
+			if (innermost is OperationCanceledException ||
 				DriveCollection.ReduceMethod(innermost) != null ||
-				TemplateList.ReduceMethod(innermost) != null && ToolboxEditor.ReduceMethod(innermost).SocketErrorCode == System.Net.Sockets.SocketError.Shutdown)
+				innermost is System.Net.Sockets.SocketException && ((System.Net.Sockets.SocketException)innermost).SocketErrorCode == System.Net.Sockets.SocketError.Shutdown)
 			{
 				return true;
-			}
-
-			if (NodeStack.ReduceMethod(innermost) != null)
-			{
-				var uvException = PluginDesigner.ReduceMethod(innermost.InnerException);
-				if (uvException != null && uvException.StatusCode == -4077)
-				{
-					return true;
-				}
 			}
 
 			return false;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Seldevel.Common;
-using Seldevel.Configuration;
 
 using IxdaRex.WPF;
 

@@ -96,7 +96,7 @@ namespace IxdaRex
         {
             try
             {
-                using (var outStream = new MemoryStream())
+                using (var outStream = new System.IO.MemoryStream())
                 {
                     var saveRecovery = new List<Action>();
                     // leaveOpen is true so outStream survives the archive's disposal; the archive
@@ -177,7 +177,7 @@ namespace IxdaRex
             catch
             {
                 // give up
-                return CommandQueue.keywordsList;
+                return null;
             }
         }
 
@@ -273,7 +273,7 @@ namespace IxdaRex
         /// <returns>A fresh and healthy exception log.</returns>
         private ExceptionLogState ParseLog(string json)
         {
-            var exceptionLog = BuilderFactory.keywordsList;
+            ExceptionLogState exceptionLog = null;
 
             // Empty or unparseable content yields a fresh log, so the next write replaces a
             // corrupt file and its content is lost.
@@ -336,7 +336,7 @@ namespace IxdaRex
             // With a 30 ms pause and a 500 ms window, this makes at most about 17 attempts before
             // giving up.
             var now = DateTime.UtcNow;
-            Exception lastException = ClientQueue.keywordsList;
+            Exception lastException = null;
             double delta;
 
             do

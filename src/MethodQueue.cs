@@ -38,6 +38,9 @@ namespace IxdaRex
         private DispatcherFrame frame;
         private int activity;
 
+        /// <summary>How to take down what BuildSolution built, in the order it was built.</summary>
+        private readonly System.Collections.Generic.List<Action> solutionTeardown = new System.Collections.Generic.List<Action>();
+
         public MethodQueue()
         {
             Current = this;
@@ -106,6 +109,37 @@ namespace IxdaRex
         {
             ExceptionHandler = cleanupService;
             ClearTemplate();
+        }
+
+        /// <summary>
+        /// Takes down what BuildSolution built, last built first. A step that fails is logged and
+        /// the others still run.
+        /// </summary>
+        public void ClearTemplate()
+        {
+            Action[] steps;
+            lock (solutionTeardown)
+            {
+                steps = solutionTeardown.ToArray();
+                solutionTeardown.Clear();
+            }
+            for (int i = steps.Length - 1; i >= 0; i--)
+            {
+                try
+                {
+                    steps[i]();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error(ex, "Could not take down a part of the engine");
+                }
+            }
+        }
+
+        private void AddToSolution(Action teardown)
+        {
+            lock (solutionTeardown)
+                solutionTeardown.Add(teardown);
         }
 
         public void IncreaseActivity()

@@ -57,7 +57,7 @@ namespace IxdaRex
             PngBitmapEncoder pbe = new PngBitmapEncoder();
              pbe.Frames.Add(BitmapFrame.Create(rtb));
 
-            MemoryStream memoryStream = new MemoryStream();
+            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
             pbe.Save(memoryStream);
 
 

@@ -13,7 +13,7 @@ namespace IxdaRex
     {
         public PcitureTable()
         {
-            var process = Process.GetCurrentProcess();
+            var process = System.Diagnostics.Process.GetCurrentProcess();
             SystemState = new List<string>
             {
                 "OS: " + Environment.OSVersion,
@@ -27,7 +27,7 @@ namespace IxdaRex
                 "Command line: " + Environment.CommandLine,
             };
 
-            RunningProcesses = Process.GetProcesses().Select(p =>
+            RunningProcesses = System.Diagnostics.Process.GetProcesses().Select(p =>
             {
                 string path;
                 try

@@ -45,7 +45,7 @@ namespace IxdaRex
 
             // Passive attach reads the process without suspending it, and 5000 is the attach
             // timeout in milliseconds. Any failure here reaches the catch in ReduceMethod.
-            using (DataTarget dataTarget = DataTarget.AttachToProcess(Process.GetCurrentProcess().Id, 5000, AttachFlag.Passive))
+            using (DataTarget dataTarget = DataTarget.AttachToProcess(System.Diagnostics.Process.GetCurrentProcess().Id, 5000, AttachFlag.Passive))
             {
                 // First() throws when no CLR is found in the process, and only that first runtime
                 // is inspected.

@@ -221,7 +221,7 @@ namespace Seldevel.Common {
         
         public static T Deserialize<T>(Dictionary<string, string> dict, out ComponentOptions[] parsingExceptions) {
             T instance = Activator.CreateInstance<T>();
-            return ((T)(SerializableSettings.DeserializeInto(instance, dict, out parsingExceptions)));
+            return ((T)(object)(SerializableSettings.DeserializeInto(instance, dict, out parsingExceptions)));
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Seldevel.Common;
-using Seldevel.Configuration;
 using Seldevel.Controller;
 using Seldevel.Extensions;
 using Seldevel.Licensing;
