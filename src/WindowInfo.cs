@@ -2,7 +2,7 @@ using System.Net.Sockets;
 
 namespace IxdaRex
 {
-    class ActivatorAttribute : ToolboxDesigner
+    class ActivatorAttribute : Remoting.TransportPacket
     {
         public WindowInfo Client;
         /// <summary>

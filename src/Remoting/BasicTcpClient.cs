@@ -413,7 +413,8 @@ namespace Remoting
         /// <summary>
         /// Runs only while connected, so repeated calls from the transport loop, Connect's error
         /// path and Dispose raise ConnectionChangedEvent at most once. byAssumption marks a drop
-        /// detected from the socket (Disconnected) as opposed to a requested close (Closed).
+        /// detected from the socket (ForcefullyDisconnected) as opposed to a requested close
+        /// (GracefullyDisconnected).
         /// </summary>
         private void HandleDisconnect(bool byAssumption)
         {
@@ -432,7 +433,7 @@ namespace Remoting
             {
             }
 
-            ConnectionChangedEvent?.Invoke(this, byAssumption ? ConnectionState.Disconnected : ConnectionState.Closed);
+            ConnectionChangedEvent?.Invoke(this, byAssumption ? ConnectionState.ForcefullyDisconnected : ConnectionState.GracefullyDisconnected);
         }
 
         /// <summary>

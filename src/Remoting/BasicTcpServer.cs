@@ -298,7 +298,7 @@ namespace Remoting
             CloseClientConnection(client);
         }
 
-        private static async Task<byte[]> ReadPayloadAsync(NetworkStream stream, int length)
+        private static async Task<byte[]> ReadPayloadAsync(System.Net.Sockets.NetworkStream stream, int length)
         {
             const int chunkSize = 81920;
 
@@ -306,7 +306,7 @@ namespace Remoting
             // payload grows in the MemoryStream as chunks arrive.
             var chunk = new byte[Math.Min(length, chunkSize)];
 
-            using (var payload = new MemoryStream())
+            using (var payload = new System.IO.MemoryStream())
             {
                 int remaining = length;
 

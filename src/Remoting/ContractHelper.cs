@@ -83,8 +83,14 @@ namespace Remoting
 		/// <param name="constructType">协议类型</param>
 		public static void Init(ConstructType constructType)
 		{
-			// Each call replaces the shared instance and rescans every assembly.
-			ContractHelper._instance = new ContractHelper(constructType);
+			// Each call replaces the shared instance and rescans every assembly; the helpers of the
+			// other sides carry over, so one process can hold both client and server.
+			var helper = new ContractHelper(constructType);
+			if (ContractHelper._instance != null)
+				foreach (var side in ContractHelper._instance.Helpers)
+					if (!helper.Helpers.ContainsKey(side.Key))
+						helper.Helpers.Add(side.Key, side.Value);
+			ContractHelper._instance = helper;
 		}
 
 		/// <summary>

@@ -41,10 +41,10 @@ namespace Remoting
                 var metaType = this.typeModel.Add(type, true);
                 ApplySurrogate(type, metaType);
 
-                var beforeSerialize = type.GetTypeInfo().GetMethods().FirstOrDefault(m => m.IsDefined(typeof(OnBeforeSerializingAttribute), false));
+                var beforeSerialize = type.GetTypeInfo().GetMethods().FirstOrDefault(m => m.IsDefined(typeof(BeforeSerialize), false));
                 metaType.Callbacks.BeforeSerialize = beforeSerialize;
 
-                var afterDeserialize = type.GetTypeInfo().GetMethods().FirstOrDefault(m => m.IsDefined(typeof(OnAfterDeserializingAttribute), false));
+                var afterDeserialize = type.GetTypeInfo().GetMethods().FirstOrDefault(m => m.IsDefined(typeof(AfterDeserialize), false));
                 metaType.Callbacks.AfterDeserialize = afterDeserialize;
 
                 Type subType = null;
@@ -129,7 +129,7 @@ namespace Remoting
                 typeName = typeName.Replace("+Remote+Client", "");
             }
 
-            string key = string.Concat(version.ToString(), "/", typeName);
+            string key = string.Concat(version.ToString(), typeName);
             Type type = null;
             registeredTypes.TryGetValue(key, out type);
 
@@ -139,7 +139,7 @@ namespace Remoting
                 if (type != null)
                 {
                     // A "+Remote+Client" name maps to an array of the registered element type, so
-                    // "Foo+Remote+Client" under version 1 yields Foo[] from key "1/Foo".
+                    // "Foo+Remote+Client" under version 1 yields Foo[] from key "1Foo".
                     type = Array.CreateInstance(type, 0).GetType();
                 }
             }

@@ -10,7 +10,7 @@ namespace Remoting
         {
         }
 
-        protected HandshakeResponse ReduceMethod(HandshakeRequest request)
+        protected HandshakeResponse CreateHandshakeResponse(HandshakeRequest request)
         {
             HandshakeResponse response = new HandshakeResponse();
             response.NegotiatedAPI = 0;

@@ -10,7 +10,7 @@ namespace Remoting
         /// the stream or the stream is disposed or unusable; a partial read is never reported as
         /// success.
         /// </summary>
-        public static async Task<int> ReadBytesAsync(System.Net.Sockets.NetworkStream stream, byte[] buffer, int count)
+        public static async Task<int> ReadBytesAsync(this System.Net.Sockets.NetworkStream stream, byte[] buffer, int count)
         {
             try
             {

@@ -1,0 +1,101 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using IxdaRex;
+using Remoting;
+using Xunit;
+
+namespace IxdaRex.Tests
+{
+    public class RemotingTests : IDisposable
+    {
+        public class EchoService : RemotableService
+        {
+            public EchoService(IServerTransport transport) : base(transport, "echo", false)
+            {
+            }
+
+            public event Action<string> Raised;
+
+            public string Echo(string text, int times)
+            {
+                Raised?.Invoke(text);
+                return string.Concat(System.Linq.Enumerable.Repeat(text, times));
+            }
+        }
+
+        public class EchoProxy : Remotable
+        {
+            public EchoProxy(IClientTransport transport) : base("echo", transport)
+            {
+            }
+
+            public event Action<string> Raised
+            {
+                add { SubscribeEvent(value, nameof(Raised)); }
+                remove { UnsubscribeEvent(value, nameof(Raised)); }
+            }
+
+            public string Echo(string text, int times)
+            {
+                return IncreaseActivity<string>(GetMemberName(nameof(Echo)), text, times);
+            }
+
+            public void NotThere()
+            {
+                IncreaseActivity(GetMemberName(nameof(NotThere)));
+            }
+        }
+
+        readonly BasicTcpServer server;
+        readonly BasicTcpClient client;
+        readonly EchoProxy proxy;
+
+        public RemotingTests()
+        {
+            RemoteHelper.Init(ConstructType.Server);
+            RemoteHelper.Init(ConstructType.Client);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            server = new BasicTcpServer(new APIInfo("test", 1, 1), "test");
+            server.Start(port);
+            new EchoService(server);
+            client = new BasicTcpClient(new APIInfo("test", 1, 1));
+            client.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            proxy = new EchoProxy(client);
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+            server.Dispose();
+        }
+
+        [Fact]
+        public void CallReturnsResultAndDeliversServerEvent()
+        {
+            var raised = new ManualResetEventSlim();
+            string received = null;
+            proxy.Raised += text => { received = text; raised.Set(); };
+
+            Assert.Equal("abab", proxy.Echo("ab", 2));
+            // The subscription travels on its own and may reach the service after the first call.
+            for (int i = 0; i < 50 && !raised.Wait(100); i++)
+                proxy.Echo("ab", 1);
+            Assert.True(raised.IsSet);
+            Assert.Equal("ab", received);
+        }
+
+        [Fact]
+        public void CallTheServiceCannotServeComesBackAsErrorAndLinkStays()
+        {
+            Assert.Throws<RemoteException>(() => proxy.NotThere());
+            Assert.True(client.IsConnected);
+            Assert.Equal("x", proxy.Echo("x", 1));
+        }
+    }
+}
