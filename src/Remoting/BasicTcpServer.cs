@@ -358,10 +358,9 @@ namespace Remoting
 
         private void CloseClientConnections()
         {
-            // Loops on Count because each CloseClientConnection removes its entry; it keeps going
-            // until the collection is empty.
-            while (clientInfoCollection.Count > 0)
-                CloseClientConnection(clientInfoCollection.Values.FirstOrDefault());
+            // Closes a snapshot, since a client's own read loop may remove it at the same time.
+            foreach (var client in clientInfoCollection.Values.ToArray())
+                CloseClientConnection(client);
         }
 
         private void CloseClientConnection(WindowInfo client)

@@ -120,7 +120,7 @@ namespace Remoting
 					assemblies.Add(assembly);
 					// Assemblies whose types cannot be loaded are skipped silently by the empty
 					// catch below.
-					allTypes.AddRange(assembly.GetExportedTypes());
+					allTypes.AddRange(GetExportedTypes(assembly));
 
 				}
 				catch
@@ -207,6 +207,22 @@ namespace Remoting
 				}
 
 				versionInfo.Serializer = new Serializer(versionInfo, this.faceToRealMapping, this.typeStrToType, surrogates);
+			}
+		}
+
+		/// <summary>
+		/// Mono's GetExportedTypes throws for an assembly that holds WPF types; the public types
+		/// that do load are kept.
+		/// </summary>
+		private static IEnumerable<Type> GetExportedTypes(Assembly assembly)
+		{
+			try
+			{
+				return assembly.GetExportedTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				return e.Types.Where(t => t != null && t.IsVisible);
 			}
 		}
 
