@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Threading;
 using IxdaRex;
 using Remoting;
+using Seldevel.Controller;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -16,11 +17,11 @@ namespace IxdaRex.Tests
             {
             }
 
-            public event Action<string> Raised;
+            public event Action<IHostHasAlertChangedArgs> Raised;
 
             public string Echo(string text, int times)
             {
-                Raised?.Invoke(text);
+                Raised?.Invoke(new HostHasAlertChangedArgs { HostID = times, HasAlert = true });
                 return string.Concat(System.Linq.Enumerable.Repeat(text, times));
             }
         }
@@ -31,7 +32,7 @@ namespace IxdaRex.Tests
             {
             }
 
-            public event Action<string> Raised
+            public event Action<IHostHasAlertChangedArgs> Raised
             {
                 add { SubscribeEvent(value, nameof(Raised)); }
                 remove { UnsubscribeEvent(value, nameof(Raised)); }
@@ -79,15 +80,15 @@ namespace IxdaRex.Tests
         public void CallReturnsResultAndDeliversServerEvent()
         {
             var raised = new ManualResetEventSlim();
-            string received = null;
-            proxy.Raised += text => { received = text; raised.Set(); };
+            IHostHasAlertChangedArgs received = null;
+            proxy.Raised += args => { received = args; raised.Set(); };
 
             Assert.Equal("abab", proxy.Echo("ab", 2));
             // The subscription travels on its own and may reach the service after the first call.
             for (int i = 0; i < 50 && !raised.Wait(100); i++)
                 proxy.Echo("ab", 1);
             Assert.True(raised.IsSet);
-            Assert.Equal("ab", received);
+            Assert.True(received.HasAlert);
         }
 
         [Fact]

@@ -206,6 +206,9 @@ namespace Remoting
 					}
 				}
 
+				// A contract interface with no implementation on this side cannot be rebuilt here, and
+				// the Serializer refuses it; it is left out so the other contracts still work.
+				versionInfo.Types.RemoveAll(t => t.IsInterface && !this.faceToRealMapping.ContainsKey(t));
 				versionInfo.Serializer = new Serializer(versionInfo, this.faceToRealMapping, this.typeStrToType, surrogates);
 			}
 		}
