@@ -39,7 +39,7 @@ namespace IxdaRex
         /// </summary>
         Task<RemoteLicense> licFetchTask;
 
-        public async Task<RemoteLicense> CleanFile()
+        public async Task<RemoteLicense> GetRemoteLicense()
         {
             // The task is stored before awaiting, so a concurrent GetCurrent waits on this fetch
             // rather than starting another.
@@ -87,7 +87,7 @@ namespace IxdaRex
         {
             // Blocks the caller. It starts a fetch only when none has been stored yet. A completed
             // fetch that yielded null also triggers a new one.
-            return (licFetchTask?.GetAwaiter().GetResult()) ?? (CleanFile().GetAwaiter().GetResult());
+            return (licFetchTask?.GetAwaiter().GetResult()) ?? (GetRemoteLicense().GetAwaiter().GetResult());
         }
 
         public void ApplyLicense(string licenseID, LicenseStatusMode effectiveMode)

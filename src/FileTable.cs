@@ -35,7 +35,7 @@ namespace IxdaRex
 		/// name, and the remote side's notifications are delivered through that name, so renaming
 		/// an event changes what it is wired to.
 		/// </summary>
-		public event Action<AggregationProcessState> AggregationProcessStateChanged
+		public event ProjectDesigner AggregationProcessStateChanged
 		{
 			add
 			{
@@ -47,7 +47,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<string> SessionPersistenceUpdated
+		public event ServerOptions SessionPersistenceUpdated
 		{
 			add
 			{
@@ -59,7 +59,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<SquadStartedRunningEventArgs> SquadListUpdated
+		public event ServerConverter SquadListUpdated
 		{
 			add
 			{
@@ -71,7 +71,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action SquadStartedRunning
+		public event SymbolCollection SquadStartedRunning
 		{
 			add
 			{
@@ -83,7 +83,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<ICollectorStatusEventArgs> CollectionStatusEvent
+		public event ClientStream CollectionStatusEvent
 		{
 			add
 			{
@@ -95,7 +95,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<IRoute> RouteChangedEvent
+		public event AspectType RouteChangedEvent
 		{
 			add
 			{
@@ -107,7 +107,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action SettingsChangedEvent
+		public event OutlineDictionary SettingsChangedEvent
 		{
 			add
 			{
@@ -119,7 +119,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action SummaryListUpdated
+		public event PageManager SummaryListUpdated
 		{
 			add
 			{
@@ -131,7 +131,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action MagnetoClientChanged
+		public event DeviceOptions MagnetoClientChanged
 		{
 			add
 			{
@@ -143,7 +143,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<bool> MagnetoConnectionChanged
+		public event StreamToken MagnetoConnectionChanged
 		{
 			add
 			{
@@ -155,7 +155,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<bool, string, IRoute[]> SentinelConnectionChanged
+		public event DriveSettings SentinelConnectionChanged
 		{
 			add
 			{
@@ -167,7 +167,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<bool> MagnetoSentinelOnlineStatusChanged
+		public event DirectoryConverter MagnetoSentinelOnlineStatusChanged
 		{
 			add
 			{
@@ -179,7 +179,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action SentinelOfflineNotification
+		public event FunctionTree SentinelOfflineNotification
 		{
 			add
 			{
@@ -191,7 +191,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action MagHubProtocolConfigured
+		public event ActivityService MagHubProtocolConfigured
 		{
 			add
 			{
@@ -203,7 +203,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<bool> MagnetoClientConnectionChanged
+		public event ActionHelper MagnetoClientConnectionChanged
 		{
 			add
 			{
@@ -215,7 +215,7 @@ namespace IxdaRex
 			}
 		}
 
-		public event Action<string, Seldevel.Model.IDevice[]> SentinelLndDeviceDataReceived
+		public event ActivatorCollection SentinelLndDeviceDataReceived
 		{
 			add
 			{
@@ -568,7 +568,7 @@ namespace IxdaRex
             (GetMemberName(MethodBase.GetCurrentMethod().Name), collectorID, startTime, endTime, maxSampleCount, license); ;
 		}
 
-		public void SaveCsv(string collectorID, System.IO.Stream csvDataStream, bool wideFormat = false, string dateFormat = "u", FocusRange focusRange = null)
+		public void SaveCsv(string collectorID, System.IO.Stream csvDataStream, bool wideFormat = false, string dateFormat = "u", AddinFactory focusRange = null)
 		{
 			// Always throws, and never contacts the service.
 			throw new InvalidOperationException();
@@ -776,7 +776,7 @@ namespace IxdaRex
 			}
 
 			// The remote call runs whether or not a local proxy was found and closed.
-			IncreaseActivity(GetMemberName(MethodBase.GetCurrentMethod().Name));
+			IncreaseActivity(GetMemberName(MethodBase.GetCurrentMethod().Name), collectorID);
 		}
 
 		public void CloseDownSquad()

@@ -9,7 +9,7 @@ namespace IxdaRex
         public NetworkStack(string objectName, IClientTransport transport) : base(objectName, transport)
         { }
 
-        public event EmulatorList StrandedServerException
+        public event QueueToken StrandedServerException
         {
             // Add and remove pass the same key, so a handler unsubscribes from the event it
             // joined.

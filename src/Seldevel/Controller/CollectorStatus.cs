@@ -12,6 +12,7 @@ namespace Seldevel.Controller
 		Closed,
 		Running,
 		Paused,
-		AdminPaused
+		AdminPaused,
+		Closing
 	}
 }

@@ -33,5 +33,11 @@ namespace Seldevel.Controller
 		/// </summary>
 		[Member ( 8 )]
 		long HubSentinelID { get; set; }
+
+		/// <summary>
+		/// The service behind the collector, which the client's proxy addresses.
+		/// </summary>
+		[Member ( 9 )]
+		string ContractID { get; set; }
 	}
 }
