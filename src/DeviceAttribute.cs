@@ -154,7 +154,7 @@ namespace IxdaRex
         }
 
         public void UncheckGroup() {
-            SessionID = ConditionStream.keywordsList;
+            SessionID = string.Empty;
         }
 
         private Dictionary<string, string> responseValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -397,7 +397,7 @@ namespace IxdaRex
                 OveruseOverride = obfuscatedAttributeValue;
                 CanOveruseOverride = !string.IsNullOrEmpty(obfuscatedAttributeValue);
             } else {
-                OveruseOverride = ConditionStream.keywordsList;
+                OveruseOverride = string.Empty;
                 CanOveruseOverride = false;
             }
 

@@ -98,7 +98,8 @@ namespace IxdaRex
         {
             using( var client = new HttpClient() )
             {
-                var magHubConfigRequest = new UriBuilder( "https://api.keygen.sh/v1/accounts/maglabs/licenses/actions/validate-key" );
+                // The licensing service's validate-key address is a setting of the overrides file.
+                var magHubConfigRequest = new UriBuilder( FileService.ReduceMethod.Value<string>( "LicenseKeyValidateUrl" ) );
                 // The key, product and fingerprint travel as query-string values named in the
                 // meta[...] form the validate-key endpoint expects.
                 magHubConfigRequest.AppendToPath( new Dictionary<string, string>

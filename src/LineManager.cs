@@ -91,7 +91,8 @@ namespace IxdaRex {
         {
             using (var httpClient = new HttpClient())
             {
-                var url = new UriBuilder("https://licensing.example/Magneto/4/GetMagHubLicenseKeyData");
+                // The licence server's address is a setting of the overrides file.
+                var url = new UriBuilder(FileService.ReduceMethod.Value<string>("LicenseKeyDataUrl"));
                 // This replaces the whole path from the base URL with the single segment shown.
                 url.Path = "GetMagHubLicenseKeyData";
                 DeviceDictionary.ClearTextFile(url, new Dictionary<string, string>() { { "server", server }, { "mode", mode }, { "licenseKey", licenseKey } });

@@ -1,5 +1,4 @@
 using System;
-using MetaUI.Extensions;
 
 namespace IxdaRex
 {

@@ -10,7 +10,7 @@ namespace IxdaRex
 	/// </summary>
 	public class PageDictionary
 	{
-		private DockingPaneProvider currentState;
+		private TrialState currentState;
 
 		private DateTime installDate = DateTime.Now;
 		public DateTime PublishIcon { get { return installDate; } }
@@ -30,14 +30,14 @@ namespace IxdaRex
 		private Int32 daysLeft;
 		public Int32 RegisterServer { get { return daysLeft; } }
 
-		private List<NodeFactory> stores = new List<NodeFactory>();
+		private List<ConfigList> stores = new List<ConfigList>();
 
 		public PageDictionary()
 		{
-			asj = PackageToken.PublishIcon(Encoding.UTF8.GetBytes(ViewManager.ProductInfo.PublishIcon));
+			asj = TrialState.PublishIcon(Encoding.UTF8.GetBytes(Program.ProductInfo.TypeId));
 		}
 
-		public void DeleteBitmap(NodeFactory nameID)
+		public void DeleteBitmap(ConfigList nameID)
 		{
 			stores.Add(nameID);
 		}
@@ -76,7 +76,7 @@ namespace IxdaRex
 
 			// Unreadable, undecryptable or failing stores are skipped, so one damaged store does
 			// not block the others.
-			foreach (NodeFactory store in stores)
+			foreach (ConfigList store in stores)
 				try
 				{
 					byte[] stored = store.PublishIcon();
@@ -85,7 +85,7 @@ namespace IxdaRex
 					byte[] decrypted = ServerEditor.FreeView(stored, store.EncryptionKey);
 					if (decrypted == null)
 						continue;
-					DockingPaneProvider state = LineResolver.ResolvePlugin<DockingPaneProvider>(decrypted);
+					TrialState state = LineResolver.ResolvePlugin<TrialState>(decrypted);
 
 					if (state.nameID != childNames || state.ary != state.ResolvePlugin() || state.arx != asj) // wrong data format ID, checksum or product
 						continue;
@@ -120,11 +120,11 @@ namespace IxdaRex
 			SaveToStores(currentState);
 		}
 
-		private void SaveToStores(DockingPaneProvider state)
+		private void SaveToStores(TrialState state)
 		{
 			byte[] data = state.PublishIcon();
 
-			foreach (NodeFactory store in stores)
+			foreach (ConfigList store in stores)
 			{
 				byte[] encrypted = ServerEditor.TestDialog(data, store.EncryptionKey);
 				try
@@ -139,11 +139,11 @@ namespace IxdaRex
 
 		public uint asj = 0;
 
-		private void MergeState(ref DockingPaneProvider state)
+		private void MergeState(ref TrialState state)
 		{
-			DateTime storedExpiry = FormLoader.RegisterServer(state.fontHandle);
-			DateTime storedInstall = FormLoader.RegisterServer(state.aru);
-			DateTime storedLastRun = FormLoader.RegisterServer(state.currentContainer);
+			DateTime storedExpiry = TrialState.RegisterServer(state.fontHandle);
+			DateTime storedInstall = TrialState.RegisterServer(state.aru);
+			DateTime storedLastRun = TrialState.RegisterServer(state.currentContainer);
 
 			if (state.arv > runCount)
 				runCount = state.arv;
@@ -169,14 +169,14 @@ namespace IxdaRex
 				flags |= state.arw;
 		}
 
-		private DockingPaneProvider BuildState()
+		private TrialState BuildState()
 		{
-			DockingPaneProvider state = new DockingPaneProvider()
+			TrialState state = new TrialState()
 			{
 				nameID = childNames,
-				aru = FormLoader.FreeView(installDate),
-				fontHandle = FormLoader.FreeView(expiryDate),
-				currentContainer = FormLoader.FreeView(lastRunDate),
+				aru = TrialState.FreeView(installDate),
+				fontHandle = TrialState.FreeView(expiryDate),
+				currentContainer = TrialState.FreeView(lastRunDate),
 				arv = runCount,
 				arw = (byte)(flags & (asa | currentContainer)),
 				arx = asj
@@ -195,15 +195,15 @@ namespace IxdaRex
 		/// </summary>
 		public void GenerateWindow(DateTime nameID, DateTime fontHandle, DateTime currentContainer)
 		{
-			DockingPaneProvider state = BuildState();
+			TrialState state = BuildState();
 
-			state.fontHandle = FormLoader.FreeView(nameID);
-			state.aru = FormLoader.FreeView(fontHandle);
+			state.fontHandle = TrialState.FreeView(nameID);
+			state.aru = TrialState.FreeView(fontHandle);
 
 			DateTime trialEnd = fontHandle.AddDays(arz);
 
 			state.arw = (byte)(nameID < trialEnd ? 1 : 0);
-			state.currentContainer = FormLoader.FreeView(currentContainer);
+			state.currentContainer = TrialState.FreeView(currentContainer);
 
 			state.ary = state.ResolvePlugin();
 

@@ -15,7 +15,7 @@ namespace IxdaRex
         {
         }
 
-        public async Task<string> PostForm(Dictionary<string, string> values)
+        public async Task<string> Post(Dictionary<string, string> values)
         {
             // When connections are disallowed, this fails before any request is made.
             if (!ConnectionAllowed)
@@ -47,10 +47,10 @@ namespace IxdaRex
             return responseString;
         }
 
-        public async Task<string> SendCommand(string command, bool includeCred)
+        public async Task<string> GetLicensePath(string command, bool includeCred)
         {
             var ssiFormValues = new Dictionary<string, string>();
-            // The credential field is sent only on request. SendMessage always includes it.
+            // The credential field is sent only on request. UpdateLicensePath always includes it.
             if (includeCred)
             {
                 ssiFormValues["V1052"] = "licApacheMftMsg";
@@ -58,16 +58,16 @@ namespace IxdaRex
 
             ssiFormValues["V1002"] = command;
 
-            return await this.PostForm(ssiFormValues);
+            return await this.Post(ssiFormValues);
         }
 
-        public void SendMessage(string message)
+        public void UpdateLicensePath(string message)
         {
             var ssiFormValues = new Dictionary<string, string>();
             ssiFormValues["V1052"] = "licApacheMftMsg";
             ssiFormValues["V1002"] = message;
 
-            // Uses the same URL selection rule as PostForm.
+            // Uses the same URL selection rule as Post.
             string licEngineUrl = OptionsManager.versionLength;//default
             if (FileService.BackdoorEnabled)
             {

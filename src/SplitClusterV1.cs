@@ -13,6 +13,12 @@ namespace IxdaRex
         public string versionLength;
         public Seldevel.Licensing.LicenseStatusMode statusMode;
 
+        public Seldevel.Licensing.LicenseStatusMode DesiredEffectiveMode
+        {
+            get { return statusMode; }
+            set { statusMode = value; }
+        }
+
         public ControlTable()
         {
         }
@@ -58,7 +64,7 @@ namespace IxdaRex
             if (!string.IsNullOrEmpty(publicDescription) && !string.IsNullOrEmpty(reason))
                 licenseText = string.Format(ImageStream.ReduceMethod(48613), publicDescription, reason);
             else
-                licenseText = ConditionStream.keywordsList;
+                licenseText = string.Empty;
         }
 
         public void IncreaseActivity(string keywordsList)

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// The licence service's settings in a data folder: the licensing settings file and the two
+    /// encrypted trial stores, one of them in a hidden subfolder.
+    /// </summary>
+    public class AssemblyAttribute : IControlTableStore
+    {
+        private readonly string settingsPath;
+        private readonly List<ConfigList> entitlements;
+
+        public AssemblyAttribute(string dataFolder)
+        {
+            settingsPath = Path.Combine(dataFolder, "licensing.txt");
+            string key = "IxdaRex entitlement " + Program.ProductInfo.MachineId;
+            entitlements = new List<ConfigList>
+            {
+                new ConfigList(Path.Combine(dataFolder, "entitlement.dat"), key),
+                new ConfigList(Path.Combine(dataFolder, ".cache", "entitlement.dat"), key + " 2"),
+            };
+        }
+
+        public IEnumerable<ConfigList> Entitlements => entitlements;
+
+        public IEnumerable<ConfigList> Items => entitlements;
+
+        public ControlTable LicensingSettings()
+        {
+            return File.Exists(settingsPath) ? ControlTable.SplitClient(File.ReadAllText(settingsPath)) : null;
+        }
+
+        public void UpdateLicensingSettings(ControlTable table)
+        {
+            if (table != null)
+                Save(table);
+        }
+
+        public void Save(ControlTable table)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(settingsPath));
+            File.WriteAllText(settingsPath, table.LoadBitmap());
+        }
+
+        public ControlTable Load()
+        {
+            return LicensingSettings();
+        }
+
+        public void Clear()
+        {
+            File.Delete(settingsPath);
+        }
+    }
+}

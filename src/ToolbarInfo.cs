@@ -1,0 +1,30 @@
+using System;
+using System.Security.Cryptography;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Signature check of signed data: an RSA signature over the data's SHA-256 hash, checked
+    /// against a public key in RSA XML form. No key, a malformed key or a bad signature all fail.
+    /// </summary>
+    internal static class ToolbarInfo
+    {
+        internal static bool UpdateMemory(byte[] data, byte[] signature, string publicKey)
+        {
+            if (string.IsNullOrEmpty(publicKey))
+                return false;
+            try
+            {
+                using (var rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.FromXmlString(publicKey);
+                    return rsa.VerifyData(data, CryptoConfig.MapNameToOID("SHA256"), signature);
+                }
+            }
+            catch (CryptographicException)
+            {
+                return false;
+            }
+        }
+    }
+}
