@@ -7,7 +7,7 @@ namespace IxdaRex
     /// The licence service's settings in a data folder: the licensing settings file and the two
     /// encrypted trial stores, one of them in a hidden subfolder.
     /// </summary>
-    public class AssemblyAttribute : IControlTableStore
+    public class AssemblyAttribute
     {
         private readonly string settingsPath;
         private readonly List<ConfigList> entitlements;
@@ -25,8 +25,6 @@ namespace IxdaRex
 
         public IEnumerable<ConfigList> Entitlements => entitlements;
 
-        public IEnumerable<ConfigList> Items => entitlements;
-
         public ControlTable LicensingSettings()
         {
             return File.Exists(settingsPath) ? ControlTable.SplitClient(File.ReadAllText(settingsPath)) : null;
@@ -34,24 +32,10 @@ namespace IxdaRex
 
         public void UpdateLicensingSettings(ControlTable table)
         {
-            if (table != null)
-                Save(table);
-        }
-
-        public void Save(ControlTable table)
-        {
+            if (table == null)
+                return;
             Directory.CreateDirectory(Path.GetDirectoryName(settingsPath));
             File.WriteAllText(settingsPath, table.LoadBitmap());
-        }
-
-        public ControlTable Load()
-        {
-            return LicensingSettings();
-        }
-
-        public void Clear()
-        {
-            File.Delete(settingsPath);
         }
     }
 }

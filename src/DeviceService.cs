@@ -62,6 +62,7 @@ namespace IxdaRex {
             // Every applied license is re-raised as RemoteLicenseApplied through
             // PublisherLicenseApplied.
             LicenseApplied += PublisherLicenseApplied;
+            RestoreSavedConfig();
         }
 
         private DateTime _nextLicenseMessageClearTime;
@@ -198,14 +199,14 @@ namespace IxdaRex {
         }
 
         public async Task<ILicense> HandlePowerUpUrl(Uri uri) {
-            var query = uri.Query.ToKeyValues();
+            var query = System.Web.HttpUtility.ParseQueryString(uri.Query);
 
             string licenseKey = query["licenseKey"];
             string customerEmail = query["customerEmail"];
 
-            // The link is rejected when the host matches "licensing" or when either query value is
+            // The link is rejected when the host is not "licensing" or when either query value is
             // missing.
-            if(uri.Host.Is("licensing") || licenseKey == null || customerEmail == null) {
+            if(!uri.Host.Equals("licensing", StringComparison.OrdinalIgnoreCase) || licenseKey == null || customerEmail == null) {
                 throw new ArgumentException("Bad Seldevel Licensing URL!");
             } else {
                 return await ValidateLicenseKey(licenseKey, customerEmail, null, null);
@@ -406,6 +407,7 @@ namespace IxdaRex {
                 // Any successful post resets the failure count, which turns OfflineMode off again.
                 if (_consecutiveErrors != 0)
                     _consecutiveErrors = 0;
+                Log.CheckIn();
             } catch (Exception x) {
                 exception = x;
                 // Each failed post raises the count that drives OfflineMode and the backoff in
@@ -421,7 +423,7 @@ namespace IxdaRex {
 
             // The reply is parsed against the current server public key, so SetServerPublicKey
             // must run before the first activation.
-            return DeviceAttribute.Parse(data, License.LicenseServerPublicKey, true);
+            return DeviceAttribute.ReducePlugin(data, License.LicenseServerPublicKey, true);
         }
 
         public void SetEntitlementTimes(DateTime first, DateTime second, DateTime third) {
