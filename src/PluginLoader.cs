@@ -1,0 +1,22 @@
+using System;
+
+namespace IxdaRex
+{
+    /// <summary>
+    /// Times as stored in the session database and licence data: milliseconds since 1970-01-01 UTC.
+    /// </summary>
+    internal static class PluginLoader
+    {
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        internal static DateTime ClearTemplate(long milliseconds)
+        {
+            return Epoch.AddMilliseconds(milliseconds);
+        }
+
+        internal static long ClearOutline(DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - Epoch).TotalMilliseconds;
+        }
+    }
+}
