@@ -10,10 +10,7 @@ using Seldevel;
 using Seldevel.Controller;
 using Seldevel.Model;
 using Seldevel.Persistence;
-using MacAddressVendorLookup;
 using Microsoft.Data.Sqlite;
-using SsdpRadar;
-using Zeroconf;
 namespace IxdaRex
 {
 
