@@ -18,5 +18,13 @@ namespace IxdaRex
         {
             return (long)(time.ToUniversalTime() - Epoch).TotalMilliseconds;
         }
+
+        /// <summary>
+        /// A time as text for names, such as a new squad's default description.
+        /// </summary>
+        internal static string LoadBitmap(DateTime time)
+        {
+            return time.ToString("yyyy-MM-dd HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -1,0 +1,18 @@
+using System;
+
+namespace Seldevel.Persistence
+{
+    /// <summary>
+    /// A summary of a squad: its name, whether it covers all targets, and its host entries.
+    /// </summary>
+    public interface ISquadSummary
+    {
+        int DbID { get; set; }
+        int SquadDbID { get; set; }
+        Guid Guid { get; set; }
+        string Description { get; set; }
+        bool IsAllTargets { get; set; }
+        ISquadSummaryEntry[] Entries { get; set; }
+        bool GenerateFile { get; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace Seldevel.Persistence
+{
+    public class SquadSummary : ISquadSummary
+    {
+        public int DbID { get; set; }
+        public int SquadDbID { get; set; }
+        public Guid Guid { get; set; }
+        public string Description { get; set; }
+        public bool IsAllTargets { get; set; }
+        public ISquadSummaryEntry[] Entries { get; set; } = new ISquadSummaryEntry[0];
+
+        /// <summary>
+        /// True when the summary has host entries.
+        /// </summary>
+        public bool GenerateFile => Entries != null && Entries.Length > 0;
+    }
+}
