@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
-using IxdaRex.Seldevel.Alerts;
+using Seldevel.Alerts;
 
 namespace IxdaRex {
 	/// <summary>

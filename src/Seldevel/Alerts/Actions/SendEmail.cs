@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Seldevel.Controller;
 using Seldevel.Licensing;
-using Seldevel.MetaUI;
+using MetaUI;
 using Seldevel.Model;
 using MimeKit;
 using Mustache;
@@ -21,7 +21,6 @@ using Newtonsoft.Json;
 using Seldevel.Alerts.Conditions;
 using Newtonsoft.Json.Linq;
 using Seldevel.Common;
-using Seldevel.MetaUI.Common;
 
 namespace Seldevel.Alerts.Actions
 {
