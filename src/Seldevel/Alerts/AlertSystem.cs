@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using IxdaRex;
 using Newtonsoft.Json.Linq;
 using NLog;
-using Seldevel.Alerts.Actions;
-using Seldevel.Alerts.Conditions;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Model;
@@ -29,16 +28,9 @@ namespace Seldevel.Alerts
 
 		private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 
-		private static readonly Type[] ConditionTypes =
-		{
-			typeof(LatencySampleCountCondition), typeof(LatencyOverTimeCondition), typeof(RouteChangedCondition),
-			typeof(RouteHasIPCondition), typeof(MOSCondition)
-		};
+		private static readonly Lazy<Type[]> ConditionTypes = new Lazy<Type[]>(() => FindTypes(typeof(AlertCondition)));
 
-		private static readonly Type[] ActionTypes =
-		{
-			typeof(SendEmail), typeof(WebRestCall), typeof(LogToFile), typeof(PlaySound), typeof(TrayNotification)
-		};
+		private static readonly Lazy<Type[]> ActionTypes = new Lazy<Type[]>(() => FindTypes(typeof(AlertAction)));
 
 		private readonly ContextAttribute storage;
 		private readonly IPingServer pingServer;
@@ -68,7 +60,7 @@ namespace Seldevel.Alerts
 
 		public string GetAlertActionName(string alertActionTypeID)
 		{
-			return ActionTypes.Select(t => (AlertAction)Activator.CreateInstance(t)).FirstOrDefault(a => a.TypeID == alertActionTypeID)?.TypeName;
+			return ActionTypes.Value.Select(t => (AlertAction)Activator.CreateInstance(t)).FirstOrDefault(a => a.TypeID == alertActionTypeID)?.TypeName;
 		}
 
 		public IEnumerable<AlertLogEntry> GetAlertLogEntries()
@@ -271,7 +263,7 @@ namespace Seldevel.Alerts
 		/// </summary>
 		public static AlertCondition CreateCondition(AlertConditionConfig config)
 		{
-			var type = ConditionTypes.First(t => ((AlertCondition)Activator.CreateInstance(t)).TypeID == config.ConditionType);
+			var type = ConditionTypes.Value.First(t => ((AlertCondition)Activator.CreateInstance(t)).TypeID == config.ConditionType);
 			var condition = (AlertCondition)SettingsBase.Deserialize(config.ConfigData ?? new JObject(), type);
 			condition.ID = config.ID;
 			condition.Name = config.Name;
@@ -284,13 +276,31 @@ namespace Seldevel.Alerts
 		/// </summary>
 		public static AlertAction CreateAction(AlertActionConfig config)
 		{
-			var type = ActionTypes.First(t => ((AlertAction)Activator.CreateInstance(t)).TypeID == config.ActionType);
+			var type = ActionTypes.Value.First(t => ((AlertAction)Activator.CreateInstance(t)).TypeID == config.ActionType);
 			var action = (AlertAction)SettingsBase.Deserialize(config.ConfigData ?? new JObject(), type);
 			action.ID = config.ID;
 			action.Name = config.Name;
 			action.ActionType = config.ActionType;
 			action.StateTrigger = config.StateTrigger ?? action.StateTrigger;
 			return action;
+		}
+
+		/// <summary>
+		/// The condition or action kinds of this program. Under Mono the types that derive from
+		/// WPF types cannot be loaded, so the load error's list of the types that could is used.
+		/// </summary>
+		private static Type[] FindTypes(Type baseType)
+		{
+			Type[] types;
+			try
+			{
+				types = baseType.Assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				types = e.Types;
+			}
+			return types.Where(t => t != null && !t.IsAbstract && t.IsSubclassOf(baseType) && t.GetConstructor(Type.EmptyTypes) != null).ToArray();
 		}
 
 		private void OnAlertActionFired(Alert alert, AlertAction action, AlertCondition condition, ConditionState state, bool conditionDidChange, ITraceEventArgs traceEventArgs)
