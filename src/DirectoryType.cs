@@ -5,13 +5,17 @@ using System.Linq;
 using Seldevel.Controller;
 using Seldevel.Model;
 using Seldevel.Settings;
-using Seldevel.WebInterface.Controllers;
 using Seldevel.WebInterface.Models;
 
 namespace IxdaRex
 {
     internal class DirectoryType
     {
+        /// <summary>
+        /// Starts the web form of a summary ID (RegistryInfo writes it); any other ID names a session.
+        /// </summary>
+        internal const string SummaryIDPrefix = "session";
+
         public Dictionary<string, MenuItemToken> keywordsList = new Dictionary<string, MenuItemToken>();
         public Dictionary<string, DialogToken> pu = new Dictionary<string, DialogToken>();
         private ActivityStack targetColDefs;
@@ -20,9 +24,9 @@ namespace IxdaRex
         private IBaseConfiguration[] configurations;
         private SettingStorage settingStorage;
 
-        private readonly TextFileStream errorLog;
+        private readonly ErrorReporter errorLog;
 
-        public DirectoryType(ServerConnection connection, SettingStorage settingStorage, TextFileStream errorLog)
+        public DirectoryType(ServerConnection connection, SettingStorage settingStorage, ErrorReporter errorLog)
         {
             this.errorLog = errorLog;
             Connection = connection;
@@ -42,7 +46,7 @@ namespace IxdaRex
             private set => summaryColDefs = value;
         }
 
-        public QueueEventArgs ReduceMethod => ProjectTree.ReduceMethod(Connection.PingServer);
+        public IPingServer ReduceMethod => Connection.PingServer;
 
         public ServerConnection Connection
         {
@@ -64,7 +68,7 @@ namespace IxdaRex
 
         private void LogError(Exception exception)
         {
-            errorLog.ReduceMethod(exception);
+            errorLog.Report(exception);
         }
 
         private void Initialize()
@@ -232,7 +236,7 @@ namespace IxdaRex
         public DialogToken UnregisterView(string summaryId)
         {
             // Get the Summary
-            string id = summaryId.Substring(4);
+            string id = summaryId.Substring(SummaryIDPrefix.Length);
             if (!string.IsNullOrEmpty(id))
             {
                 id = ServerScope.ReduceMethod(id);

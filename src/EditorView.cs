@@ -15,11 +15,6 @@ namespace IxdaRex
 		internal static System.Collections.Generic.List<int> Value;
 	}
 
-	internal sealed class ConditionStream
-	{
-		internal static string Value;
-	}
-
 	internal sealed class AssistantStackDeviceStream
 	{
 		internal static System.Collections.Generic.List<System.Tuple<Seldevel.Alerts.Alert, IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings.Alert>> Value;

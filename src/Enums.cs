@@ -509,14 +509,6 @@ namespace IxdaRex
         }
     }
 
-    class TreeNodeQueue
-    {
-        internal static string[] ReduceMethod(int keywordsList)
-        {
-            return new string[keywordsList];
-        }
-    }
-
     class TreeNodeResolver
     {
         internal static DriveSettings ReduceMethod(object keywordsList)

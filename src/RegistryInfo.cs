@@ -82,8 +82,8 @@ namespace IxdaRex
             execution["FocusActive"] = MenuItemEditor.ReduceMethod(0);
             execution["PreviewActive"] = MenuItemEditor.ReduceMethod(0);
 
-            // Built the same way as each hop's SummaryID, so a hop row and the target's history
-            // link share one form.
+            // A hop row's SummaryID joins the same two IDs with the separator DirectoryType splits on,
+            // so that it comes back as a host ID.
             execution["HistoryURL"] = TreeNodeAttribute.ReduceMethod(
                 ImageInvoker.ReduceMethod(
                     keywordsList.SessionID, 
@@ -155,7 +155,7 @@ namespace IxdaRex
                     bool startsAcquired = ping.ul.ReduceMethod(0, ping.uo, ping.um);
 
                     JObject target = new JObject();
-                    target["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(ping.SessionID, "/history.json", ping.um.HostID));
+                    target["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(ping.SessionID, ImageStream.ReduceMethod(6738), ping.um.HostID));
                     target["TargetIpAddress"] = TreeNodeAttribute.ReduceMethod(ping.um.IPAddress.ToString());
                     target["TargetName"] = TreeNodeAttribute.ReduceMethod(ping.um.HostName);  
                     target["PacketLoss"] = DomainEventArgs.ReduceMethod(ping.ul.PacketLoss);
@@ -197,7 +197,7 @@ namespace IxdaRex
                 {
                     JObject hop = new JObject();
                     hop["Hop"] = MenuItemEditor.ReduceMethod(key.Hop);
-                    hop["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(keywordsList.SessionID, "/history.json", key.Host.HostID));
+                    hop["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(keywordsList.SessionID, ImageStream.ReduceMethod(6738), key.Host.HostID));
                     hop["TargetIpAddress"] = TreeNodeAttribute.ReduceMethod(key.Host.IPAddress.ToString());
                     hop["TargetName"] = TreeNodeAttribute.ReduceMethod(key.Host.HostName);
                     hop["PacketLoss"] = DomainEventArgs.ReduceMethod(key.PacketLoss);

@@ -1,4 +1,4 @@
-namespace WebInterface
+namespace Seldevel.WebInterface.Services
 {
     /// <summary>
     /// Factory returning an image canvas of the given size for drawing.
