@@ -2,6 +2,8 @@ using Seldevel;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Seldevel.Controller;
 using Seldevel.Model;
@@ -9,13 +11,16 @@ using Seldevel.Settings;
 
 namespace IxdaRex
 {
+    /// <summary>
+    /// The dashboard's data and commands under /cmd; WebStartup lists it as FunctionStack.
+    /// </summary>
     [Route("cmd")]
-    class CommandController : Controller
+    class FunctionStack : Controller
     {
         private readonly DirectoryType resources;
         private readonly RegistryInfo registry;
 
-        public CommandController(DirectoryType resources, RegistryInfo registry)
+        public FunctionStack(DirectoryType resources, RegistryInfo registry)
         {
             this.resources = resources;
             this.registry = registry;
@@ -26,20 +31,20 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult Get([FromQuery(Name="ID")]string target)
         {
-            DisplaySessionContext trace = null;
-            TraceSummary summary = null;
+            MenuItemToken trace = null;
+            DialogToken summary = null;
             if (!String.IsNullOrEmpty(target))
             {
-                if (target.StartsWith(StringResources.SummaryIDPrefix))
+                if (target.StartsWith(DirectoryType.SummaryIDPrefix))
                 {
-                    summary = resources.FindTgvmCollection(target);
+                    summary = resources.UnregisterView(target);
                 }
                 else
                 {
-                    trace = resources.FindSessionContext(target);
+                    trace = resources.ClearTemplate(target);
                 }
             }
-            return registry.Traces(trace, summary, Request);
+            return registry.ClearOutline(trace, summary, Request);
         }
 
         // localhost:portNum/cmd/newsummary?name=string&addhost=string
@@ -49,20 +54,20 @@ namespace IxdaRex
         {
             var addHostName = summaryName;
             IHost addHost = null;
-            DisplaySessionContext trace = null;
+            MenuItemToken trace = null;
             if (!string.IsNullOrEmpty(target))
             {
-                trace = resources.FindSessionContext(target);
-                addHost = resources.FindTargetHost(trace, target);
+                trace = resources.ClearTemplate(target);
+                addHost = resources.IncreaseActivity(trace, target);
             }
 
-            var newSummary = resources.PlotterService.CreateNewSummary(addHostName);
+            var newSummary = resources.ReduceMethod.CreateNewSummary(addHostName);
             if (addHost != null)
             {
                 newSummary.AddHost(trace.CollectorID, addHost.HostID);
             }
 
-            return registry.Traces(null, resources.FindTgvmCollection(StringResources.SummaryIDPrefix + newSummary.UniqueID), Request);
+            return registry.ClearOutline(null, resources.UnregisterView(DirectoryType.SummaryIDPrefix + newSummary.UniqueID), Request);
         }
 
         // localhost:portNum/cmd/newtarget?target=string
@@ -70,21 +75,12 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult NewTarget([FromQuery(Name = "target")]string target)
         {
-            var hostSpec = HostSpecification.ParseTextSpecification(target);
-            var ip = hostSpec.IPAddress;
-            if (PingHelper.IsUnknown(ip))
-            {
-                ip = DNSHelper.GetHostIP(hostSpec);
-                if (PingHelper.IsUnknown(ip))
-                {
-                    throw new Exception(string.Format(StringResources.HostSpecNotResolved, target));
-                }
-            }
-            var addedTraceID = resources.PlotterService.CreateNewTrace(hostSpec.TextSpecification, ip, hostSpec.Hostname);
-            var collector = resources.PlotterService.GetCollectorByID(addedTraceID);
-            var newControl = new DisplaySessionContext(resources.PlotterService, resources.Connection.LicenseService, DisplaySettings.GetDefaults(), GeneralSettings.GetDefaults(), resources.TargetColDefs.CreateNewTimeGraph(), (action, delay) => action());
-            newControl.AddTo(collector, true);
-            return registry.Traces(newControl, null, Request);
+            var ip = ResolveTarget(target, out string hostname);
+            var addedTraceID = resources.ReduceMethod.CreateNewTrace(target, ip, hostname, null, resources.ReduceMethod.GetDefaultTraceInterval(), null, true);
+            var collector = resources.ReduceMethod.GetCollectorByID(addedTraceID);
+            var newControl = new MenuItemToken(resources.ReduceMethod, resources.Connection.LicenseService, DisplaySettings.GetDefaults(), GeneralSettings.GetDefaults(), resources.TargetColDefs.UpdateMemory(), new PaneToken((action, delay) => action()));
+            newControl.CloneEmulator(collector, true);
+            return registry.ClearOutline(newControl, null, Request);
         }
 
         // localhost:portNum/cmd/addhost?host=string&ID=string
@@ -92,23 +88,23 @@ namespace IxdaRex
         public async Task<IActionResult> AddHost([FromQuery(Name = "host")]string target, [FromQuery(Name = "ID")] string targetID)
         {
             IHost selectedHost = null;
-            DisplaySessionContext selectedTrace = null;
+            MenuItemToken selectedTrace = null;
             if (!string.IsNullOrEmpty(target))
             {
-                selectedTrace = resources.FindSessionContext(target);
-                selectedHost = resources.FindTargetHost(selectedTrace, target);
+                selectedTrace = resources.ClearTemplate(target);
+                selectedHost = resources.IncreaseActivity(selectedTrace, target);
             }
 
-            TraceSummary addTraceSummary = resources.FindTgvmCollection(targetID);
+            DialogToken addTraceSummary = resources.UnregisterView(targetID);
 
             if (selectedHost != null)
             {
-                var cloneTask = addTraceSummary.AddHost(selectedTrace.CollectorID, selectedHost.HostID);
+                var cloneTask = addTraceSummary.CloneNetwork(selectedTrace.CollectorID, selectedHost.HostID);
 
                 var cloneTrace = await cloneTask;
             }
 
-            return registry.Traces(null, addTraceSummary, Request);
+            return registry.ClearOutline(null, addTraceSummary, Request);
         }
 
 
@@ -118,22 +114,22 @@ namespace IxdaRex
         public IActionResult RemoveFromSummary([FromQuery(Name = "host")]string hostName, [FromQuery(Name = "ID")]string summaryID)
         {
             IHost removeHost = null;
-            DisplaySessionContext removeTrace = null;
+            MenuItemToken removeTrace = null;
             if (!String.IsNullOrEmpty(hostName))
             {
-                removeTrace = resources.FindSessionContext(hostName);
-                removeHost = resources.FindTargetHost(removeTrace, hostName);
+                removeTrace = resources.ClearTemplate(hostName);
+                removeHost = resources.IncreaseActivity(removeTrace, hostName);
             }
-            TraceSummary removeFromSummary = resources.FindTgvmCollection(summaryID);
+            DialogToken removeFromSummary = resources.UnregisterView(summaryID);
             if (removeHost != null)
             {
-                DispatchQueue removeHostTarget = removeFromSummary.GetAddHostTarget(removeTrace.CollectorID, removeHost.HostID);
+                DeploymentInvoker removeHostTarget = removeFromSummary.ProcessPlugin(removeTrace.CollectorID, removeHost.HostID);
                 if (removeHostTarget != null)
                 {
-                    removeFromSummary.RemoveAddHostTarget(removeHostTarget);
+                    removeFromSummary.EnablePlugin(removeHostTarget);
                 }
             }
-            return registry.Traces(null, removeFromSummary, Request);
+            return registry.ClearOutline(null, removeFromSummary, Request);
         }
 
         // localhost:portNum/cmd/renamesummary?name=string&ID=string
@@ -141,10 +137,10 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult RenameSummary([FromQuery(Name = "name")]string summaryName, [FromQuery(Name = "ID")]string summaryID)
         {
-            TraceSummary summaryObj = resources.FindTgvmCollection(summaryID);
+            DialogToken summaryObj = resources.UnregisterView(summaryID);
 
             summaryObj.Name = summaryName;
-            return registry.Traces(null, summaryObj, Request);
+            return registry.ClearOutline(null, summaryObj, Request);
         }
 
         // localhost:portNum/cmd/closesummary?ID=string
@@ -152,12 +148,12 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult CloseSummary([FromQuery(Name = "ID")]string target)
         {
-            TraceSummary summaryObj = resources.FindTgvmCollection(target);
+            DialogToken summaryObj = resources.UnregisterView(target);
             if (summaryObj != null)
             {
-                resources.PlotterService.DeleteSummary(summaryObj.UniqueID);
+                resources.ReduceMethod.DeleteSummary(summaryObj.UniqueID);
             }
-            return registry.Traces(null, null, Request);
+            return registry.ClearOutline(null, null, Request);
         }
 
         // localhost:portNum/cmd/stoptrace?ID=string
@@ -165,13 +161,13 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult StopTrace([FromQuery(Name = "ID")]string target)
         {
-            DisplaySessionContext trace = null;
+            MenuItemToken trace = null;
             if (!string.IsNullOrEmpty(target))
             {
-                trace = resources.FindSessionContext(target);
-                trace.Stop();
+                trace = resources.ClearTemplate(target);
+                trace.FindTemplate();
             }
-            return registry.Traces(trace, null, Request);
+            return registry.ClearOutline(trace, null, Request);
         }
 
         // localhost:portNum/cmd/resumetrace?ID=string
@@ -179,13 +175,13 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult ResumeTrace([FromQuery(Name = "ID")]string target)
         {
-            DisplaySessionContext trace = null;
+            MenuItemToken trace = null;
             if (!string.IsNullOrEmpty(target))
             {
-                trace = resources.FindSessionContext(target);
-                trace.Resume();
+                trace = resources.ClearTemplate(target);
+                trace.RegisterOutline();
             }
-            return registry.Traces(trace, null, Request);
+            return registry.ClearOutline(trace, null, Request);
         }
 
         // localhost:portNum/cmd/resettrace?ID=string
@@ -193,32 +189,26 @@ namespace IxdaRex
         [HttpGet]
         public IActionResult ResetTrace([FromQuery(Name = "ID")]string target)
         {
-            DisplaySessionContext trace = null;
+            MenuItemToken trace = null;
             if (!string.IsNullOrEmpty(target))
             {
-                trace = resources.FindSessionContext(target);
+                trace = resources.ClearTemplate(target);
                 string targetToReset = trace.OriginalTarget;
-                trace.Shutdown(true);
+                trace.SplitAspect(true);
                 trace = null;
-                HostSpecification hostSpecification = HostSpecification.ParseTextSpecification(targetToReset);
-                var ip = hostSpecification.IPAddress;
-                if (PingHelper.IsUnknown(ip))
+                var ip = ResolveTarget(targetToReset, out string hostname);
+                var addedTraceID = resources.ReduceMethod.CreateNewTrace(targetToReset, ip, hostname, null, resources.ReduceMethod.GetDefaultTraceInterval(), null, true);
+                var collector = resources.ReduceMethod.GetCollectorByID(addedTraceID);
+                trace = new MenuItemToken(resources.ReduceMethod, resources.Connection.LicenseService, DisplaySettings.GetDefaults(), GeneralSettings.GetDefaults(), resources.TargetColDefs.UpdateMemory(), new PaneToken((action, delay) => action()));
+                trace.CloneEmulator(collector, true);
+                lock (resources.keywordsList)
                 {
-                    ip = DNSHelper.GetHostIP(hostSpecification);
-                    if (PingHelper.IsUnknown(ip))
-                    {
-                        throw new Exception(string.Format(StringResources.HostSpectNotResolvedFormat, targetToReset, StringResources.HostSpecNotResolved));
-                    }
+                    resources.keywordsList[trace.SessionID] = trace;
                 }
-                var addedTraceID = resources.PlotterService.CreateNewTrace(hostSpecification.TextSpecification, ip, hostSpecification.Hostname);
-                var collector = resources.PlotterService.GetCollectorByID(addedTraceID);
-                trace = new DisplaySessionContext(resources.PlotterService, resources.Connection.LicenseService, DisplaySettings.GetDefaults(), GeneralSettings.GetDefaults(), resources.TargetColDefs.CreateNewTimeGraph(), (action, delay) => action());
-                trace.AddTo(collector, true);
-                resources.TraceSessions.Add(trace.CollectorID, trace);
-                return registry.Traces(trace, null, Request);
+                return registry.ClearOutline(trace, null, Request);
             }
 
-            return registry.Traces(trace, null, Request);
+            return registry.ClearOutline(trace, null, Request);
         }
 
         // localhost:portNum/cmd/close?ID=string
@@ -228,11 +218,14 @@ namespace IxdaRex
         {
             if (!String.IsNullOrEmpty(target))
             {
-                DisplaySessionContext trace = resources.FindSessionContext(target);
-                resources.TraceSessions.Remove(trace.CollectorID);
-                trace.Shutdown(true);
+                MenuItemToken trace = resources.ClearTemplate(target);
+                lock (resources.keywordsList)
+                {
+                    resources.keywordsList.Remove(trace.SessionID);
+                }
+                trace.SplitAspect(true);
             }
-            return registry.Traces(null, null, Request);
+            return registry.ClearOutline(null, null, Request);
         }
 
         // localhost:portNum/cmd/updateParam?ID=string&...
@@ -247,56 +240,76 @@ namespace IxdaRex
         {
             if (!String.IsNullOrEmpty(target))
             {
-                if (target.StartsWith(StringResources.SummaryIDPrefix))
+                if (target.StartsWith(DirectoryType.SummaryIDPrefix))
                 {
-                    TraceSummary trace = resources.FindTgvmCollection(target);
+                    DialogToken trace = resources.UnregisterView(target);
                     if (focusPeriod.HasValue)
                     {
                         if (!(focusPeriod == 0))
                         {
-                            trace.ViewState.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
+                            trace.sy.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
                         }
                         else
                         {
-                            trace.ViewState.FocusPeriod = DateTime.Now - trace.ViewState.OldestTrace;
+                            trace.sy.FocusPeriod = DateTime.Now - trace.sy.OldestTrace;
                         }
                     }
                     if (timegraphTime.HasValue)
                     {
-                        foreach (var item in trace.TgvmCollection.Hosts())
+                        foreach (var item in trace.TgvmCollection.GetAllViews())
                         {
                             item.ViewPeriod = TimeSpan.FromMinutes((double)timegraphTime);
                         }
                     }
-                    return registry.Traces(null, trace, Request);
+                    return registry.ClearOutline(null, trace, Request);
                 }
                 else
                 {
-                    DisplaySessionContext trace = resources.FindSessionContext(target);
+                    MenuItemToken trace = resources.ClearTemplate(target);
                     if (trace != null)
                     {
                         if (!string.IsNullOrEmpty(configurationID))
                         {
-                            trace.SetConfiguration(configurationID);
+                            trace.UncheckGroup(configurationID);
                         }
                         if (interval.HasValue)
                         {
-                            trace.SetInterval(TimeSpan.FromSeconds((double)interval));
+                            trace.LoadPackage(TimeSpan.FromSeconds((double)interval));
                         }
                         if (focusPeriod.HasValue)
                         {
-                            trace.ViewState.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
-                            trace.DisplaySettings.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
+                            trace.sy.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
+                            trace.sv.FocusPeriod = TimeSpan.FromSeconds((double)focusPeriod);
                         }
                         if (timegraphTime.HasValue)
                         {
-                            trace.ViewState.TimeGraphPeriod = TimeSpan.FromMinutes((double)timegraphTime);
+                            trace.sy.TimeGraphPeriod = TimeSpan.FromMinutes((double)timegraphTime);
                         }
-                        return registry.Traces(trace, null, Request);
+                        return registry.ClearOutline(trace, null, Request);
                     }
                 }
             }
             return new EmptyResult();
+        }
+
+        /// <summary>
+        /// The target is an IP address or a host name; a name gives the first address DNS returns
+        /// for it, and is passed on as the host name.
+        /// </summary>
+        private static IPAddress ResolveTarget(string target, out string hostname)
+        {
+            hostname = null;
+            if (IPAddress.TryParse(target, out IPAddress ip))
+            {
+                return ip;
+            }
+            hostname = target;
+            ip = Dns.GetHostAddresses(target).FirstOrDefault();
+            if (ip == null)
+            {
+                throw new Exception(target);
+            }
+            return ip;
         }
     }
 }

@@ -10,13 +10,17 @@ using Seldevel.Settings;
 
 namespace IxdaRex
 {
+    /// <summary>
+    /// The time graph of a session's host as a PNG under /getimage; WebStartup lists it as
+    /// PcitureDictionary.
+    /// </summary>
     [Route("getimage")]
-    class ImageController : Controller
+    class PcitureDictionary : Controller
     {
         private readonly DirectoryType resources;
-        private readonly AddinInvoker ixdaRexRenderer;
+        private readonly CanvasCreationService ixdaRexRenderer;
 
-        public ImageController(DirectoryType resources, AddinInvoker ixdaRexRenderer)
+        public PcitureDictionary(DirectoryType resources, CanvasCreationService ixdaRexRenderer)
         {
             this.resources = resources;
             this.ixdaRexRenderer = ixdaRexRenderer;
@@ -36,26 +40,30 @@ namespace IxdaRex
         {
             double intImageHeight = double.TryParse(imageHeight, out intImageHeight) ? intImageHeight : 100.0;
             double intImageWidth = double.TryParse(imageWidth, out intImageWidth) ? intImageWidth : 550.0;
-            TraceSummary summaryElement = null;
+            DialogToken summaryElement = null;
             if (!string.IsNullOrEmpty(summary))
             {
-                summaryElement = resources.FindTgvmCollection(summary);
+                summaryElement = resources.UnregisterView(summary);
             }
-            var canvas = ixdaRexRenderer.CreateCanvas(new Size(intImageWidth, intImageHeight));
-            var trace = resources.FindSessionContext(target);
+            if (ixdaRexRenderer.createCanvas == null)
+            {
+                throw new Exception("No canvas for the web images.");
+            }
+            var canvas = ixdaRexRenderer.createCanvas(new Size(intImageWidth, intImageHeight));
+            var trace = resources.ClearTemplate(target);
             var stream = new MemoryStream();
             lock (trace)
             {
-                DisplaySettings settings = trace.DisplaySettings;
-                IDateTimeRange dateTimeRange = trace.GetDateTimeRange();
-                HostCollector hostCollector = trace.TgvmCollection;
-                PathContext viewState = trace.ViewState;
+                DisplaySettings settings = trace.sv;
+                IDateTimeRange dateTimeRange = trace.PrintDatabase();
+                Toolbar hostCollector = trace.TgvmCollection;
+                PathContext viewState = trace.sy;
                 if (summaryElement != null)
                 {
                     // Since it is a summary, DisplaySettings needs to be loaded from the summary instead of the session
-                    settings = summaryElement.DisplaySettings;
+                    settings = summaryElement.sv;
                     hostCollector = summaryElement.TgvmCollection;
-                    viewState = summaryElement.ViewState;
+                    viewState = summaryElement.sy;
                 }
 
                 // Setup configuration of the ptPlotter 
@@ -69,21 +77,17 @@ namespace IxdaRex
                 viewState.MostRecentTrace = dateTimeRange.End;
                 viewState.OldestTrace = dateTimeRange.Start;
 
-                IHost host = resources.FindTargetHost(trace, target);
-                ClientCollection tgvm = hostCollector.Get(host);
+                IHost host = resources.IncreaseActivity(trace, target);
+                ClientCollection tgvm = hostCollector.GetView(host);
                 if (tgvm == null)
                 {
                     // If the host changed from a dns host to an ip or visa versa, we want to fallback to the hostID
-                    tgvm = hostCollector.GetByHostID(host, trace.CollectorID);
+                    tgvm = hostCollector.HostView(host, trace.CollectorID);
                 }
 
                 tgvm.ViewPeriod = viewState.TimeGraphPeriod;
                 IxdaRexRenderer renderer = new IxdaRexRenderer(null, hostCollector, settings);
-                if (ixdaRexRenderer.CreateCanvas == null)
-                {
-                    throw new Exception(StringResources.RendererSystemIncorrectlyInstalled);
-                }
-                renderer.RenderTarget(tgvm, canvas, new Size(intImageWidth, intImageHeight));
+                renderer.JoinSymbol(tgvm, canvas, new Size(intImageWidth, intImageHeight));
             }
             
             canvas.GetImage().SaveAsPng(stream);

@@ -5,12 +5,16 @@ using System.IO;
 
 namespace IxdaRex
 {
+    /// <summary>
+    /// A session's samples as a session file (the engine's SavePP2) under /getsampledata;
+    /// WebStartup lists it as TemplateLoader.
+    /// </summary>
     [Route("getsampledata")]
-    class SamplesController : Controller
+    class TemplateLoader : Controller
     {
         private readonly DirectoryType resources;
 
-        public SamplesController(DirectoryType resources)
+        public TemplateLoader(DirectoryType resources)
         {
             this.resources = resources;
         }
@@ -21,13 +25,13 @@ namespace IxdaRex
         [Route("")]
         public IActionResult Get([FromQuery(Name = "ID")] string target)
         {
-            var trace = resources.FindSessionContext(target);
+            var trace = resources.ClearTemplate(target);
             lock (trace)
             {
                 var stream = new MemoryStream();
-                trace.WriteSamples(stream, -1, default(DateTime), default(DateTime)).Wait();
+                trace.FindEmulator(stream, -1, default(DateTime), default(DateTime)).Wait();
                 stream.Position = 0;
-                return File(stream, "text/plain", trace.TargetHost.PreferredName + ".csv");
+                return File(stream, "application/pp2", trace.TargetHost.PreferredName + ".pp2");
             }
         }
     }
