@@ -26,10 +26,11 @@ namespace IxdaRex
     }
     internal sealed class PluginDesigner
     {
-        internal static Microsoft.AspNetCore.Server.Kestrel.Internal.Networking.UvException ReduceMethod(object keywordsList)
+        internal static dynamic ReduceMethod(object keywordsList)
         {
-            // Soft cast; other exceptions give null.
-            return keywordsList as Microsoft.AspNetCore.Server.Kestrel.Internal.Networking.UvException;
+            // Soft cast by type name (Kestrel 1.x's libuv UvException; later Kestrels have no such
+            // type in reach); other exceptions give null.
+            return keywordsList is System.Exception exception && exception.GetType().Name == "UvException" ? exception : null;
         }
     }
     internal sealed class PluginProviderDeviceStream

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using System.Windows;
 using System.Windows.Threading;
-using Microsoft.AspNetCore.Server.Kestrel.Internal.Networking;
 using NLog;
 using Seldevel.ExceptionManagement;
 
@@ -341,7 +340,8 @@ namespace IxdaRex
 
 			if (AssemblyStream.ClearTextFile(exc) != null)
 			{
-				if (exc.InnerException is UvException uvex && uvex.StatusCode == -4077)
+				var uvex = PluginDesigner.ReduceMethod(exc.InnerException);
+				if (uvex != null && uvex.StatusCode == -4077)
 				{
 					return true;
 				}
