@@ -149,6 +149,7 @@ namespace IxdaRex
 
         public string CollectorID => Collector?.CollectorID;
         public ICollector Collector { get; private set; }
+        public bool HasCollector => Collector != null;
 
         /// <summary>
         /// With a collector this asks it and refreshes the cache; without one it returns the
