@@ -1,5 +1,4 @@
 using System;
-using static IxdaRex.ClientTable;
 
 namespace IxdaRex
 {
@@ -8,7 +7,7 @@ namespace IxdaRex
 		/// <summary>
 		/// Returns the array length as nuint; a null array throws NullReferenceException.
 		/// </summary>
-		internal static nuint ReduceMethod(ToolboxSettings[] keywordsList)
+		internal static nuint ReduceMethod(ClientTable.ToolboxSettings[] keywordsList)
 		{
 			return (nuint)keywordsList.Length;
 		}
