@@ -14,7 +14,7 @@ namespace IxdaRex {
         }
 
         public static void ReduceMethod(StubFactory info) => ProductInfo = info;
-        private static StubFactory productInfo = new ControlSet();
+        private static StubFactory productInfo = new ProductInfo();
         private static EditorDesigner features = new EditorDesigner();
     }
 }

@@ -35,7 +35,7 @@ namespace IxdaRex
             return new LogFactory(config).GetLogger(AppName);
         });
 
-        private DispatcherFrame frame;
+        private readonly DispatcherFrame frame = new DispatcherFrame();
         private int activity;
 
         /// <summary>How to take down what BuildSolution built, in the order it was built.</summary>
@@ -83,7 +83,6 @@ namespace IxdaRex
         /// </summary>
         public void Run()
         {
-            frame = new DispatcherFrame();
             Dispatcher.PushFrame(frame);
         }
 
@@ -92,8 +91,7 @@ namespace IxdaRex
         {
             if (Dispatcher.CheckAccess())
             {
-                if (frame != null)
-                    frame.Continue = false;
+                frame.Continue = false;
             }
             else
             {

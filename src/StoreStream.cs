@@ -137,14 +137,11 @@ namespace IxdaRex
 
                 // Step 2. Create targets and add them to the configuration 
                 var fileTarget = MethodQueue.NLogFileTarget;
-                // Only the file target is added; the logger is fetched as "App" while the rule
-                // matches "common", so messages from "App" reach this target only if the target
-                // itself routes them.
                 config.AddTarget(MethodQueue.NLogFileTarget);
 
 
-                // Step 3. Define rules 
-                var rule1 = new NLog.Config.LoggingRule("common", LogLevel.Info, fileTarget);
+                // Step 3. Define rules: the service logs as "App" (LazyNLogger)
+                var rule1 = new NLog.Config.LoggingRule("App", LogLevel.Info, fileTarget);
                 config.LoggingRules.Add(rule1);
 
 
@@ -246,13 +243,12 @@ namespace IxdaRex
         {
             string licenseInfo = string.Format("License?LicenseKeyCode:{0} Status:{1}", license.LicenseKeyCode, license.EffectiveMode.ToString());
             Log.Info(licenseInfo);
-            // Acts only when the effective mode changes. On a change where neither the old nor the
-            // new mode is Rejected, the server stops accepting clients and the service start type
-            // becomes manual.
+            // Acts only when the effective mode changes. When it changes to Rejected, the server
+            // stops accepting clients and the service start type becomes manual.
             if (lastLicenseStatus != license.EffectiveMode)
             {
                 //different status now
-                if (LicenseStatusMode.Rejected != license.EffectiveMode && LicenseStatusMode.Rejected != lastLicenseStatus)
+                if (LicenseStatusMode.Rejected == license.EffectiveMode && LicenseStatusMode.Rejected != lastLicenseStatus)
                 {
                     MethodQueue.Transport?.StopListeningForClients();
                     StoreStream.SearchSelection();
@@ -364,7 +360,7 @@ namespace IxdaRex
             {
                 // Shutdown is posted to the dispatcher and not called directly, because Stop runs
                 // on a host thread.
-                MethodQueue.Current.Dispatcher.InvokeAsync(() => MethodQueue.Current.Shutdown());
+                MethodQueue.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => MethodQueue.Current.Shutdown()));
             }
             catch (Exception err)
             {
@@ -422,7 +418,7 @@ namespace IxdaRex
                     {
                         var dbg = new Selection();
                         var updater = dbg.UncheckGroup(softwareKey);
-                        string oldInstallDir = (null != updater) ? updater.pathHandle : ConditionStream.keywordsList;
+                        string oldInstallDir = (null != updater) ? updater.pathHandle : null;
                         if (!string.IsNullOrWhiteSpace(oldInstallDir))
                         {
                             dbg.ReduceMethod(updater, machineKey, false); //write the settings back out to the new location
@@ -548,7 +544,14 @@ namespace IxdaRex
                 FileName = "sc",
                 Arguments = "config IxdaRex5 start= demand"
             } };
-            process.Start();
+            try
+            {
+                process.Start();
+            }
+            catch (System.ComponentModel.Win32Exception err) // no sc without the Windows service manager
+            {
+                Log.Error(err, "Could not set the service to manual start");
+            }
         }
 
         /// <summary>
