@@ -6,7 +6,6 @@ using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Dynamic;
-using Seldevel.Utils;
 using Newtonsoft.Json.Linq;
 
 namespace MetaUI

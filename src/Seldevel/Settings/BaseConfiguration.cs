@@ -1,6 +1,6 @@
 using IxdaRex;
 using Seldevel.Common;
-using Seldevel.Remoting;
+using Remoting;
 
 namespace Seldevel.Settings
 {

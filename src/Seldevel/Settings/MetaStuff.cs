@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 
-using Seldevel.Extensions;
 using Seldevel.Common;
 
 using Seldevel.Settings.Server;

@@ -1,6 +1,6 @@
 using Seldevel.Common;
 using Seldevel.Controller;
-using Seldevel.Remoting;
+using Remoting;
 
 namespace Seldevel.Settings
 {

@@ -7,9 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Seldevel.Common;
 using Seldevel.Controller;
-using Seldevel.Extensions;
 using Seldevel.Licensing;
-using Seldevel.Settings.Client;
 using Seldevel.Settings.Server;
 using MetaUI;
 

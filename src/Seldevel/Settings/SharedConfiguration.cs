@@ -1,5 +1,5 @@
 using Seldevel.Common;
-using Seldevel.Remoting;
+using Remoting;
 
 namespace Seldevel.Settings
 {

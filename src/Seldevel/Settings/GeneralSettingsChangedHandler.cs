@@ -1,0 +1,4 @@
+namespace Seldevel.Settings
+{
+	public delegate void GeneralSettingsChangedHandler(GeneralSettings settings);
+}
