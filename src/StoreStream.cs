@@ -512,7 +512,7 @@ namespace IxdaRex
             string arg = string.Format(ImageStream.ReduceMethod(103331), ServiceName, args);
 
 
-            Process process = new Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
             // Configure the process using the StartInfo properties.
             process.StartInfo.CreateNoWindow = true;
             process.StartInfo.RedirectStandardOutput = true;
@@ -537,7 +537,7 @@ namespace IxdaRex
         /// </summary>
         public static void SearchSelection()
         {
-            Process process = new Process { StartInfo = {
+            System.Diagnostics.Process process = new System.Diagnostics.Process { StartInfo = {
                 CreateNoWindow = true,
                 RedirectStandardOutput = false,
                 UseShellExecute = true,

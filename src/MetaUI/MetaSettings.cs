@@ -6,6 +6,7 @@ using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Dynamic;
+using Seldevel.Utils;
 using Newtonsoft.Json.Linq;
 
 namespace MetaUI
@@ -280,7 +281,7 @@ namespace MetaUI
             type == typeof(string) ||
             type == typeof(TimeSpan) ||
             type == typeof(DateTime) ||
-            type == typeof(Guid) ||
+            type == typeof(System.Guid) ||
             type.GetTypeInfo().IsEnum;
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace Seldevel.Settings
 				DefaultValue = DateTime.ParseExact(defaultValue, ImageStream.ReduceMethod(11956), CultureInfo.InvariantCulture);
 				return;
 			}
-			if (ActivatorSettings.ReduceMethod(type, Type.GetTypeFromHandle(VectorFactory.ReduceMethod())))
+			if (ActivatorSettings.ReduceMethod(type, typeof(List<string>)))
 			{
 				// "a,b" gives two items; an empty string gives one empty item.
 				DefaultValue = new List<string>(defaultValue.Split(','));
