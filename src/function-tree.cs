@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// Callback carrying a sentinel offline notification.
+    /// </summary>
+    public delegate void FunctionTree(Seldevel.Controller.ISentinelOfflineNotificationArgs args);
+}
