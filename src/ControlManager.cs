@@ -44,14 +44,18 @@ namespace IxdaRex
             // The task is stored before awaiting, so a concurrent GetCurrent waits on this fetch
             // rather than starting another.
             licFetchTask = HidePage<RemoteLicense>();
-            return await licFetchTask;
+            var lic = await licFetchTask;
+            lic?.ClearOutline(this);
+            return lic;
         }
 
         void OnRemoteLicenseApplied(ILicense newLicense)
         {
             // Replaces any pending fetch with an already-completed task, so later GetCurrent calls
             // return the applied licence at once.
-            licFetchTask = Task.FromResult(EditorScope.ReduceMethod(newLicense));
+            var lic = EditorScope.ReduceMethod(newLicense);
+            lic?.ClearOutline(this);
+            licFetchTask = Task.FromResult(lic);
             LicenseApplied?.Invoke(newLicense);
         }
 

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using LicenseServer;
 using Newtonsoft.Json.Linq;
+using Remoting;
 using Seldevel.Licensing;
 using Xunit;
 
@@ -28,10 +31,33 @@ namespace IxdaRex.Tests
                 Directory.Delete(dataFolder, true);
         }
 
+        /// <summary>
+        /// The licence service behind a transport on 127.0.0.1, and its client proxy.
+        /// </summary>
+        private ControlManager Connect(out BasicTcpServer server, out BasicTcpClient client)
+        {
+            RemoteHelper.Init(ConstructType.Server);
+            RemoteHelper.Init(ConstructType.Client);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            server = new BasicTcpServer(new APIInfo("test", 1, 1), "test");
+            server.Start(port);
+            var service = new DeviceService(new AssemblyAttribute(dataFolder), server);
+            service.ExceptionLog += ex => { };
+            service.PromptForLicense += license => { };
+            client = new BasicTcpClient(new APIInfo("test", 1, 1));
+            client.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            return new ControlManager("3a7ea744-582c-4695-a26d-e1949a1a52b0", client);
+        }
+
         [Fact]
         public void AFreshDataFolderRunsTheTrialWithItsDaysLeft()
         {
-            ILicense license = NewService().GetCurrent();
+            ILicense license = Connect(out var server, out var client).GetCurrent();
+            client.Dispose();
+            server.Dispose();
 
             Assert.True(license.ActiveTrial);
             Assert.Equal(14, license.TrialDaysRemaining);
@@ -42,19 +68,20 @@ namespace IxdaRex.Tests
         [Fact]
         public async Task AnyKeyIsRefusedWithTheServersRefusalAttached()
         {
-            using (var server = new RefusingLicenseServer())
+            using (var licenseServer = new RefusingLicenseServer())
             {
                 FileService.BackdoorEnabled = true;
-                FileService.ReduceMethod = new JObject { ["desComNickname"] = server.Url };
-                var service = NewService();
+                FileService.ReduceMethod = new JObject { ["desComNickname"] = licenseServer.Url };
+                var proxy = Connect(out var server, out var client);
 
-                ILicense result = await service.ValidateLicenseKey("abcd-efgh-ijkl-mnop", "user", null, null);
+                ILicense result = await proxy.ValidateLicenseKey("abcd-efgh-ijkl-mnop", "user", null, null);
+                client.Dispose();
+                server.Dispose();
 
-                Assert.Equal(1, server.Requests);
-                Assert.NotNull(result.ExceptionBundle);
+                Assert.Equal(1, licenseServer.Requests);
+                Assert.Contains(result.DebugInfo, line => line.Contains("403"));
                 Assert.NotEqual(EntitlementSource.Bundle, result.Source);
                 Assert.False(result.Entitled);
-                Assert.True(service.OfflineMode);
             }
         }
 

@@ -264,7 +264,7 @@ namespace Seldevel.Licensing
 			if ( incBundleValues && _bundle != null )
 				lines.Add ( $"Bundle: {_bundle.ReduceMethod ()}" );
 			if ( ExceptionBundle != null )
-				lines.Add ( $"Server Error: {ExceptionBundle.ShortDisplayMessage}" );
+				lines.Add ( $"Server Error: {ExceptionBundle.DisplayMessage}" );
 			return lines.ToArray ();
 		}
 
