@@ -82,7 +82,7 @@ namespace IxdaRex
         /// </summary>
         public static string ListPane(this ILicense license)
         {
-            var basePrice = ToolbarList.addressAvailable;
+            var basePrice = OptionsManager.pathHandle;
             if (!string.IsNullOrEmpty(license.LicenseKeyCode))
             {
                 basePrice += MemoryTree.SplitSymbol(48450) + license.LicenseKeyCode;
