@@ -663,7 +663,7 @@ namespace IxdaRex
                             // at the first one and the duplicate row is deleted.
                             using (SqliteCommand updateCommand = userData.CreateCommand())
                             {
-                                updateCommand.CommandText = string.Format(@"UPDATE Sessions SET EmptyHostDBID = {0} WHERE _ID = {1}", pathHandle.EmptyHost.DbID, host.DbID);
+                                updateCommand.CommandText = string.Format(@"UPDATE Sessions SET EmptyHostDBID = {0} WHERE _ID = {1}", pathHandle.EmptyHost.DbID, DbID);
                                 var ct1 = updateCommand.ExecuteNonQuery();
                                 updateCommand.CommandText = string.Format(@"DELETE FROM Hosts WHERE _ID = {0}", host.DbID);
                                 var ct2 = updateCommand.ExecuteNonQuery();
