@@ -1,13 +1,13 @@
 namespace IxdaRex
 {
-    internal sealed class ImageConverter
+    /// <summary>
+    /// Debug trace: a line for the debugger's output, such as a worker saying it has started.
+    /// </summary>
+    internal static class ImageConverter
     {
-        /// <summary>
-        /// Writes a trace line for debugging.
-        /// </summary>
-        internal static void ReduceMethod(string keywordsList)
+        internal static void ReduceMethod(string message)
         {
-            System.Diagnostics.Debug.WriteLine(keywordsList);
+            System.Diagnostics.Debug.WriteLine(message);
         }
     }
 }
