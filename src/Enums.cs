@@ -449,14 +449,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolboxType
-    {
-        internal static Action<MenuList> ReduceMethod(object keywordsList)
-        {
-            return (Action<MenuList>)keywordsList;
-        }
-    }
-
     class TreeNodeAttribute
     {
         /// <summary>
@@ -564,14 +556,6 @@ namespace IxdaRex
             // Reference comparison; two MethodInfo objects for the same method obtained separately
             // may still compare as different.
             return keywordsList != pathHandle;
-        }
-    }
-
-    class VectorManager
-    {
-        internal static PaneLoader ReduceMethod(object keywordsList)
-        {
-            return (PaneLoader)keywordsList;
         }
     }
 

@@ -31,5 +31,14 @@ namespace IxdaRex
                 }
             }
         }
+
+        /// <summary>
+        /// Merges sample sets read from the database into the session in memory; a set whose time
+        /// is already there is left out.
+        /// </summary>
+        private void SaveStore(TreeNodeStream keywordsList, List<MenuList> pathHandle)
+        {
+            keywordsList.SampleSets.QuoteMenu(pathHandle);
+        }
     }
 }
