@@ -11,5 +11,13 @@ namespace IxdaRex
 		{
 			return "cid:" + GenTracer.GetResource(fileName);
 		}
+
+		/// <summary>
+		/// Reads a native ANSI string; a negative length reads up to its terminating zero.
+		/// </summary>
+		internal static string ReduceMethod(System.IntPtr pointer, int length)
+		{
+			return length < 0 ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pointer) : System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pointer, length);
+		}
 	}
 }
