@@ -5,6 +5,7 @@ using System.Reflection;
 using IxdaRex;
 using Newtonsoft.Json.Linq;
 using NLog;
+using Remoting;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Model;
@@ -19,8 +20,13 @@ namespace Seldevel.Alerts
 	/// collector when that collector finishes its first trace, feeds every finished trace to them,
 	/// and for each firing runs the action, writes the alert log and tells the clients.
 	/// </summary>
-	public class AlertSystem : IAlertSystem, IDisposable
+	public class AlertSystem : RemotableService, IAlertSystem
 	{
+		/// <summary>
+		/// The name clients find this service under.
+		/// </summary>
+		public const string ServiceName = "AlertSystem";
+
 		/// <summary>
 		/// The alert log keeps this many newest entries.
 		/// </summary>
@@ -41,7 +47,8 @@ namespace Seldevel.Alerts
 		private readonly Dictionary<string, HashSet<int>> hostsByCollector = new Dictionary<string, HashSet<int>>();
 		private AlertConfigCollections configs;
 
-		public AlertSystem(ContextAttribute storage, IPingServer pingServer, ILicenseService licenseService, Func<EmailSettings> emailSettings)
+		public AlertSystem(IServerTransport transport, ContextAttribute storage, IPingServer pingServer, ILicenseService licenseService, Func<EmailSettings> emailSettings)
+			: base(transport, ServiceName, true)
 		{
 			this.storage = storage;
 			this.pingServer = pingServer;
@@ -140,10 +147,11 @@ namespace Seldevel.Alerts
 				alert.NewSample(alert.HostID == traceEventArgs.HostID ? traceEventArgs.Latency : -1, traceEventArgs.TraceDate, traceEventArgs);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			lock (sync)
 				StopAll();
+			base.Dispose();
 		}
 
 		/// <summary>

@@ -377,7 +377,7 @@ namespace Seldevel.Alerts.Actions
                     traceGraphViewModel.SearchSelection(temporals.End);
                 }
 
-                var tvd = new DatabaseStack(traceGraphViewModel, collectorViewData.TgvmCollection, displaySettings);
+                var tvd = new IxdaRexRenderer(traceGraphViewModel, collectorViewData.TgvmCollection, displaySettings);
 
                 if (includeTimegraph && includeTracegraph)
                 {
