@@ -100,7 +100,7 @@ namespace IxdaRex
 			double count = Math.Pow(2, bitCount);
 			byte[] bytesWithPadding = new byte[bytes.Length];
 			bits.CopyTo(bytesWithPadding, 0);
-			bytesWithPadding = bytesWithPadding.Reverse().Concat(new byte[] {0x00}).ToArray();
+			bytesWithPadding = Enumerable.Reverse(bytesWithPadding).Concat(new byte[] {0x00}).ToArray();
 
 			BigInteger value = new BigInteger(bytesWithPadding);
 			// Each step lowers the value by one, so addresses are listed downward, and 2^bitCount
@@ -109,7 +109,7 @@ namespace IxdaRex
 			{
 				// Stripping leading zero bytes changes the array length when the first octet is
 				// zero, and IPAddress then rejects the array or reads it as another family.
-				byte[] addrBytes = value.ToByteArray().Reverse().SkipWhile(b => b == 0x00).ToArray();
+				byte[] addrBytes = Enumerable.Reverse(value.ToByteArray()).SkipWhile(b => b == 0x00).ToArray();
 				IPAddress newAddress = new IPAddress(addrBytes);
 				value = value - 1;
 				yield return newAddress;

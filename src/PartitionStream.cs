@@ -17,6 +17,24 @@ namespace IxdaRex {
 		public PartitionStream( GroupAttribute<SqliteConnection> connectionGroup, Action<Exception> errorHandler ) {
 			this.connectionGroup = connectionGroup;
 			this.errorHandler    = errorHandler;
+			this.connectionGroup.UncheckGroup(CreateTables);
+		}
+
+		/// <summary>
+		/// Creates the six alert tables where they are missing. A log row written with only its
+		/// action id reads back with empty texts and zeros.
+		/// </summary>
+		void CreateTables( SqliteConnection connection ) {
+			using (var command = connection.CreateCommand()) {
+				command.CommandText =
+					"CREATE TABLE IF NOT EXISTS alerts (id INTEGER PRIMARY KEY AUTOINCREMENT, name TEXT NOT NULL DEFAULT '', condition_id INTEGER NOT NULL DEFAULT 0, action_ids TEXT NOT NULL DEFAULT '');" +
+					"CREATE TABLE IF NOT EXISTS alert_conditions (id INTEGER PRIMARY KEY AUTOINCREMENT, name TEXT NOT NULL DEFAULT '', config_data TEXT NOT NULL DEFAULT '{}', condition_type TEXT NOT NULL DEFAULT '');" +
+					"CREATE TABLE IF NOT EXISTS alert_actions (id INTEGER PRIMARY KEY AUTOINCREMENT, name TEXT NOT NULL DEFAULT '', config_data TEXT NOT NULL DEFAULT '{}', action_type TEXT NOT NULL DEFAULT '', state_trigger INTEGER NOT NULL DEFAULT 0);" +
+					"CREATE TABLE IF NOT EXISTS host_masks (id INTEGER PRIMARY KEY AUTOINCREMENT, alert_id INTEGER NOT NULL DEFAULT 0, ip_mask TEXT NOT NULL DEFAULT '');" +
+					"CREATE TABLE IF NOT EXISTS session_host_alerts (id INTEGER PRIMARY KEY AUTOINCREMENT, alert_id INTEGER NOT NULL DEFAULT 0, session_id TEXT NOT NULL DEFAULT '', host_id INTEGER NOT NULL DEFAULT 0);" +
+					"CREATE TABLE IF NOT EXISTS action_log (id INTEGER PRIMARY KEY AUTOINCREMENT, alert_id INTEGER NOT NULL DEFAULT 0, alert_action_id INTEGER NOT NULL DEFAULT 0, alert_action_type TEXT NOT NULL DEFAULT '', alert_condition_id INTEGER NOT NULL DEFAULT 0, session_id TEXT NOT NULL DEFAULT '', host_id INTEGER NOT NULL DEFAULT 0, timestamp INTEGER NOT NULL DEFAULT 0, condition_state INTEGER NOT NULL DEFAULT 0, action_desc TEXT NOT NULL DEFAULT '');";
+				command.ExecuteNonQuery();
+			}
 		}
 
 		/// <summary>
