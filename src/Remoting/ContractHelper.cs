@@ -83,8 +83,14 @@ namespace Remoting
 		/// <param name="constructType">协议类型</param>
 		public static void Init(ConstructType constructType)
 		{
-			// Each call replaces the shared instance and rescans every assembly.
-			ContractHelper._instance = new ContractHelper(constructType);
+			// Each call replaces the shared instance and rescans every assembly; the helpers of the
+			// other sides carry over, so one process can hold both client and server.
+			var helper = new ContractHelper(constructType);
+			if (ContractHelper._instance != null)
+				foreach (var side in ContractHelper._instance.Helpers)
+					if (!helper.Helpers.ContainsKey(side.Key))
+						helper.Helpers.Add(side.Key, side.Value);
+			ContractHelper._instance = helper;
 		}
 
 		/// <summary>
@@ -114,7 +120,7 @@ namespace Remoting
 					assemblies.Add(assembly);
 					// Assemblies whose types cannot be loaded are skipped silently by the empty
 					// catch below.
-					allTypes.AddRange(assembly.GetExportedTypes());
+					allTypes.AddRange(GetExportedTypes(assembly));
 
 				}
 				catch
@@ -200,7 +206,26 @@ namespace Remoting
 					}
 				}
 
+				// A contract interface with no implementation on this side cannot be rebuilt here, and
+				// the Serializer refuses it; it is left out so the other contracts still work.
+				versionInfo.Types.RemoveAll(t => t.IsInterface && !this.faceToRealMapping.ContainsKey(t));
 				versionInfo.Serializer = new Serializer(versionInfo, this.faceToRealMapping, this.typeStrToType, surrogates);
+			}
+		}
+
+		/// <summary>
+		/// Mono's GetExportedTypes throws for an assembly that holds WPF types; the public types
+		/// that do load are kept.
+		/// </summary>
+		private static IEnumerable<Type> GetExportedTypes(Assembly assembly)
+		{
+			try
+			{
+				return assembly.GetExportedTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				return e.Types.Where(t => t != null && t.IsVisible);
 			}
 		}
 
