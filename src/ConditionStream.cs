@@ -1,10 +1,9 @@
 namespace IxdaRex
 {
-	/// <summary>
-	/// Holds a shared static string, null until assigned.
-	/// </summary>
 	internal sealed class ConditionStream
 	{
+		internal static string Value;
+
 		internal static string keywordsList;
 	}
 }

@@ -1,10 +1,13 @@
 namespace IxdaRex
 {
-    class TreeNodeQueue
+    internal sealed class TreeNodeQueue
     {
-        internal static string[] ReduceMethod(int keywordsList)
+        /// <summary>
+        /// A new string array of the given length, every element null.
+        /// </summary>
+        internal static string[] ReduceMethod(int length)
         {
-            return new string[keywordsList];
+            return new string[length];
         }
     }
 }
