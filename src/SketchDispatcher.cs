@@ -35,17 +35,6 @@ namespace IxdaRex
 		internal static DriveLoader Value;
 	}
 
-	/// <summary>
-	/// Flags: First and Second combine as 3, and None (0) means neither.
-	/// </summary>
-	[System.Flags]
-	public enum ConnectionSet
-	{
-		None = 0,
-		First = 1,
-		Second = 2,
-	}
-
 	internal sealed class ConnectionType
 	{
 		internal static ConditionAttribute Value;

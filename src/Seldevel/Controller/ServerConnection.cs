@@ -61,6 +61,23 @@ namespace Seldevel.Controller
 			get { return LicenseService.GetCurrent(); }
 		}
 
+		/// <summary>
+		/// The columns of a target's hop grid (the web interface's copy), built as the e-mail
+		/// screenshots build theirs, with the engine's host statistics.
+		/// </summary>
+		public ActivityStack TargetColumnDefs => ColumnDefs(ConnectionSet.pathHandle);
+
+		/// <summary>
+		/// The columns of a summary's grid.
+		/// </summary>
+		public ActivityStack SummaryColumnDefs => ColumnDefs(ConnectionSet.userData);
+
+		ActivityStack ColumnDefs(ConnectionSet grid)
+		{
+			var statDefs = new ActivityDictionary(PingServer.GetAllHostStatDefs().GetAwaiter().GetResult());
+			return FormQueue.ReduceMethod(grid, License.EffectiveMode, PingServer.IsMagnetoEnabledAsync().GetAwaiter().GetResult(), statDefs);
+		}
+
 		public void Dispose()
 		{
 			// Only a connection that made its own transport owns the proxies.
