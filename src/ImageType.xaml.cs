@@ -152,7 +152,7 @@ namespace IxdaRex
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            Process.Start(new ProcessStartInfo(string.Format(ImageStream.ReduceMethod(116172),
+            System.Diagnostics.Process.Start(new ProcessStartInfo(string.Format(ImageStream.ReduceMethod(116172),
                 ImageStream.ReduceMethod(116187), e.Uri.OriginalString)));
             // Marks the event handled so WPF does not try to navigate the link itself after the
             // process has been started.

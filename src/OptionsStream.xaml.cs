@@ -33,7 +33,7 @@ namespace IxdaRex
 
             // Re-evaluates the notice whenever the license changes; the check below covers a
             // license that is already present at construction.
-            ToolboxList.UncheckGroup<PcitureLayout>(this, this.OnLicenseChanged);
+            ToolboxList.Register<PcitureLayout>(this, this.OnLicenseChanged);
 
             if (MainWindow.Instance.License != null)
             {
@@ -129,8 +129,8 @@ namespace IxdaRex
             // Clearing first keeps at most one sort description; toggling off leaves the list in
             // its source order.
             this.box.Items.SortDescriptions.Clear();
-            ((MenuItem)sender).IsChecked = !((MenuItem)sender).IsChecked;
-            if (((MenuItem)sender).IsChecked)
+            ((System.Windows.Controls.MenuItem)sender).IsChecked = !((System.Windows.Controls.MenuItem)sender).IsChecked;
+            if (((System.Windows.Controls.MenuItem)sender).IsChecked)
             {
                 this.box.Items.SortDescriptions.Add(new SortDescription("LastAccessed", ListSortDirection.Ascending));
             }
@@ -145,6 +145,22 @@ namespace IxdaRex
         private void SessionBrowserButton_Click(object sender, RoutedEventArgs e)
         {
             MainWindow.Instance.ShowSessionBrowser();
+        }
+
+        /// <summary>
+        /// Delete acts only while an item is selected.
+        /// </summary>
+        private bool UpdateMemory()
+        {
+            return this.box.SelectedItem != null;
+        }
+
+        /// <summary>
+        /// Return acts only while an item is selected.
+        /// </summary>
+        private bool ClearOutline()
+        {
+            return this.box.SelectedItem != null;
         }
 
         private void RemoveSelectedItem()

@@ -16,7 +16,7 @@ namespace IxdaRex
 		}
 		private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
 		{
-			Process.Start(new ProcessStartInfo(e.Uri.ToString()));
+			System.Diagnostics.Process.Start(new ProcessStartInfo(e.Uri.ToString()));
 		}
 	}
 }

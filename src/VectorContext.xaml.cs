@@ -56,7 +56,7 @@ namespace IxdaRex {
             cja.Document.TabSize = 3;
             cja.Document.AutoConvertTabsToSpaces = true;
 
-            CommandManager.RegisterClassCommandBinding(Type.GetTypeFromHandle(OptionsInvokerDeviceStream.ReduceMethod()), new CommandBinding(EditorCommands.RequestIntelliPromptAutoComplete, OnRequestIntelliPromptAutoCompleteExecuted));
+            System.Windows.Input.CommandManager.RegisterClassCommandBinding(Type.GetTypeFromHandle(OptionsInvokerDeviceStream.ReduceMethod()), new CommandBinding(EditorCommands.RequestIntelliPromptAutoComplete, OnRequestIntelliPromptAutoCompleteExecuted));
 
             var displayItemClassificationTypeProvider = new DisplayItemClassificationTypeProvider();
             displayItemClassificationTypeProvider.RegisterAll();
@@ -86,7 +86,7 @@ namespace IxdaRex {
             string syntaxFile = "";
             if (type == ActivatorSerializer.pathHandle) {
                 syntaxFile = Path.Combine(
-                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
+                    Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location),
                     ImageStream.ReduceMethod(119831));
                 try {
                     var language = handler.LoadFromFile(syntaxFile);

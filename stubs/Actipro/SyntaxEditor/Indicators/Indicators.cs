@@ -6,8 +6,10 @@ using ActiproSoftware.Text;
 using ActiproSoftware.Text.Tagging;
 using ActiproSoftware.Text.Tagging.Implementation;
 
-namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Indicators
+namespace ActiproSoftware.Text.Tagging.Implementation
 {
+    // The program finds the indicator tags and taggers through this namespace (the files that use them import
+    // only it and ActiproSoftware.Text).
     public class BreakpointIndicatorTag : ITag
     {
         public BreakpointIndicatorTag()
@@ -29,6 +31,10 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Indicators
     public class CurrentStatementIndicatorTagger
     {
     }
+}
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Indicators
+{
 
     public interface ITextRangeIndicatorManager<TTagger, TTag> where TTag : ITag
     {
