@@ -14,6 +14,15 @@ namespace IxdaRex.Core.Global
                 /// </summary>
                 public new const string ToString = "{0:o} np={1} ss={2} jitter={3} avg={4} sent={5} lost={6}";
             }
+
+            public static class ProgressInfo
+            {
+                /// <summary>
+                /// The remote name of a progress loader and of its progress event (the event's own name).
+                /// </summary>
+                public const string LoaderInterfaceRegisterName = "ProgressInfo";
+                public const string LoaderProgressChangedName = "ProgressChanged";
+            }
         }
     }
 }

@@ -1,0 +1,8 @@
+namespace Seldevel.Model
+{
+	public interface ISettingsChangedEventArgs
+	{
+		string CollectorID { get; set; }
+		string ConfigID { get; set; }
+	}
+}
