@@ -27,6 +27,15 @@ namespace IxdaRex
         public void Clear() => items.Clear();
 
         /// <summary>
+        /// Removes count entries from index on.
+        /// </summary>
+        public void Remove(int index, int count)
+        {
+            for (int i = 0; i < count; i++)
+                items.RemoveAt(index);
+        }
+
+        /// <summary>
         /// Adds the value unless the key is taken; then onClash gets the key and the value already
         /// stored. Returns whether the value was added.
         /// </summary>

@@ -41,6 +41,7 @@ namespace IxdaRex
             HubSessionID = hubSessionID;
             Entities = new TreeNodeStream();
             Hosts = new Hosts();
+            Hosts.HostNameChanged += OnHostNameChanged;
             Status = CollectorStatus.Uninitialized;
             SortActivity = new ProcessStack(null, null, 0, ex => TestProcess?.Invoke(ex));
             SortActivity.SessionID = SessionID;
@@ -79,6 +80,11 @@ namespace IxdaRex
 
         public event PartitionSet ConfigurationChanged;
 
+        /// <summary>
+        /// A host's name or alias changed.
+        /// </summary>
+        public event PackageStack HostNameChanged;
+
         public event FormDictionary TraceIntervalChanged;
 
         public string CollectorID { get; private set; }
@@ -107,6 +113,17 @@ namespace IxdaRex
         public Hosts Hosts { get; private set; }
 
         public CollectorStatus Status { get; private set; }
+
+        /// <summary>
+        /// Set while the whole stored data has to be aggregated again.
+        /// </summary>
+        public bool EntireDataAggregationRequired { get; set; }
+
+        public bool RequiresEntireDataAggregation() => EntireDataAggregationRequired;
+
+        public IHost GetHost(int hostID) => Hosts.GetHostByHostID(hostID);
+
+        public IHost GetTargetHost() => Hosts.TargetHost;
 
         /// <summary>
         /// The target host.
@@ -248,6 +265,12 @@ namespace IxdaRex
         {
             _firstTrace.TrySetResult(true);
             FormatPartition?.Invoke(args);
+        }
+
+        private void OnHostNameChanged(IHostNameResolutionArgs args)
+        {
+            args.CollectorID = CollectorID;
+            HostNameChanged?.Invoke(args);
         }
 
         private void OnTraceComplete(object sender, MenuList trace)

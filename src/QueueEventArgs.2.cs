@@ -14,17 +14,9 @@ using Newtonsoft.Json;
 using NLog;
 using Remoting;
 using Seldevel.Controller;
-using Seldevel.DeviceIdentity;
-using Seldevel.HostIdentification;
-using Seldevel.Magneto;
-using Seldevel.Magneto.JintScriptsSample;
-using Seldevel.Magneto.SnmpMagneto;
 using Seldevel.Model;
-using Seldevel.Model.Sentinel;
 using Seldevel.PacketGenerator;
 using Seldevel.Persistence;
-using Seldevel.Persistence.EventArgs;
-using Seldevel.PostProcessing;
 using Seldevel.Settings;
 using Timer = System.Timers.Timer;
 
@@ -426,7 +418,7 @@ namespace IxdaRex
         if (collector != null)
         {
           PartitionConverter summary;
-          lock (bgl) { summary = bgl.First(s => string.Compare(s.UniqueID, keyValue.SummaryUniqueID) == 0); }
+          lock (bgl) { summary = bgl.First(s => string.Compare(s.UniqueID, keyValue.SummaryGuid) == 0); }
 
           var leafData = new SquadSummaryEntry
           {
@@ -442,7 +434,7 @@ namespace IxdaRex
       else if (keyValue.ChangeType == SummaryChangeType.HostRemoved)
       {
         PartitionConverter summary;
-        lock (bgl) { summary = bgl.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryUniqueID) == 0); }
+        lock (bgl) { summary = bgl.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryGuid) == 0); }
 
         if (summary != null)
         {

@@ -707,7 +707,5 @@ namespace IxdaRex
 		{
 			return this.DeleteBitmap(squadGuid, false);
 		}
-
-		private ISquad bgo;
 	}
 }
