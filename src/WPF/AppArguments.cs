@@ -24,7 +24,10 @@ namespace IxdaRex.WPF {
         }
 
         public static AppArguments Parse() {
-            var args1 = Environment.GetCommandLineArgs();
+            return Parse(Environment.GetCommandLineArgs());
+        }
+
+        public static AppArguments Parse(string[] args1) {
 
             var parser = new FluentCommandLineParser<AppArguments>
             {

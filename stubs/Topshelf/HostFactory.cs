@@ -153,9 +153,11 @@ namespace Topshelf
                 }
                 Info("The service is running.");
 
-                var sigterm = TerminationSignal();
-                if (sigterm != null)
-                    new Thread(() => { if (sigterm.WaitOne()) stopRequested.Set(); }) { IsBackground = true }.Start();
+                foreach (var signal in new[] { TerminationSignal("SIGTERM"), TerminationSignal("SIGINT") })
+                {
+                    if (signal != null)
+                        new Thread(() => { if (signal.WaitOne()) stopRequested.Set(); }) { IsBackground = true }.Start();
+                }
                 stopRequested.WaitOne();
 
                 Info("Stopping the service.");
@@ -169,8 +171,11 @@ namespace Topshelf
             }
         }
 
-        /// <summary>SIGTERM as a wait handle, through Mono's Mono.Posix when it is there.</summary>
-        private static WaitHandle TerminationSignal()
+        /// <summary>
+        /// A Unix signal (SIGTERM, or SIGINT where no console delivers Ctrl-C) as a wait handle,
+        /// through Mono's Mono.Posix when it is there.
+        /// </summary>
+        private static WaitHandle TerminationSignal(string name)
         {
             try
             {
@@ -178,7 +183,7 @@ namespace Topshelf
                 var signumType = Type.GetType("Mono.Unix.Native.Signum, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
                 if (signalType == null || signumType == null)
                     return null;
-                return (WaitHandle)Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGTERM"));
+                return (WaitHandle)Activator.CreateInstance(signalType, Enum.Parse(signumType, name));
             }
             catch
             {

@@ -38,12 +38,16 @@ namespace Seldevel.Settings
 		{
 			if (ActivatorSettings.ReduceMethod(type, Type.GetTypeFromHandle(ResourceLayout.ReduceMethod())))
 			{
-				DefaultValue = TimeSpan.ParseExact(defaultValue, ImageStream.ReduceMethod(11956), CultureInfo.InvariantCulture);
+				// The format's text is hidden here: where the default does not match it, the
+				// default is read as invariant text.
+				try { DefaultValue = TimeSpan.ParseExact(defaultValue, ImageStream.ReduceMethod(11956), CultureInfo.InvariantCulture); }
+				catch (FormatException) { DefaultValue = TimeSpan.Parse(defaultValue, CultureInfo.InvariantCulture); }
 				return;
 			}
 			if (ActivatorSettings.ReduceMethod(type, Type.GetTypeFromHandle(AssemblyQueue.ReduceMethod())))
 			{
-				DefaultValue = DateTime.ParseExact(defaultValue, ImageStream.ReduceMethod(11956), CultureInfo.InvariantCulture);
+				try { DefaultValue = DateTime.ParseExact(defaultValue, ImageStream.ReduceMethod(11956), CultureInfo.InvariantCulture); }
+				catch (FormatException) { DefaultValue = DateTime.Parse(defaultValue, CultureInfo.InvariantCulture); }
 				return;
 			}
 			if (ActivatorSettings.ReduceMethod(type, typeof(List<string>)))
