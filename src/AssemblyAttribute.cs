@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -5,7 +6,8 @@ namespace IxdaRex
 {
     /// <summary>
     /// The licence service's settings in a data folder: the licensing settings file and the two
-    /// encrypted trial stores, one of them in a hidden subfolder.
+    /// encrypted trial stores, one in the data folder and one in the user's profile, so that
+    /// another data folder does not start another trial.
     /// </summary>
     public class AssemblyAttribute
     {
@@ -19,7 +21,7 @@ namespace IxdaRex
             entitlements = new List<ConfigList>
             {
                 new ConfigList(Path.Combine(dataFolder, "entitlement.dat"), key),
-                new ConfigList(Path.Combine(dataFolder, ".cache", "entitlement.dat"), key + " 2"),
+                new ConfigList(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), ".ixdarex", "entitlement.dat"), key + " 2"),
             };
         }
 

@@ -14,6 +14,13 @@ namespace IxdaRex.Tests
     public class LicenseTests : IDisposable
     {
         private readonly string dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-license-" + Guid.NewGuid().ToString("N"));
+        private readonly string profileFolder = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        public LicenseTests()
+        {
+            // The trial store in the user's profile goes to this test's folder too.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dataFolder, "profile"));
+        }
 
         private DeviceService NewService()
         {
@@ -27,6 +34,7 @@ namespace IxdaRex.Tests
         {
             FileService.BackdoorEnabled = false;
             FileService.ReduceMethod = new JObject();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", profileFolder);
             if (Directory.Exists(dataFolder))
                 Directory.Delete(dataFolder, true);
         }
@@ -113,6 +121,16 @@ namespace IxdaRex.Tests
             var service = NewService();
 
             Assert.True(service.GetCurrent().TrialExpired);
+            Assert.Equal(LicenseStatusMode.Free, service.EffectiveMode);
+        }
+
+        [Fact]
+        public void AnotherDataFolderDoesNotStartAnotherTrial()
+        {
+            NewService().SetEntitlementTimes(DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(-15), DateTime.UtcNow.AddDays(-1));
+
+            var service = new DeviceService(new AssemblyAttribute(Path.Combine(dataFolder, "other")));
+
             Assert.Equal(LicenseStatusMode.Free, service.EffectiveMode);
         }
 
