@@ -3,8 +3,9 @@ namespace IxdaRex
 	public partial class AspectFactory
 	{
 		/// <summary>
-		/// True once the database is open: the reads need the connection group.
+		/// True once the database is open (BatchBuildDirectory hands the instance its connection
+		/// group); an instance made without one stores nothing and its reads throw.
 		/// </summary>
-		private bool ExtractAssembly => SettingCoordinator != null;
+		public bool ExtractAssembly => SettingCoordinator != null;
 	}
 }

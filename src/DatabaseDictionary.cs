@@ -14,6 +14,7 @@ namespace IxdaRex
         event StoreProvider ReducePlugin;
         event OutlineInvoker IncreaseAddin;
         bool ManualWalCheckpointsEnabled { get; set; }
+        bool ExtractAssembly { get; }
         ContextAttribute AlertConfigStorage { get; }
         ImageSerializer SquadStorage { get; }
         ResourceSerializer AggregateSampleRequests { get; }
