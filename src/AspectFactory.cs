@@ -703,7 +703,7 @@ namespace IxdaRex
 				catch
 				{
 					toolbarScope.Instance?.Dispose();
-					((Component)toolbarScope.SettingCoordinator)?.Dispose();
+					((System.ComponentModel.Component)toolbarScope.SettingCoordinator)?.Dispose();
 					throw;
 				}
 			}
