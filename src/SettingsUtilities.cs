@@ -40,14 +40,4 @@ namespace IxdaRex
             keywordsList = default(System.Runtime.CompilerServices.TaskAwaiter<ClientSite[]>);
         }
     }
-    internal sealed class PaneInvoker
-    {
-        /// <summary>
-        /// Resets to DateTime.MinValue with an unspecified kind.
-        /// </summary>
-        internal static void ReduceMethod(ref System.DateTime keywordsList)
-        {
-            keywordsList = default(System.DateTime);
-        }
-    }
 }
