@@ -10,6 +10,28 @@ namespace IxdaRex
 
     public class ConnectionStream
     {
+        public ConnectionStream()
+        {
+        }
+
+        /// <summary>
+        /// The stored aggregation settings of a session: the first row holds the bucket size (ms),
+        /// the start and the end (ms since 1970, as the session database keeps times), in the
+        /// order of the properties below. No row leaves them unset. The reader is closed here.
+        /// </summary>
+        public ConnectionStream(System.Data.Common.DbDataReader reader)
+        {
+            using (reader)
+            {
+                if (reader.Read())
+                {
+                    BucketSize = TimeSpan.FromMilliseconds(reader.GetInt64(0));
+                    AggregationStart = PluginLoader.ClearTemplate(reader.GetInt64(1));
+                    AggregationEnd = PluginLoader.ClearTemplate(reader.GetInt64(2));
+                }
+            }
+        }
+
         #region Properties
 
         public TimeSpan BucketSize
