@@ -6,7 +6,7 @@ namespace IxdaRex
     /// <summary>
     /// A map kept sorted by key, with its keys and values readable by index.
     /// </summary>
-    public class AssistantQueue<TKey, TValue>
+    public class AssistantQueue<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
     {
         private readonly SortedList<TKey, TValue> items = new SortedList<TKey, TValue>();
 
@@ -41,5 +41,9 @@ namespace IxdaRex
             items.Add(key, value);
             return true;
         }
+
+        public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => items.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 }
