@@ -378,10 +378,13 @@ namespace IxdaRex
                 {
                     using (var insertCommand = connection.CreateCommand())
                     {
-                        // The insert runs with no parameters bound, and the real values are
-                        // written by the update right after it, once the new row id is known.
+                        // The insert runs with every parameter NULL (Microsoft.Data.Sqlite refuses
+                        // unbound ones), and the real values are written by the update right after
+                        // it, once the new row id is known.
                         insertCommand.CommandText = @"INSERT INTO Sessions(SessionPersistenceMode, DynamicDnsMode, OriginalTarget, SessionID, MagnetoID, SentinelID, HubSentinelID, HubSessionID, CollectorMode) "
                             + @"VALUES ($SessionPersistenceMode, $DynamicDnsMode, $OriginalTarget, $SessionID, $MagnetoID, $SentinelID, $HubSentinelID, $HubSessionID, $CollectorMode);";
+                        foreach (string name in new[] { "$SessionPersistenceMode", "$DynamicDnsMode", "$OriginalTarget", "$SessionID", "$MagnetoID", "$SentinelID", "$HubSentinelID", "$HubSessionID", "$CollectorMode" })
+                            insertCommand.Parameters.AddWithValue(name, DBNull.Value);
                         int insertResult = insertCommand.ExecuteNonQuery();
                         insertCommand.Parameters.Clear();
 
