@@ -1,6 +1,5 @@
 using System;
 using IxdaRex;
-using Seldevel.Model;
 using Seldevel.Settings;
 
 namespace Seldevel.Alerts
@@ -35,7 +34,7 @@ namespace Seldevel.Alerts
 		/// <summary>
 		/// The host of that collector the condition watches.
 		/// </summary>
-		public IHost Host { get; set; }
+		public AssistantDictionary Host { get; set; }
 
 		public event ConditionStateChanged ConditionStateChanged;
 

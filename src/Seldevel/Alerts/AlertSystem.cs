@@ -240,7 +240,7 @@ namespace Seldevel.Alerts
 			var host = collector.GetHost(hostID);
 			var condition = CreateCondition(conditionConfig);
 			condition.Collector = BookmarkStack.ReduceMethod(collector);
-			condition.Host = host;
+			condition.Host = condition.Collector.Hosts.GetHostByHostID(hostID);
 
 			var actions = new List<AlertAction>();
 			foreach (var actionConfig in alertConfig.ActionIDs.Select(id => configs.ActionsConfigs.FirstOrDefault(a => a.ID == id)).Where(a => a != null))

@@ -1,6 +1,6 @@
 using Seldevel.Settings;
 using System;
-using Seldevel.Experiment;
+using IxdaRex;
 using Seldevel.Common;
 
 namespace Seldevel.Alerts.Conditions
@@ -72,16 +72,16 @@ namespace Seldevel.Alerts.Conditions
 				{
 					samplesChecked++;
 
-					var sample_ = Collector.Entities.SampleSets.Values[i];
+					var sample_ = Collector.Entities.SampleSets.QuoteLine[i];
 
 					if (sample_.TraceDatime < examineStart)
 						break;
 
-					var choose = sample_.GetLatency(Host);
+					var choose = sample_.UpdateMemory(Host);
 
-					// The QuickMax marker counts as over the limit even though it is not compared
+					// A timed-out reply counts as over the limit even though it is not compared
 					// numerically.
-					if (!(choose > OverMS) && choose != LMinitalzInterpolator.QuickMax)
+					if (!(choose > OverMS) && !NetworkSet.UpdateMemory(choose))
 						//latency is under limit or is not applicable to the alert condition, does not count toward condition
 						continue;
 
@@ -91,7 +91,7 @@ namespace Seldevel.Alerts.Conditions
 					if (sample_.IsStartTrace || i == 0)
 						intervalThisSample = sample_.TraceInterval;
 					else
-						intervalThisSample = sample_.TraceDatime.Subtract(Collector.Entities.SampleSets.Values[i - 1].TraceDatime);
+						intervalThisSample = sample_.TraceDatime.Subtract(Collector.Entities.SampleSets.QuoteLine[i - 1].TraceDatime);
 
 					var intervalToEnd = sample_.TraceDatime.Subtract(examineStart);
 					// Clips the span so time before the window start is not counted.

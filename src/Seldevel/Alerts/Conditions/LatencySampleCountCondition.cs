@@ -3,6 +3,7 @@ using Seldevel.Settings;
 using Seldevel.Alerts;
 using System.Linq;
 using Seldevel.Common;
+using IxdaRex;
 
 namespace Seldevel.Alerts.Conditions
 {
@@ -58,23 +59,23 @@ namespace Seldevel.Alerts.Conditions
 				var overallStart = Collector.GetDataTemporals().Start;
 
 				// pre-load the trace if we need to
-				if ((Collector.Entities.SampleSets.Count < SamplesToExamine) && (overallStart > Collector.Entities.SampleSets.Keys.First()))
+				if ((Collector.Entities.SampleSets.Count < SamplesToExamine) && (overallStart > Collector.Entities.SampleSets.SaveStore.First()))
 				{
 					// Looks back five minutes before the oldest loaded sample, asking for at least
 					// SamplesToExamine samples.
-					var olderLookupStart = Collector.Entities.SampleSets.Keys.First().Subtract(TimeSpan.FromMinutes(5));
+					var olderLookupStart = Collector.Entities.SampleSets.SaveStore.First().Subtract(TimeSpan.FromMinutes(5));
 					Collector.EnsureSampleRangeLoaded(olderLookupStart, rightNow, SamplesToExamine);
 				}
 
 				int samplesChecked = 0;
 				int samplesOver = 0;
-				Collector.Entities.SampleSets.Reverse().TakeWhile(s =>
+				Collector.Entities.SampleSets.QuoteLine.Reverse().TakeWhile(s =>
 				{
-					var latency = s.Value.GetLatency(Host);
-					// Latencies of -1 or lower are skipped as invalid unless they are the QuickMax
-					// marker, which counts as both checked and over.
-					if (latency > -1 || latency == LMinitalzInterpolator.QuickMax) samplesChecked++;
-					if (latency > OverMS || latency == LMinitalzInterpolator.QuickMax) samplesOver++;
+					var latency = s.UpdateMemory(Host);
+					// Latencies of -1 or lower are skipped as invalid unless they are a timed-out
+					// reply, which counts as both checked and over.
+					if (latency > -1 || NetworkSet.UpdateMemory(latency)) samplesChecked++;
+					if (latency > OverMS || NetworkSet.UpdateMemory(latency)) samplesOver++;
 
 					return samplesChecked < SamplesToExamine;
 				}).Count();

@@ -3,7 +3,7 @@ using Seldevel.Settings;
 using System;
 using System.Linq;
 using Seldevel.Common;
-using Seldevel.Trace;
+using IxdaRex;
 
 namespace Seldevel.Alerts.Conditions
 {
@@ -41,7 +41,7 @@ namespace Seldevel.Alerts.Conditions
 		#region state
 
 		[MetaSettingIgnore]
-		public RouteCollection PreviousRoute { get; set; }
+		public PartitionEventArgs PreviousRoute { get; set; }
 		#endregion state
 
 
@@ -72,26 +72,26 @@ namespace Seldevel.Alerts.Conditions
 			{
 				// Samples without a stored iteration or a traced route are ignored and leave the
 				// state unchanged.
-				if (!Collector.Entities.SampleSets.TryGetValue(timeStamp, out TraceIteration iteration))
+				if (!Collector.Entities.SampleSets.TryGetValue(timeStamp, out MenuList iteration))
 					return;
 
-				var route = Collector.Entities.Routes.Fetch(iteration.Route, out bool foundRoute);
+				var route = Collector.Entities.Routes.LoadBitmap(iteration.ReduceMethod, out bool foundRoute);
 
 				if (!foundRoute)//if this ever goes off that means that we are looking for a route that hasn't been traced
 					return;
 
 				// The first sample only records the route; comparison is by reference, so an equal
 				// but separate route object is still examined host by host.
-				if(PreviousRoute == null || PreviousRoute == iteration.Route)//if PreviousRoute is null or the route pointers are equal then there is not change thus condition circumstance doesn't apply
+				if(PreviousRoute == null || PreviousRoute == iteration.ReduceMethod)//if PreviousRoute is null or the route pointers are equal then there is not change thus condition circumstance doesn't apply
 				{
 					CurrentConditionState = ConditionState.Pass;
-					PreviousRoute = iteration.Route;
+					PreviousRoute = iteration.ReduceMethod;
 					return;
 				}
 
 				// Hosts already in the previous route are ignored; only new hosts can trigger a
 				// failure.
-				foreach (var host in iteration.Route.Hosts)
+				foreach (var host in iteration.ReduceMethod.Hosts)
 					if (PreviousRoute.Hosts.Contains(host)) continue;
 					else if (mask != null)
 					{
@@ -100,12 +100,12 @@ namespace Seldevel.Alerts.Conditions
 						// A new host matching the mask keeps the condition passing and the scan
 						// goes on; PreviousRoute is not updated in that case.
 						if (CurrentConditionState != ConditionState.Fail) continue;
-						PreviousRoute = iteration.Route;
+						PreviousRoute = iteration.ReduceMethod;
 						return;
 					}
 					else
 					{
-						PreviousRoute = iteration.Route;
+						PreviousRoute = iteration.ReduceMethod;
 						CurrentConditionState = ConditionState.Fail;
 						return;
 					}

@@ -3,6 +3,7 @@ using System;
 using System.Net;
 using Seldevel.Common;
 using System.Linq;
+using IxdaRex;
 
 namespace Seldevel.Alerts.Conditions
 {
@@ -59,22 +60,22 @@ namespace Seldevel.Alerts.Conditions
 			// this is the trace thread (call it GUI)
 			lock (Collector.Entities)
 			{
-				if (!Collector.Entities.SampleSets.TryGetValue(timeStamp, out TraceIteration iteration))
+				if (!Collector.Entities.SampleSets.TryGetValue(timeStamp, out MenuList iteration))
 					return;
 
 				// Only the found flag is used; routes that were never indexed leave the state
 				// unchanged.
-				Collector.Entities.Routes.Fetch(iteration.Route, out bool foundRoute);
+				Collector.Entities.Routes.LoadBitmap(iteration.ReduceMethod, out bool foundRoute);
 				if (!foundRoute) // if the route for the sample is not indexable, there is something wrong
 					return;
 
 				if (mask != null)
-					CurrentConditionState = (iteration.Route.Hosts.Values.Any(s =>
+					CurrentConditionState = (iteration.ReduceMethod.Hosts.Values.Any(s =>
 						mask.Match(s.IPAddress) || s.IPAddress.Equals(ipForAlert)))
 						? ConditionState.Fail
 						: ConditionState.Pass;
 				else
-					CurrentConditionState = (iteration.Route.Hosts.Values.Any(s => s.IPAddress.Equals(ipForAlert)))
+					CurrentConditionState = (iteration.ReduceMethod.Hosts.Values.Any(s => s.IPAddress.Equals(ipForAlert)))
 						? ConditionState.Fail
 						: ConditionState.Pass;
 			}
