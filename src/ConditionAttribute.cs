@@ -87,6 +87,11 @@ namespace IxdaRex
 
         public event FormDictionary TraceIntervalChanged;
 
+        /// <summary>
+        /// A trace stored a route not known before.
+        /// </summary>
+        public event AspectType RouteChanged;
+
         public string CollectorID { get; private set; }
 
         public string SessionID { get; private set; }
@@ -209,6 +214,7 @@ namespace IxdaRex
                 _factory._control = OnTraceHop;
                 _factory.SendInvoker = OnNextTraceStarted;
                 _factory.UncheckGroup += OnTraceComplete;
+                _factory.UpdateMemory += OnTraceStored;
             }
 
             if (!_registered)
@@ -277,6 +283,12 @@ namespace IxdaRex
         {
             if (_persisted)
                 SortActivity.LoadBitmap(trace, Entities, Hosts);
+        }
+
+        private void OnTraceStored(MenuList trace, bool createdNewRoute)
+        {
+            if (createdNewRoute)
+                RouteChanged?.Invoke(new RouteChangeEventArgs { CollectionID = CollectorID, HostIDs = trace.ReduceMethod.Hosts.GetHostIDs() });
         }
 
         private void OnTraceHop(ITraceEventArgs args)

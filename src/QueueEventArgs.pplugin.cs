@@ -409,6 +409,7 @@ namespace IxdaRex
             thisCollector.CheckBitmap += FreePage;
             thisCollector.ConfigurationChanged += EditGroup;
             thisCollector.TraceIntervalChanged += UncheckServer;
+            thisCollector.RouteChanged += args => bhe?.Invoke(args);
 
             // Sentinel collectors go into bhx and all others into Collectors. SortPartition and
             // UnregisterNode search both, but the count and "running" methods only look at
