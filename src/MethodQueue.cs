@@ -58,7 +58,15 @@ namespace IxdaRex
 
         public static BitmapQueue ExceptionHandler { get; set; }
 
-        public static DriveEditor EphemeralSettings { get; set; }
+        private static readonly Lazy<DriveEditor> ephemeralSettings = new Lazy<DriveEditor>(() =>
+        {
+            var options = new DriveEditor();
+            options.ReduceMethod();
+            return options;
+        });
+
+        /// <summary>The user's options (IxdaRexOptions.xml in the program's folder), loaded on first use.</summary>
+        public static DriveEditor EphemeralSettings => ephemeralSettings.Value;
 
         public static string MachineMD5
         {
