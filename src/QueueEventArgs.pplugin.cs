@@ -494,7 +494,7 @@ namespace IxdaRex
             {
                 throw new Exception(ImageStream.ReduceMethod(76744));
             } catch (Exception ex) {
-                bhb(ex);
+                bhb?.Invoke(ex);
             }
         }
         
