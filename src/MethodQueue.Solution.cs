@@ -37,9 +37,27 @@ namespace IxdaRex
             settings.GetLastEffectiveMode = () => license.EffectiveMode;
             settings.EnsureDefaultSettingsCreated(license.EffectiveMode);
 
-            // Joined as their parts land (see the start part's report):
-            // the engine QueueEventArgs with its persistence DatabaseDictionary, ScreenServer,
-            // the AlertSystem, and WebServerHost when ServerSettings.WebServerSettings.ServerEnabled.
+            // ---- Joined as their parts build (the lines to add, in this order) ----
+            // The engine with its persistence:
+            //   var pingServer = new QueueEventArgs(PackageManager.ProductInfo, Transport, settings, <the persistence's DatabaseDictionary>, <DiskDictionary callbacks>);
+            //   pingServer.EffectiveMode = () => license.EffectiveMode;
+            //   pingServer.GetCurrentLicense = () => (Seldevel.Licensing.License)license.GetCurrent();
+            //   pingServer.TestProcess += cleanupService.TestDirectory;
+            //   pingServer.FormatAssembly += cleanupService.TestDirectory;
+            //   pingServer.SetExceptionBundleSystemStates = bundle => cleanupService.GenerateFile(bundle, false);
+            //   AddToSolution(pingServer.Dispose);
+            // The screen service:
+            //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
+            //   AddToSolution(screens.Dispose);
+            // The alert system:
+            //   var alerts = new Seldevel.Alerts.AlertSystem(<its ContextAttribute store in dataFolder>, pingServer, license, () => settings.GetServerSettings().EmailSettings);
+            //   AddToSolution(alerts.Dispose);
+            // The web server, when its settings enable it:
+            //   if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
+            //   {
+            //       WebServerHost.Start(new Seldevel.Controller.ServerConnection(pingServer, license), settings, <canvas factory>, <content root>, cleanupService.TestDirectory);
+            //       AddToSolution(WebServerHost.Stop);
+            //   }
         }
 
         /// <summary>
