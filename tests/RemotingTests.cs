@@ -50,6 +50,7 @@ namespace IxdaRex.Tests
         }
 
         readonly BasicTcpServer server;
+        readonly int port;
         readonly BasicTcpClient client;
         readonly EchoProxy proxy;
 
@@ -59,15 +60,21 @@ namespace IxdaRex.Tests
             RemoteHelper.Init(ConstructType.Client);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
             server = new BasicTcpServer(new APIInfo("test", 1, 1), "test");
             server.Start(port);
             new EchoService(server);
-            client = new BasicTcpClient(new APIInfo("test", 1, 1));
-            client.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            client = Connect();
             proxy = new EchoProxy(client);
+        }
+
+        BasicTcpClient Connect()
+        {
+            var transport = new BasicTcpClient(new APIInfo("test", 1, 1));
+            transport.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            return transport;
         }
 
         public void Dispose()
@@ -89,6 +96,21 @@ namespace IxdaRex.Tests
                 proxy.Echo("ab", 1);
             Assert.True(raised.IsSet);
             Assert.True(received.HasAlert);
+        }
+
+        [Fact]
+        public void ClientGetsTheServiceLicenceThroughControlManager()
+        {
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            var service = new DeviceService(new AssemblyAttribute(folder), server);
+            // A client learns the singleton services when it connects.
+            using (var transport = Connect())
+            {
+                var licence = new ControlManager("3a7ea744-582c-4695-a26d-e1949a1a52b0", transport).GetCurrent();
+
+                Assert.IsType<Seldevel.Licensing.RemoteLicense>(licence);
+                Assert.Equal(service.GetCurrent().EffectiveMode, licence.EffectiveMode);
+            }
         }
 
         [Fact]
