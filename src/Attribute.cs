@@ -1,10 +1,5 @@
 namespace IxdaRex
 {
-	internal sealed class DeploymentContext
-	{
-		internal static AddinFactory Value;
-	}
-
 	/// <summary>
 	/// Access to a shared connection split into init, read and write callbacks so the
 	/// implementation can order them.

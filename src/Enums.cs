@@ -306,18 +306,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarEditor
-    {
-        /// <summary>
-        /// Decimal to double can lose precision, for example 0.1m becomes the nearest double rather
-        /// than exactly one tenth.
-        /// </summary>
-        internal static double ReduceMethod(decimal keywordsList)
-        {
-            return (double)keywordsList;
-        }
-    }
-
     class ToolbarResolver
     {
         internal static StoreProvider ReduceMethod(object keywordsList)
@@ -692,14 +680,6 @@ namespace IxdaRex
         internal static Seldevel.ScriptedDOMPage.ButtonControlHtmlElement ReduceMethod(object keywordsList)
         {
             return keywordsList as Seldevel.ScriptedDOMPage.ButtonControlHtmlElement;
-        }
-    }
-
-    class ViewManager
-    {
-        internal static bool ReduceMethod(AddinFactory keywordsList, AddinFactory pathHandle)
-        {
-            return AddinFactory.LoadPackage(keywordsList, pathHandle);
         }
     }
 

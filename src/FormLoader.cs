@@ -176,7 +176,7 @@ namespace IxdaRex
             traceComment = new List<IconSet>();
 
             IEnumerable<MenuList> range;
-            if (ViewManager.ReduceMethod(options, DeploymentContext.keywordsList))
+            if (ViewManager.ReduceMethod(options, DeploymentContext.Value))
             {
                 range = file.EditPath(options, allSample);
                 // Keep only the newest allSample entries, e.g. 500 entries with allSample 200

@@ -1,10 +1,17 @@
 namespace IxdaRex
 {
     /// <summary>
-    /// The platform a session file was written on (the "platform" key of its metadata).
+    /// Members are numbered implicitly from zero in declaration order. Insert new ones at the end
+    /// to keep existing values stable.
     /// </summary>
     public enum OptionsCollection
     {
-        keywordsList = 0,
+        keywordsList,
+        pathHandle,
+        userData,
+        versionLength,
+        nodeMap,
+        variableList,
+        firstCancel
     }
 }

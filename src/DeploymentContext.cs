@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class DeploymentContext
+	{
+		internal static AddinFactory Value;
+	}
+}
