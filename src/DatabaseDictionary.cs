@@ -7,7 +7,7 @@ namespace IxdaRex
     /// The session database (implemented by AspectFactory): stored sessions, their deletion and
     /// ad hoc clean-up, and the alert, squad and aggregate stores built on it.
     /// </summary>
-    public interface DatabaseDictionary : IDisposable
+    public partial interface DatabaseDictionary : IDisposable
     {
         event Action<Exception> ReduceMethod;
         event StoreProvider SplitClient;
@@ -33,6 +33,5 @@ namespace IxdaRex
         EmulatorLoader UncheckGroup(string sessionId, bool readOnly);
         EmulatorLoader UncheckGroup(string sessionId, SqliteConnection connection, bool readOnly);
         void TestDirectory(int deleteThreshold);
-        void UncheckLine(ConditionAttribute collector);
     }
 }
