@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IxdaRex;
 using Seldevel.Model;
 
 namespace Seldevel.Alerts
@@ -90,7 +91,8 @@ namespace Seldevel.Alerts
 		public string GetHistoryData()
 		{
 			lock (history)
-				return string.Join(Environment.NewLine, history.Select(h => string.Format("{0:u}  {1} ms", h.Item1, h.Item2)));
+				return string.Join(Environment.NewLine, history.Select(h => string.Format("{0:u}  {1}", h.Item1,
+					NetworkSet.UpdateMemory(h.Item2) ? "no reply" : h.Item2 < 0 ? "-" : h.Item2 + " ms")));
 		}
 
 		/// <summary>

@@ -45,6 +45,7 @@ namespace Seldevel.Alerts
 		private readonly object sync = new object();
 		private readonly Dictionary<string, List<Alert>> alertsByCollector = new Dictionary<string, List<Alert>>();
 		private readonly Dictionary<string, HashSet<int>> hostsByCollector = new Dictionary<string, HashSet<int>>();
+		private readonly Dictionary<string, DateTime> lastTraces = new Dictionary<string, DateTime>();
 		private AlertConfigCollections configs;
 
 		public AlertSystem(IServerTransport transport, ContextAttribute storage, IPingServer pingServer, ILicenseService licenseService, Func<EmailSettings> emailSettings)
@@ -131,6 +132,12 @@ namespace Seldevel.Alerts
 			List<Alert> alerts;
 			lock (sync)
 			{
+				// The server raises a finished trace both from its last hop and from the
+				// collector's own event; it is one sample.
+				if (lastTraces.TryGetValue(traceEventArgs.CollectorID, out var last) && last == traceEventArgs.TraceDate)
+					return;
+				lastTraces[traceEventArgs.CollectorID] = traceEventArgs.TraceDate;
+
 				if (!alertsByCollector.TryGetValue(traceEventArgs.CollectorID, out alerts))
 				{
 					alerts = new List<Alert>();
@@ -144,7 +151,17 @@ namespace Seldevel.Alerts
 			}
 
 			foreach (var alert in alerts)
-				alert.NewSample(alert.HostID == traceEventArgs.HostID ? traceEventArgs.Latency : -1, traceEventArgs.TraceDate, traceEventArgs);
+				alert.NewSample(LatencyOf(alert, traceEventArgs.TraceDate), traceEventArgs.TraceDate, traceEventArgs);
+		}
+
+		/// <summary>
+		/// The latency of the alert's host in the trace at that time.
+		/// </summary>
+		private static float LatencyOf(Alert alert, DateTime traceDate)
+		{
+			var entities = alert.Condition.Collector.Entities;
+			lock (entities)
+				return entities.SampleSets.TryGetValue(traceDate, out MenuList sample) ? sample.UpdateMemory(alert.Condition.Host) : NetworkSet.userData;
 		}
 
 		public override void Dispose()
