@@ -1,4 +1,9 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Seldevel.Alerts;
+using Seldevel.Settings.Server;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -17,6 +22,30 @@ namespace IxdaRex.Tests
             Assert.Equal(start, ConditionStateTrigger.WhenAlertConditionsStart.Matches(state, changed));
             Assert.Equal(end, ConditionStateTrigger.WhenAlertConditionsEnd.Matches(state, changed));
             Assert.Equal(eachPass, ConditionStateTrigger.EachTimeAlertConditionsPass.Matches(state, changed));
+        }
+
+        static EmailSettings Mail(int port) => new EmailSettings { SmtpServer = "127.0.0.1", ServerPort = port, UseStartTls = false, ReturnAddress = "alerts@example.com" };
+
+        [Fact]
+        public void EmailReachesTheMailServer()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "ixdarex-mail-" + Guid.NewGuid().ToString("N"));
+            using (var receiver = new SmtpReceiver.SmtpReceiver("127.0.0.1", 0, folder))
+                SmtpUtil.SendEmail(Mail(receiver.Port), "ops@example.com", "far-host Down!", "text", "<h2>html</h2>").Wait();
+            var message = File.ReadAllText(Path.Combine(folder, "1.eml"));
+            Assert.Contains("Subject: far-host Down!", message);
+            Assert.Contains("To: ops@example.com", message);
+        }
+
+        [Fact]
+        public void EmailToAClosedPortFailsWithTheReason()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var error = Assert.ThrowsAny<Exception>(() => SmtpUtil.SendEmail(Mail(port), "ops@example.com", "s", "b", null).Wait());
+            Assert.IsType<SocketException>(error.GetBaseException());
         }
     }
 }
