@@ -295,17 +295,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarCollection
-    {
-        /// <summary>
-        /// Every uint fits in a BigInteger, so this widening never loses value or overflows.
-        /// </summary>
-        internal static System.Numerics.BigInteger ReduceMethod(uint keywordsList)
-        {
-            return (System.Numerics.BigInteger)keywordsList;
-        }
-    }
-
     class ToolbarDictionary
     {
         /// <summary>
@@ -326,14 +315,6 @@ namespace IxdaRex
         internal static double ReduceMethod(decimal keywordsList)
         {
             return (double)keywordsList;
-        }
-    }
-
-    class ToolbarProvider
-    {
-        internal static byte[] ReduceMethod(int keywordsList)
-        {
-            return new byte[keywordsList];
         }
     }
 
@@ -449,14 +430,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolboxType
-    {
-        internal static Action<MenuList> ReduceMethod(object keywordsList)
-        {
-            return (Action<MenuList>)keywordsList;
-        }
-    }
-
     class TreeNodeConverter
     {
         internal static Action<Seldevel.ScriptedDOMPage.CheckableControlHtmlElement> ReduceMethod(object keywordsList)
@@ -544,14 +517,6 @@ namespace IxdaRex
             // Reference comparison; two MethodInfo objects for the same method obtained separately
             // may still compare as different.
             return keywordsList != pathHandle;
-        }
-    }
-
-    class VectorManager
-    {
-        internal static PaneLoader ReduceMethod(object keywordsList)
-        {
-            return (PaneLoader)keywordsList;
         }
     }
 

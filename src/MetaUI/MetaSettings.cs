@@ -281,7 +281,7 @@ namespace MetaUI
             type == typeof(string) ||
             type == typeof(TimeSpan) ||
             type == typeof(DateTime) ||
-            type == typeof(Guid) ||
+            type == typeof(System.Guid) ||
             type.GetTypeInfo().IsEnum;
 
         /// <summary>
