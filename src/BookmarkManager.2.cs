@@ -1,13 +1,5 @@
 namespace IxdaRex
 {
-    internal sealed class PcitureSiteDeviceStream
-    {
-        internal static ResourceOptions ReduceMethod(object keywordsList)
-        {
-            // Soft cast; returns null for other objects.
-            return keywordsList as ResourceOptions;
-        }
-    }
     internal sealed class PcitureStack
     {
         internal static void ReduceMethod(ref System.Collections.Generic.KeyValuePair<ushort, AssistantDictionary> keywordsList)

@@ -544,14 +544,6 @@ namespace IxdaRex
         }
     }
 
-    class VectorServiceDeviceStream
-    {
-        internal static VectorContext ReduceMethod(object keywordsList)
-        {
-            return keywordsList as VectorContext;
-        }
-    }
-
     class VectorSet
     {
         internal static Remoting.MessageReceivedHandler ReduceMethod(object keywordsList)
@@ -865,14 +857,6 @@ namespace IxdaRex
         internal static System.Windows.Controls.ListView ReduceMethod(object keywordsList)
         {
             return (System.Windows.Controls.ListView)keywordsList;
-        }
-    }
-
-    class XmlFileDictionary
-    {
-        internal static System.Type[] ReduceMethod(int keywordsList)
-        {
-            return new System.Type[keywordsList];
         }
     }
 
