@@ -14,8 +14,8 @@ namespace IxdaRex
         /// These static brushes are built once per type, on first use, and shared by every
         /// instance. Only this class can replace them.
         /// </summary>
-        public static Brush BackColorGood { get; private set; } = ToolbarFactory.ReduceMethod(ControlScope.keywordsList);
-        public static Brush BackColorWarn { get; private set; } = ToolbarFactory.ReduceMethod(ControlScope.pathHandle);
-        public static Brush BackColorCrit { get; private set; } = ToolbarFactory.ReduceMethod(ControlScope.userData);
+        public static Brush BackColorGood { get; private set; } = ToolbarFactory.ColorBrush(ControlScope.keywordsList);
+        public static Brush BackColorWarn { get; private set; } = ToolbarFactory.ColorBrush(ControlScope.pathHandle);
+        public static Brush BackColorCrit { get; private set; } = ToolbarFactory.ColorBrush(ControlScope.userData);
     }
 }

@@ -9,8 +9,8 @@ namespace IxdaRex
 {
     public class EditorContext : Canvas
     {
-        public static readonly Color JITTER_LINE_COLOR = ToolbarFactory.UncheckGroup(ControlScope.queryLength);
-        public static readonly Color TARGET_LINE_COLOR = ToolbarFactory.UncheckGroup(ControlScope.reasonInitialized);
+        public static readonly Color JITTER_LINE_COLOR = ToolbarFactory.Color(ControlScope.queryLength);
+        public static readonly Color TARGET_LINE_COLOR = ToolbarFactory.Color(ControlScope.reasonInitialized);
 
         private Image _image;
         private WriteableBitmap _writeableBitmap;

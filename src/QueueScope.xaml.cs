@@ -17,7 +17,7 @@ namespace IxdaRex
             Height = 650;
             // The background is taken from the same value the engine type exposes, so the window
             // and the rendered page share one colour.
-            Background = ToolbarFactory.ReduceMethod(SymbolEditor.aah);
+            Background = ToolbarFactory.ColorBrush(SymbolEditor.aah);
 
             htmlEngine = new SymbolEditor();
             // The engine calls CreateContainer back with content; the container is kept in a field

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 using Seldevel.ViewModel;
-using IxdaRex.WPF.Controls;
 
 namespace IxdaRex
 {
