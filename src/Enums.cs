@@ -532,14 +532,6 @@ namespace IxdaRex
         }
     }
 
-    class VectorServiceDeviceStream
-    {
-        internal static VectorContext ReduceMethod(object keywordsList)
-        {
-            return keywordsList as VectorContext;
-        }
-    }
-
     class VectorSet
     {
         internal static Remoting.MessageReceivedHandler ReduceMethod(object keywordsList)
@@ -845,14 +837,6 @@ namespace IxdaRex
         internal static System.Windows.Controls.ListView ReduceMethod(object keywordsList)
         {
             return (System.Windows.Controls.ListView)keywordsList;
-        }
-    }
-
-    class XmlFileDictionary
-    {
-        internal static System.Type[] ReduceMethod(int keywordsList)
-        {
-            return new System.Type[keywordsList];
         }
     }
 
