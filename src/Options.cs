@@ -13,21 +13,6 @@ namespace IxdaRex
     }
 
     /// <summary>
-    /// Members are numbered implicitly from zero in declaration order. Insert new ones at the end
-    /// to keep existing values stable.
-    /// </summary>
-    public enum OptionsCollection
-    {
-        keywordsList,
-        pathHandle,
-        userData,
-        versionLength,
-        nodeMap,
-        variableList,
-        firstCancel
-    }
-
-    /// <summary>
     /// Holds a single shared static column reference. It starts as null until some caller assigns
     /// it.
     /// </summary>

@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using IxdaRex.WPF;
+using Remoting;
+using Xunit;
+
+namespace IxdaRex.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public async System.Threading.Tasks.Task ServiceListensHandsShakesAndStopsOnCtrlC()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-start-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(AppArguments).Assembly.CodeBase).LocalPath; // the runner shadow-copies assemblies
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            using (var service = System.Diagnostics.Process.Start(start))
+            {
+                var output = new System.Text.StringBuilder();
+                service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                service.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                service.BeginOutputReadLine();
+                service.BeginErrorReadLine();
+                try
+                {
+                    var deadline = DateTime.UtcNow.AddSeconds(60);
+                    while (!IsListening(StoreStream._portNumber) && DateTime.UtcNow < deadline && !service.HasExited)
+                        Thread.Sleep(200);
+
+                    Assert.False(service.HasExited, output.ToString());
+                    RemoteHelper.Init(ConstructType.Client);
+                    using (var client = new BasicTcpClient(new APIInfo("IxdaRex5", 1, 1)))
+                    {
+                        var handshake = await client.Connect("127.0.0.1", StoreStream._portNumber);
+                        Assert.NotNull(handshake);
+                        Assert.NotNull(client.GetSingletonServiceIDByName("3a7ea744-582c-4695-a26d-e1949a1a52b0"));
+                    }
+
+                    System.Diagnostics.Process.Start("kill", "-INT " + service.Id).WaitForExit();
+                    Assert.True(service.WaitForExit(30000));
+                    Assert.Equal(0, service.ExitCode);
+                    var log = File.ReadAllText(Path.Combine(dataFolder, "user-data", OptionsInfo.LogFileName));
+                    Assert.Contains("Initialized", log);
+                    Assert.Contains("Closed Server Transport", log);
+                }
+                finally
+                {
+                    if (!service.HasExited)
+                        service.Kill();
+                    if (Directory.Exists(dataFolder))
+                        Directory.Delete(dataFolder, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void ArgumentsGiveTargetsModeFirstServiceCommandAndSessionFile()
+        {
+            var session = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".nm2");
+            File.WriteAllText(session, "");
+            try
+            {
+                var args = AppArguments.Parse(new[] { "IxdaRex.exe", "/target", "a.example", "/target:b.example", "-updateservice", "/SERVICE", "-installservice", "missing.ppws", session });
+
+                Assert.Equal(new[] { "a.example", "b.example" }, args.TraceTargets);
+                Assert.Equal(AppArguments.EngineModeValue.Service, args.EngineMode);
+                Assert.Equal(AppArguments.ActionVerb.InstallService, args.ServiceCommand);
+                Assert.Equal(session, args.LoadPP2File);
+                Assert.Null(args.LoadPPWSFile);
+            }
+            finally
+            {
+                File.Delete(session);
+            }
+        }
+
+        private static bool IsListening(int port)
+        {
+            try
+            {
+                using (var probe = new TcpClient())
+                {
+                    probe.Connect("127.0.0.1", port);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+}
