@@ -84,6 +84,38 @@ namespace IxdaRex.Tests
             }
         }
 
+        [Fact]
+        public void ExceptionLogKeepsOneBundleATraceAndATimeAnOccurrence()
+        {
+            var logFile = Path.GetTempFileName();
+            try
+            {
+                var log = new FormStack(logFile, path => { });
+                Seldevel.ExceptionManagement.ExceptionBundle first = null, again = null, other = null;
+                for (int i = 0; i < 2; i++)
+                {
+                    try { throw new InvalidOperationException("same place " + i); }
+                    catch (Exception ex) { if (i == 0) first = new Seldevel.ExceptionManagement.ExceptionBundle(ex); else again = new Seldevel.ExceptionManagement.ExceptionBundle(ex); }
+                }
+                try { throw new InvalidOperationException("elsewhere"); }
+                catch (Exception ex) { other = new Seldevel.ExceptionManagement.ExceptionBundle(ex); }
+
+                log.UncheckGroup(first);
+                log.UncheckGroup(again);
+                log.UncheckGroup(other);
+
+                var state = Newtonsoft.Json.JsonConvert.DeserializeObject<Seldevel.ExceptionManagement.ExceptionLogState>(File.ReadAllText(logFile));
+                Assert.Equal(2, state.Bundles.Count);
+                Assert.Contains(state.Bundles, b => b.Id == again.Id && b.ShortDisplayMessage == "same place 1");
+                Assert.Equal(new[] { 2, 1 }, state.Occurrences.Select(o => o.OccurrenceTimestamps.Count).ToArray());
+                log.Dispose();
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
+
         private static bool IsListening(int port)
         {
             try
