@@ -1,6 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Windows.Threading;
 
@@ -68,14 +66,8 @@ namespace IxdaRex
         /// <summary>The user's options (IxdaRexOptions.xml in the program's folder), loaded on first use.</summary>
         public static DriveEditor EphemeralSettings => ephemeralSettings.Value;
 
-        public static string MachineMD5
-        {
-            get
-            {
-                using (var md5 = MD5.Create())
-                    return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName))).Replace("-", "");
-            }
-        }
+        /// <summary>The machine's hash the licence service reports.</summary>
+        public static string MachineMD5 => Program.ProductInfo.MachineId;
 
         /// <summary>Whether one of the program's windows is the active one; the UI keeps it.</summary>
         public static bool ApplicationIsActivated { get; set; }
