@@ -306,18 +306,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarEditor
-    {
-        /// <summary>
-        /// Decimal to double can lose precision, for example 0.1m becomes the nearest double rather
-        /// than exactly one tenth.
-        /// </summary>
-        internal static double ReduceMethod(decimal keywordsList)
-        {
-            return (double)keywordsList;
-        }
-    }
-
     class ToolbarResolver
     {
         internal static StoreProvider ReduceMethod(object keywordsList)
@@ -544,14 +532,6 @@ namespace IxdaRex
         }
     }
 
-    class VectorServiceDeviceStream
-    {
-        internal static VectorContext ReduceMethod(object keywordsList)
-        {
-            return keywordsList as VectorContext;
-        }
-    }
-
     class VectorSet
     {
         internal static Remoting.MessageReceivedHandler ReduceMethod(object keywordsList)
@@ -680,14 +660,6 @@ namespace IxdaRex
         internal static Seldevel.ScriptedDOMPage.ButtonControlHtmlElement ReduceMethod(object keywordsList)
         {
             return keywordsList as Seldevel.ScriptedDOMPage.ButtonControlHtmlElement;
-        }
-    }
-
-    class ViewManager
-    {
-        internal static bool ReduceMethod(AddinFactory keywordsList, AddinFactory pathHandle)
-        {
-            return AddinFactory.LoadPackage(keywordsList, pathHandle);
         }
     }
 
@@ -865,14 +837,6 @@ namespace IxdaRex
         internal static System.Windows.Controls.ListView ReduceMethod(object keywordsList)
         {
             return (System.Windows.Controls.ListView)keywordsList;
-        }
-    }
-
-    class XmlFileDictionary
-    {
-        internal static System.Type[] ReduceMethod(int keywordsList)
-        {
-            return new System.Type[keywordsList];
         }
     }
 
