@@ -1,5 +1,4 @@
 using ActiproSoftware.Windows.Controls.Docking;
-using Seldevel.AnonymousProxies;
 
 namespace IxdaRex
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using IxdaRex;
 using Remoting;
 using Seldevel.Controller;
+using Seldevel.Model;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -18,6 +19,13 @@ namespace IxdaRex.Tests
             }
 
             public event Action<IHostHasAlertChangedArgs> Raised;
+
+            public ProgressInfo Progress;
+
+            public IProgressInfo StartProgress()
+            {
+                return Progress = new ProgressInfo(Transport);
+            }
 
             public string Echo(string text, int times)
             {
@@ -43,6 +51,11 @@ namespace IxdaRex.Tests
                 return IncreaseActivity<string>(GetMemberName(nameof(Echo)), text, times);
             }
 
+            public IProgressInfo StartProgress()
+            {
+                return IncreaseActivity<IProgressInfo>(GetMemberName(nameof(StartProgress)));
+            }
+
             public void NotThere()
             {
                 IncreaseActivity(GetMemberName(nameof(NotThere)));
@@ -52,6 +65,7 @@ namespace IxdaRex.Tests
         readonly BasicTcpServer server;
         readonly int port;
         readonly BasicTcpClient client;
+        readonly EchoService service;
         readonly EchoProxy proxy;
 
         public RemotingTests()
@@ -65,7 +79,7 @@ namespace IxdaRex.Tests
 
             server = new BasicTcpServer(new APIInfo("test", 1, 1), "test");
             server.Start(port);
-            new EchoService(server);
+            service = new EchoService(server);
             client = Connect();
             proxy = new EchoProxy(client);
         }
@@ -96,6 +110,20 @@ namespace IxdaRex.Tests
                 proxy.Echo("ab", 1);
             Assert.True(raised.IsSet);
             Assert.True(received.HasAlert);
+        }
+
+        [Fact]
+        public void ServiceReturnedAsValueArrivesAsItsProxyWithItsEvents()
+        {
+            var progress = proxy.StartProgress();
+            Assert.IsType<ProgressInfoProxy>(progress);
+
+            var raised = new ManualResetEventSlim();
+            float percent = 0;
+            progress.ProgressChanged += args => { percent = args.ProgressPercent; raised.Set(); };
+            for (int i = 0; i < 50 && !raised.Wait(100); i++)
+                service.Progress.UpdateProgress(40);
+            Assert.Equal(40, percent);
         }
 
         [Fact]

@@ -191,8 +191,17 @@ namespace Remoting
                     return;
                 subscribers = list.ToArray();
             }
-            foreach (var subscriber in subscribers)
-                Transport.SendMessageAsync(subscriber.ClientID, new Message(MessageType.InvokeEvent, ContractID, eventName, args));
+            try
+            {
+                foreach (var subscriber in subscribers)
+                    Transport.SendMessageAsync(subscriber.ClientID, new Message(MessageType.InvokeEvent, ContractID, eventName, args));
+            }
+            catch (Exception ex)
+            {
+                // Arguments the serializer cannot carry must not fail the code that raised the
+                // event.
+                Logger.Error(ex, "Remote event {0} could not be sent", eventName);
+            }
         }
 
         public virtual void Dispose()
