@@ -3,6 +3,7 @@ using System.Linq;
 
 using Remoting;
 using IxdaRex;
+using IxdaRex.Core.Global;
 
 namespace Seldevel.Model
 {
