@@ -143,8 +143,8 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// The trace graph above the target's time graph on one canvas, which createCanvas makes
-        /// for the combined size.
+        /// The trace graph above the time graph on one canvas, which createCanvas makes for the
+        /// combined size.
         /// </summary>
         public IImageCanvas ExtractAssembly(double width, double height, ActivityStack columns, object unused, Func<double, double, IImageCanvas> createCanvas)
         {
@@ -152,8 +152,8 @@ namespace IxdaRex
             IImageCanvas canvas = createCanvas(width, traceHeight + height);
             QuoteMenu(canvas, new Size(width, traceHeight), columns, unused);
 
-            IHost target = traceGraph.GetTargetHost?.Invoke();
-            ClientCollection timeGraph = target == null ? null : timeGraphs?.GetView(target);
+            // The time graph is the one the caller opened on the collection (AllocateClient).
+            ClientCollection timeGraph = timeGraphs?.GetView();
             if (timeGraph != null)
             {
                 canvas.SaveState();
