@@ -1,6 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Windows.Threading;
 
@@ -58,16 +56,18 @@ namespace IxdaRex
 
         public static BitmapQueue ExceptionHandler { get; set; }
 
-        public static DriveEditor EphemeralSettings { get; set; }
-
-        public static string MachineMD5
+        private static readonly Lazy<DriveEditor> ephemeralSettings = new Lazy<DriveEditor>(() =>
         {
-            get
-            {
-                using (var md5 = MD5.Create())
-                    return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Environment.UserName))).Replace("-", "");
-            }
-        }
+            var options = new DriveEditor();
+            options.ReduceMethod();
+            return options;
+        });
+
+        /// <summary>The user's options (IxdaRexOptions.xml in the program's folder), loaded on first use.</summary>
+        public static DriveEditor EphemeralSettings => ephemeralSettings.Value;
+
+        /// <summary>The machine's hash the licence service reports.</summary>
+        public static string MachineMD5 => Program.ProductInfo.MachineId;
 
         /// <summary>Whether one of the program's windows is the active one; the UI keeps it.</summary>
         public static bool ApplicationIsActivated { get; set; }

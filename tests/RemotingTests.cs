@@ -5,6 +5,7 @@ using System.Threading;
 using IxdaRex;
 using Remoting;
 using Seldevel.Controller;
+using Seldevel.Model;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -18,6 +19,13 @@ namespace IxdaRex.Tests
             }
 
             public event Action<IHostHasAlertChangedArgs> Raised;
+
+            public ProgressInfo Progress;
+
+            public IProgressInfo StartProgress()
+            {
+                return Progress = new ProgressInfo(Transport);
+            }
 
             public string Echo(string text, int times)
             {
@@ -43,6 +51,11 @@ namespace IxdaRex.Tests
                 return IncreaseActivity<string>(GetMemberName(nameof(Echo)), text, times);
             }
 
+            public IProgressInfo StartProgress()
+            {
+                return IncreaseActivity<IProgressInfo>(GetMemberName(nameof(StartProgress)));
+            }
+
             public void NotThere()
             {
                 IncreaseActivity(GetMemberName(nameof(NotThere)));
@@ -50,7 +63,9 @@ namespace IxdaRex.Tests
         }
 
         readonly BasicTcpServer server;
+        readonly int port;
         readonly BasicTcpClient client;
+        readonly EchoService service;
         readonly EchoProxy proxy;
 
         public RemotingTests()
@@ -59,15 +74,21 @@ namespace IxdaRex.Tests
             RemoteHelper.Init(ConstructType.Client);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
             server = new BasicTcpServer(new APIInfo("test", 1, 1), "test");
             server.Start(port);
-            new EchoService(server);
-            client = new BasicTcpClient(new APIInfo("test", 1, 1));
-            client.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            service = new EchoService(server);
+            client = Connect();
             proxy = new EchoProxy(client);
+        }
+
+        BasicTcpClient Connect()
+        {
+            var transport = new BasicTcpClient(new APIInfo("test", 1, 1));
+            transport.Connect("127.0.0.1", port).Wait(TimeSpan.FromSeconds(10));
+            return transport;
         }
 
         public void Dispose()
@@ -89,6 +110,35 @@ namespace IxdaRex.Tests
                 proxy.Echo("ab", 1);
             Assert.True(raised.IsSet);
             Assert.True(received.HasAlert);
+        }
+
+        [Fact]
+        public void ServiceReturnedAsValueArrivesAsItsProxyWithItsEvents()
+        {
+            var progress = proxy.StartProgress();
+            Assert.IsType<ProgressInfoProxy>(progress);
+
+            var raised = new ManualResetEventSlim();
+            float percent = 0;
+            progress.ProgressChanged += args => { percent = args.ProgressPercent; raised.Set(); };
+            for (int i = 0; i < 50 && !raised.Wait(100); i++)
+                service.Progress.UpdateProgress(40);
+            Assert.Equal(40, percent);
+        }
+
+        [Fact]
+        public void ClientGetsTheServiceLicenceThroughControlManager()
+        {
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            var service = new DeviceService(new AssemblyAttribute(folder), server);
+            // A client learns the singleton services when it connects.
+            using (var transport = Connect())
+            {
+                var licence = new ControlManager("3a7ea744-582c-4695-a26d-e1949a1a52b0", transport).GetCurrent();
+
+                Assert.IsType<Seldevel.Licensing.RemoteLicense>(licence);
+                Assert.Equal(service.GetCurrent().EffectiveMode, licence.EffectiveMode);
+            }
         }
 
         [Fact]
