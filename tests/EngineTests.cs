@@ -30,6 +30,7 @@ namespace IxdaRex.Tests
         readonly EmulatorStack resolver = Addin.Resolver;
         readonly string prefix = "ixe" + System.Diagnostics.Process.GetCurrentProcess().Id % 10000;
         bool namespaces;
+        System.IO.FileStream netnsLock;
 
         public EngineTests()
         {
@@ -45,7 +46,11 @@ namespace IxdaRex.Tests
             Ip($"link del {prefix}h0");
             foreach (var n in new[] { "r1", "r2", "far" })
                 Ip($"netns del {prefix}{n}");
+            netnsLock.Dispose();
         }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern int flock(int fd, int operation);
 
         static void Ip(string args)
         {
@@ -57,6 +62,10 @@ namespace IxdaRex.Tests
 
         void BuildNamespaces(bool farAnswersEcho)
         {
+            // The addresses and the route on this host's side are machine-wide, so test runs on the
+            // same machine take turns.
+            netnsLock = new System.IO.FileStream("/tmp/ixdarex-engine-netns.lock", System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
+            flock(netnsLock.SafeFileHandle.DangerousGetHandle().ToInt32(), 2);
             namespaces = true;
             string p = prefix;
             foreach (var n in new[] { "r1", "r2", "far" })
