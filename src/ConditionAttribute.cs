@@ -151,7 +151,11 @@ namespace IxdaRex
             TraceInterval = interval;
         }
 
+        public string ConfigurationID => _configurationID;
+
         public string GetConfigurationID() => _configurationID;
+
+        public TimeSpan GetTraceInterval() => TraceInterval;
 
         /// <summary>
         /// Takes the engine settings of the configuration.
@@ -209,7 +213,7 @@ namespace IxdaRex
 
             if (_factory == null)
             {
-                _factory = new ToolboxFactory(Entities, Hosts, _recentRoutes, _traceMgr, CollectorID, () => TraceInterval, () => Status, () => _settings, _cancellation.Token);
+                _factory = new ToolboxFactory(Entities, Hosts, _recentRoutes, _traceMgr, CollectorID, () => TraceInterval, () => Status == CollectorStatus.Running ? Status : CollectorStatus.Paused, () => _settings, _cancellation.Token);
                 _factory.ReduceMethod += ex => TestProcess?.Invoke(ex);
                 _factory._control = OnTraceHop;
                 _factory.SendInvoker = OnNextTraceStarted;
@@ -241,8 +245,9 @@ namespace IxdaRex
         {
             if (Status != CollectorStatus.Running)
                 return Status;
-            _traceMgr.BatchBuildPage(CollectorID);
+            // The status goes first, so a trace starting now does not schedule the next one.
             SetStatus(CollectorAction.Paused, CollectorStatus.Paused, false);
+            _traceMgr.BatchBuildPage(CollectorID);
             return Status;
         }
 
@@ -250,13 +255,31 @@ namespace IxdaRex
         {
             if (Status == CollectorStatus.Closed)
                 return Status;
+            SetStatus(CollectorAction.Closed, CollectorStatus.Closed, false);
             _traceMgr.BatchBuildPage(CollectorID);
             if (_registered)
                 _traceMgr.AddNode(CollectorID);
             _registered = false;
             _cancellation.Cancel();
-            SetStatus(CollectorAction.Closed, CollectorStatus.Closed, false);
             return Status;
+        }
+
+        /// <summary>
+        /// An administrator takes the trace over (disable: it stops as AdminPaused) or hands it back
+        /// (it runs again).
+        /// </summary>
+        public CollectorStatus AdminAppropriation(bool disable)
+        {
+            if (disable)
+            {
+                if (Status == CollectorStatus.Running || Status == CollectorStatus.Paused)
+                {
+                    SetStatus(CollectorAction.Paused, CollectorStatus.AdminPaused, false);
+                    _traceMgr.BatchBuildPage(CollectorID);
+                }
+                return Status;
+            }
+            return Status == CollectorStatus.AdminPaused ? Start() : Status;
         }
 
         public CollectorStatus GetStatus() => Status;
