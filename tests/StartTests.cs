@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
 using IxdaRex.WPF;
 using Remoting;
@@ -27,16 +26,14 @@ namespace IxdaRex.Tests
             using (var service = System.Diagnostics.Process.Start(start))
             {
                 var output = new System.Text.StringBuilder();
-                service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); if (e.Data == "The service is running.") running.Set(); };
                 service.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 service.BeginOutputReadLine();
                 service.BeginErrorReadLine();
                 try
                 {
-                    var deadline = DateTime.UtcNow.AddSeconds(60);
-                    while (!IsListening(StoreStream._portNumber) && DateTime.UtcNow < deadline && !service.HasExited)
-                        Thread.Sleep(200);
-
+                    running.Wait(TimeSpan.FromSeconds(60));
                     Assert.False(service.HasExited, output.ToString());
                     RemoteHelper.Init(ConstructType.Client);
                     using (var client = new BasicTcpClient(new APIInfo("IxdaRex5", 1, 1)))
@@ -113,22 +110,6 @@ namespace IxdaRex.Tests
             finally
             {
                 File.Delete(logFile);
-            }
-        }
-
-        private static bool IsListening(int port)
-        {
-            try
-            {
-                using (var probe = new TcpClient())
-                {
-                    probe.Connect("127.0.0.1", port);
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
             }
         }
     }

@@ -144,6 +144,11 @@ namespace Topshelf
             Console.CancelKeyPress += onCancel;
             try
             {
+                foreach (var signal in new[] { TerminationSignal("SIGTERM"), TerminationSignal("SIGINT") })
+                {
+                    if (signal != null)
+                        new Thread(() => { if (signal.WaitOne()) stopRequested.Set(); }) { IsBackground = true }.Start();
+                }
                 var service = ServiceFactory();
                 Info($"Starting {displayName} ({serviceName}) in the console; Ctrl-C or SIGTERM stops it.");
                 if (!service.Start(this))
@@ -153,11 +158,6 @@ namespace Topshelf
                 }
                 Info("The service is running.");
 
-                foreach (var signal in new[] { TerminationSignal("SIGTERM"), TerminationSignal("SIGINT") })
-                {
-                    if (signal != null)
-                        new Thread(() => { if (signal.WaitOne()) stopRequested.Set(); }) { IsBackground = true }.Start();
-                }
                 stopRequested.WaitOne();
 
                 Info("Stopping the service.");
