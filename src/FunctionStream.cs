@@ -16,15 +16,15 @@ namespace IxdaRex
             // The command line is the quoted base directory followed by the quoted link passed by
             // the shell as %1.
             var args = $"\"{System.AppDomain.CurrentDomain.BaseDirectory}\"\"%1\"";
-            Registry.SetValue(
+            Microsoft.Win32.Registry.SetValue(
                 $@"HKEY_CURRENT_USER\Software\Classes\{point}",
                 string.Empty, appName, RegistryValueKind.String);
             // An empty "URL Protocol" value is what marks the key as a link protocol handler for
             // the shell.
-            Registry.SetValue(
+            Microsoft.Win32.Registry.SetValue(
                 $@"HKEY_CURRENT_USER\Software\Classes\{point}", "URL Protocol",
                 string.Empty, RegistryValueKind.String);
-            Registry.SetValue(
+            Microsoft.Win32.Registry.SetValue(
                 $@"HKEY_CURRENT_USER\Software\Classes\{point}\shell\open\command", string.Empty,
                 args, RegistryValueKind.String);
 
@@ -37,19 +37,19 @@ namespace IxdaRex
             {
                 if (Environment.OSVersion.Version >= chunkMinimum)
                 {
-                    Registry.SetValue(
+                    Microsoft.Win32.Registry.SetValue(
                         $@"HKEY_CURRENT_USER\Software\Classes\{progId}",
                         string.Empty, appName, RegistryValueKind.String);
-                    Registry.SetValue(
+                    Microsoft.Win32.Registry.SetValue(
                         $@"HKEY_CURRENT_USER\Software\Classes\{progId}\shell\open\command", string.Empty,
                         args, RegistryValueKind.String);
 
-                    Registry.SetValue(
+                    Microsoft.Win32.Registry.SetValue(
                         $@"HKEY_CURRENT_USER\Software\Classes\{progId}\shell\open\FriendlyAppName", "@=\"{appName}\"",
                         appType, RegistryValueKind.String);
                     // Lists the prog ID under RegisteredApplications, pointing at its Capabilities
                     // path.
-                    Registry.SetValue(
+                    Microsoft.Win32.Registry.SetValue(
                         $@"HKEY_CURRENT_USER\Software\Classes\RegisteredApplications", progId,
                         $@"Software\Clients\StartMenuInternet\{progId}\Capabilities", RegistryValueKind.String);
                 }

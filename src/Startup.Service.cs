@@ -59,6 +59,10 @@ namespace IxdaRex
                         exitCode = 1;
                     }
                     break;
+                case AppArguments.ActionVerb.RegServer:
+                    FunctionStream.ReduceMethod();
+                    exitCode = 0;
+                    break;
             }
         }
     }
