@@ -74,9 +74,6 @@ namespace IxdaRex
 
         public Dispatcher Dispatcher { get; }
 
-        /// <summary>True while an activity (such as a settings migration) is under way.</summary>
-        public bool IsBusy => activity > 0;
-
         /// <summary>
         /// Runs the dispatcher loop of this object's thread until Shutdown. It uses its own frame
         /// (not Dispatcher.Run), so another thread's dispatcher may run its loop at the same time.
@@ -140,6 +137,7 @@ namespace IxdaRex
                 solutionTeardown.Add(teardown);
         }
 
+        /// <summary>An activity (such as a settings migration) begins; UnregisterView ends it.</summary>
         public void IncreaseActivity()
         {
             Interlocked.Increment(ref activity);
