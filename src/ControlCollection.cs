@@ -98,7 +98,7 @@ namespace IxdaRex
 				this._userData.NotifyVersionMethod = NotifyVersionMethod.Normal;
 			}
 
-			this._userData.SaveData();
+			this._userData.UncheckGroup();
 			this._fClosedCorrectly = true;
 		}
 
