@@ -335,6 +335,16 @@ namespace IxdaRex
 				return true;
 			}
 
+			if (NodeStack.ReduceMethod(innermost) != null)
+			{
+				// Kestrel 1.x's libuv UvException, found by its name: later Kestrels have no such type in reach.
+				dynamic uvException = innermost.InnerException?.GetType().Name == "UvException" ? innermost.InnerException : null;
+				if (uvException != null && uvException.StatusCode == -4077)
+				{
+					return true;
+				}
+			}
+
 			return false;
 		}
 		#endregion
