@@ -69,6 +69,11 @@ namespace Seldevel.Controller
 				SubscribeEvent(new ClientStream(args => handler.DynamicInvoke(args)), nameof(StatusChanged));
 		}
 
+		public bool RequiresEntireDataAggregation()
+		{
+			return IncreaseActivity<bool>(GetMemberName(nameof(RequiresEntireDataAggregation)));
+		}
+
 		public CollectorStatus GetStatus()
 		{
 			return status ?? (CollectorStatus)(status = IncreaseActivity<CollectorStatus>(GetMemberName(nameof(GetStatus))));
