@@ -11,7 +11,7 @@ namespace Seldevel.Controller
 	/// A UI's link to the engine: the client transport and the proxies of the engine's services.
 	/// An engine-hosted caller (the web interface) makes one around the engine's own objects.
 	/// </summary>
-	public class ServerConnection : IDisposable
+	public partial class ServerConnection : IDisposable
 	{
 		public ServerConnection(IPingServer pingServer, ILicenseService licenseService)
 		{
@@ -59,23 +59,6 @@ namespace Seldevel.Controller
 		public ILicense License
 		{
 			get { return LicenseService.GetCurrent(); }
-		}
-
-		/// <summary>
-		/// The columns of a target's hop grid (the web interface's copy), built as the e-mail
-		/// screenshots build theirs, with the engine's host statistics.
-		/// </summary>
-		public ActivityStack TargetColumnDefs => ColumnDefs(ConnectionSet.pathHandle);
-
-		/// <summary>
-		/// The columns of a summary's grid.
-		/// </summary>
-		public ActivityStack SummaryColumnDefs => ColumnDefs(ConnectionSet.userData);
-
-		ActivityStack ColumnDefs(ConnectionSet grid)
-		{
-			var statDefs = new ActivityDictionary(PingServer.GetAllHostStatDefs().GetAwaiter().GetResult());
-			return FormQueue.ReduceMethod(grid, License.EffectiveMode, PingServer.IsMagnetoEnabledAsync().GetAwaiter().GetResult(), statDefs);
 		}
 
 		public void Dispose()
