@@ -5,6 +5,7 @@ namespace Seldevel.Alerts
 	/// <summary>
 	/// One firing of an action, as the alert log keeps it.
 	/// </summary>
+	[Remoting.ConstructClass(Remoting.ConstructType.All)]
 	public class AlertLogEntry : IAlertLogEntry
 	{
 		public int ID { get; set; }

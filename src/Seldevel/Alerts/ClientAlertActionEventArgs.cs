@@ -5,6 +5,7 @@ namespace Seldevel.Alerts
 	/// <summary>
 	/// A fired or tested action as clients are told of it.
 	/// </summary>
+	[Remoting.ConstructClass(Remoting.ConstructType.All)]
 	public class ClientAlertActionEventArgs : IClientAlertActionEventArgs
 	{
 		public int AlertID { get; set; }
