@@ -80,7 +80,7 @@ namespace IxdaRex
 
         public void AddHost(string collectorID, int hostID)
         {
-            var collector = _pingServer.GetCollectorByID(collectorID);
+            var collector = _pingServer.GetCollectorByID(collectorID) as ConditionAttribute;
             if (collector == null)
                 throw new ArgumentException(collectorID);
             if (SaveBuilder(collector, collector.GetHost(hostID), 0))

@@ -509,7 +509,7 @@ namespace IxdaRex
       // 5.
       n = Math.Max(1, summaries.Count);
 
-      while (summaries.Any(s => s.keywordsList == string.Format(ImageStream.ReduceMethod(77295), n)))
+      while (summaries.Any(s => s.Name == string.Format(ImageStream.ReduceMethod(77295), n)))
       {
         ++n;
       }

@@ -1,4 +1,5 @@
 using System;
+using Seldevel.Settings;
 
 namespace Seldevel.PacketGenerator
 {
@@ -16,5 +17,15 @@ namespace Seldevel.PacketGenerator
 		public Func<PacketGenInfo, IPacketGenerator> CreateGenerator { get; set; }
 
 		public Func<PacketGenInfo, IPacketGeneratorSettings> CreateSettings { get; set; }
+
+		/// <summary>
+		/// Describes the packet type's settings for the settings screens.
+		/// </summary>
+		public Func<PacketGenInfo, IPacketGeneratorSettings, IMetaStuff> CreateSettingMeta { get; set; }
+
+		public IMetaStuff GetSettingMeta()
+		{
+			return CreateSettingMeta?.Invoke(this, CreateSettings?.Invoke(this));
+		}
 	}
 }
