@@ -339,7 +339,7 @@ namespace IxdaRex
 			}
 			foreach (ConditionAttribute collector in this.bhx.Values.Where((ConditionAttribute c) => c.bda == CollectorMode.Sentinel && c.SentinelID == editor.SentinelID).ToArray<ConditionAttribute>())
 			{
-				this.DisconnectFunction(collector, false);
+				this.DisconnectCollector(collector, false);
 			}
 			DriveSettings driveSettings = this.bhn;
 			if (driveSettings == null)
@@ -406,7 +406,7 @@ namespace IxdaRex
 				else
 				{
 					string sessionID = conditionAttribute.SessionID;
-					this.DisconnectFunction(conditionAttribute, false);
+					this.DisconnectCollector(conditionAttribute, false);
 					this.bgi.LoadBitmap(sessionID);
 				}
 			}
@@ -443,7 +443,7 @@ namespace IxdaRex
 				ConditionAttribute conditionAttribute = this.bhx.Values.FirstOrDefault((ConditionAttribute c) => c.SessionID == sessionID);
 				if (conditionAttribute != null)
 				{
-					this.DisconnectFunction(conditionAttribute, false);
+					this.DisconnectCollector(conditionAttribute, false);
 				}
 				this.bgi.LoadBitmap(sessionID);
 			}
@@ -458,7 +458,7 @@ namespace IxdaRex
 				ConditionAttribute conditionAttribute2 = Collectors.Values.FirstOrDefault((ConditionAttribute s) => s.bda == CollectorMode.Cloud && s.Title == sessionID);
 				if (conditionAttribute2 != null)
 				{
-					this.DisconnectFunction(conditionAttribute2, false);
+					this.DisconnectCollector(conditionAttribute2, false);
 				}
 				string ip = this.bgi.LoadBitmap(sessionID);
 			}

@@ -131,10 +131,10 @@ namespace IxdaRex
                         lock(bgl)
                             bgl.Add(summary);
 
-                        summary.SummaryChanged += DisposeVector;
+                        summary.SummaryChanged += OnSummaryChanged;
                     }
 
-                    summary.SummaryRenamed += AttachForm;
+                    summary.SummaryRenamed += OnSummaryRenamed;
                 }
 
                 // Listeners are notified only after every session and summary is restored.
@@ -171,7 +171,7 @@ namespace IxdaRex
         {
             var collector = Collectors.Values.FirstOrDefault(c => c.CollectorID == collectorID);
             if (collector != null)
-                DisconnectFunction(collector, false);
+                DisconnectCollector(collector, false);
         }
 
         public ICollectorSessionData[] GetCollectorSessionData()
