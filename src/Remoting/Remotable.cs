@@ -13,7 +13,9 @@ namespace Remoting
     /// </summary>
     public abstract class Remotable : IDisposable
     {
-        ConcurrentDictionary<int, WaitableMessageBase> waitingMessages = new ConcurrentDictionary<int, WaitableMessageBase>();
+        // Shared by all proxies: message IDs are unique in the process, and the transport hands a
+        // reply to the proxy registered first for its contract, which may be another instance.
+        static ConcurrentDictionary<int, KeyValuePair<IClientTransport, WaitableMessageBase>> waitingMessages = new ConcurrentDictionary<int, KeyValuePair<IClientTransport, WaitableMessageBase>>();
 
         Dictionary<string, Delegate> eventHandlers = new Dictionary<string, Delegate>();
 
@@ -88,7 +90,7 @@ namespace Remoting
         {
             var message = new Message(MessageType.InvokeFunction, ContractID, functionName, args);
             var waitable = new WaitableMessage<T>(message.MessageID);
-            waitingMessages[message.MessageID] = waitable;
+            waitingMessages[message.MessageID] = new KeyValuePair<IClientTransport, WaitableMessageBase>(Transport, waitable);
             try
             {
                 Transport.SendMessageAsync(message);
@@ -144,8 +146,9 @@ namespace Remoting
         {
             if (message.Type == MessageType.Response)
             {
-                if (!waitingMessages.TryRemove(message.MessageID, out var waitable))
+                if (!waitingMessages.TryRemove(message.MessageID, out var pending))
                     return;
+                var waitable = pending.Value;
                 // Completed off the receive loop, so a continuation that calls again does not
                 // block the loop that must read its reply.
                 if (message.Error != null)
@@ -185,9 +188,9 @@ namespace Remoting
         {
             if (state == ConnectionState.Connected)
                 return;
-            foreach (var id in waitingMessages.Keys)
-                if (waitingMessages.TryRemove(id, out var waitable))
-                    waitable.SetCancelled();
+            foreach (var pending in waitingMessages)
+                if (pending.Value.Key == transport && waitingMessages.TryRemove(pending.Key, out _))
+                    pending.Value.Value.SetCancelled();
         }
 
         public virtual void Dispose()
