@@ -7,6 +7,7 @@ using LicenseServer;
 using Newtonsoft.Json.Linq;
 using Remoting;
 using Seldevel.Licensing;
+using Seldevel.Settings;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -140,6 +141,20 @@ namespace IxdaRex.Tests
             NewService().SetEntitlementTimes(DateTime.UtcNow.AddDays(60), DateTime.UtcNow, DateTime.UtcNow);
 
             Assert.Equal(LicenseStatusMode.Free, NewService().EffectiveMode);
+        }
+
+        [Fact]
+        public void AfterTheTrialTheServerSettingsHoldOneConfiguration()
+        {
+            NewService().SetEntitlementTimes(DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(-15), DateTime.UtcNow.AddDays(-1));
+            var service = NewService();
+            var settings = new SettingStorage(dataFolder, (name, required) => null);
+            settings.GetServerSettings().Configurations.Add(settings.CreateServerConfiguration());
+            settings.GetServerSettings().Configurations.Add(settings.CreateServerConfiguration());
+
+            settings.EnsureDefaultSettingsCreated(service.EffectiveMode);
+
+            Assert.Single(settings.GetServerSettings().Configurations);
         }
     }
 }
