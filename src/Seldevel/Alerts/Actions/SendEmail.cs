@@ -309,7 +309,7 @@ namespace Seldevel.Alerts.Actions
 
                 var filename = GetAttachmentFilename(templateDataSource.Collector, attachToken.Token);
 
-                var stream = new MemoryStream();
+                var stream = new System.IO.MemoryStream();
                 FormLoader.ReduceMethod(BookmarkStack.ReduceMethod(templateDataSource.Collector), stream, machineInfo, platform, os, build, precision, save).Wait();
                 // The stream is rewound so the mail sender reads it from the start and does not
                 // get an empty attachment.
@@ -410,7 +410,7 @@ namespace Seldevel.Alerts.Actions
                     tvd.JoinSymbol(timeGraphViewModel, canvas, size);
                 }
 
-                var imageStream = new MemoryStream();
+                var imageStream = new System.IO.MemoryStream();
                 // canvas stays null only when both include flags are false, which the callers
                 // never pass.
                 canvas.GetImage().SaveAsPng(imageStream);
