@@ -60,7 +60,7 @@ namespace Seldevel.Alerts.Conditions
 				var examineStart = rightNow.Subtract(examineSpan);
 
 				// Makes sure samples covering the whole window are in memory before walking them.
-				Collector.EnsureSampleRangeLoaded(examineStart, rightNow, 2);
+				Collector.EnsureSampleRangeLoaded(examineStart, rightNow, 2, int.MaxValue);
 
 				var totalExamineTime = TimeSpan.Zero;
 

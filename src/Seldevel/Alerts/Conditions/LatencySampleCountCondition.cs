@@ -64,7 +64,7 @@ namespace Seldevel.Alerts.Conditions
 					// Looks back five minutes before the oldest loaded sample, asking for at least
 					// SamplesToExamine samples.
 					var olderLookupStart = Collector.Entities.SampleSets.SaveStore.First().Subtract(TimeSpan.FromMinutes(5));
-					Collector.EnsureSampleRangeLoaded(olderLookupStart, rightNow, SamplesToExamine);
+					Collector.EnsureSampleRangeLoaded(olderLookupStart, rightNow, SamplesToExamine, int.MaxValue);
 				}
 
 				int samplesChecked = 0;
