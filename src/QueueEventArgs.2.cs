@@ -32,7 +32,7 @@ namespace IxdaRex
     {
       var result = new SentinelConnectionInfo
       {
-        ConnectionState = bgj?.SearchSelection?.ConnectionState ?? PathScope.Disconnected,
+        ConnectionState = bgj?.SearchSelection?.ConnectionState ?? PathScope.keywordsList,
         LastConnectionErrorMessage = bgj?.SearchSelection?.LastConnectionErrorMessage,
         OpenSentinelSessions = bhx.Count,
       };
@@ -44,7 +44,7 @@ namespace IxdaRex
     {
       var result = new MagnetoConnectionInfo
       {
-        ConnectionState = bgj?.OrderIcon?.UnregisterView ?? PathScope.Disconnected,
+        ConnectionState = bgj?.OrderIcon?.UnregisterView ?? PathScope.keywordsList,
         LastConnectionErrorMessage = bgj?.OrderIcon?.LastConnectionErrorMessage,
         OpenMagnetoSessions = Collectors.Count(c => c.Value is IMagnetoSession),
       };

@@ -5,7 +5,7 @@ using IxdaRex;
 namespace MagHubShared.Messaging.Messages.SentinelMessages
 {
     [MessagePackObject]
-    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.LocalNetworkDiscoveryRequestAcceptedMessage)]
+    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.LndRequestAccepted)]
     public class LndRequestAcceptedMessage
     {
         public LndRequestAcceptedMessage()
@@ -25,7 +25,7 @@ namespace MagHubShared.Messaging.Messages.SentinelMessages
         public string MagnetoUniqueID { get; set; }
     }
     [MessagePackObject]
-    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.LocalNetworkDiscoveryDataMessage)]
+    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.LndData)]
     public class LndDataMessage
     {
         public LndDataMessage()
