@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using MacAddressVendorLookup;
+using Seldevel.NetworkDiscovery;
+
+namespace IxdaRex
+{
+	/// <summary>
+	/// The discovery engine of a local scan: one loop per method, each filling the device table
+	/// until the scan is cancelled. The MAC vendor table (oui.txt beside the program) is loaded once
+	/// per process. mDNS and SSDP need their libraries, which this build does not have.
+	/// </summary>
+	public class PathHelper
+	{
+		private static readonly TimeSpan Pause = TimeSpan.FromSeconds(1);
+
+		private static TaskCompletionSource<AddressMatcher> matcherSource;
+
+		private readonly Func<NetworkResolver> createPinger;
+
+		private readonly Func<ActivityOptions> createArpScanner;
+
+		private readonly Func<EmulatorStack> createHostnameResolver;
+
+		public PathHelper(Func<NetworkResolver> createPinger, Func<ActivityOptions> createArpScanner, Func<EmulatorStack> createHostnameResolver)
+		{
+			this.createPinger = createPinger;
+			this.createArpScanner = createArpScanner;
+			this.createHostnameResolver = createHostnameResolver;
+		}
+
+		/// <summary>
+		/// The vendor table, once UncheckGroup has loaded it.
+		/// </summary>
+		public Task<AddressMatcher> ReduceMethod => LazyInitializer.EnsureInitialized(ref matcherSource).Task;
+
+		/// <summary>
+		/// Starts loading the vendor table (once per process).
+		/// </summary>
+		public void UncheckGroup()
+		{
+			var source = LazyInitializer.EnsureInitialized(ref matcherSource);
+			Task.Run(async () =>
+			{
+				try
+				{
+					var reader = new MacVendorBinaryReader();
+					using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "oui.txt")))
+						await reader.Init(stream);
+					source.TrySetResult(new AddressMatcher(reader));
+				}
+				catch (Exception ex)
+				{
+					source.TrySetException(ex);
+				}
+			});
+		}
+
+		/// <summary>
+		/// Host names: each device added to the table gets its reverse-DNS name.
+		/// </summary>
+		public async Task ClearOutline(DeviceDesigner target, CancellationToken token)
+		{
+			using (var resolver = createHostnameResolver())
+			{
+				BuilderConverter onDevice = async e =>
+				{
+					if (e.Type != EmulatorTree.First || !string.IsNullOrEmpty(e.Item.SplitClient))
+						return;
+					var name = await resolver.UncheckGroup(e.Item.IP);
+					if (!string.IsNullOrEmpty(name) && !token.IsCancellationRequested)
+						target.UncheckGroup(e.Item.IP, () => e.Item, device => Change(device.SplitClient, name, v => device.SplitClient = v), e.SentinelID);
+				};
+				target.ReduceMethod += onDevice;
+				try
+				{
+					await Task.Delay(Timeout.Infinite, token);
+				}
+				finally
+				{
+					target.ReduceMethod -= onDevice;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Subnet ping: sweeps the local subnets, adding each address that answers with its latency.
+		/// </summary>
+		public async Task UnregisterView(DeviceDesigner target, CancellationToken token)
+		{
+			while (!token.IsCancellationRequested)
+			{
+				var replies = Probe.PingNetwork(createPinger, token);
+				while (await replies.OutputAvailableAsync(token))
+				{
+					var reply = await replies.ReceiveAsync(token);
+					if (reply.Failed)
+						continue;
+					var latency = (float)Math.Round(reply.Latency.TotalMilliseconds, 2);
+					Add(target, reply.TargetAddress, StringConstants.PROTO_SUBNET_SCAN_NAME, device => Change(device.ClearTemplate, latency, v => device.ClearTemplate = v));
+				}
+				await Task.Delay(Pause, token);
+			}
+		}
+
+		/// <summary>
+		/// mDNS browsing: needs the Zeroconf library, which this build does not have.
+		/// </summary>
+		public Task IncreaseActivity(DeviceDesigner target, CancellationToken token)
+		{
+			return Task.FromException(new NotSupportedException(StringConstants.PROTO_MDNS_NAME));
+		}
+
+		/// <summary>
+		/// SSDP search: needs the SsdpRadar library, which this build does not have.
+		/// </summary>
+		public Task ClearTemplate(DeviceDesigner target, CancellationToken token)
+		{
+			return Task.FromException(new NotSupportedException(StringConstants.PROTO_SSDP_NAME));
+		}
+
+		/// <summary>
+		/// ARP: reads the neighbour table every second, adding each neighbour with its MAC address
+		/// and vendor.
+		/// </summary>
+		public async Task LoadPackage(DeviceDesigner target, CancellationToken token)
+		{
+			var scanner = createArpScanner();
+			while (!token.IsCancellationRequested)
+			{
+				var matcher = ReduceMethod.Status == TaskStatus.RanToCompletion ? ReduceMethod.Result : null;
+				foreach (var entry in scanner.ReduceMethod())
+				{
+					var vendor = matcher?.FindInfo(entry.MacAddress)?.Organization ?? string.Empty;
+					Add(target, entry.IP, StringConstants.PROTO_ARP_NAME, device =>
+						Change(device.UncheckGroup, entry.MacAddress, v => device.UncheckGroup = v) | Change(device.LoadPackage, vendor, v => device.LoadPackage = v));
+				}
+				await Task.Delay(Pause, token);
+			}
+		}
+
+		private static void Add(DeviceDesigner target, IPAddress ip, string protocol, Func<ProjectContext, bool> update)
+		{
+			target.UncheckGroup(ip, () =>
+			{
+				var device = new ProjectContext(ip);
+				AddProtocol(device, protocol);
+				update(device);
+				return device;
+			}, device => AddProtocol(device, protocol) | update(device), 0);
+		}
+
+		private static bool AddProtocol(ProjectContext device, string protocol)
+		{
+			var protocols = device.UnregisterView ?? new string[0];
+			if (protocols.Contains(protocol))
+				return false;
+			device.UnregisterView = protocols.Concat(new[] { protocol }).ToArray();
+			return true;
+		}
+
+		private static bool Change<T>(T current, T value, Action<T> set)
+		{
+			if (Equals(current, value))
+				return false;
+			set(value);
+			return true;
+		}
+	}
+}
