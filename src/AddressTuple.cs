@@ -101,7 +101,7 @@ namespace IxdaRex {
                                         : "ipv4"));
                     }
                 }
-                return new Uri(string.Format("pping:///?{0}", EmulatorToken.UncheckGroup(args)));
+                return new Uri(string.Format("pping:///?{0}", string.Join("&", args.AllKeys.Select(key => Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(args[key])))));
             }
         }
         
@@ -112,7 +112,7 @@ namespace IxdaRex {
             AddressTuple newTuple = new AddressTuple();
             // Missing keys come back null: host becomes empty, ip becomes IPAddress.None, alias
             // stays null.
-            NameValueCollection queryString = EmulatorToken.ReduceMethod(destinationUri.Query);
+            NameValueCollection queryString = System.Web.HttpUtility.ParseQueryString(destinationUri.Query);
             newTuple.Hostname = (queryString["host"] 
                         ?? string.Empty);
             string ipString = queryString["ip"];

@@ -41,10 +41,10 @@ namespace IxdaRex {
         public string Alias {
             // Alias and DisplayName re-parse TargetDescription on every read, so a change to
             // TargetDescription shows up at once with nothing cached.
-            get { return AssemblyInvoker.ClearTemplate(TargetDescription).Alias; }
+            get { return AddressTuple.Parse(TargetDescription).Alias; }
         }
         public string DisplayName {
-            get { return AssemblyInvoker.ClearTemplate(TargetDescription).UncheckGroup; }
+            get { return AddressTuple.Parse(TargetDescription).DisplayString; }
         }
         public SessionState State { get; set; }
 
@@ -150,7 +150,7 @@ namespace IxdaRex {
         /// </summary>
         public static string UncheckGroup(this ISessionSnapshot session, out bool hasInvalidChars) {
             if(session.State == SessionState.Pause || session.State == SessionState.Remote) {
-                if (string.IsNullOrEmpty(AssemblyInvoker.ClearTemplate(session.OriginalTarget).Hostname)) {
+                if (string.IsNullOrEmpty(AddressTuple.Parse(session.OriginalTarget).Hostname)) {
                     hasInvalidChars = false;
                     return ImageStream.ReduceMethod(18491);
                 }

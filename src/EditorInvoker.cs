@@ -514,7 +514,7 @@ namespace IxdaRex
 
                 // The target is parsed from the request alone, so no target options end up in the
                 // saved configuration.
-                var hostInfo = AssemblyInvoker.ClearTemplate( createSessionMsg.TargetDescription );//do this seperately, not through config load, because we don't want to save command line options as default
+                var hostInfo = AddressTuple.Parse( createSessionMsg.TargetDescription );//do this seperately, not through config load, because we don't want to save command line options as default
                 // A hostname target is resolved before the session is built. A resolution failure
                 // ends the request with its own error reply and skips the generic catch below.
                 if( hostInfo.IPAddress == null )
@@ -959,7 +959,7 @@ namespace IxdaRex
                         {
                             if( !hosts.UpdateMemory( hostIPAddrss ) ) //if a host with this IP address already exists,..
                             {
-                                config.AllocateStub( hostIPAddrss, AssemblyInvoker.ClearTemplate( config.OriginalTarget ) ); // assign the new IP address to the host
+                                config.AllocateStub( hostIPAddrss, AddressTuple.Parse( config.OriginalTarget ) ); // assign the new IP address to the host
                             }
                         }
                     }

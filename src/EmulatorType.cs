@@ -20,6 +20,24 @@ namespace IxdaRex
             return !address.ReduceMethod();
         }
 
+        /// <summary>
+        /// The host addresses of the IPv4 subnet the address is in, given the number of host bits
+        /// (network and broadcast addresses left out).
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<IPAddress> UncheckGroup(this IPAddress address, int hostBits)
+        {
+            if (address.AddressFamily != AddressFamily.InterNetwork || hostBits < 2 || hostBits > 30)
+                yield break;
+            byte[] bytes = address.GetAddressBytes();
+            uint value = (uint)(bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3]);
+            uint network = value & ~((1u << hostBits) - 1);
+            for (uint host = 1; host < (1u << hostBits) - 1; host++)
+            {
+                uint next = network | host;
+                yield return new IPAddress(new[] { (byte)(next >> 24), (byte)(next >> 16), (byte)(next >> 8), (byte)next });
+            }
+        }
+
         public static BigInteger UpdateMemory(this IPAddress address)
         {
             byte[] bytes = address.GetAddressBytes();

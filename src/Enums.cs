@@ -322,27 +322,11 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarType
-    {
-        internal static Seldevel.Model.ProgressInfo ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Seldevel.Model.ProgressInfo;
-        }
-    }
-
     class Toolbox
     {
         internal static RuntimeTypeHandle ReduceMethod()
         {
             return typeof(byte).TypeHandle;
-        }
-    }
-
-    class ToolboxContext
-    {
-        internal static BuilderConverter ReduceMethod(object keywordsList)
-        {
-            return (BuilderConverter)keywordsList;
         }
     }
 
@@ -716,14 +700,6 @@ namespace IxdaRex
         internal static nuint ReduceMethod(System.Net.NetworkInformation.UnicastIPAddressInformation[] keywordsList)
         {
             return (nuint)keywordsList.Length;
-        }
-    }
-
-    class ViewTable
-    {
-        internal static Seldevel.Model.IHostStatDef ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Seldevel.Model.IHostStatDef;
         }
     }
 

@@ -8,6 +8,11 @@ namespace IxdaRex
 		First = 0,
 		Second = 1,
 		Third = 2,
+		// The names a target's IP-version directive is read under (AddressTuple, XmlFileStream).
+		None = First,
+		keywordsList = First,
+		pathHandle = Second,
+		userData = Third,
 	}
 
 	/// <summary>

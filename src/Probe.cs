@@ -118,7 +118,7 @@ namespace IxdaRex
 						continue;
 
 					// And the mask
-					var maskBitArray = new BitArray(maskBytes.Reverse().ToArray());
+					var maskBitArray = new BitArray(Enumerable.Reverse(maskBytes).ToArray());
 					var maskBitsLowFirst = maskBitArray.OfType<bool>();
 					var maskBitsHighFirst = maskBitsLowFirst.Reverse();
 					var maskBits = maskBitsHighFirst.ToArray();

@@ -18,7 +18,7 @@ namespace IxdaRex
         /// Only IPv4 and IPv6 addresses are considered; with no preference, or one candidate, the
         /// first is taken.
         /// </summary>
-        private static IPAddress SelectAddress(IPAddress[] addresses, AssemblyInvoker target)
+        private static IPAddress SelectAddress(IPAddress[] addresses, AddressTuple target)
         {
             var candidates = addresses.Where(address => address.AddressFamily == AddressFamily.InterNetwork ||
                                                    address.AddressFamily == AddressFamily.InterNetworkV6).ToArray();
@@ -34,7 +34,7 @@ namespace IxdaRex
                 // fallback.
                 if (!candidates.Any(candidate => XmlFileStream.ReduceMethod(candidate.AddressFamily) == target.IPDirective))
                 {
-                    throw new ImageCollection(ConnectionConverter.ReduceMethod(ImageStream.ReduceMethod(12817), target.LoadPackage
+                    throw new ImageCollection(ConnectionConverter.ReduceMethod(ImageStream.ReduceMethod(12817), target.DisplayString
                              , ImageStream.ReduceMethod(12884)));
                 }
             }
@@ -55,9 +55,9 @@ namespace IxdaRex
             }
         }
 
-        private static IPAddress[] ResolveHostDirectly(AssemblyInvoker target)
+        private static IPAddress[] ResolveHostDirectly(AddressTuple target)
         {
-            PathFactory.StubConverter resolved = PathFactory.UpdateMemory(target.Hostname, target.UpdateMemory);
+            PathFactory.StubConverter resolved = PathFactory.UpdateMemory(target.Hostname, target.ForcedAddressFamily);
 
             // Two failure results are told apart: one message names the host, the other gives the
             // result code.
@@ -77,7 +77,7 @@ namespace IxdaRex
         }
 
         [DebuggerStepThrough]
-        public static IPAddress UpdateMemory(AssemblyInvoker target)
+        public static IPAddress UpdateMemory(AddressTuple target)
         {
             // A fixed address on the target skips name resolution entirely.
             if (!target.IPAddress.Equals(IPAddress.None))
@@ -92,7 +92,7 @@ namespace IxdaRex
             }
         }
 
-        public static async Task<IPAddress> LoadPackage(AssemblyInvoker target)
+        public static async Task<IPAddress> LoadPackage(AddressTuple target)
         {
             if (!target.IPAddress.Equals(IPAddress.None))
             {

@@ -5,7 +5,7 @@ using IxdaRex;
 namespace MagHubShared.Messaging.Messages.SentinelMessages
 {
     [MessagePackObject]
-    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.CreateNewSessionResultMessage)]
+    [TextFileInfo(MagHubMessageRootType.SentinelMessage, (byte)SentinelMessageType.CreateNewSessionResult)]
     public class CreateNewSessionResultMessage
     {
         public CreateNewSessionResultMessage() { }
