@@ -99,7 +99,7 @@ namespace IxdaRex
 
 				// Numbers come back as double (result.AsNumber()), regardless of the TypeCode
 				// declared for this stat.
-				JsValue result = Engine.Invoke(ImageStream.ReduceMethod(59194), new AddinSet());
+				JsValue result = Engine.Invoke(ImageStream.ReduceMethod(59194), new object[0]);
 				if (OptionsSerializer.ReduceMethod(result, ProjectSerializer.keywordsList))
 				{
 					if (result.IsNumber())
