@@ -62,6 +62,11 @@ namespace IxdaRex
 
         public PartitionEventArgs HidePage(long dbID) => routes.FirstOrDefault(r => r.DbID == dbID);
 
+        /// <summary>
+        /// The route with this route ID, or null.
+        /// </summary>
+        public PartitionEventArgs TestDirectory(long routeID) => routes.FirstOrDefault(r => r.RouteID == routeID);
+
         public void ClearTemplate()
         {
             routes.Clear();

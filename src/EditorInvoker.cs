@@ -91,6 +91,16 @@ namespace IxdaRex
         public LineInvoker OrderIcon { get { return _Sentinel; } }
 
         /// <summary>
+        /// The web interface's port, user name and password, which the Sentinel links the hub
+        /// sends point back to.
+        /// </summary>
+        public int PrimaryPort { get { return _ServerSettingsStorage.GetServerSettings().WebServerSettings.Port; } }
+
+        public string EncryptLine { get { return _ServerSettingsStorage.GetServerSettings().WebServerSettings.Username; } }
+
+        public string ListNode { get { return _ServerSettingsStorage.GetServerSettings().WebServerSettings.Password; } }
+
+        /// <summary>
         /// Throws when the licence service reports failure. On success it passes the hub config URL
         /// to UseMagHubConfigUrlRequest, which must already be assigned or the call throws.
         /// </summary>
@@ -152,11 +162,11 @@ namespace IxdaRex
                     {
                         // Only start requests carry the extra trailing argument. Every other mode
                         // goes through UncheckGroup with one argument fewer.
-                        connectUri = StoreQueue.ReduceMethod( token.MagHubServer, token.UniqueID, token.SecurityKey, configID, "APP_ID", PluginLoader.ResetData( 0 ) );
+                        connectUri = StoreQueue.BuildUri( token.MagHubServer, token.UniqueID, token.SecurityKey, configID, "APP_ID", PluginLoader.ResetData( 0 ) );
                     }
                     else
                     {
-                        connectUri = StoreQueue.UncheckGroup( token.MagHubServer, token.UniqueID, token.SecurityKey, configID, "APP_ID" );
+                        connectUri = StoreQueue.BuildPathUri( token.MagHubServer, token.UniqueID, token.SecurityKey, configID, "APP_ID" );
                     }
 
                     var result = await client.GetAsync( connectUri );
@@ -286,7 +296,7 @@ namespace IxdaRex
                     _Sentinel.lt.OfType<NotificationAboutOfflineSentinelMessage>().Subscribe( TestActivity, AttachCondition );
                     var d3 = _Sentinel.lt.OfType<LndDataMessage>().Subscribe( JoinSymbol, AttachCondition );
                     var d4 = _Sentinel.lt.OfType<AdminSessionAppropriationMessage>().Subscribe( BatchBuildPane, AttachCondition );
-                    _Sentinel.ClearTemplate += ListNode;
+                    _Sentinel.ClearTemplate += ListNodeState;
 
                     if( bringMainWindowToFront )
                     {
@@ -884,11 +894,11 @@ namespace IxdaRex
         /// </summary>
         private void RegisterOutline( ConditionAttribute config, IMagnetoMessageForSession msg )
         {
-            if( msg is MagnetoClosedMessage )
+            if( msg is CloseMessage )
             {
                 config.Close( false );
             }
-            else if( msg is StartConfigMessage )
+            else if( msg is StartMessage )
             {
                 // A start cannot override an admin pause.
                 if( config.Status != CollectorStatus.AdminPaused )
@@ -896,7 +906,7 @@ namespace IxdaRex
                     config.Start();
                 }
             }
-            else if( msg is PauseConfigMessage )
+            else if( msg is PauseMessage )
             {
                 // Pausing an already paused or admin-paused collector is a no-op, so the admin
                 // pause state is not replaced by an ordinary pause.
@@ -1167,7 +1177,7 @@ namespace IxdaRex
         /// <summary>
         /// The connection state enum is passed to listeners as its integer value.
         /// </summary>
-        private void ListNode( PathScope connectionState )
+        private void ListNodeState( PathScope connectionState )
         {
             SplitClient?.Invoke(new MagnetoClientConnectionChangedArgs { State = (int) connectionState } );
         }

@@ -20,6 +20,14 @@ namespace IxdaRex
         }
 
         /// <summary>
+        /// The time query argument of a hub start request: now, plus an offset in milliseconds.
+        /// </summary>
+        internal static (string param, object value) ResetData(long offsetMilliseconds)
+        {
+            return ("time", ClearOutline(DateTime.UtcNow) + offsetMilliseconds);
+        }
+
+        /// <summary>
         /// A time as text for names, such as a new squad's default description.
         /// </summary>
         internal static string LoadBitmap(DateTime time)

@@ -337,7 +337,7 @@ namespace IxdaRex
 			{
 				return;
 			}
-			foreach (ConditionAttribute collector in this.bhx.Values.Where((ConditionAttribute c) => c.bda == CollectorMode.Sentinel && c.SentinelID == editor.SentinelID).ToArray<ConditionAttribute>())
+			foreach (ConditionAttribute collector in this.bhx.Values.Where((ConditionAttribute c) => c.bda == CollectorMode.Sentinel && c.HubSentinelID == editor.SentinelID).ToArray<ConditionAttribute>())
 			{
 				this.DisconnectCollector(collector, false);
 			}
@@ -358,7 +358,7 @@ namespace IxdaRex
 			{
 				// Any live collector that has no entry in the hub's state list is treated as
 				// deleted on the hub: it is disconnected and its stored session is removed.
-				SentinelSessionSyncState sentinelSessionSyncState = states.FirstOrDefault((SentinelSessionSyncState s) => conditionAttribute.SessionID == s.SessionID);
+				SentinelSessionSyncState sentinelSessionSyncState = states.FirstOrDefault((SentinelSessionSyncState s) => conditionAttribute.HubSessionID == s.SessionID);
 				if (sentinelSessionSyncState != null)
 				{
 					// A zero interval means "unchanged" and leaves the current interval in place.
@@ -455,7 +455,7 @@ namespace IxdaRex
 				// The second pass uses the bare ID, matching cloud collectors by Title; each pass
 				// has its own empty catch so a failure in the first still lets the second run.
 				sessionID = sessionID.Replace("IxdaRex", "");
-				ConditionAttribute conditionAttribute2 = Collectors.Values.FirstOrDefault((ConditionAttribute s) => s.bda == CollectorMode.Cloud && s.Title == sessionID);
+				ConditionAttribute conditionAttribute2 = Collectors.Values.FirstOrDefault((ConditionAttribute s) => s.bda == CollectorMode.Magneto && s.Title == sessionID);
 				if (conditionAttribute2 != null)
 				{
 					this.DisconnectCollector(conditionAttribute2, false);

@@ -77,9 +77,9 @@ namespace IxdaRex
                     }
                     catch (Exception e)
                     {
-                        // Only failures for which UpdateActivity returns null go to HideProcess; a
+                        // Only failures other than a session in use go to HideProcess; a
                         // failing session is skipped and the rest still load.
-                        if (e.UpdateActivity() == null)
+                        if (!(e is SessionAlreadyInUseException))
                             HideProcess(e);
                     }
                 }
@@ -88,7 +88,7 @@ namespace IxdaRex
                 // start is removed inside the loop.
                 foreach (var kv in collectors.ToList())
                 {
-                    if (kv.Key.RunningState == CollectorRunningState.Enabled)
+                    if (kv.Key.RunningState == CollectorRunningState.Running)
                     {
                         try
                         {
@@ -178,7 +178,7 @@ namespace IxdaRex
         {
             // Collectors in the Undefined state are left out of the list.
             return Collectors.Values
-                .Where(c => c.Status != CollectorStateMar.Undefined)
+                .Where(c => c.Status != CollectorStatus.Uninitialized)
                 .Select(c => new CollectorSessionData {CollectorID = c.CollectorID, SessionID = c.SessionID})
                 .Cast<ICollectorSessionData>()
                 .ToArray();

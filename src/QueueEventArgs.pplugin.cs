@@ -534,11 +534,11 @@ namespace IxdaRex
                 TraceInterval = (int)data.GetTraceInterval().TotalMilliseconds,
                 SquadDbID = squadDbID,
                 SessionID = data.SessionID,
-                RunningState = data.Status == CollectorStatus.Running ? (int)CopyConnection.Running : (int)CopyConnection.Paused
+                RunningState = data.Status == CollectorStatus.Running ? (int)CollectorRunningState.Running : (int)CollectorRunningState.Paused
             };
 
             if (data.Status == CollectorStatus.AdminPaused)
-                squadSession.RunningState = (int)CopyConnection.AdminPaused;
+                squadSession.RunningState = (int)CollectorRunningState.AdminPaused;
 
             this.bgi.SquadStorage.ClearTemplate(squadSession);
         }
@@ -1043,7 +1043,7 @@ namespace IxdaRex
         public string[] GetRunningCollectorsIDs()
         {
             return (from KeyValuePair<string, ConditionAttribute> keyValuePair in Collectors
-                where keyValuePair.Value.Status != CollectorStatus.Closed && keyValuePair.Value.Status != CollectorStatus.Stopped
+                where keyValuePair.Value.Status != CollectorStatus.Closed && keyValuePair.Value.Status != CollectorStatus.Closing
                 select keyValuePair.Value.UnregisterView()).ToArray();
         }
 

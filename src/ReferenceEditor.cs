@@ -7,6 +7,8 @@ namespace IxdaRex
     {
         keywordsList,
         pathHandle,
-        userData
+        userData,
+        // The third mode of a hub configuration link, as EditorInvoker tests it.
+        Start = userData
     }
 }
