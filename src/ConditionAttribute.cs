@@ -16,7 +16,8 @@ namespace IxdaRex
     /// The collector of one traced target: it holds the target's hosts and samples, runs its
     /// ToolboxFactory through the scheduler, and reports hops, traces and status changes.
     /// </summary>
-    public class ConditionAttribute
+    [HasSurrogateType(typeof(CollectorProxy))]
+    public partial class ConditionAttribute : RemotableService, ICollector, IRemoteCollector, IDisposable
     {
         private readonly QueueEventArgs _pingServer;
         private readonly DiskDictionary _traceMgr;
@@ -32,6 +33,7 @@ namespace IxdaRex
         private bool _persisted;
 
         public ConditionAttribute(QueueEventArgs pingServer, DiskDictionary traceMgr, IServerTransport transport, CollectorMode collectorMode, string sessionID, long hubSessionID)
+            : base(transport, null, false)
         {
             _pingServer = pingServer;
             _traceMgr = traceMgr;
@@ -287,6 +289,9 @@ namespace IxdaRex
         private void SetStatus(CollectorAction action, CollectorStatus status, bool firstTimeStarted)
         {
             Status = status;
+            if (firstTimeStarted)
+                FirstStartedAt = DateTime.Now;
+            StatusChanged?.Invoke(new CollectorStatusEventArgs { CollectorID = CollectorID, Action = action, NewStatus = status, FirstTimeStarted = firstTimeStarted });
             CheckLine?.Invoke(new CollectorStatusEventArgs { CollectorID = CollectorID, Action = action, NewStatus = status, FirstTimeStarted = firstTimeStarted }, this);
         }
 
@@ -310,6 +315,7 @@ namespace IxdaRex
 
         private void OnTraceStored(MenuList trace, bool createdNewRoute)
         {
+            System.Threading.Tasks.Dataflow.DataflowBlock.Post(bbv, true);
             if (createdNewRoute)
                 RouteChanged?.Invoke(new RouteChangeEventArgs { CollectionID = CollectorID, HostIDs = trace.ReduceMethod.Hosts.GetHostIDs() });
         }

@@ -687,12 +687,12 @@ namespace IxdaRex
             // First try memcache
             var thisCollector = SortPartition(collectorID);
             // The in-memory cache of the collector is tried first. The database is read only when
-            // the cache returns null and bgj is a DatabaseInvoker.
+            // the cache returns null and the session database can read it.
             var cacheResult = thisCollector?.ExitView(startTime, endTime);
 
             if (cacheResult == null)
             {
-                if (bgj is DatabaseInvoker dbInvoker)
+                if (bgi is SessionExportReader dbInvoker)
                 {
                     // Not in memcache, get from database. This could consume a lot of memory if we're not limited by the user's subscription.
                     var searchOptions = new SearchOptions{Start = startTime, End = endTime, MaximumResults = maxSampleCount};
