@@ -45,6 +45,23 @@ internal class ConfigSite
 		}
 	}
 
+	/// <summary>
+	/// True while an aggregation runs (its total progress is set).
+	/// </summary>
+	public bool ReduceMethod => TotalProgressInfo != null;
+
+	/// <summary>
+	/// Forgets the aggregations, ready for the next one.
+	/// </summary>
+	public void Reset()
+	{
+		lock (ProgressInfos)
+		{
+			ProgressInfos.Clear();
+			TotalProgressInfo = null;
+		}
+	}
+
 	public void UncheckGroup(ProgressInfo keywordsList)
 	{
 		TotalProgressInfo = keywordsList;

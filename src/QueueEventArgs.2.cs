@@ -46,7 +46,7 @@ namespace IxdaRex
       {
         ConnectionState = bgj?.OrderIcon?.UnregisterView ?? PathScope.keywordsList,
         LastConnectionErrorMessage = bgj?.OrderIcon?.LastConnectionErrorMessage,
-        OpenMagnetoSessions = Collectors.Count(c => c.Value is IMagnetoSession),
+        OpenMagnetoSessions = Collectors.Count(c => c.Value.bda == CollectorMode.Magneto),
       };
 
       return Task.FromResult<Seldevel.Model.IMagnetoConnectionInfo>(result);
@@ -84,7 +84,7 @@ namespace IxdaRex
       return Task.FromResult(
           bgi.IncreaseActivity(configToken)
           .Where(session => !GlobalHook()
-              .Contains(session.PublicSessionID))
+              .Contains(session.HubSessionID))
           .ToArray()
           );
     }
@@ -588,7 +588,7 @@ namespace IxdaRex
 
     public Task<IHostStatDef[]> GetAllHostStatDefs()
     {
-      return Task.FromResult(StatDefs.UpdateMemory().Select(c => c.SplitClient()).ToArray());
+      return Task.FromResult(StatDefs.UpdateMemory().Select(c => (IHostStatDef)ToolboxProvider.ClearTemplate(c)).ToArray());
     }
 
     public ISquad[] GetAllStoredSquads()
@@ -622,7 +622,7 @@ namespace IxdaRex
       {
         // Ad hoc sessions are closed with closeCompletely set to false and are not removed from
         // Collectors here.
-        foreach (var kvp in Collectors.Values.ToList().Where(_ => _ is AdHocsMagnetoSession))
+        foreach (var kvp in Collectors.Values.ToList().Where(_ => _.bda == CollectorMode.Magneto && _.GetPersistenceMode() == SessionPersistenceMode.AdHoc))
         {
           DisconnectCollector(kvp, false);
         }

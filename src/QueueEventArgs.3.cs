@@ -133,7 +133,7 @@ namespace IxdaRex
 			for (int i = 0; i < array.Length; i++)
 			{
 				MagnetoSessionSyncState syncState = array[i];
-				ConditionAttribute conditionAttribute = Collectors.Values.FirstOrDefault((ConditionAttribute c) => c.ReduceMethod() == syncState.ID);
+				ConditionAttribute conditionAttribute = Collectors.Values.FirstOrDefault((ConditionAttribute c) => c.ReduceMethod() == syncState.SessionUniqueID);
 				if (conditionAttribute != null)
 				{
 					// Both locks are taken in the order Hosts then Entities; other code taking
@@ -236,7 +236,7 @@ namespace IxdaRex
 			// A session ID may carry the "IxdaRex" prefix; Substring(9) strips the first nine
 			// characters and compares the rest with the message's bare ID, so both prefixed and
 			// unprefixed stored IDs match.
-			ISessionSnapshot sessionSnapshot = this.GetAllStoredSessions().FirstOrDefault((ISessionSnapshot i) => i.SessionID == message.SessionId || (i.SessionID.Contains("IxdaRex") && i.SessionID.Substring(9) == message.SessionId));
+			ISessionSnapshot sessionSnapshot = this.GetAllStoredSessions().FirstOrDefault((ISessionSnapshot i) => i.SessionID == message.SessionID.ToString() || (i.SessionID.Contains("IxdaRex") && i.SessionID.Substring(9) == message.SessionID.ToString()));
 			if (sessionSnapshot != null && sessionSnapshot.SessionID.Contains("IxdaRex"))
 			{
 				sessionSnapshot.SessionID = ((sessionSnapshot != null) ? sessionSnapshot.SessionID.Substring(9) : null);
@@ -252,7 +252,7 @@ namespace IxdaRex
 		{
 			List<Exception> list = new List<Exception>();
 			foreach (ISessionSnapshot session in (from i in this.GetAllStoredSessions()
-			where i.LocalSentinelID == message.SentinelID
+			where i.HubSentinelID == message.SentinelID
 			select i).ToList<ISessionSnapshot>())
 			{
 				try
@@ -297,7 +297,7 @@ namespace IxdaRex
 				this.SettingStorage.SaveServerSettings(serverSettings);
 			}
 			foreach (ISessionSnapshot session in (from s in this.GetAllStoredSessions()
-			where s.LocalSentinelID == sentinelID
+			where s.HubSentinelID == sentinelID
 			select s).ToList<ISessionSnapshot>())
 			{
 				string deletedSession = this.DeleteSession(session.SessionID);
@@ -419,13 +419,13 @@ namespace IxdaRex
 			// then by name alone across all sentinels.
 			if (string.IsNullOrEmpty(sessionID))
 			{
-				IEnumerable<DatabaseFactory> source = from c in this.bgi.LoadPackage()
-				select c.DisconnectLine();
-				DatabaseFactory match = source.FirstOrDefault((DatabaseFactory s) => s.LocalSentinelID == message.SentinelID && s.SessionName == message.SessionName);
+				IEnumerable<DatabaseFactory> source = from c in this.bgi.LoadPackage().OfType<DatabaseFactory>()
+				select c;
+				DatabaseFactory match = source.FirstOrDefault((DatabaseFactory s) => s.HubSentinelID == message.SentinelID && s.DisplayName == message.SessionName);
 				sessionID = ((match != null) ? match.SessionID : null);
 				if (string.IsNullOrEmpty(sessionID))
 				{
-					match = source.FirstOrDefault((DatabaseFactory s) => s.SessionName == message.SessionName);
+					match = source.FirstOrDefault((DatabaseFactory s) => s.DisplayName == message.SessionName);
 					sessionID = ((match != null) ? match.SessionID : null);
 				}
 			}

@@ -534,11 +534,11 @@ namespace IxdaRex
                 TraceInterval = (int)data.GetTraceInterval().TotalMilliseconds,
                 SquadDbID = squadDbID,
                 SessionID = data.SessionID,
-                RunningState = data.Status == CollectorStatus.Running ? (int)CollectorRunningState.Running : (int)CollectorRunningState.Paused
+                RunningState = data.Status == CollectorStatus.Running ? CollectorRunningState.Running : CollectorRunningState.Paused
             };
 
             if (data.Status == CollectorStatus.AdminPaused)
-                squadSession.RunningState = (int)CollectorRunningState.AdminPaused;
+                squadSession.RunningState = CollectorRunningState.AdminPaused;
 
             this.bgi.SquadStorage.ClearTemplate(squadSession);
         }
@@ -807,7 +807,7 @@ namespace IxdaRex
                 }
             };
 
-            var registration = progressInfo.CancelTokenSource.Token.Register(delegate
+            progressInfo.CancelTokenRegistration = progressInfo.CancelTokenSource.Token.Register(delegate
             {
                 bic.Remove(progressInfo.LoaderID);
             });

@@ -87,10 +87,34 @@ namespace Seldevel.Model
 
         readonly public System.Threading.CancellationTokenSource CancelTokenSource = new System.Threading.CancellationTokenSource();
 
+        /// <summary>
+        /// The handler that drops this progress from the server's list when it is cancelled.
+        /// </summary>
+        public System.Threading.CancellationTokenRegistration CancelTokenRegistration { get; set; }
+
+        /// <summary>
+        /// How many operations have completed since counting began.
+        /// </summary>
+        public int Number { get; private set; }
+
+        /// <summary>
+        /// True once every operation counted in TotalOperations has completed.
+        /// </summary>
+        public bool IsCompleted => CompletedOperations >= TotalOperations;
+
         #region Methods
+
+        /// <summary>
+        /// Begins counting completed operations anew.
+        /// </summary>
+        public void LoadPackage()
+        {
+            Number = 0;
+        }
 
         public void SetCurrentOperationCompleted()
         {
+            Number++;
             var handler = CurrentOperationsCompleted;
             if (handler != null)
                 handler();

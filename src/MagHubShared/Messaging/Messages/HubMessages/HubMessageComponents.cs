@@ -49,6 +49,13 @@ namespace MagHubShared.Messaging.Messages.HubMessages
         [MessagePack.Key(2)]
         [MsgPack.Serialization.MessagePackMember(2)]
         public string SessionUniqueID { get; set; }
+
+        /// <summary>
+        /// The session's name, which the agent matches by when the hub sends no unique ID.
+        /// </summary>
+        [MessagePack.Key(3)]
+        [MsgPack.Serialization.MessagePackMember(3)]
+        public string SessionName { get; set; }
     }
 
     [TextFileInfo(MagHubMessageRootType.HubMessage, 3)]
