@@ -45,11 +45,6 @@ namespace IxdaRex
 		internal static ActiproSoftware.Windows.Controls.Docking.Serialization.XmlDockSiteLayout Value;
 	}
 
-	internal sealed class ClientStackDeviceStream
-	{
-		internal static object[] Value;
-	}
-
 	/// <summary>
 	/// Each of these holders keeps a single shared static value, so every reader sees the last
 	/// value written.

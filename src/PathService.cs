@@ -47,7 +47,7 @@ public static class PathService
 
         public object? GetPropertyValue(System.Reflection.PropertyInfo c)
         {
-            return c.GetValue(emisor, ClientStackDeviceStream.keywordsList);
+            return c.GetValue(emisor, ClientStackDeviceStream.Value);
         }
     }
 }

@@ -14,5 +14,16 @@ namespace Seldevel.Persistence
         bool IsNewlyCreated { get; set; }
         bool IsCurrentlyRunning { get; set; }
         bool HasDefaultDescription { get; }
+
+        /// <summary>
+        /// Reads a P++ file into a session of this squad (stored when importToDB), giving its
+        /// session ID (the file's, or newSessionID) and target.
+        /// </summary>
+        string OrderVector(byte[] fileBytes, string loaderID, bool importToDB, int numOfSamples, string newSessionID, out System.Net.IPAddress targetIP, out string targetHostname);
+
+        /// <summary>
+        /// Adds a collector's session to this squad.
+        /// </summary>
+        void SaveBuilder(IxdaRex.ConditionAttribute collector, bool running);
     }
 }

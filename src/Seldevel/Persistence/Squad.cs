@@ -16,5 +16,21 @@ namespace Seldevel.Persistence
         /// True while the squad keeps the name StartNewSquad gives when none is given.
         /// </summary>
         public bool HasDefaultDescription => Description != null && Description.StartsWith("Squad-");
+
+        /// <summary>
+        /// The P++ file format is not in this code.
+        /// </summary>
+        public string OrderVector(byte[] fileBytes, string loaderID, bool importToDB, int numOfSamples, string newSessionID, out System.Net.IPAddress targetIP, out string targetHostname)
+        {
+            throw new NotSupportedException("P++ file format");
+        }
+
+        /// <summary>
+        /// The squad's sessions are kept by the squad storage, which this model does not reach.
+        /// </summary>
+        public void SaveBuilder(IxdaRex.ConditionAttribute collector, bool running)
+        {
+            throw new NotSupportedException(nameof(SaveBuilder));
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class ClientStackDeviceStream
+	{
+		internal static object[] Value;
+	}
+}
