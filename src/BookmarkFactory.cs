@@ -12,7 +12,7 @@ namespace IxdaRex
 	/// subclass constructor.
 	/// </summary>
 	[JsonObject(MemberSerialization.OptIn)]
-	public abstract class GridColumn : System.Collections.Generic.IComparer<PluginSettings>
+	public abstract class GridColumn : System.Collections.Generic.IComparer<ProjectSet>
 	{
 		private string name;
 		private string type;
@@ -197,7 +197,7 @@ namespace IxdaRex
 			}
 		}
 
-		public virtual string GetText(PluginSettings inst)
+		public virtual string GetText(ProjectSet inst)
 		{
 			return string.Empty;
 		}
@@ -208,7 +208,7 @@ namespace IxdaRex
 			return MemberwiseClone();
 		}
 
-		public abstract int Compare(PluginSettings x, PluginSettings y);
+		public abstract int Compare(ProjectSet x, ProjectSet y);
 	}
 
 	public class HintColumnBase : GridColumn
@@ -218,7 +218,7 @@ namespace IxdaRex
 			Align = ColumnAlignment.Left;
 		}
 
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			string sx = GetText(x);
 			string sy = GetText(y);
@@ -230,7 +230,7 @@ namespace IxdaRex
 			return string.CompareOrdinal(sx, sy ?? String.Empty);
 		}
 
-		public override string GetText(PluginSettings settings)
+		public override string GetText(ProjectSet settings)
 		{
 			if (settings != null && StatsNeeded?.Length > 0)
 			{
@@ -249,7 +249,7 @@ namespace IxdaRex
 			Align = ColumnAlignment.Center;
 		}
 
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			// Sorts by the stat's integer value; a missing value sorts before any number, as
 			// Nullable.Compare places null first.
@@ -293,7 +293,7 @@ namespace IxdaRex
 			preferredWidth = value;
 		}
 
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			var a = x.Stats?.GetValue<float?>(x.Stats.StatDefs[StatsNeeded[0]], null);
 			var b = y.Stats?.GetValue<float?>(y.Stats.StatDefs[StatsNeeded[0]], null);
@@ -354,7 +354,7 @@ namespace IxdaRex
 			return String.Empty;
 		}
 
-		public override string GetText(PluginSettings inst)
+		public override string GetText(ProjectSet inst)
 		{
 
 			if (inst != null && StatsNeeded?.Length > 0)
@@ -387,7 +387,7 @@ namespace IxdaRex
 			PreferredWidth = 45;
 		}
 
-		public override string GetText(PluginSettings inst)
+		public override string GetText(ProjectSet inst)
 		{
 			if (inst != null)
 			{
@@ -400,7 +400,7 @@ namespace IxdaRex
 			return String.Empty;
 		}
 
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			var retriesCount_x = x?.LostPacketCount;
 			var retriesCount_y = y?.LostPacketCount;
@@ -426,7 +426,7 @@ namespace IxdaRex
 			PreferredWidth = 50;
 		}
 
-		public override string GetText(PluginSettings inst)
+		public override string GetText(ProjectSet inst)
 		{
 			// Blank when there is no row or the host is null or empty, so unconfigured rows show
 			// no count.
@@ -438,7 +438,7 @@ namespace IxdaRex
 			return inst.TotalPacketCount.ToString();
 		}
 
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			var a = x?.TotalPacketCount;
 			var b = y?.TotalPacketCount;
@@ -465,7 +465,7 @@ namespace IxdaRex
 			GridType = ConnectionSet.Editor;
 		}
 
-		public override string GetText(PluginSettings inst)
+		public override string GetText(ProjectSet inst)
 		{
 			if (inst == null)
 				return string.Empty;
@@ -493,7 +493,7 @@ namespace IxdaRex
 			GridType = ConnectionSet.Editor;
 		}
 
-		public override string GetText(PluginSettings inst)
+		public override string GetText(ProjectSet inst)
 		{
 			if (inst != null)
 			{

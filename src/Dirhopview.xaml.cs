@@ -13,7 +13,7 @@ namespace IxdaRex
         /// <summary>
         /// The last row of the route table. It is marked final and has no hop circle.
         /// </summary>
-        public DirectoryOptions(PluginSettings settings, Seldevel.Settings.DisplaySettings displaySettings, EmulatorHelper helper) : base(settings, displaySettings, helper)
+        public DirectoryOptions(ProjectSet settings, Seldevel.Settings.DisplaySettings displaySettings, AssistantQueue helper) : base(settings, displaySettings, helper)
         {
             IsFinalRow       = true;
             HopGraph         = PathSettings.keywordsList;
@@ -57,7 +57,7 @@ namespace IxdaRex
         /// Settings are applied first, then every property change is raised, so bindings read the
         /// updated values.
         /// </summary>
-        public void ReduceMethod(PluginSettings settings)
+        public void ReduceMethod(ProjectSet settings)
         {
             Update(settings);
             FireChangeNotifications();

@@ -23,7 +23,7 @@ namespace IxdaRex
     {
         AssemblyTree assemblyTree;
         ContextMenu _columnMenu = new ContextMenu();
-        ServerConverter finalRow;
+        DirectoryOptions finalRow;
         PartitionDesigner graphHeader;
         PartitionLoader graphs;
         public ActionSet cbk;
@@ -174,7 +174,7 @@ namespace IxdaRex
         {
 
             // finalRow is not a hop, so selecting it counts as no selection.
-            if (hopList.SelectedItem is ServerConverter)
+            if (hopList.SelectedItem is DirectoryOptions)
             {
                 return null;
             }
@@ -237,7 +237,7 @@ namespace IxdaRex
             // ItemsSource is set before finalRow is added so the final row appears through the
             // collection binding like any other row.
             hopList.ItemsSource = hopRows;
-            finalRow = new ServerConverter(null, displaySettings, this);            
+            finalRow = new DirectoryOptions(null, displaySettings, this);            
             hopRows.Add(finalRow);            
             RebuildMenuItem();
         }
@@ -248,7 +248,7 @@ namespace IxdaRex
                 finalRow.TargetCountLabel = string.Empty;
                 finalRow.FocusLabel = string.Empty;
                 finalRow.FinalDestinationReached = false;
-                finalRow.ClearTextFile(DomainEventArgs.currentWrapper);
+                finalRow.ReduceMethod(null);
                 // Clearing the labels and re-checking them keeps the visibility in step with the
                 // empty text.
                 UpdateLabelVisibility(finalRowFocusLabel);
@@ -670,7 +670,7 @@ namespace IxdaRex
         {
             hopList.SelectedIndex = -1;
         }
-        public IxdaRex.WPF.HopRow FindPackage(ClientLayout currentWrapper, bool handlerInitialized, bool userDataInitialized)
+        public IxdaRex.WPF.HopRow FindPackage(ProjectSet currentWrapper, bool handlerInitialized, bool userDataInitialized)
         {            
             IxdaRex.WPF.HopRow newRow;                        
             // Rows with an empty host are always added new. Otherwise a row with the same host and
@@ -780,13 +780,13 @@ namespace IxdaRex
             finalRowFocusLabel = sender as TextBlock;
             UpdateLabelVisibility(finalRowFocusLabel);
         }        
-        public void CopyOutline(ClientLayout currentWrapper)
+        public void CopyOutline(ProjectSet currentWrapper)
         {
             if (finalRow == null)
             {
                 return;
             }
-            finalRow.ClearTextFile(currentWrapper);
+            finalRow.ReduceMethod(currentWrapper);
             finalRow.FinalDestinationReached = true;
         }
         public void FreeComponent(string currentWrapper)

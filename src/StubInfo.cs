@@ -169,7 +169,7 @@ namespace IxdaRex
             var docks = dialog.TestDirectory().ToList();
 
             var itemIndices =
-                new Dictionary<PluginSettings, WPF.HopRow>(rows.Count);
+                new Dictionary<ProjectSet, WPF.HopRow>(rows.Count);
             // Walks backwards so that when two rows share a TraceGraphRow, the earliest one is
             // added first and a later duplicate throws from Dictionary.Add.
             for (int i = rows.Count - 1; i >= 0; i--)
