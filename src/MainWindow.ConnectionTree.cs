@@ -252,16 +252,16 @@ namespace IxdaRex
             Task<string> linkTask = MainWindow.Instance.PingServer.GetAutoSentinelConfigLink();
             // Close is called on whatever Show returns, which makes this call block until linkTask
             // finishes or the dialog ends. The await below then only collects the result.
-            ProgressDialog.Show("Retrieving the Sentry Driver download link...", linkTask, this, null, TimeSpan.FromMilliseconds(500), true, null, false, ProgressDialogStyle.Default).Close();
+            GroupHelper.UpdateMemory("Retrieving the Sentry Driver download link...", linkTask, this, null, TimeSpan.FromMilliseconds(500), true, null, false, DiskLoader.keywordsList).Close();
 
-            var linkWindow = new TextWindow(TextWindowOptions.Default);
+            var linkWindow = new SolutionEventArgs(string.Empty);
             string link = await linkTask;
 
             // The link is inserted once the window has loaded, and this configuration window
             // closes while the link window stays modal.
             linkWindow.Loaded += (object sender, RoutedEventArgs e) =>
             {
-                linkWindow.textBox.AppendText(link);
+                linkWindow.keywordsTextBox.AppendText(link);
                 this.Close();
             };
 
@@ -270,7 +270,7 @@ namespace IxdaRex
 
         private async void EnterMagnetoLicense()
         {
-            var magnetoLicenseText = PromptDialog.Show("Sentry Driver License", string.Format("While the Sentry Driver is not required, it does aid in accuracy, dispatching, and travel ping targeting. A valid license must be installed prior to activating the Sentry Driver in the configuration options.\n\nIf you wish to purchase a license or receive more information, go to https://www.sentry.example/?machP={0}&machU={1}",
+            var magnetoLicenseText = AspectScope.LoadConnection(string.Format("While the Sentry Driver is not required, it does aid in accuracy, dispatching, and travel ping targeting. A valid license must be installed prior to activating the Sentry Driver in the configuration options.\n\nIf you wish to purchase a license or receive more information, go to https://www.sentry.example/?machP={0}&machU={1}",
                                                                     System.Environment.MachineName, System.Environment.UserName).Trim());
             // Cancelling the prompt or leaving it blank returns without contacting the server.
             if (string.IsNullOrWhiteSpace(magnetoLicenseText))
@@ -279,7 +279,7 @@ namespace IxdaRex
             }
 
             var magnetoLicenseEnableResult = MainWindow.Instance.PingServer.EnableMagnetoFromLicense(magnetoLicenseText.Trim());
-            ProgressDialog.Show("Please wait while the Sentry Driver is activated!", magnetoLicenseEnableResult, this, null, TimeSpan.FromMilliseconds(500), true, null, false, ProgressDialogStyle.Default);
+            GroupHelper.UpdateMemory("Please wait while the Sentry Driver is activated!", magnetoLicenseEnableResult, this, null, TimeSpan.FromMilliseconds(500), true, null, false, DiskLoader.keywordsList);
             var magnetoLicenseEnable = await magnetoLicenseEnableResult;
 
             MessageBox.Show(magnetoLicenseEnable);
@@ -290,8 +290,8 @@ namespace IxdaRex
         {
             var bundle = MainWindow.Instance.PingServer.CreateSupportTicketExceptionBundle();
             MainWindow.ExceptionHandler.GenerateFile(bundle, true);
-            var ticketWindow = new SupportTicketWindow(bundle, MainWindow.ExceptionHandler) { Owner = this };
-            ticketWindow.detailsText.AppendText("Issue reported from the configuration window.");
+            var ticketWindow = new ResourceScope(bundle, MainWindow.ExceptionHandler) { Owner = this };
+            ticketWindow.txtCustomData.AppendText("Issue reported from the configuration window.");
             ticketWindow.ShowDialog();
         }
 
