@@ -86,7 +86,7 @@ namespace IxdaRex
                                      true,
                                      null,
                                      false,
-                                     DiskLoader.keywordsList);
+                                     null);
             return await createTask;
         }
 

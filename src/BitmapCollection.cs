@@ -120,7 +120,7 @@ namespace IxdaRex
             // This code should always be run on the UI thread
             if (!_itemsControl.Dispatcher.CheckAccess())
             {
-                PathLayout.ReduceMethod(_itemsControl.Dispatcher, () => OnGroupsChanged(groups), DispatcherPriority.Normal);
+                PageSerializer.ClearTextFile(_itemsControl.Dispatcher, () => OnGroupsChanged(groups), DispatcherPriority.Normal);
                 return;
             }
 
@@ -223,7 +223,7 @@ namespace IxdaRex
         {
             // The hop number can change on any thread, so the re-sort is always queued on the main
             // window dispatcher.
-            PathLayout.ReduceMethod(WPF.MainWindow.Instance.Dispatcher, CleanFile, DispatcherPriority.Normal);
+            PageSerializer.ClearTextFile(WPF.MainWindow.Instance.Dispatcher, CleanFile, DispatcherPriority.Normal);
         }
 
         /// <summary>

@@ -252,7 +252,7 @@ namespace IxdaRex
             Task<string> linkTask = MainWindow.Instance.PingServer.GetAutoSentinelConfigLink();
             // Close is called on whatever Show returns, which makes this call block until linkTask
             // finishes or the dialog ends. The await below then only collects the result.
-            GroupHelper.UpdateMemory("Retrieving the Sentry Driver download link...", linkTask, this, null, TimeSpan.FromMilliseconds(500), true, null, false, DiskLoader.keywordsList).Close();
+            GroupHelper.UpdateMemory("Retrieving the Sentry Driver download link...", linkTask, this, null, TimeSpan.FromMilliseconds(500), true, null, false, null).Close();
 
             var linkWindow = new SolutionEventArgs(string.Empty);
             string link = await linkTask;
@@ -279,7 +279,7 @@ namespace IxdaRex
             }
 
             var magnetoLicenseEnableResult = MainWindow.Instance.PingServer.EnableMagnetoFromLicense(magnetoLicenseText.Trim());
-            GroupHelper.UpdateMemory("Please wait while the Sentry Driver is activated!", magnetoLicenseEnableResult, this, null, TimeSpan.FromMilliseconds(500), true, null, false, DiskLoader.keywordsList);
+            GroupHelper.UpdateMemory("Please wait while the Sentry Driver is activated!", magnetoLicenseEnableResult, this, null, TimeSpan.FromMilliseconds(500), true, null, false, null);
             var magnetoLicenseEnable = await magnetoLicenseEnableResult;
 
             MessageBox.Show(magnetoLicenseEnable);

@@ -35,9 +35,8 @@ namespace IxdaRex
             if (owner != null) this.Owner = owner;
             if (title != null) this.Title = title;
             statusText.Text = message;
-            // The bar is indeterminate only when the given progress source is
-            // DiskLoader.keywordsList.
-            progressBar.IsIndeterminate = (progress == DiskLoader.keywordsList);
+            // The bar is indeterminate only when no progress source is given.
+            progressBar.IsIndeterminate = (progress == null);
 
             // Without a cancellation source the job cannot be stopped, so the Cancel button is
             // hidden.
@@ -151,7 +150,7 @@ namespace IxdaRex
                 if (this.cancellationSource != null)
                 {
                     e.Cancel = true;
-                    PathLayout.ReduceMethod(this.Dispatcher, CancelAndClose, DispatcherPriority.Normal);
+                    PageSerializer.ClearTextFile(this.Dispatcher, CancelAndClose, DispatcherPriority.Normal);
                     return;
                 }
             }
@@ -174,7 +173,7 @@ namespace IxdaRex
 
         void OnFinished(string message)
         {
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                     this.Dispatcher,
                     () =>
                     {
@@ -197,7 +196,7 @@ namespace IxdaRex
             // Set before the dispatch so that a finish event raised right after this call already
             // sees it.
             hasErrors = true;
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                     this.Dispatcher,
                     () =>
                     {
@@ -234,7 +233,7 @@ namespace IxdaRex
 
         public void IncreaseActivity(string message)
         {
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                     this.Dispatcher,
                     () =>
                     {
@@ -245,17 +244,17 @@ namespace IxdaRex
 
         public void UnregisterView(IProgressChangedEventArgs args)
         {
-            HidePage(args.ProgressPercent, ClientQueue.keywordsList);
+            HidePage(args.ProgressPercent, null);
         }
 
         public void UnregisterView(float percent)
         {
-            HidePage(percent, ClientQueue.keywordsList);
+            HidePage(percent, null);
         }
 
         public void HidePage(float percent, Exception error)
         {
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                     this.Dispatcher,
                     () =>
                     {
@@ -276,7 +275,7 @@ namespace IxdaRex
 
         public void TestDirectory()
         {
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                    this.Dispatcher,
                    CloseWindow,
                    DispatcherPriority.Normal);
@@ -291,7 +290,7 @@ namespace IxdaRex
             if (!task.IsCompleted)
                 WatchTask(task);
 
-            PathLayout.ReduceMethod(
+            PageSerializer.ClearTextFile(
                     this.Dispatcher,
                     () =>
                     {

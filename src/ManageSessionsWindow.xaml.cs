@@ -131,7 +131,7 @@ namespace IxdaRex
 
 		private void UnregisterView()
 		{
-			PathLayout.ReduceMethod(Dispatcher, Close, System.Windows.Threading.DispatcherPriority.Normal);
+			PageSerializer.ClearTextFile(Dispatcher, Close, System.Windows.Threading.DispatcherPriority.Normal);
 		}
 
 	}

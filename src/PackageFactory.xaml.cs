@@ -42,7 +42,7 @@ namespace IxdaRex
 
          // Goes through the window's Dispatcher. For example, 512 of 2048 bytes shows a
          // quarter-full bar.
-         PathLayout.ReduceMethod(Dispatcher, ReduceMethod, DispatcherPriority.Normal);
+         PageSerializer.ClearTextFile(Dispatcher, ReduceMethod, DispatcherPriority.Normal);
       }
 
       private void Cancel_Click(object sender, RoutedEventArgs e)

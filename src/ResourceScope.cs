@@ -186,7 +186,7 @@ namespace IxdaRex
                 // CancellationTokenSource, so cancelling there stops GatherData at its next check.
                 var gatherDatadTask = GatherData(stop.Token);
 
-                GroupHelper.UpdateMemory("Gathering data to send...", gatherDatadTask, this, null, default(TimeSpan), false, stop, false, DiskLoader.keywordsList);
+                GroupHelper.UpdateMemory("Gathering data to send...", gatherDatadTask, this, null, default(TimeSpan), false, stop, false, null);
 
                 try
                 {

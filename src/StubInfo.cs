@@ -107,7 +107,7 @@ namespace IxdaRex
             // dropped until ReorderRows decrements it back to 0.
             if (Interlocked.CompareExchange(ref reorderPending, 1, 0) == 0)
             {
-                PathLayout.ReduceMethod(dispatcher, new Action(ReorderRows), DispatcherPriority.Background);
+                PageSerializer.ClearTextFile(dispatcher, new Action(ReorderRows), DispatcherPriority.Background);
             }
         }
 
