@@ -85,6 +85,8 @@ namespace IxdaRex
 			// bindings created there already see it.
 			viewModel.ClosableParent = this;
 			InitializeComponent();
+			// The commands act on the list's live selection.
+			viewModel.SelectedSessions = sessionsList.SelectedItems;
 			Loaded += ManageSessionsWindow_Loaded;
 			Unloaded += ManageSessionsWindow_Unloaded;
 		}
@@ -108,7 +110,7 @@ namespace IxdaRex
 			// Hands the load task, this window as owner, a half-second delay and the cancellation
 			// source to the progress helper, so progress shows only if loading takes longer than
 			// that delay.
-			GroupHelper.UpdateMemory(ImageStream.ReduceMethod(111395), loadTask, this, null, TimeSpan.FromSeconds(0.5), true, cancellation, false, DiskLoader.keywordsList);
+			GroupHelper.UpdateMemory(ImageStream.ReduceMethod(111395), loadTask, this, null, TimeSpan.FromSeconds(0.5), true, cancellation, false, null);
 		}
 
 		public void ReduceMethod(bool dialogResult)
