@@ -41,7 +41,7 @@ namespace IxdaRex
             {
                 // Free mode always gets a 10 second countdown; other modes use the configured
                 // value, and zero or less starts no timer.
-                if (LicenseService.EffectiveMode == LicenseStatusMode.Free)
+                if (LoadBitmap.EffectiveMode == LicenseStatusMode.Free)
                     SecondsLeft = 10;
                 else
                     SecondsLeft = initialTimeout;
