@@ -57,7 +57,7 @@ namespace IxdaRex
 		private void OpenLink(string url)
 		{
 			if (!string.IsNullOrEmpty(url)) {
-				var _ = Process.Start(url);
+				var _ = System.Diagnostics.Process.Start(url);
 			}
 		}
 
@@ -65,12 +65,12 @@ namespace IxdaRex
 		{
 			var currentNotice = new Uri(this._htmlDoc);
 			var file = await new ConditionQueue(currentNotice)
-				.DownloadFileAsync("Clipboard Manager");
+				.UncheckGroup("Clipboard Manager");
 
 			if (file == null) {
 				return;
 			}
-			Process.Start(file.FullName);
+			System.Diagnostics.Process.Start(file.FullName);
 		}
 
 		private void SetNotificationMethod(int day)
