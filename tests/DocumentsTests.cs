@@ -1,41 +1,24 @@
-using System.Net;
-using IxdaRex.WPF;
-using Seldevel.Model;
+using System.Linq;
 using Xunit;
 
 namespace IxdaRex.Tests
 {
     /// <summary>
-    /// The trace window's hop rows as the grid binds them, filled from the engine's hosts through
-    /// the trace graph row (ProjectSet), with no WPF type loaded.
+    /// The HTML screens load their pages and style sheets from the program's embedded files.
     /// </summary>
     public class DocumentsTests
     {
         [Fact]
-        public void HopRowShowsTheHostOfItsTraceGraphRow()
+        public void ScreensFindTheirEmbeddedFilesByPathOrFolder()
         {
-            var hosts = new Hosts();
-            var router = hosts.GetOrAddHost(string.Empty, IPAddress.Parse("198.51.100.2"), string.Empty);
-            var target = hosts.GetOrAddHost(string.Empty, IPAddress.Parse("203.0.113.2"), string.Empty);
-            hosts.SetTargetHost(target);
+            string css = ScreenResources.Resources.GetString("/WPF/StyleSheets/wpf-meta-master.css", true);
 
-            var graphRow = new ProjectSet(1);
-            graphRow.Update(1, false, router);
-            var row = new HopRow(graphRow, null, null);
-            string changed = "none";
-            row.PropertyChanged += (s, e) => changed = e.PropertyName;
-
-            Assert.Same(router, row.Host);
-            Assert.Equal(1, row.Hop);
-            Assert.Equal(IPAddress.Parse("198.51.100.2"), row.IP);
-
-            graphRow.Update(2, true, target);
-            row.FireChangeNotifications();
-
-            Assert.Null(changed);
-            Assert.Same(target, row.Host);
-            Assert.Equal(2, row.Hop);
-            Assert.Equal(target.PreferredName, row.Name);
+            Assert.Contains("display: block", css);
+            Assert.Equal(css, ScreenResources.Resources.GetString("stylesheets.WPF-META-MASTER.css", true));
+            Assert.Null(ScreenResources.Resources.GetString("stylesheets.WPF-META-MASTER.css", false));
+            Assert.Null(ScreenResources.Resources.GetBytes("no-such-page.htm", true));
+            string entry = ScreenResources.Resources.GetResourceEntries("WPF/StyleSheets").Single(name => name.EndsWith("wpf-meta-master.css"));
+            Assert.Equal(css, ScreenResources.Resources.GetString(entry, false));
         }
     }
 }
