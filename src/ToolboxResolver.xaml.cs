@@ -3,10 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using IxdaRex.WPF;
 using Seldevel.Licensing;
-using Seldevel.Network;
-using Seldevel.Relay;
 using Seldevel.Utils;
-using Seldevel.Util;
 using Newtonsoft.Json;
 
 namespace IxdaRex
