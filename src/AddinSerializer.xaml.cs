@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using IxdaRex.WPF;
 using Seldevel.Controller;
-using MessageBox = IxdaRex.WPF.Windows.CustomMessageBox;
 
 namespace IxdaRex
 {
