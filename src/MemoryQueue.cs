@@ -35,7 +35,7 @@ namespace IxdaRex
         private ServerConnection serverConnection;
 
         // WPF Controls.
-        protected abstract ActivityEventArgs ControlPanelControl { get; }
+        protected abstract Outline ControlPanelControl { get; }
         public abstract DockingPaneQueue TraceGrid { get; }
         public abstract MenuItemDesigner TgvmCollection { get; }
         public abstract DockSite EmbeddedDockSite { get; }
@@ -68,14 +68,14 @@ namespace IxdaRex
 
         public abstract void IncreaseTextFile(Remoting.IClientTransport transport, bool enabled);
 
-        protected abstract WindowDetails ClearBookmark();
+        protected abstract Seldevel.ViewModel.WindowDetails ClearBookmark();
         /// <summary>
         /// Returns null when the subclass supplies no details, and column states and graph period
         /// are then not added.
         /// </summary>
-        public WindowDetails SaveConfig()
+        public Seldevel.ViewModel.WindowDetails SaveConfig()
         {
-            WindowDetails path = ClearBookmark();
+            Seldevel.ViewModel.WindowDetails path = ClearBookmark();
             if (path == null)
             {
                 return path;
@@ -90,7 +90,7 @@ namespace IxdaRex
 
         #region Graph Exposure
 
-        protected abstract ContextCollection GraphTemporals { get; }
+        protected abstract PathContext GraphTemporals { get; }
 
         #endregion
 
@@ -360,18 +360,18 @@ namespace IxdaRex
 
         #region Protected Methods
 
-        protected virtual IEnumerable<ClientLayout> BatchBuildPage()
+        protected virtual IEnumerable<ProjectSet> BatchBuildPage()
         {
             // Only rows with a trace graph row, a non-empty host, and a null ClearTextFile result
             // are passed on as targets.
-            return TraceGrid.ccj.Items.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
+            return TraceGrid.hopList.Items.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
                                                                                 row.TraceGraphRow != null && 
                                                                                 !row.TraceGraphRow.Host.IsEmpty()).Select(row => row.TraceGraphRow);
         }
 
-        protected virtual IEnumerable<ClientLayout> OpenSelection()
+        protected virtual IEnumerable<ProjectSet> OpenSelection()
         {
-            return TraceGrid.ccj.SelectedItems.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
+            return TraceGrid.hopList.SelectedItems.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
                                                                                         row.TraceGraphRow != null && 
                                                                                         !row.TraceGraphRow.Host.IsEmpty()).Select(row => row.TraceGraphRow);
         }
@@ -387,7 +387,7 @@ namespace IxdaRex
         private void SelectSentinelForSelection()
         {
             // Materialized once so the count and the first element come from the same evaluation.
-            List<ClientLayout> selection = OpenSelection().ToList();
+            List<ProjectSet> selection = OpenSelection().ToList();
 
             // If there's no selection we can do nothing.
             if (selection.Count == 0)
