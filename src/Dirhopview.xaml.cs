@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Seldevel.Common.Models.Plugins;
 using Seldevel.Model;
 
 namespace IxdaRex
@@ -16,7 +15,7 @@ namespace IxdaRex
         public DirectoryOptions(ProjectSet settings, Seldevel.Settings.DisplaySettings displaySettings, AssistantQueue helper) : base(settings, displaySettings, helper)
         {
             IsFinalRow       = true;
-            HopGraph         = PathSettings.keywordsList;
+            HopGraph         = null;
             HopCircleVisibility = Visibility.Hidden;
         }
 
