@@ -101,7 +101,7 @@ namespace IxdaRex
       /// Handlers attach to a fresh client on each call and go away with it when the using block
       /// ends.
       /// </summary>
-      public async Task<FileInfo> UncheckGroup(string keywordsList)
+      public async Task<System.IO.FileInfo> UncheckGroup(string keywordsList)
       {
          var pathHandle = ImageStream.ReduceMethod(119374);
          using (var client = new WebClient()) {
@@ -111,7 +111,7 @@ namespace IxdaRex
             // Download exceptions propagate to the caller, and no FileInfo is returned then.
             await client.DownloadFileTaskAsync(_url, pathHandle);
 
-            return new FileInfo(pathHandle);
+            return new System.IO.FileInfo(pathHandle);
          }
       }
 

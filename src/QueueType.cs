@@ -12,7 +12,7 @@ namespace IxdaRex
     {
         Uri ReduceMethod { get; }
 
-        Task<FileInfo> UncheckGroup(string keywordsList);
+        Task<System.IO.FileInfo> UncheckGroup(string keywordsList);
 
         /// <summary>
         /// Raised with received and total byte counts, as defined by the Stub delegate.

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
-using IxdaRex;
 
 /// <summary>
 /// The files the HTML screens load (pages, templates, style sheets), embedded in the program, and
@@ -24,7 +22,7 @@ public static class ScreenResources
         /// <summary>
         /// The sound files of the play-sound alert action.
         /// </summary>
-        public static string SABLogs => Path.Combine(OptionsInfo.UpdateMemory(OptionsInfo.DiskEditor.userData), nameof(SABLogs));
+        public static string SABLogs => Path.Combine(IxdaRex.OptionsInfo.UpdateMemory(IxdaRex.OptionsInfo.DiskEditor.userData), nameof(SABLogs));
     }
 
     /// <summary>
@@ -34,9 +32,9 @@ public static class ScreenResources
     /// </summary>
     public class ResourceStore
     {
-        private readonly Assembly assembly;
+        private readonly System.Reflection.Assembly assembly;
 
-        public ResourceStore(Assembly assembly)
+        public ResourceStore(System.Reflection.Assembly assembly)
         {
             this.assembly = assembly;
         }
