@@ -40,9 +40,10 @@ namespace IxdaRex
         public Semaphore bgq;
         private readonly StubFactory bgt;
         /// <summary>
-        /// Until a caller replaces it, the effective mode defaults to Standard.
+        /// Until a caller replaces it, the effective mode is that of the licence GetCurrentLicense
+        /// gives, and Free while there is none.
         /// </summary>
-        private Func<LicenseStatusMode> bgu = () => LicenseStatusMode.Standard;
+        private Func<LicenseStatusMode> bgu;
         /// <summary>
         /// This has no default and stays null until a caller assigns GetCurrentLicense.
         /// </summary>
@@ -211,7 +212,7 @@ namespace IxdaRex
         {
             // Callers may replace the delegate at any time. Code that reads the mode should call
             // through the property each time rather than cache the result.
-            get { return bgu; }
+            get { return bgu ?? (() => bgv?.Invoke()?.EffectiveMode ?? LicenseStatusMode.Free); }
             set { bgu = value; }
         }
 
