@@ -52,10 +52,12 @@ namespace IxdaRex
             // The alert system:
             //   var alerts = new Seldevel.Alerts.AlertSystem(<its ContextAttribute store in dataFolder>, pingServer, license, () => settings.GetServerSettings().EmailSettings);
             //   AddToSolution(alerts.Dispose);
+            // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process):
+            //   Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { ScreenService = screens, AlertSystem = alerts };
             // The web server, when its settings enable it:
             //   if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
             //   {
-            //       WebServerHost.Start(new Seldevel.Controller.ServerConnection(pingServer, license), settings, <canvas factory>, <content root>, cleanupService.TestDirectory);
+            //       WebServerHost.Start(Connection, settings, <canvas factory>, <content root>, cleanupService.TestDirectory);
             //       AddToSolution(WebServerHost.Stop);
             //   }
         }
@@ -64,7 +66,7 @@ namespace IxdaRex
         /// Reads a resource the program carries (embedded in the executable) as text; a missing one
         /// gives null, or an error when required.
         /// </summary>
-        private static string ReadResourceFile(string name, bool required)
+        internal static string ReadResourceFile(string name, bool required)
         {
             using (var stream = typeof(MethodQueue).Assembly.GetManifestResourceStream(name))
             {

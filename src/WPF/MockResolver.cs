@@ -15,21 +15,21 @@ namespace IxdaRex.WPF
             commandKeys.Add(new KeyGesture(Key.T, ModifierKeys.Control, "Ctrl+T"));
             // Commands are built in the static constructor so each exists once and its key gesture
             // is fixed before any binding uses it.
-            startTracing = new System.Windows.Input.RoutedUICommand("start tracing", "Start tracing", typeof(SampleHelper), commandKeys);
+            startTracing = new System.Windows.Input.RoutedUICommand("start tracing", "Start tracing", typeof(MainWindow), commandKeys);
 
             commandKeys = new InputGestureCollection();
             // The third argument is only the display text for the shortcut; the key and modifier
             // decide what triggers it.
             commandKeys.Add(new KeyGesture(Key.Q, ModifierKeys.Control, "Crl+Q"));
-            stopTracing = new System.Windows.Input.RoutedUICommand("stop tracing", "Stop tracing", typeof(SampleHelper), commandKeys);
+            stopTracing = new System.Windows.Input.RoutedUICommand("stop tracing", "Stop tracing", typeof(MainWindow), commandKeys);
 
             commandKeys = new InputGestureCollection();
             commandKeys.Add(new KeyGesture(Key.N, ModifierKeys.Control, "Crl+N"));
-            newTrace = new System.Windows.Input.RoutedUICommand("new trace", "New trace", typeof(SampleHelper), commandKeys);
+            newTrace = new System.Windows.Input.RoutedUICommand("new trace", "New trace", typeof(MainWindow), commandKeys);
 
             commandKeys = new InputGestureCollection();
             commandKeys.Add(new KeyGesture(Key.R, ModifierKeys.Control, "Crl+R"));
-            resetAndRestart = new System.Windows.Input.RoutedUICommand("reset and restart", "Reset & restart", typeof(SampleHelper), commandKeys);
+            resetAndRestart = new System.Windows.Input.RoutedUICommand("reset and restart", "Reset & restart", typeof(MainWindow), commandKeys);
         }
         public static RoutedUICommand NewTrace { get { return newTrace; } }
         public static RoutedUICommand StartTracing { get { return startTracing; } }
@@ -47,11 +47,11 @@ namespace IxdaRex.WPF
             commandKeys.Add(new KeyGesture(Key.D2, ModifierKeys.Control, "Crl+2"));
             // The owner type passed here is the one WPF records for the command, so it differs
             // from the other settings command.
-            engineSettings = new System.Windows.Input.RoutedUICommand("Engine settings", "Engine = default; Display", typeof(HistoryViewer), commandKeys);
+            engineSettings = new System.Windows.Input.RoutedUICommand("Engine settings", "Engine = default; Display", typeof(MainWindow), commandKeys);
 
             commandKeys = new InputGestureCollection();
             commandKeys.Add(new KeyGesture(Key.D1, ModifierKeys.Control, "Crl+1"));
-            displaySettings = new System.Windows.Input.RoutedUICommand("Display settings", "Display = default; see context tabs in a window", typeof(SampleHelper), commandKeys);
+            displaySettings = new System.Windows.Input.RoutedUICommand("Display settings", "Display = default; see context tabs in a window", typeof(MainWindow), commandKeys);
         }
         public static RoutedUICommand EngineSettings { get { return engineSettings; } }
         public static RoutedUICommand DisplaySettings { get { return displaySettings; } }

@@ -25,6 +25,7 @@ namespace Seldevel.Controller
 		{
 			Transport = transport;
 			BoundaryExceptionService = new NetworkStack(DeviceEditor.ServiceName, transport);
+			AlertSystem = new Seldevel.Alerts.AlertSystemProxy(Seldevel.Alerts.AlertSystem.ServiceName, transport);
 		}
 
 		/// <summary>
@@ -56,6 +57,11 @@ namespace Seldevel.Controller
 
 		public IBoundaryExceptionService BoundaryExceptionService { get; private set; }
 
+		/// <summary>The engine's screens (scripted pages); the engine sets it on its own connection.</summary>
+		public ScreenService.IScreenService ScreenService { get; set; }
+
+		public Seldevel.Alerts.IAlertSystem AlertSystem { get; set; }
+
 		public ILicense License
 		{
 			get { return LicenseService.GetCurrent(); }
@@ -69,6 +75,7 @@ namespace Seldevel.Controller
 			((Remotable)PingServer).Dispose();
 			((Remotable)LicenseService).Dispose();
 			((Remotable)BoundaryExceptionService).Dispose();
+			((Remotable)AlertSystem).Dispose();
 			Transport.Dispose();
 		}
 	}

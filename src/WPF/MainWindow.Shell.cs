@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using ActiproSoftware.Windows.Controls.Docking;
+using Seldevel.Alerts;
+using Seldevel.Controller;
+using Seldevel.Licensing;
+using Seldevel.Model;
+using Seldevel.Settings;
+using ScreenService;
+
+namespace IxdaRex.WPF
+{
+    /// <summary>
+    /// The main window: the menus, the dock site of the trace and summary documents, the status
+    /// bar with the hub's connection states, and the program's link to the engine (Connection),
+    /// made in the engine mode that the command line or the settings choose.
+    /// </summary>
+    public partial class MainWindow
+    {
+        private readonly SettingStorage _settings;
+        private readonly AppArguments arguments;
+        private readonly BitmapQueue cleanup;
+        private readonly ObservableCollection<ClientSentinelInfo> sentinelInfos = new ObservableCollection<ClientSentinelInfo>();
+        private readonly List<TraceWindow> traceWindows = new List<TraceWindow>();
+        private DispatcherTimer statusTimer;
+
+        public MainWindow(SettingStorage settings, AppArguments arguments, BitmapQueue cleanup)
+        {
+            Instance = this;
+            Settings = settings;
+            _settings = settings;
+            this.arguments = arguments;
+            this.cleanup = cleanup;
+            TargetHistoryItemList = new ReferenceList();
+            bsr = new ObservableCollection<ComboBoxSentinelItem>();
+            InitializeComponent();
+            ConnectScreens();
+        }
+
+        public static MainWindow Instance { get; private set; }
+
+        /// <summary>The settings files of this machine (client, server, hub).</summary>
+        public static SettingStorage Settings { get; private set; }
+
+        public static GeneralSettings GeneralSettings => Settings?.GetClientSettings()?.General;
+
+        public static BitmapQueue ExceptionHandler => MethodQueue.ExceptionHandler;
+
+        public static bool IsServiceConnected => Instance != null && Instance.ServiceIsConnected;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public AppArguments.EngineModeValue EngineMode { get; private set; }
+
+        public ServerConnection Connection { get; private set; }
+
+        public IPingServer PingServer => Connection?.PingServer;
+
+        public ILicenseService LicenseService => Connection?.LicenseService;
+
+        public ILicense License { get; private set; }
+
+        public IScreenService ScreenService => Connection?.ScreenService;
+
+        public IAlertSystem AlertSystem => Connection?.AlertSystem;
+
+        /// <summary>True when the engine is reached through a transport (every mode but BuiltIn).</summary>
+        public bool IsRemoting => Connection?.Transport != null;
+
+        public bool ServiceIsConnected => Connection?.Transport?.IsConnected ?? false;
+
+        /// <summary>The target history the target boxes show.</summary>
+        public ReferenceList TargetHistoryItemList { get; }
+
+        /// <summary>The entries of the sentinel pickers: this machine, each known sentinel, and "add a new sentinel".</summary>
+        public ObservableCollection<ComboBoxSentinelItem> bsr { get; }
+
+        /// <summary>The trace window that is the active document, or null.</summary>
+        private TraceWindow LoadPackage()
+        {
+            return traceWindows.FirstOrDefault(w => w.IsActive);
+        }
+
+        /// <summary>The summary document, whose control panel holds the summary's sentinel picker.</summary>
+        public SummaryWindow PrintBitmap()
+        {
+            return dockSite.Windows.OfType<SummaryWindow>().FirstOrDefault();
+        }
+
+        /// <summary>Settings were saved elsewhere (the migration): read them again.</summary>
+        public void EditEditor()
+        {
+            _settings.Reload();
+            OnPropertyChanged(nameof(GeneralSettings));
+        }
+
+        /// <summary>A sentinel picker opens: the list is asked of the engine again.</summary>
+        public void EnableBuilder()
+        {
+            TestProcess();
+        }
+
+        /// <summary>Before the program restarts with a new licence: the user's options are saved.</summary>
+        public void TestDirectory()
+        {
+            MethodQueue.EphemeralSettings.UncheckGroup();
+        }
+
+        public void ShowSessionBrowser()
+        {
+            OpenSessionBrowser();
+        }
+
+        /// <summary>Rebuilds the sentinel pickers' entries from the known sentinels.</summary>
+        private void FormatPartition()
+        {
+            bsr.Clear();
+            bsr.Add(new ComboBoxSentinelItem());
+            foreach (var sentinel in sentinelInfos)
+                bsr.Add(new ComboBoxSentinelItem { SentinelInfo = sentinel });
+            bsr.Add(new ComboBoxSentinelItem { Purpose = ComboBoxSentinelItem.ComboBoxItemPurpose.AddANewSentinel });
+        }
+
+        private void UncheckControl(object sender, Exception ex)
+        {
+            ExceptionHandler.TestDirectory(ex);
+        }
+
+        private void OnPropertyChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+
+        private async void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            await AddOptions();
+            if (Connection != null)
+                await RunCommandLineJobs();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            SearchSelection();
+        }
+
+        /// <summary>
+        /// Connects to the engine in the chosen mode, takes its licence and starts the status
+        /// updates. A failed connection is shown in the error panel.
+        /// </summary>
+        private async Task AddOptions()
+        {
+            try
+            {
+                EngineMode = Startup.ChooseEngineMode(arguments.EngineMode, GeneralSettings);
+                engineModeText.Text = EngineMode.ToString();
+                Connection = await Startup.ConnectEngine(EngineMode, cleanup);
+                if (Connection.Transport != null)
+                    Connection.Transport.ConnectionChangedEvent += (transport, state) =>
+                        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnPropertyChanged(nameof(ServiceIsConnected))));
+                LicenseService.LicenseApplied += OnLicenseApplied;
+                OnLicenseApplied(LicenseService.GetCurrent());
+                OnPropertyChanged(nameof(Connection));
+
+                statusTimer = new DispatcherTimer(TimeSpan.FromSeconds(10), DispatcherPriority.Background, (s, a) => UpdateServerStatus(null), Dispatcher);
+                UpdateServerStatus(null);
+                TestProcess();
+                OnConnected();
+            }
+            catch (Exception ex)
+            {
+                licenseErrorText.Text = ex.Message;
+                licenseErrorPanel.Visibility = Visibility.Visible;
+                ExceptionHandler.TestDirectory(ex);
+            }
+        }
+
+        /// <summary>Leaves the engine: the status updates stop and the connection is closed.</summary>
+        private void SearchSelection()
+        {
+            statusTimer?.Stop();
+            statusTimer = null;
+            if (LicenseService != null)
+                LicenseService.LicenseApplied -= OnLicenseApplied;
+            Connection?.Dispose();
+            Connection = null;
+        }
+
+        /// <summary>Clears what came from the engine: the status headers and the sentinel list.</summary>
+        private void CleanFile()
+        {
+            nodeDisposed.Header = "Magneto";
+            propStoreToken.Header = "Sentinel";
+            sentinelInfos.Clear();
+            FormatPartition();
+        }
+
+        private void OnLicenseApplied(ILicense license)
+        {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnLicenseApplied(license)));
+                return;
+            }
+            License = license;
+            // A rejected licence is shown with its reason until a check passes.
+            if (license != null && license.EffectiveMode == LicenseStatusMode.Rejected)
+            {
+                licenseErrorText.Text = license.InvalidReason.ToString();
+                licenseErrorPanel.Visibility = Visibility.Visible;
+            }
+            OnPropertyChanged(nameof(License));
+        }
+
+        /// <summary>
+        /// The jobs of the command line, in order: the session file, the workspace, the traces,
+        /// the link.
+        /// </summary>
+        private async Task RunCommandLineJobs()
+        {
+            try
+            {
+                if (arguments.LoadPP2File != null)
+                    OpenTrace(await Startup.LoadSessionFile(PingServer, arguments.LoadPP2File));
+                if (arguments.LoadPPWSFile != null)
+                    await EnablePage(arguments.LoadPPWSFile, true);
+                foreach (var collectorID in await Startup.CreateTraces(PingServer, arguments.TraceTargets))
+                    OpenTrace(collectorID);
+                if (!string.IsNullOrEmpty(arguments.IxdaRexProtocolUrl))
+                {
+                    var license = await Startup.OpenProtocolUrl(Connection, arguments.IxdaRexProtocolUrl);
+                    if (license != null)
+                        LicenseService.ApplyLicense(license.ID, license.EffectiveMode);
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.TestDirectory(ex);
+            }
+        }
+
+        /// <summary>
+        /// Opens a workspace file: its sessions are imported into a new squad, which the window
+        /// then shows.
+        /// </summary>
+        public async Task EnablePage(string workspaceFile, bool saveData)
+        {
+            await WorkspaceState.Import(PingServer, workspaceFile, saveData);
+            OpenSquad(PingServer.GetRunningSquad());
+        }
+
+        private void SaveTrace_Click(object sender, RoutedEventArgs e)
+        {
+            SaveTrace(false);
+        }
+
+        private void Exit_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void SessionBrowser_Click(object sender, RoutedEventArgs e)
+        {
+            ShowSessionBrowser();
+        }
+
+        private void RevalidateLicense_Click(object sender, RoutedEventArgs e)
+        {
+            RevalidateLicense();
+        }
+
+        /// <summary>Opens the trace window of a collector (MainWindow.Screens.cs).</summary>
+        partial void OpenTrace(string collectorID);
+
+        /// <summary>Opens the windows of a squad's sessions (MainWindow.Screens.cs).</summary>
+        partial void OpenSquad(ISquad squad);
+
+        /// <summary>Opens the session browser (MainWindow.Screens.cs).</summary>
+        partial void OpenSessionBrowser();
+
+        /// <summary>The start-up steps once the engine is connected (MainWindow.Screens.cs).</summary>
+        partial void OnConnected();
+
+        /// <summary>Binds the commands and the menu items that open the other screens (MainWindow.Screens.cs).</summary>
+        partial void ConnectScreens();
+    }
+}
