@@ -11,6 +11,7 @@ using Seldevel.Alerts;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Model;
+using Seldevel.Persistence;
 using Seldevel.Settings;
 using ScreenService;
 
