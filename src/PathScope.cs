@@ -3,8 +3,8 @@ using System.ComponentModel.DataAnnotations;
 namespace IxdaRex
 {
     /// <summary>
-    /// Connection states in progression order with implicit values 0 to 3. The Display names are
-    /// the text users see.
+    /// Connection states in progression order with implicit values 0 to 3, then the state of a
+    /// link that was lost. The Display names are the text users see.
     /// </summary>
     public enum PathScope
     {
@@ -15,6 +15,8 @@ namespace IxdaRex
         [Display(Name = "Syncing Data")]
         userData,
         [Display(Name = "Connected")]
-        versionLength
+        versionLength,
+        [Display(Name = "Disconnected")]
+        Disconnected
     }
 }

@@ -33,8 +33,8 @@ namespace IxdaRex.WPF
                 panel.Children.Add(new TextBlock
                 {
                     Text = $"{info.ConnectionState}",
-                    Foreground = info.ConnectionState == ServerConnectionState.Connected ? Brushes.DarkGreen :
-                                    info.ConnectionState == ServerConnectionState.Disconnected ? Brushes.DarkBlue :
+                    Foreground = info.ConnectionState == PathScope.versionLength ? Brushes.DarkGreen :
+                                    info.ConnectionState == PathScope.Disconnected ? Brushes.DarkBlue :
                                     Brushes.DarkGray
                 });
                 if (info.OpenMagnetoSessions > 0)
@@ -43,7 +43,7 @@ namespace IxdaRex.WPF
                 }
                 // The last error text is shown only while disconnected and only when it is
                 // non-empty, so a stale message never appears beside a connected state.
-                if (info.ConnectionState == ServerConnectionState.Disconnected)
+                if (info.ConnectionState == PathScope.Disconnected)
                 {
                     if (!string.IsNullOrEmpty(info.LastConnectionErrorMessage))
                     {
@@ -64,15 +64,15 @@ namespace IxdaRex.WPF
                 panel.Children.Add(new TextBlock
                 {
                     Text = $"{sentinelInfo.ConnectionState}",
-                    Foreground = sentinelInfo.ConnectionState == ServerConnectionState.Connected ? Brushes.DarkGreen :
-                                    sentinelInfo.ConnectionState == ServerConnectionState.Disconnected ? Brushes.DarkBlue :
+                    Foreground = sentinelInfo.ConnectionState == PathScope.versionLength ? Brushes.DarkGreen :
+                                    sentinelInfo.ConnectionState == PathScope.Disconnected ? Brushes.DarkBlue :
                                     Brushes.DarkGray
                 });
                 if (sentinelInfo.OpenSentinelSessions > 0)
                 {
                     panel.Children.Add(new TextBlock { Text = $" ({sentinelInfo.OpenSentinelSessions})" });
                 }
-                if (sentinelInfo.ConnectionState == ServerConnectionState.Disconnected)
+                if (sentinelInfo.ConnectionState == PathScope.Disconnected)
                 {
                     if (!string.IsNullOrEmpty(sentinelInfo.LastConnectionErrorMessage))
                     {
