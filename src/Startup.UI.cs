@@ -54,21 +54,6 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// Auto: a user who forces the service gets LocalService, connection testing gets the
-        /// engine in the process behind its own port (BuiltInRemote), anyone else BuiltIn.
-        /// </summary>
-        internal static AppArguments.EngineModeValue ChooseEngineMode(AppArguments.EngineModeValue mode, GeneralSettings general)
-        {
-            if (mode != AppArguments.EngineModeValue.Auto)
-                return mode;
-            if (general != null && general.ForceRunAsService)
-                return AppArguments.EngineModeValue.LocalService;
-            if (general != null && general.ConnectionTesting)
-                return AppArguments.EngineModeValue.BuiltInRemote;
-            return AppArguments.EngineModeValue.BuiltIn;
-        }
-
-        /// <summary>
         /// The connection to the engine for a mode. BuiltIn builds the engine in this process with
         /// no transport; BuiltInRemote hosts it behind 127.0.0.1:9637 and connects to it as a
         /// client; LocalService and Client connect to the service on 127.0.0.1:9636.

@@ -1,0 +1,50 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using IxdaRex.WPF;
+using Xunit;
+
+namespace IxdaRex.Tests
+{
+    /// <summary>
+    /// The non-UI end of the main window's chains, against the service under Mono: the /target
+    /// job through the connection the LocalService mode makes.
+    /// </summary>
+    public class ShellEngineTests
+    {
+        [Fact]
+        public async Task TargetOfTheCommandLineBecomesATraceOfTheService()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-shell-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(AppArguments).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            using (var service = System.Diagnostics.Process.Start(start))
+            {
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.BeginOutputReadLine();
+                try
+                {
+                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                    using (var connection = await Startup.ConnectEngine(AppArguments.EngineModeValue.LocalService, null))
+                    {
+                        var ids = await Startup.CreateTraces(connection.PingServer, new[] { "127.0.0.1" });
+
+                        var collector = connection.PingServer.GetCollectorByID(Assert.Single(ids));
+                        Assert.Equal("127.0.0.1", collector.TargetHost.IPAddress.ToString());
+                    }
+                }
+                finally
+                {
+                    service.Kill();
+                    service.WaitForExit();
+                    if (Directory.Exists(dataFolder))
+                        Directory.Delete(dataFolder, true);
+                }
+            }
+        }
+    }
+}
