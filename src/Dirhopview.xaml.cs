@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Seldevel.Common.Models.Plugins;
 using Seldevel.Model;
 
 namespace IxdaRex
@@ -13,10 +12,10 @@ namespace IxdaRex
         /// <summary>
         /// The last row of the route table. It is marked final and has no hop circle.
         /// </summary>
-        public DirectoryOptions(PluginSettings settings, Seldevel.Settings.DisplaySettings displaySettings, EmulatorHelper helper) : base(settings, displaySettings, helper)
+        public DirectoryOptions(ProjectSet settings, Seldevel.Settings.DisplaySettings displaySettings, AssistantQueue helper) : base(settings, displaySettings, helper)
         {
             IsFinalRow       = true;
-            HopGraph         = PathSettings.keywordsList;
+            HopGraph         = null;
             HopCircleVisibility = Visibility.Hidden;
         }
 
@@ -57,7 +56,7 @@ namespace IxdaRex
         /// Settings are applied first, then every property change is raised, so bindings read the
         /// updated values.
         /// </summary>
-        public void ReduceMethod(PluginSettings settings)
+        public void ReduceMethod(ProjectSet settings)
         {
             Update(settings);
             FireChangeNotifications();

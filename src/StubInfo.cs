@@ -107,7 +107,7 @@ namespace IxdaRex
             // dropped until ReorderRows decrements it back to 0.
             if (Interlocked.CompareExchange(ref reorderPending, 1, 0) == 0)
             {
-                PathLayout.ReduceMethod(dispatcher, new Action(ReorderRows), DispatcherPriority.Background);
+                PageSerializer.ClearTextFile(dispatcher, new Action(ReorderRows), DispatcherPriority.Background);
             }
         }
 
@@ -169,7 +169,7 @@ namespace IxdaRex
             var docks = dialog.TestDirectory().ToList();
 
             var itemIndices =
-                new Dictionary<PluginSettings, WPF.HopRow>(rows.Count);
+                new Dictionary<ProjectSet, WPF.HopRow>(rows.Count);
             // Walks backwards so that when two rows share a TraceGraphRow, the earliest one is
             // added first and a later duplicate throws from Dictionary.Add.
             for (int i = rows.Count - 1; i >= 0; i--)
