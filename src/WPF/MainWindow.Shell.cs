@@ -5,8 +5,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Threading;
 using ActiproSoftware.Windows.Controls.Docking;
+using Microsoft.Win32;
 using Seldevel.Alerts;
 using Seldevel.Controller;
 using Seldevel.Licensing;
@@ -30,6 +32,7 @@ namespace IxdaRex.WPF
         private readonly ObservableCollection<ClientSentinelInfo> sentinelInfos = new ObservableCollection<ClientSentinelInfo>();
         private readonly List<TraceWindow> traceWindows = new List<TraceWindow>();
         private DispatcherTimer statusTimer;
+        private BookmarkDesigner offlineNotices;
 
         public MainWindow(SettingStorage settings, AppArguments arguments, BitmapQueue cleanup)
         {
@@ -41,7 +44,26 @@ namespace IxdaRex.WPF
             TargetHistoryItemList = new ReferenceList();
             bsr = new ObservableCollection<ComboBoxSentinelItem>();
             InitializeComponent();
-            ConnectScreens();
+
+            CommandBindings.Add(new CommandBinding(SettingsCommands.EngineSettings, (s, e) => ShowSettings(), Connected_CanExecute));
+            CommandBindings.Add(new CommandBinding(SettingsCommands.DisplaySettings, (s, e) => ShowSettings(), Connected_CanExecute));
+            openSessionFileMenu.Click += async (s, e) =>
+            {
+                var dialog = new OpenFileDialog { Filter = "IxdaRex sessions (.nm2)|*.nm2" };
+                if (dialog.ShowDialog(this) == true)
+                    OpenTrace(await Startup.LoadSessionFile(PingServer, dialog.FileName));
+            };
+            openWorkspaceMenu.Click += (s, e) =>
+            {
+                var dialog = new OpenFileDialog { Filter = "IxdaRex workspaces (.ppws)|*.ppws" };
+                if (dialog.ShowDialog(this) == true)
+                    OpenWorkspaceFile(dialog.FileName);
+            };
+            importSettingsMenu.Click += (s, e) => ShowMigration();
+            alertsManagerMenu.Click += (s, e) => ShowAlertLog();
+            offlineNoticesMenu.Click += (s, e) => ShowOfflineNotices();
+            updateMenu.Click += (s, e) => CheckForUpdates(true);
+            donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
         }
 
         public static MainWindow Instance { get; private set; }
@@ -171,7 +193,10 @@ namespace IxdaRex.WPF
                 statusTimer = new DispatcherTimer(TimeSpan.FromSeconds(10), DispatcherPriority.Background, (s, a) => UpdateServerStatus(null), Dispatcher);
                 UpdateServerStatus(null);
                 TestProcess();
-                OnConnected();
+                PingServer.SentinelOfflineNotification += args => Dispatcher.BeginInvoke(
+                    DispatcherPriority.Normal, new Action(() => ShowOfflineNotices().UncheckGroup(args)));
+                CheckForUpdates(false);
+                OfferMigration();
             }
             catch (Exception ex)
             {
@@ -229,7 +254,7 @@ namespace IxdaRex.WPF
                 if (arguments.LoadPP2File != null)
                     OpenTrace(await Startup.LoadSessionFile(PingServer, arguments.LoadPP2File));
                 if (arguments.LoadPPWSFile != null)
-                    await EnablePage(arguments.LoadPPWSFile, true);
+                    OpenWorkspaceFile(arguments.LoadPPWSFile);
                 foreach (var collectorID in await Startup.CreateTraces(PingServer, arguments.TraceTargets))
                     OpenTrace(collectorID);
                 if (!string.IsNullOrEmpty(arguments.IxdaRexProtocolUrl))
@@ -243,16 +268,6 @@ namespace IxdaRex.WPF
             {
                 ExceptionHandler.TestDirectory(ex);
             }
-        }
-
-        /// <summary>
-        /// Opens a workspace file: its sessions are imported into a new squad, which the window
-        /// then shows.
-        /// </summary>
-        public async Task EnablePage(string workspaceFile, bool saveData)
-        {
-            await WorkspaceState.Import(PingServer, workspaceFile, saveData);
-            OpenSquad(PingServer.GetRunningSquad());
         }
 
         private void SaveTrace_Click(object sender, RoutedEventArgs e)
@@ -275,19 +290,50 @@ namespace IxdaRex.WPF
             RevalidateLicense();
         }
 
-        /// <summary>Opens the trace window of a collector (MainWindow.Screens.cs).</summary>
+        private void Connected_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = Connection != null;
+        }
+
+        /// <summary>The window of the sentinels' offline notices, opened on the first notice.</summary>
+        private BookmarkDesigner ShowOfflineNotices()
+        {
+            if (offlineNotices == null)
+            {
+                offlineNotices = new BookmarkDesigner();
+                offlineNotices.Closed += (s, e) => offlineNotices = null;
+                offlineNotices.Show();
+            }
+            return offlineNotices;
+        }
+
+        // The screens of other parts, each opened from a part of its own so that the main window
+        // builds while one of them does not.
+
+        /// <summary>Opens the trace window of a collector.</summary>
         partial void OpenTrace(string collectorID);
 
-        /// <summary>Opens the windows of a squad's sessions (MainWindow.Screens.cs).</summary>
+        /// <summary>Opens the windows of a squad's sessions.</summary>
         partial void OpenSquad(ISquad squad);
 
-        /// <summary>Opens the session browser (MainWindow.Screens.cs).</summary>
+        /// <summary>Opens the session browser.</summary>
         partial void OpenSessionBrowser();
 
-        /// <summary>The start-up steps once the engine is connected (MainWindow.Screens.cs).</summary>
-        partial void OnConnected();
+        /// <summary>Opens a workspace file (MainWindow.Workspace.cs).</summary>
+        partial void OpenWorkspaceFile(string path);
 
-        /// <summary>Binds the commands and the menu items that open the other screens (MainWindow.Screens.cs).</summary>
-        partial void ConnectScreens();
+        /// <summary>The settings window (MainWindow.Settings.cs).</summary>
+        partial void ShowSettings();
+
+        /// <summary>The migration of the earlier version's settings, on demand and once at start (MainWindow.Migration.cs).</summary>
+        partial void ShowMigration();
+
+        partial void OfferMigration();
+
+        /// <summary>The alert log (MainWindow.Alerts.cs).</summary>
+        partial void ShowAlertLog();
+
+        /// <summary>The update check, at start and on demand (MainWindow.Updates.cs).</summary>
+        partial void CheckForUpdates(bool userInitiated);
     }
 }
