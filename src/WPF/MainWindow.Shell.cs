@@ -64,6 +64,7 @@ namespace IxdaRex.WPF
             offlineNoticesMenu.Click += (s, e) => ShowOfflineNotices();
             updateMenu.Click += (s, e) => CheckForUpdates(true);
             donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
+            ConnectLicenseMenu();
         }
 
         public static MainWindow Instance { get; private set; }
@@ -196,6 +197,7 @@ namespace IxdaRex.WPF
                 PingServer.SentinelOfflineNotification += args => Dispatcher.BeginInvoke(
                     DispatcherPriority.Normal, new Action(() => ShowOfflineNotices().UncheckGroup(args)));
                 CheckForUpdates(false);
+                ShowWelcome();
                 OfferMigration();
             }
             catch (Exception ex)
@@ -332,6 +334,11 @@ namespace IxdaRex.WPF
 
         /// <summary>The alert log (MainWindow.Alerts.cs).</summary>
         partial void ShowAlertLog();
+
+        /// <summary>The licence pages of the Help menu, and the welcome page at start (MainWindow.License.cs).</summary>
+        partial void ConnectLicenseMenu();
+
+        partial void ShowWelcome();
 
         /// <summary>The update check, at start and on demand (MainWindow.Updates.cs).</summary>
         partial void CheckForUpdates(bool userInitiated);
