@@ -187,6 +187,7 @@ namespace IxdaRex.WPF
                 if (Connection.Transport != null)
                     Connection.Transport.ConnectionChangedEvent += (transport, state) =>
                         Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnPropertyChanged(nameof(ServiceIsConnected))));
+                ConnectAlertSystem();
                 LicenseService.LicenseApplied += OnLicenseApplied;
                 OnLicenseApplied(LicenseService.GetCurrent());
                 OnPropertyChanged(nameof(Connection));
@@ -332,8 +333,10 @@ namespace IxdaRex.WPF
 
         partial void OfferMigration();
 
-        /// <summary>The alert log (MainWindow.Alerts.cs).</summary>
+        /// <summary>The alert log, and the alert system's proxy (MainWindow.Alerts.cs).</summary>
         partial void ShowAlertLog();
+
+        partial void ConnectAlertSystem();
 
         /// <summary>The licence pages of the Help menu, and the welcome page at start (MainWindow.License.cs).</summary>
         partial void ConnectLicenseMenu();

@@ -25,7 +25,6 @@ namespace Seldevel.Controller
 		{
 			Transport = transport;
 			BoundaryExceptionService = new NetworkStack(DeviceEditor.ServiceName, transport);
-			AlertSystem = new Seldevel.Alerts.AlertSystemProxy(Seldevel.Alerts.AlertSystem.ServiceName, transport);
 		}
 
 		/// <summary>
@@ -60,6 +59,7 @@ namespace Seldevel.Controller
 		/// <summary>The engine's screens (scripted pages); the engine sets it on its own connection.</summary>
 		public ScreenService.IScreenService ScreenService { get; set; }
 
+		/// <summary>The engine's alert system, or its proxy on a connection with a transport.</summary>
 		public Seldevel.Alerts.IAlertSystem AlertSystem { get; set; }
 
 		public ILicense License
@@ -75,7 +75,7 @@ namespace Seldevel.Controller
 			((Remotable)PingServer).Dispose();
 			((Remotable)LicenseService).Dispose();
 			((Remotable)BoundaryExceptionService).Dispose();
-			((Remotable)AlertSystem).Dispose();
+			(AlertSystem as Remotable)?.Dispose();
 			Transport.Dispose();
 		}
 	}
