@@ -64,6 +64,7 @@ namespace IxdaRex.WPF
             offlineNoticesMenu.Click += (s, e) => ShowOfflineNotices();
             updateMenu.Click += (s, e) => CheckForUpdates(true);
             donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
+            ConnectLicenseMenu();
         }
 
         public static MainWindow Instance { get; private set; }
@@ -186,6 +187,7 @@ namespace IxdaRex.WPF
                 if (Connection.Transport != null)
                     Connection.Transport.ConnectionChangedEvent += (transport, state) =>
                         Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnPropertyChanged(nameof(ServiceIsConnected))));
+                ConnectAlertSystem();
                 LicenseService.LicenseApplied += OnLicenseApplied;
                 OnLicenseApplied(LicenseService.GetCurrent());
                 OnPropertyChanged(nameof(Connection));
@@ -196,6 +198,7 @@ namespace IxdaRex.WPF
                 PingServer.SentinelOfflineNotification += args => Dispatcher.BeginInvoke(
                     DispatcherPriority.Normal, new Action(() => ShowOfflineNotices().UncheckGroup(args)));
                 CheckForUpdates(false);
+                ShowWelcome();
                 OfferMigration();
             }
             catch (Exception ex)
@@ -330,8 +333,15 @@ namespace IxdaRex.WPF
 
         partial void OfferMigration();
 
-        /// <summary>The alert log (MainWindow.Alerts.cs).</summary>
+        /// <summary>The alert log, and the alert system's proxy (MainWindow.Alerts.cs).</summary>
         partial void ShowAlertLog();
+
+        partial void ConnectAlertSystem();
+
+        /// <summary>The licence pages of the Help menu, and the welcome page at start (MainWindow.License.cs).</summary>
+        partial void ConnectLicenseMenu();
+
+        partial void ShowWelcome();
 
         /// <summary>The update check, at start and on demand (MainWindow.Updates.cs).</summary>
         partial void CheckForUpdates(bool userInitiated);
