@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using IxdaRex.WPF.LegacyMigrations;
-using SolutionProvider;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,7 +90,7 @@ namespace IxdaRex
 
             // All collected sections go into one attachment, in the order they were added to
             // lines.
-            var attachment = new BuilderService(DriveAttribute.UncheckGroup(lines
+            var attachment = new DialogTree.ToolboxScope(DriveAttribute.UncheckGroup(lines
                     .ToArray()), ImageStream.ReduceMethod(116106),
                 ImageStream.ReduceMethod(116135));
 

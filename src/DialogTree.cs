@@ -42,7 +42,7 @@ namespace IxdaRex
         /// <param name="attachments">Attachments of the notification.</param>
         /// <param name="token">A CancellationToken for safely cancelling the operation.</param>
         /// <returns>Returns the response of the web api.</returns>
-        public static async Task<string> SplitSymbol(ActionService adapter, string owners, string owner, string password, string subject, string message, string[] references, ToolboxScope[] attachments, CancellationToken token)
+        public static async Task<string> SplitSymbol(Plugin adapter, string owners, string owner, string password, string subject, string message, string[] references, ToolboxScope[] attachments, CancellationToken token)
         {
             var result = string.Empty;
 
@@ -73,8 +73,9 @@ namespace IxdaRex
                 // keeps its own UTF-8 charset.
                 content.Headers.ContentType.CharSet = string.Empty;
 
-                // Relative URI with no BaseAddress on this new HttpClient; SendAsync needs an
-                // absolute address, so this request only resolves if something else supplies one.
+                // The relative URI resolves against the support server's address, a setting of
+                // the overrides file ("SupportTicketServer").
+                client.BaseAddress = new Uri(FileService.ReduceMethod.Value<string>("SupportTicketServer"));
                 var request = new HttpRequestMessage(HttpMethod.Post, @"tests/notifications");
                 request.Content = content;
                 // Fixed header value "anonymous:" plus Base64 of ":anonymous"; it never carries

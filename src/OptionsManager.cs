@@ -11,5 +11,11 @@ namespace IxdaRex
         public static string versionLength;
 
         public static string pathHandle;
+
+        /// <summary>
+        /// The version-check server's default, none here: AddinTable reads its address from the
+        /// overrides file.
+        /// </summary>
+        public static string nextVariable;
     }
 }

@@ -17,7 +17,6 @@ using IxdaRex.Core.Controls;
 using IxdaRex.Core.Helpers;
 using IxdaRex.Core.PlotterLampData;
 using IxdaRex.WPF;
-using SolutionProvider;
 using Seldevel.ExceptionManagement;
 
 namespace IxdaRex
@@ -27,7 +26,7 @@ namespace IxdaRex
     /// </summary>
     public partial class ResourceScope : Window
     {
-        private readonly List<BuilderService> _extraAttachments = new List<BuilderService>();
+        private readonly List<DialogTree.ToolboxScope> _extraAttachments = new List<DialogTree.ToolboxScope>();
         private List<ConfigCollection> configsList;
         private List<RegistryService> _runningProcesses;
         private ExceptionBundle _exceptionBundle;
@@ -82,7 +81,7 @@ namespace IxdaRex
         /// <value>
         /// The explicit extra attachments.
         /// </value>
-        public List<BuilderService> ExtraAttachments => _extraAttachments;
+        public List<DialogTree.ToolboxScope> ExtraAttachments => _extraAttachments;
         
         /// <summary>
         /// Updates the screenshot UI.
@@ -217,7 +216,7 @@ namespace IxdaRex
             }
         }
 
-        private async Task<string> SendReport(string name, string email, string description, string customData, string[] systemInfo, List<BuilderService> attachments, CancellationToken cancellationToken )
+        private async Task<string> SendReport(string name, string email, string description, string customData, string[] systemInfo, List<DialogTree.ToolboxScope> attachments, CancellationToken cancellationToken )
         {
             var logs = new[]
             {
@@ -252,12 +251,12 @@ namespace IxdaRex
             {
                 // The zip is attached only when one was produced. The shared attachments list is
                 // changed in place.
-                attachments.Add(new BuilderService(logZip.ZipData, "log-data.zip", "log-data.zip"));
+                attachments.Add(new DialogTree.ToolboxScope(logZip.ZipData, "log-data.zip", "log-data.zip"));
             }
 
             try
             {
-                var result = await SolutionProvider.ReduceMethod(
+                var result = await DialogTree.SplitSymbol(
                         PackageManager.ProductInfo.AboutInfo,
                         DiskSet.ReduceMethod(),
                         name, email, description, customData, systemInfo, attachments.ToArray(), cancellationToken);
@@ -455,7 +454,7 @@ namespace IxdaRex
             var systemInfo = new[] { $"IxdaRex Version: {PackageManager.ProductInfo.AboutInfo}" }.Concat(list).ToList();
             systemInfo = systemInfo.Select(s => $"[system-info] {s}").ToList();
 
-            var extraAttachments = new List<BuilderService>();
+            var extraAttachments = new List<DialogTree.ToolboxScope>();
 
             foreach (var ea in ExtraAttachments)
             {
@@ -468,11 +467,11 @@ namespace IxdaRex
             {
                 if (chkSupportTicketSendImage.IsChecked.GetValueOrDefault())
                 {
-                    extraAttachments.Add(new BuilderService(_exceptionBundle.Screenshot, "screenshot.png", $"{_exceptionBundle.Id}.png"));
+                    extraAttachments.Add(new DialogTree.ToolboxScope(_exceptionBundle.Screenshot, "screenshot.png", $"{_exceptionBundle.Id}.png"));
                 }
             }
 
-            extraAttachments.Add(new BuilderService(_exceptionBundle.ToZip(), "system-state.zip", "system-state.zip"));
+            extraAttachments.Add(new DialogTree.ToolboxScope(_exceptionBundle.ToZip(), "system-state.zip", "system-state.zip"));
 
             // Text boxes are read after several awaits. This relies on GatherData resuming on the
             // UI thread, because it is started from the click handler without
