@@ -4,10 +4,10 @@ namespace IxdaRex
 {
     internal sealed class BitmapProvider
     {
-        internal static CommandService ReduceMethod(object keywordsList)
+        internal static PacketGeneratorSettings ReduceMethod(object keywordsList)
         {
-            // Returns null when the object is not a CommandService instead of throwing.
-            return keywordsList as CommandService;
+            // Returns null when the object is not a PacketGeneratorSettings instead of throwing.
+            return keywordsList as PacketGeneratorSettings;
         }
     }
 }

@@ -40,7 +40,7 @@ namespace IxdaRex {
 		private decimal pps;
 		private Action ThreadSetterPriority;
 		
-		private XmlFileInvoker exceptionCallback;
+		private AspectAttribute exceptionCallback;
 		private EventHandler<PacketInformation> packetResponseCB;
 		private BlockingCollection<PacketInformation> packetRequestsCollection;
 		private bool isRunning;
@@ -74,24 +74,24 @@ namespace IxdaRex {
 		}
 
 		/// <summary>Triggered when an exception happens inside the worker threads.</summary>
-		public event XmlFileInvoker ContextException {
+		public event AspectAttribute ContextException {
 			// The add and remove accessors swap the delegate with compare-and-exchange and retry
 			// until no other thread changed it in between.
 			add {
-				XmlFileInvoker initial;
-				XmlFileInvoker computed;
+				AspectAttribute initial;
+				AspectAttribute computed;
 				do {
 					initial = exceptionCallback;
-					computed = (XmlFileInvoker)Delegate.Combine((Delegate)initial, (Delegate)value);
-				} while (initial != Interlocked.CompareExchange<XmlFileInvoker>(ref exceptionCallback, computed, initial));
+					computed = (AspectAttribute)Delegate.Combine((Delegate)initial, (Delegate)value);
+				} while (initial != Interlocked.CompareExchange<AspectAttribute>(ref exceptionCallback, computed, initial));
 			}
 			remove {
-				XmlFileInvoker initial;
-				XmlFileInvoker computed;
+				AspectAttribute initial;
+				AspectAttribute computed;
 				do {
 					initial = exceptionCallback;
-					computed = (XmlFileInvoker)Delegate.Remove((Delegate)initial, (Delegate)value);
-				} while (initial != Interlocked.CompareExchange<XmlFileInvoker>(ref exceptionCallback, computed, initial));
+					computed = (AspectAttribute)Delegate.Remove((Delegate)initial, (Delegate)value);
+				} while (initial != Interlocked.CompareExchange<AspectAttribute>(ref exceptionCallback, computed, initial));
 			}
 		}
 		/// <summary>Triggered when a packet is either a reply or it timed out.</summary>
@@ -187,13 +187,13 @@ namespace IxdaRex {
 			} catch (OperationCanceledException) {
 				
 			} catch (Exception ex) {
-				exceptionCallback(ex, OutlineHelper.currentWrapper);
+				exceptionCallback(ex, null);
 			}
 		}
 
 		private void OnSocketCreated(ActionTable socketEntry) {
 			// Wake the receive worker, so it picks up the new socket.
-			bool dontcare = FormTree.ViewResource(receiveWsaEvent);
+			bool dontcare = UdpErrorSockets.ViewResource(receiveWsaEvent);
 		}
 
 		/// <summary>
@@ -400,7 +400,7 @@ namespace IxdaRex {
 		/// </summary>
 		private void ReceiveWorker() {
 			Thread.CurrentThread.Name = String.Format(StoreTree.ClearTextFile(47906), StoreTree.ClearTextFile(47885));
-			receiveWsaEvent = FormTree.OpenSelection();
+			receiveWsaEvent = UdpErrorSockets.OpenSelection();
 			List<ActionTable> tempPortSocketEntries = new List<ActionTable>();
 			IntPtr[] waitHandles = VectorService.currentWrapper;
 			Byte[] readBytes = new Byte[1024];
@@ -428,7 +428,7 @@ namespace IxdaRex {
 					}
 					
 					UIntPtr countOfEventsToWaitFor = new UIntPtr((uint)waitHandles.Length);
-					uint result = FormTree.SavePlugin(
+					uint result = UdpErrorSockets.SavePlugin(
 						(uint)countOfEventsToWaitFor,
 						waitHandles,
 						0,
@@ -445,7 +445,7 @@ namespace IxdaRex {
 					// A result below the handle count is the index of the signalled handle.
 					if (result < (ulong)countOfEventsToWaitFor) {
 						// Something we are waiting for
-						bool resetEventWsa = FormTree.CheckTextFile(waitHandles[result]);
+						bool resetEventWsa = UdpErrorSockets.CheckTextFile(waitHandles[result]);
 						if (result > 0) {
 							// Minus one because index 0 of waitHandles is receiveWsaEvent, not a
 							// socket.
@@ -459,8 +459,8 @@ namespace IxdaRex {
 							// Reads repeat until the socket reports nothing more queued, because
 							// one signal can cover several replies.
 							do {
-								int error = FormTree.BuildQueue(responseSocket, readBytes, out remoteAddress, out remotePort);
-								err = (SocketError)FormTree.EditReference();
+								int error = UdpErrorSockets.BuildQueue(responseSocket, readBytes, out remoteAddress, out remotePort);
+								err = (SocketError)UdpErrorSockets.EditReference();
 								if (error < -1) {
 									throw new NotImplementedException(String.Format(StoreTree.ClearTextFile(47939), error));
 								} else {
@@ -505,7 +505,7 @@ namespace IxdaRex {
 						}
 					}
 				} catch (Exception ex) {
-					exceptionCallback(ex, OutlineHelper.currentWrapper);
+					exceptionCallback(ex, null);
 				}
 			}
 		}
@@ -515,7 +515,7 @@ namespace IxdaRex {
 		/// its StubService. The lock is shared with the receive worker's handle rebuild.
 		/// </summary>
 		private ActionTable GetOrCreateSocket(PacketInformation requestInformation, out ushort returnPort) {
-			var ifaceEntry = FormTree.RebuildMenuItem(requestInformation.TargetAddress);
+			var ifaceEntry = UdpErrorSockets.RebuildMenuItem(requestInformation.TargetAddress);
 			
 			lock (protocolStubs) {
 				StubService service;
@@ -567,7 +567,7 @@ namespace IxdaRex {
 				// gives 36 over IPv4 (64-20-8) and 16 over IPv6 (64-40-8).
 				int size = singlePacket.PacketSize -
 					((singlePacket.IsIPv6 ? IPv6HeaderSize : IPv4HeaderSize) + UdpHeaderSize);
-				byte[] buf = FunctionSite.CopyPciture(size, singlePacket.Cargo);
+				byte[] buf = DockingPaneLoader.UncheckGroup(size, singlePacket.Cargo);
 
 				int written = socket.SendTo(buf, new IPEndPoint(singlePacket.TargetAddress, port));
 			} catch (Exception e) {

@@ -60,7 +60,7 @@ namespace IxdaRex.Tests
 
         void InNs(string ns, string args) => Ip($"netns exec {prefix}{ns} {args}");
 
-        void BuildNamespaces(bool farAnswersEcho)
+        internal void BuildNamespaces(bool farAnswersEcho)
         {
             // The addresses and the route on this host's side are machine-wide, so test runs on the
             // same machine take turns.
@@ -99,14 +99,15 @@ namespace IxdaRex.Tests
         /// Traces the target every half second until the given number of traces completed, then
         /// pauses as the collector does and checks that no probe goes out any more.
         /// </summary>
-        static List<MenuList> Trace(string target, int traces)
+        internal static List<MenuList> Trace(string target, int traces, PacketGenInfo generator = null)
         {
-            if (!DiskDictionary.aib.Exists(info => info.ID == TemplateService.keywordsList))
-                DiskDictionary.aib.Add(new PacketGenInfo { ID = TemplateService.keywordsList, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() });
+            generator = generator ?? new PacketGenInfo { ID = TemplateService.keywordsList, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() };
+            if (!DiskDictionary.aib.Exists(info => info.ID == generator.ID))
+                DiskDictionary.aib.Add(generator);
             var scheduler = new DiskDictionary(() => { }, null);
             var entities = new TreeNodeStream();
             var hosts = new Hosts();
-            var settings = new CollectorSettings { PingTypeID = TemplateService.keywordsList, PacketSize = 64, Timeout = TimeSpan.FromMilliseconds(400), AllowPacketFragmentation = true };
+            var settings = new CollectorSettings { PingTypeID = generator.ID, PacketSize = 64, Timeout = TimeSpan.FromMilliseconds(400), AllowPacketFragmentation = true };
             var status = CollectorStatus.Running;
             var errors = new List<Exception>();
             var factory = new ToolboxFactory(entities, hosts, new List<PartitionEventArgs>(), scheduler, "engine-test", () => TimeSpan.FromMilliseconds(500), () => status, () => settings, CancellationToken.None);
@@ -142,7 +143,7 @@ namespace IxdaRex.Tests
                 return entities.SampleSets.QuoteLine.Where(trace => trace.IsComplete).ToList();
         }
 
-        static string[] Route(MenuList trace) => trace.ReduceMethod.Hosts.Select(hop => hop.Value.IPAddress.ToString()).ToArray();
+        internal static string[] Route(MenuList trace) => trace.ReduceMethod.Hosts.Select(hop => hop.Value.IPAddress.ToString()).ToArray();
 
         [Fact]
         public void LoopbackIsOneHopWithSubMillisecondSamples()
