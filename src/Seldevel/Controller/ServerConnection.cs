@@ -56,6 +56,12 @@ namespace Seldevel.Controller
 
 		public IBoundaryExceptionService BoundaryExceptionService { get; private set; }
 
+		/// <summary>The engine's screens (scripted pages); the engine sets it on its own connection.</summary>
+		public ScreenService.IScreenService ScreenService { get; set; }
+
+		/// <summary>The engine's alert system, or its proxy on a connection with a transport.</summary>
+		public Seldevel.Alerts.IAlertSystem AlertSystem { get; set; }
+
 		public ILicense License
 		{
 			get { return LicenseService.GetCurrent(); }
@@ -69,6 +75,7 @@ namespace Seldevel.Controller
 			((Remotable)PingServer).Dispose();
 			((Remotable)LicenseService).Dispose();
 			((Remotable)BoundaryExceptionService).Dispose();
+			(AlertSystem as Remotable)?.Dispose();
 			Transport.Dispose();
 		}
 	}
