@@ -37,15 +37,21 @@ namespace IxdaRex
             settings.GetLastEffectiveMode = () => license.EffectiveMode;
             settings.EnsureDefaultSettingsCreated(license.EffectiveMode);
 
+            // The engine with its persistence. The session database stays closed (its tables are
+            // hidden SQL), so traces run unstored.
+            var database = new AspectFactory(null);
+            var pingServer = new QueueEventArgs(PackageManager.ProductInfo, Transport, settings, database, () => System.Threading.Thread.CurrentThread.Priority = System.Threading.ThreadPriority.AboveNormal);
+            pingServer.EffectiveMode = () => license.EffectiveMode;
+            pingServer.GetCurrentLicense = () => (Seldevel.Licensing.License)license.GetCurrent();
+            pingServer.TestProcess += cleanupService.TestDirectory;
+            pingServer.FormatAssembly += cleanupService.TestDirectory;
+            pingServer.SetExceptionBundleSystemStates = bundle => cleanupService.GenerateFile(bundle, false);
+            // The hub bridge: with both hub roles off it makes no connection.
+            pingServer.SaveAction();
+            AddToSolution(pingServer.Dispose);
+            AddToSolution(database.Dispose);
+
             // ---- Joined as their parts build (the lines to add, in this order) ----
-            // The engine with its persistence:
-            //   var pingServer = new QueueEventArgs(PackageManager.ProductInfo, Transport, settings, <the persistence's DatabaseDictionary>, <DiskDictionary callbacks>);
-            //   pingServer.EffectiveMode = () => license.EffectiveMode;
-            //   pingServer.GetCurrentLicense = () => (Seldevel.Licensing.License)license.GetCurrent();
-            //   pingServer.TestProcess += cleanupService.TestDirectory;
-            //   pingServer.FormatAssembly += cleanupService.TestDirectory;
-            //   pingServer.SetExceptionBundleSystemStates = bundle => cleanupService.GenerateFile(bundle, false);
-            //   AddToSolution(pingServer.Dispose);
             // The screen service:
             //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
             //   AddToSolution(screens.Dispose);
