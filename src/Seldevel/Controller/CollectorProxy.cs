@@ -27,6 +27,34 @@ namespace Seldevel.Controller
 		{
 		}
 
+		/// <summary>
+		/// A collector sent to a client arrives as this proxy, with its identity and its service's
+		/// ContractID.
+		/// </summary>
+		public static implicit operator CollectorProxy(ConditionAttribute collector)
+		{
+			return new CollectorProxy
+			{
+				ContractID = collector.ContractID,
+				CollectorID = collector.CollectorID,
+				TargetHostID = collector.Hosts.TargetHost?.HostID ?? -1,
+				SessionID = collector.SessionID,
+				ConfigurationID = collector.ConfigurationID,
+				OriginalTarget = collector.OriginalTarget,
+				FirstStartedAt = collector.FirstStartedAt,
+				SentinelID = collector.SentinelID,
+				HubSentinelID = collector.HubSentinelID
+			};
+		}
+
+		/// <summary>
+		/// A proxy never turns back into the collector it stands for.
+		/// </summary>
+		public static implicit operator ConditionAttribute(CollectorProxy proxy)
+		{
+			return null;
+		}
+
 		public string CollectorID { get; set; }
 		public int TargetHostID { get; set; }
 		public string SessionID { get; set; }
