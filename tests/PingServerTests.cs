@@ -47,7 +47,10 @@ namespace IxdaRex.Tests
                             await Task.Delay(200);
                             latency = collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue);
                         }
-                        Assert.InRange(latency, 0f, 1f);
+                        // The first probes pay for the JIT; the samples of the last second are the steady ones.
+                        await Task.Delay(1500);
+                        var temporals = collector.GetDataTemporals();
+                        Assert.InRange(collector.GetTargetHostAverageLatency(temporals.End.AddSeconds(-1), temporals.End), 0f, 1f);
 
                         // Paused, it sends no more probes: its samples stop growing.
                         Assert.Equal(CollectorStatus.Paused, collector.Pause());
