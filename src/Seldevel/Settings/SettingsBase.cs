@@ -84,7 +84,7 @@ namespace Seldevel.Settings {
 		}
 
 		private bool IsPrimitive(Type type) {
-			return type.GetTypeInfo().IsPrimitive || type == typeof(decimal) || type == typeof(string) || type == typeof(DateTime) || type == typeof(Guid) || type.GetTypeInfo().IsEnum;
+			return type.GetTypeInfo().IsPrimitive || type == typeof(decimal) || type == typeof(string) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type.GetTypeInfo().IsEnum;
 		}
 
 		/// <summary>
