@@ -158,18 +158,18 @@ namespace IxdaRex
 
         public void UpdateMemory(string input)
         {
-            AssemblyInvoker target = AssemblyInvoker.ClearTemplate(input);
+            AddressTuple target = AddressTuple.Parse(input);
 
             // Stores the parsed form of the input, so the saved entry can differ from the typed
             // text.
-            int index = MethodQueue.EphemeralSettings.TargetHistory.FindIndex(entry => entry.Equals(target.UncheckGroup, StringComparison.InvariantCultureIgnoreCase));
+            int index = MethodQueue.EphemeralSettings.TargetHistory.FindIndex(entry => entry.Equals(target.DisplayString, StringComparison.InvariantCultureIgnoreCase));
             if (index > -1)
             {
                 MethodQueue.EphemeralSettings.TargetHistory.RemoveAt(index);
             }
             // Any earlier copy is removed first, keeping one entry per target with the newest at
             // the front.
-            MethodQueue.EphemeralSettings.TargetHistory.Insert(0, target.UncheckGroup);
+            MethodQueue.EphemeralSettings.TargetHistory.Insert(0, target.DisplayString);
 
             MethodQueue.EphemeralSettings.UncheckGroup();
 
