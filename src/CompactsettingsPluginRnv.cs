@@ -10,16 +10,6 @@ namespace IxdaRex
             keywordsList = default(System.Runtime.CompilerServices.TaskAwaiter<DeviceAttribute>);
         }
     }
-    internal sealed class PathOptions
-    {
-        /// <summary>
-        /// Soft cast; other elements give null.
-        /// </summary>
-        internal static AngleSharp.Dom.Html.IHtmlButtonElement ReduceMethod(object keywordsList)
-        {
-            return keywordsList as AngleSharp.Dom.Html.IHtmlButtonElement;
-        }
-    }
     internal sealed class PathResolverDeviceStream
     {
         /// <summary>

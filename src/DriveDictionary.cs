@@ -2,7 +2,7 @@ using System.CodeDom;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using AngleSharp.Dom;
-using AngleSharp.Dom.Html;
+using AngleSharp.Html.Dom;
 
 namespace IxdaRex
 {

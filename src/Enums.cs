@@ -585,9 +585,9 @@ namespace IxdaRex
 
     class ViewContext
     {
-        internal static Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Dom.Html.IHtmlElement, string> ReduceMethod(object keywordsList)
+        internal static Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Html.Dom.IHtmlElement, string> ReduceMethod(object keywordsList)
         {
-            return (Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Dom.Html.IHtmlElement, string>)keywordsList;
+            return (Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Html.Dom.IHtmlElement, string>)keywordsList;
         }
     }
 
@@ -716,14 +716,6 @@ namespace IxdaRex
         internal static System.IDisposable ReduceMethod(object keywordsList)
         {
             return keywordsList as System.IDisposable;
-        }
-    }
-
-    class WindowDictionary
-    {
-        internal static global::AngleSharp.Dom.Html.IHtmlElement ReduceMethod(object keywordsList)
-        {
-            return keywordsList as global::AngleSharp.Dom.Html.IHtmlElement;
         }
     }
 

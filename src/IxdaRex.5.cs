@@ -252,9 +252,9 @@ namespace IxdaRex
 	}
 	internal sealed class RegistryContext
 	{
-		internal static AngleSharp.Dom.Html.IHtmlSelectElement SplitSymbol(object wrapperCount)
+		internal static AngleSharp.Html.Dom.IHtmlSelectElement SplitSymbol(object wrapperCount)
 		{
-			return (AngleSharp.Dom.Html.IHtmlSelectElement)wrapperCount;
+			return (AngleSharp.Html.Dom.IHtmlSelectElement)wrapperCount;
 		}
 	}
 	internal sealed class RegistryManagerVectorSettings

@@ -1,13 +1,5 @@
 namespace IxdaRex
 {
-    internal sealed class PartitionFactory
-    {
-        internal static System.RuntimeTypeHandle ReduceMethod()
-        {
-            // Type handle for the HTML parser's configuration type.
-            return typeof(AngleSharp.Configuration).TypeHandle;
-        }
-    }
     internal sealed class PartitionHelper
     {
         internal static System.RuntimeTypeHandle ReduceMethod()
@@ -26,10 +18,10 @@ namespace IxdaRex
     }
     internal sealed class PartitionSite
     {
-        internal static AngleSharp.Dom.Html.IHtmlSelectElement ReduceMethod(object keywordsList)
+        internal static AngleSharp.Html.Dom.IHtmlSelectElement ReduceMethod(object keywordsList)
         {
             // Hard cast; other HTML elements throw InvalidCastException.
-            return (AngleSharp.Dom.Html.IHtmlSelectElement)keywordsList;
+            return (AngleSharp.Html.Dom.IHtmlSelectElement)keywordsList;
         }
     }
 }

@@ -64,7 +64,7 @@ namespace IxdaRex
 
 	internal sealed class MenuItemEventArgs
 	{
-		internal static AngleSharp.Dom.Html.IHtmlTextAreaElement Value;
+		internal static AngleSharp.Html.Dom.IHtmlTextAreaElement Value;
 	}
 
 	internal sealed class Database

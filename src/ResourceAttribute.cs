@@ -16,7 +16,7 @@ using Jint.Runtime.Debugger;
 
 namespace IxdaRex
 {
-    public partial class ResourceAttribute
+    public partial class ProcessProvider
     {
         public ParserOptions mx = new ParserOptions();
 		
@@ -33,7 +33,7 @@ namespace IxdaRex
         public List<string> nf = new List<string>();
 
 		private string script = "";
-        public ResourceAttribute(Action<Options> configure = null, IEnumerable<Type> assemblies = null, bool debug = false)
+        public ProcessProvider(Action<Options> configure = null, IEnumerable<Type> assemblies = null, bool debug = false)
         {
             // The static currentWrapper must be set before any instance is built; CopyPciture
             // hands it to every engine it creates.
@@ -81,7 +81,7 @@ namespace IxdaRex
         /// Records the value in nb as well as the live engine, so it is set again whenever
         /// CopyPciture replaces the engine. Repeating a name overwrites it.
         /// </summary>
-        public ResourceAttribute ClearTextFile(string name, object value)
+        public ProcessProvider ReduceMethod(string name, object value)
         {
             if (nb.ContainsKey(name))
                 nb[name] = value;
@@ -129,7 +129,7 @@ namespace IxdaRex
         /// Gives -1 until a statement has run, otherwise the 1-based start line of the last
         /// statement stepped.
         /// </summary>
-        public int IncreaseTextFile
+        public int LoadPackage
         {
             get
             {
@@ -195,7 +195,7 @@ namespace IxdaRex
         /// Only the first call records the code as the tracked script; later calls run the code
         /// without adding it.
         /// </summary>
-        public ResourceAttribute EditReference(string code)
+        public ProcessProvider EditReference(string code)
         {
             if (nf.Count == 0)
             {
@@ -203,30 +203,30 @@ namespace IxdaRex
                 script = code;
             }
 
-            return CheckTextFile(code);
+            return HidePage(code);
         }
 
         /// <summary>
         /// Code already in nf runs alone, without rebuilding. New code is added to the combined
         /// script and the engine is rebuilt, so the full script is run again on a fresh engine.
         /// </summary>
-        public ResourceAttribute ViewResource(string code)
+        public ProcessProvider ViewResource(string code)
         {
             if (nf.Count > 0)
             {
                 if (nf.Contains(code))
-                    return CheckTextFile(code);
+                    return HidePage(code);
 
                 nf.Add(code);
                 script = EditorStream.ClearTextFile(script, StoreTree.ClearTextFile(3412), code);
                 CopyPciture();
-                return CheckTextFile(script);
+                return HidePage(script);
             }
 
             script = code;
             nf.Add(code);
 
-            return CheckTextFile(code);
+            return HidePage(code);
         }
 
         public JsValue RebuildMenuItem()

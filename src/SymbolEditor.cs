@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AngleSharp.Dom.Html;
+using AngleSharp.Html.Dom;
 using Seldevel.ViewModel;
 using Color = NGraphics.Color;
 

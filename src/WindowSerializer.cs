@@ -4,9 +4,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using AngleSharp;
+using AngleSharp.Browser;
+using AngleSharp.Common;
 using AngleSharp.Dom;
-using AngleSharp.Dom.Html;
-using AngleSharp.Parser.Html;
+using AngleSharp.Html.Dom;
+using AngleSharp.Html.Parser;
 using LiteHtmlSharp;
 using IxdaRex;
 using Seldevel.ScriptedDOMPage;
@@ -97,7 +99,7 @@ namespace IxdaRex
 			this.LiteHtmlContainer.ShouldCreateElementCallback = new ShouldCreateElementDelegate(this.ShouldCreateElement);
 			this.LiteHtmlContainer.CreateElementCallback = new CreateElementDelegate(this.CreateElement);
 			this.LiteHtmlContainer.AnchorClicked += new Action<string>(this.OnAnchorClicked);
-			this.hTMLParser = new HtmlParser(Configuration.Default.With<IEventLoop>((IBrowsingContext _) => new WindowSerializer.SynchronousEventLoop()));
+			this.hTMLParser = new HtmlParser(new HtmlParserOptions(), BrowsingContext.New(Configuration.Default.With<IEventLoop>((IBrowsingContext _) => new WindowSerializer.SynchronousEventLoop())));
 		}
 		private void OnAnchorClicked(string url)
 		{
@@ -139,6 +141,32 @@ namespace IxdaRex
 			array[4] = Type.GetTypeFromHandle(PartitionFactory.ReduceMethod());
 			this.JSEngine = new ProcessProvider(null, array, false);
 			this.JSEngine.EngineName = ImageStream.ReduceMethod(85476);
+		}
+		/// <summary>
+		/// Applies a page: the last page's controls are dropped, the HTML is parsed, a control is
+		/// made for each form element (and for each one added later, through the observer), the
+		/// page's functions are handed to the engine, its scripts run in document order (a script
+		/// with a source is fetched through GetScriptSource), and the page is rendered.
+		/// </summary>
+		public void ReduceMethod(string source)
+		{
+			this.RemoveAllControls();
+			this.appliedDOM = this.hTMLParser.ParseDocument(source);
+			new MutationObserver(new MutationCallback(this.OnMutations))
+				.Connect(this.appliedDOM.DocumentElement, true, true, null, null, null, null, null);
+			this.AddControls(this.appliedDOM.DocumentElement);
+			this.JSEngine.ReduceMethod("GetControlById", new Func<string, ControlHtmlElement>(this.GetControlById))
+				.ReduceMethod("QuerySelectorControl", new Func<string, ControlHtmlElement>(this.QuerySelectorControl))
+				.ReduceMethod("QuerySelectorAllControls", new Func<string, ControlHtmlElement[]>(this.QuerySelectorAllControls))
+				.ReduceMethod("QuerySelectorAll", new Func<string, IElement[]>(this.QuerySelectorAll))
+				.ReduceMethod("AppendHtmlAndFindControl", new Func<IElement, string, ControlHtmlElement>(this.AppendHtmlAndFindControl));
+			foreach (IElement script in this.QuerySelectorAll("script"))
+			{
+				string src = script.GetAttribute("src");
+				this.JSEngine.EngineName = src ?? "script";
+				ProcessProvider processProvider = this.JSEngine.HidePage(src != null && this.GetScriptSource != null ? this.GetScriptSource(src) : script.TextContent);
+			}
+			this.SplitClient();
 		}
 		public void SplitClient()
 		{

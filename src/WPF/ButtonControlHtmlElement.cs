@@ -1,12 +1,12 @@
 using AngleSharp.Dom;
-using AngleSharp.Dom.Html;
+using AngleSharp.Html.Dom;
 using System;
 
 namespace IxdaRex.WPF
 {
 	public class ButtonControlHtmlElement : ControlHtmlElement
 	{
-		public ButtonControlHtmlElement( AngleSharp.Dom.Html.IHtmlElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public ButtonControlHtmlElement( AngleSharp.Html.Dom.IHtmlElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			// Accepts a button element, or an input whose type is "button". Anything else throws.
 			if( (htmlElement.AsInputElement() == null && htmlElement.AsButtonElement() == null) ||

@@ -1,7 +1,7 @@
 using AngleSharp;
 using AngleSharp.Dom;
 using AngleSharp.Dom.Events;
-using AngleSharp.Dom.Html;
+using AngleSharp.Html.Dom;
 
 using System;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using AngleSharp.Dom;
-using AngleSharp.Dom.Html;
+using AngleSharp.Html.Dom;
 using IxdaRex;
 
 namespace Seldevel.ScriptedDOMPage
@@ -88,6 +88,11 @@ namespace Seldevel.ScriptedDOMPage
                 // This is null for a textarea.
                 return HtmlElement.AsTextBox()?.Type ?? null;
             }
+        }
+
+        public bool IsTextArea
+        {
+            get { return HtmlElement.AsTextArea() != null; }
         }
 
         public Action<TextBoxControlHtmlElement, string> PlaceHolderChanged;

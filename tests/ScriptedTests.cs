@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.Linq;
+using Seldevel.ScriptedDOMPage;
+using Xunit;
+
+namespace IxdaRex.Tests
+{
+    public class ScriptedTests
+    {
+        // A scripted page from a small form: changing the text box runs its onChange script against
+        // the page, which writes the computed value into the other box.
+        [Fact]
+        public void ChangingATextBoxRunsItsScriptAgainstThePage()
+        {
+            var page = new WindowSerializer(new LiteHtmlSharp.Container(), action => action());
+            var controls = new List<ControlHtmlElement>();
+            page.UpdateMemory += controls.Add;
+            // UncheckGroup would also open the engine to the WPF file dialog's assembly, which Mono can't load.
+            page.JSEngine = new ProcessProvider(null, new[] { typeof(string) }, false);
+            page.ReduceMethod("<html><body><form>" +
+                "<textarea id='qty' onChange=\"GetControlById('total').Text = String(Number(GetControlById('qty').Text) * price)\"></textarea>" +
+                "<textarea id='total'></textarea>" +
+                "</form><script>var price = 4;</script></body></html>");
+
+            var boxes = controls.OfType<TextBoxControlHtmlElement>().ToDictionary(c => c.ID);
+            boxes["qty"].Text = "3";
+
+            Assert.Equal("12", boxes["total"].Text);
+        }
+    }
+}
