@@ -3,7 +3,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Text for a row, given the sender and the row.
 	/// </summary>
-	public delegate string RowTextProvider(BookmarkOptions sender, PluginSettings row);
+	public delegate string RowTextProvider(BookmarkOptions sender, ProjectSet row);
 
 	internal sealed class BookmarkService
 	{

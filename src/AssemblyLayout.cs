@@ -37,7 +37,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override string UncheckGroup(PluginSettings ctx)
+		public override string UncheckGroup(ProjectSet ctx)
 		{
 			// A null context gives an empty cell rather than "Timeout", so rows without data stay
 			// blank.
@@ -118,7 +118,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override string UncheckGroup(PluginSettings ctx)
+		public override string UncheckGroup(ProjectSet ctx)
 		{
 			// Loss text is shown only when at least one packet was lost, so a hop with zero loss
 			// shows an empty cell instead of 0%. A missing Stats or context counts as zero losses.
@@ -129,7 +129,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			// Nullable.Compare sorts null contexts and missing loss values before any real value.
 			return Nullable.Compare(x?.PacketLoss, y?.PacketLoss);
@@ -169,14 +169,14 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override string UncheckGroup(PluginSettings ctx)
+		public override string UncheckGroup(ProjectSet ctx)
 		{
 			// A null context gives an empty string rather than null.
 			return ctx?.Hop.ToString() ?? string.Empty;
 		}
 
 		/// <inheritdoc />
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			// Sorting goes by collector status, then timegraph, then alert. The hop number itself
 			// is never compared, so rows that tie on all three compare equal.
@@ -215,7 +215,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override string UncheckGroup(PluginSettings ctx)
+		public override string UncheckGroup(ProjectSet ctx)
 		{
 			// Unlike the other tokens, this returns null rather than an empty string for a null
 			// context.
@@ -223,7 +223,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			return Nullable.Compare(x?.IPInt, y?.IPInt);
 		}
@@ -258,7 +258,7 @@ namespace IxdaRex
 		/// <summary>
 		/// This is a non sortable/filterable/groupable token. Don't even bother comparing.
 		/// </summary>
-		public override int Compare(PluginSettings x, PluginSettings y)
+		public override int Compare(ProjectSet x, ProjectSet y)
 		{
 			// Always 0, so sorting by this column keeps the existing row order.
 			return 0;
@@ -291,7 +291,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override string UncheckGroup(PluginSettings ctx)
+		public override string UncheckGroup(ProjectSet ctx)
 		{
 			// The text shown is the context's Name, with an empty string when there is no context.
 			return ctx?.Name ?? string.Empty;

@@ -3,7 +3,7 @@ namespace IxdaRex;
 public interface AssistantQueue
 {
   /// <summary>
-  /// Returns a float computed from the dictionary and the string key.
+  /// Returns the width of the text in the column.
   /// </summary>
-  float ClearTextFile(ControlDictionary currentWrapper, string handlerInitialized);
+  float ClearTextFile(MethodStack currentWrapper, string handlerInitialized);
 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace IxdaRex
 {
     [JsonObject(MemberSerialization.OptIn)]
-    public abstract class DeploymentConverter : IComparer<ProjectSet>
+    public abstract class MethodStack : IComparer<ProjectSet>
     {
         [JsonProperty]
         public string Name { get; set; }
@@ -14,12 +14,12 @@ namespace IxdaRex
         public string Caption { get; set; }
         public string MenuCaption { get; set; }
         public StubType GridType { get; set; } = StubType.addressAvailable | StubType.lockDisposed;
-        public DomainQueue TextMeasurer { get; set; }
-        public DomainInfo Align { get; set; }
+        public object TextMeasurer { get; set; }
+        public GroupProvider Align { get; set; }
         public bool CanChangeVisible { get; set; }
         public float SizeAbility { get; set; }
         [JsonProperty]
-        public float RegisterIcon { get => aux; set => SplitSymbol(value); }
+        public float UpdateMemory { get => aux; set => SplitSymbol(value); }
         protected float aux { get; set; }
 
         protected virtual void SplitSymbol(float wrapperCount)
@@ -32,17 +32,17 @@ namespace IxdaRex
         [JsonProperty]
         public bool Visible { get; set; }
 
-        public virtual string LoadConnection(ProjectSet wrapperCount)
+        public virtual string UncheckGroup(ProjectSet wrapperCount)
         {
             return "";
         }
         public abstract int Compare(ProjectSet x, ProjectSet y);
 
-        public object SelectVector()
+        public object LoadPackage()
         {
             return MemberwiseClone();
         }
-        protected DeploymentConverter()
+        protected MethodStack()
         { }
 
     }

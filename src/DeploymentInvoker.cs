@@ -42,7 +42,7 @@ namespace IxdaRex {
 		}
 
 		private ICollector collector;
-		public PluginSettings ul;
+		public ProjectSet ul;
 		public IHost um;
 		public object un;
 		public bool uo;
@@ -56,14 +56,14 @@ namespace IxdaRex {
 
 			Collector = pathHandle;
 
-			ul = new PluginSettings(0);
+			ul = new ProjectSet(0);
 
-			// Instantiates PluginSettings members.
+			// Instantiates ProjectSet members.
 			ul.Host = keywordsList;
-			// ReduceMethod runs after Host is set and before Collector, ConfigName,
+			// Update runs after Host is set and before Collector, ConfigName,
 			// CollectorStatus and SentinelName are assigned, so it sees only the host and
 			// userData; its result is not stored.
-			bool reduced = ul.ReduceMethod(0, userData, keywordsList);
+			bool reduced = ul.Update(0, userData, keywordsList);
 
 			ul.Collector = pathHandle;
 			ul.ConfigName = versionLength;

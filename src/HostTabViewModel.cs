@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 namespace IxdaRex
 {
-    public class MemoryContext: IComparer<PluginSettings>
+    public class MemoryContext: IComparer<ProjectSet>
     {
         public MemoryContext()
         {
@@ -12,17 +12,17 @@ namespace IxdaRex
         /// Orders by the value ReferenceLoader.ReduceMethod derives from collector ID and host ID;
         /// x and y and their Collector and Host must be non-null.
         /// </summary>
-        public int Compare(PluginSettings x, PluginSettings y)
+        public int Compare(ProjectSet x, ProjectSet y)
             => (ReferenceLoader.ReduceMethod(x.Collector.CollectorID, x.Host.HostID)).CompareTo(ReferenceLoader.ReduceMethod(y.Collector.CollectorID, y.Host.HostID));
     }
 
     public class RegistrySettings : IComparer<DeploymentInvoker>
     {
-        private readonly IEnumerable<IComparer<PluginSettings>> keywordsList;
+        private readonly IEnumerable<IComparer<ProjectSet>> keywordsList;
 
         private bool ascending;
 
-        public RegistrySettings(IEnumerable<IComparer<PluginSettings>> keywordsList, bool pathHandle)
+        public RegistrySettings(IEnumerable<IComparer<ProjectSet>> keywordsList, bool pathHandle)
         {
             this.keywordsList = keywordsList;
             ascending = pathHandle;

@@ -77,12 +77,6 @@ namespace IxdaRex
     /// Three-state mode value; the members carry no Display names, so any label comes from
     /// elsewhere.
     /// </summary>
-    public enum GroupProvider
-    {
-        currentWrapper,
-        handlerInitialized,
-        userDataInitialized
-    }
 
 
     internal sealed class GroupStackStreamSettings

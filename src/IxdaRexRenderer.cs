@@ -125,7 +125,7 @@ namespace IxdaRex
             }
 
             double rowTop = RowHeight;
-            foreach (PluginSettings row in rows)
+            foreach (ProjectSet row in rows)
             {
                 canvas.DrawLine(new Point(0, rowTop), new Point(size.Width, rowTop), new Pen(Grid));
                 if (row.PacketLoss > 0)

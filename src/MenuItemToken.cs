@@ -3,14 +3,12 @@ using System.IO;
 using System.Net;
 using System.Threading.Tasks;
 using Seldevel;
-using Seldevel.Collector;
 using Seldevel.Common;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Model;
 using Seldevel.Persistence;
 using Seldevel.Settings;
-using Seldevel.Utility;
 
 namespace IxdaRex
 {

@@ -8,7 +8,6 @@ using Seldevel;
 using Seldevel.Controller;
 using Seldevel.Model;
 using Seldevel.Settings;
-using Seldevel.Util;
 
 namespace IxdaRex {
   /// <summary>
@@ -96,7 +95,7 @@ namespace IxdaRex {
     /// <summary>
     /// Returns the live list, not a copy, so callers read it without taking _lock.
     /// </summary>
-    public List<PluginSettings> IncreaseActivity() {
+    public List<ProjectSet> IncreaseActivity() {
       return rows;
     }
 
@@ -145,7 +144,7 @@ namespace IxdaRex {
     /// Keyed by host ID. The key -1 marks a full refresh and replaces all pending per-host entries.
     /// </summary>
     private ConcurrentDictionary<int, DomainList> pendingStats = new ConcurrentDictionary<int, DomainList>(2, 200);
-    private List<PluginSettings> rows = new List<PluginSettings>();
+    private List<ProjectSet> rows = new List<ProjectSet>();
     private object _lock = new object();
     /// <summary>
     /// Starts at 1 rather than 0 until the first recalculation sets the real maximum.
@@ -169,7 +168,7 @@ namespace IxdaRex {
     /// Rebuilds the rows from a route of host IDs and reports only the rows whose content changed.
     /// </summary>
     public void HidePage(int[] routeHostIds) {
-      Dictionary<int, PluginSettings> updatedRows = new Dictionary<int, PluginSettings>();
+      Dictionary<int, ProjectSet> updatedRows = new Dictionary<int, ProjectSet>();
       lock (_lock) {
         HidePage(routeHostIds, updatedRows);
       }
@@ -185,7 +184,7 @@ namespace IxdaRex {
     public void TestDirectory(IRouteHostStats newStats) {
       if (newStats.Stats == null || newStats.Stats.Length == 0)
         return;
-      Dictionary<int, PluginSettings> updatedRows = new Dictionary<int, PluginSettings>();
+      Dictionary<int, ProjectSet> updatedRows = new Dictionary<int, ProjectSet>();
       lock (_lock) {
         if (newStats.RouteHosts != null)
           HidePage(newStats.RouteHosts, updatedRows);
@@ -208,7 +207,7 @@ namespace IxdaRex {
     /// Also refreshes the route-wide maximum and the zero-sample flag before the per-row passes,
     /// because each row is judged against these totals.
     /// </summary>
-    private void RecalculateRows(Dictionary<int, PluginSettings> updatedRows) {
+    private void RecalculateRows(Dictionary<int, ProjectSet> updatedRows) {
       float maxRouteLatency = 0;
       // Stays true only if no row has any packets, which includes an empty table.
       bool zeroSamples = true;
@@ -260,13 +259,13 @@ namespace IxdaRex {
     /// Caller must hold _lock. Rows are trimmed from the end or appended so the count matches the
     /// hosts, then each row takes the host at its index with a 1-based hop number.
     /// </summary>
-    private void HidePage(int[] routeHostIds, Dictionary<int, PluginSettings> updatedRows) {
+    private void HidePage(int[] routeHostIds, Dictionary<int, ProjectSet> updatedRows) {
       IHost[] hosts = collector.GetHosts(routeHostIds);
       int newCount = hosts.Length;
       while (RowCount > newCount)
         rows.RemoveAt(RowCount - 1);
       while (RowCount < newCount) {
-        var newRow = new PluginSettings(RowCount + 1);
+        var newRow = new ProjectSet(RowCount + 1);
         newRow.UncheckGroup();
         rows.Add(newRow);
       }
@@ -292,11 +291,11 @@ namespace IxdaRex {
     /// event.
     /// </summary>
     public void SplitClient(int hostID, bool alsoInvalidateTimeline) {
-      Dictionary<int, PluginSettings> updatedRows = null;
+      Dictionary<int, ProjectSet> updatedRows = null;
       lock (_lock) {
         for (int i = 0; i < rows.Count; i++) {
           if (rows[i].Host.HostID == hostID) {
-            updatedRows = new Dictionary<int, PluginSettings> { { i, rows[i] } };
+            updatedRows = new Dictionary<int, ProjectSet> { { i, rows[i] } };
             break;
           }
         }
@@ -307,12 +306,12 @@ namespace IxdaRex {
     }
 
     public void ReducePlugin(int hostID, string directionSymbol, string commonText) {
-      Dictionary<int, PluginSettings> updatedRows = null;
+      Dictionary<int, ProjectSet> updatedRows = null;
       lock (_lock) {
         for (int i = 0; i < rows.Count; i++) {
           if (rows[i].Host.HostID == hostID) {
             if (rows[i].ReduceMethod(directionSymbol, commonText)) {
-              updatedRows = new Dictionary<int, PluginSettings> { { i, rows[i] } };
+              updatedRows = new Dictionary<int, ProjectSet> { { i, rows[i] } };
               break;
             }
           }
@@ -328,8 +327,8 @@ namespace IxdaRex {
     /// reported are snapshot positions.
     /// </summary>
     public void IncreaseAddin() {
-      Dictionary<int, PluginSettings> updatedRows = new Dictionary<int, PluginSettings>();
-      List<PluginSettings> rowSnapshot;
+      Dictionary<int, ProjectSet> updatedRows = new Dictionary<int, ProjectSet>();
+      List<ProjectSet> rowSnapshot;
       lock (_lock) {
         rowSnapshot = rows.ToList();
       }

@@ -31,8 +31,8 @@ namespace IxdaRex
         private bool isEndPoint;
         private DateTime startTime;
         private DateTime endTime;
-        public ClientList FirstValue;
-        public ClientList SecondValue;
+        public ActivityStream FirstValue;
+        public ActivityStream SecondValue;
 
         public ProjectSet(int hop)
         {
@@ -328,11 +328,11 @@ namespace IxdaRex
             return changed;
         }
 
-        public bool UpdateValues(ClientList firstValue, ClientList secondValue)
+        public bool UpdateValues(ActivityStream firstValue, ActivityStream secondValue)
         {
             // Equal within tolerance on both values counts as unchanged.
-            bool changed = (!ClientList.SplitSymbol(this.FirstValue, firstValue, ClientDesigner.vq) ||
-                       !ClientList.SplitSymbol(this.SecondValue, secondValue, ClientDesigner.vq));
+            bool changed = (!ActivityStream.ReduceMethod(this.FirstValue, firstValue, ClientDesigner.vq) ||
+                       !ActivityStream.ReduceMethod(this.SecondValue, secondValue, ClientDesigner.vq));
             this.FirstValue = firstValue;
             this.SecondValue = secondValue;
             return changed;

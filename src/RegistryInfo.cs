@@ -193,7 +193,7 @@ namespace IxdaRex
                 }
 
                 // Each hop row carries its hop number alongside the same fields a target row has.
-                foreach (PluginSettings key in keywordsList.TraceGraphViewModel.IncreaseActivity())
+                foreach (ProjectSet key in keywordsList.TraceGraphViewModel.IncreaseActivity())
                 {
                     JObject hop = new JObject();
                     hop["Hop"] = MenuItemEditor.ReduceMethod(key.Hop);

@@ -8,6 +8,6 @@ namespace IxdaRex
     /// </summary>
     internal sealed class SelectionTree
     {
-        internal static Dictionary<int, PluginSettings> keywordsList;
+        internal static Dictionary<int, ProjectSet> keywordsList;
     }
 }

@@ -1,14 +1,14 @@
 using System;
 
-namespace IxdaRex;
-
-internal sealed class StubType
+namespace IxdaRex
 {
-  /// <summary>
-  /// Gives the runtime handle of TimeSpan.
-  /// </summary>
-  internal static RuntimeTypeHandle ClearTextFile()
-  {
-    return typeof(TimeSpan).TypeHandle;
-  }
+    /// <summary>
+    /// The grids a column is shown in (flags): the trace grid and the summary grid.
+    /// </summary>
+    [Flags]
+    public enum StubType
+    {
+        addressAvailable = 1,
+        lockDisposed = 2
+    }
 }

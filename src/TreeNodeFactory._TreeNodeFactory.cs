@@ -327,7 +327,7 @@ namespace IxdaRex
             }
         }
         
-        protected virtual IEnumerable<PluginSettings> ClearTemplate()
+        protected virtual IEnumerable<ProjectSet> ClearTemplate()
         {
             // All hop rows with a non-empty traced host that LineSet does not exclude.
             // IncreaseActivity applies the same filter to selected rows only.
@@ -336,7 +336,7 @@ namespace IxdaRex
                 select row.TraceGraphRow;
         }
         
-        protected virtual IEnumerable<PluginSettings> IncreaseActivity()
+        protected virtual IEnumerable<ProjectSet> IncreaseActivity()
         {
             return from row in TraceGrid.ccj.SelectedItems.OfType<HopRow>()
                 where LineSet.ReduceMethod(row) == null && row.TraceGraphRow != null && !row.TraceGraphRow.Host.IsEmpty()
@@ -364,7 +364,7 @@ namespace IxdaRex
         
         private void SelectSentinelForSelection()
         {
-            List<PluginSettings> list = IncreaseActivity().ToList();
+            List<ProjectSet> list = IncreaseActivity().ToList();
             // With no selection, the sentinel combo is left untouched. With several selected hops,
             // it resets to the first item.
             if (list.Count == 0)
@@ -376,7 +376,7 @@ namespace IxdaRex
                 string sentinelId = ConditionStream.keywordsList;
                 try
                 {
-                    PluginSettings settings = list[0];
+                    ProjectSet settings = list[0];
                     // A hop without a collector keeps the fallback sentinel id.
                     sentinelId = settings?.Collector != null ? settings.Collector.SentinelID : ConditionStream.keywordsList;
                 }

@@ -5,6 +5,6 @@ namespace IxdaRex
         /// <summary>
         /// Holds a shared static reference, null until assigned.
         /// </summary>
-        internal static PluginSettings keywordsList;
+        internal static ProjectSet keywordsList;
     }
 }

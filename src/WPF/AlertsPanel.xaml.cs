@@ -68,7 +68,7 @@ namespace IxdaRex.WPF
 
         public void ShowPage(string pageName = InitialPageName) => MetaCtrl.GetPage(pageName, null);
 
-        public void SetTargets(System.Collections.Generic.IEnumerable<PluginSettings> allRows, System.Collections.Generic.IEnumerable<PluginSettings> selectedRows)
+        public void SetTargets(System.Collections.Generic.IEnumerable<ProjectSet> allRows, System.Collections.Generic.IEnumerable<ProjectSet> selectedRows)
         {
             // A null list is replaced with an empty one so the snapshot below never runs Select on
             // null.
@@ -88,7 +88,7 @@ namespace IxdaRex.WPF
             }
             else if (this._gridType == ConnectionSet.pathHandle)
             {
-                PluginSettings target = allRows != null ? allRows.LastOrDefault() : null;
+                ProjectSet target = allRows != null ? allRows.LastOrDefault() : null;
                 if (target != null)
                 {
                     this.MetaCtrl.AlertTargets = new System.Collections.Generic.List<AlertTarget>()

@@ -1,0 +1,12 @@
+namespace IxdaRex
+{
+    /// <summary>
+    /// A grid column's text alignment.
+    /// </summary>
+    public enum GroupProvider
+    {
+        currentWrapper,
+        handlerInitialized,
+        userDataInitialized
+    }
+}
