@@ -12,6 +12,10 @@ namespace IxdaRex
     /// </summary>
     public class ProjectSet
     {
+        /// <summary>
+        /// Values closer than this count as equal (ClientDesigner.vq of the graph model).
+        /// </summary>
+        private const float ValueTolerance = 0.005f;
         private IHost host;
         private int hop;
         private string configName = string.Empty;
@@ -152,8 +156,8 @@ namespace IxdaRex
                 this.ip = value;
                 // The numeric and text forms are derived here so they always match the current
                 // address.
-                this.IPInt = ProjectService.RegisterIcon(value);
-                this.IPString = ProjectService.SelectPackage(value);
+                this.IPInt = value.UpdateMemory();
+                this.IPString = EmulatorType.ClearTemplate(value);
             }
         }
 
@@ -244,7 +248,7 @@ namespace IxdaRex
             bool changed = this.IsEndPoint != isEndPoint
                 || this.Hop != hop
                 || host != null && !Equals(this.IP, host.IPAddress)
-                || DockingPaneStream.SplitSymbol(this.Name, newName)
+                || this.Name != newName
                 || this.Host != host;
             this.IsEndPoint = isEndPoint;
             this.Hop = hop;
@@ -278,10 +282,10 @@ namespace IxdaRex
             if (second == null)
                 return 1;
 
-            if (ToolbarTree.SplitSymbol(first.GetType(), second.GetType()))
+            if (first.GetType() != second.GetType())
                 return -1;
 
-            if (ConfigScope.SplitSymbol(first) != null)
+            if (first is string)
                 return string.CompareOrdinal(DiskOptions.SplitSymbol(first), DiskOptions.SplitSymbol(second));
 
             // Values of any other type are assumed to be floats; the cast throws otherwise.
@@ -292,7 +296,7 @@ namespace IxdaRex
         {
             // A tolerance-based comparison decides equality, so tiny float differences do not
             // count as a change.
-            if (PackageService.SplitSymbol(first, second, ClientDesigner.vq))
+            if (NetworkSet.ReduceMethod(first, second, ValueTolerance))
             {
                 return 0;
             }
@@ -323,7 +327,7 @@ namespace IxdaRex
             this.SetTimeRange(newStats.RangeStart, newStats.RangeEnd);
             // The hop keeps its own copy built from newStats instead of keeping the caller's
             // object.
-            this.Stats = MenuProvider.SplitSymbol(MethodInvoker.SplitSymbol(newStats).DeleteAddin());
+            this.Stats = newStats.DeleteAddin();
 
             return changed;
         }
@@ -331,8 +335,8 @@ namespace IxdaRex
         public bool UpdateValues(ActivityStream firstValue, ActivityStream secondValue)
         {
             // Equal within tolerance on both values counts as unchanged.
-            bool changed = (!ActivityStream.ReduceMethod(this.FirstValue, firstValue, ClientDesigner.vq) ||
-                       !ActivityStream.ReduceMethod(this.SecondValue, secondValue, ClientDesigner.vq));
+            bool changed = (!ActivityStream.ReduceMethod(this.FirstValue, firstValue, ValueTolerance) ||
+                       !ActivityStream.ReduceMethod(this.SecondValue, secondValue, ValueTolerance));
             this.FirstValue = firstValue;
             this.SecondValue = secondValue;
             return changed;
@@ -342,7 +346,7 @@ namespace IxdaRex
         {
             // Changing from the initial NaN should be reported as a change, depending on how the
             // tolerance comparison handles NaN.
-            bool changed = !PackageService.SplitSymbol(routeMaxLatency, this.RouteMaxLatency, ClientDesigner.vq);
+            bool changed = !NetworkSet.ReduceMethod(routeMaxLatency, this.RouteMaxLatency, ValueTolerance);
             this.RouteMaxLatency = routeMaxLatency;
             return changed;
         }
@@ -379,11 +383,11 @@ namespace IxdaRex
         /// </summary>
         public bool UpdateNames(string aliasName, string hostName)
         {
-            this.Host.AliasName = aliasName;
-            this.Host.HostName = hostName;
+            ((AssistantDictionary)this.Host).AliasName = aliasName;
+            ((AssistantDictionary)this.Host).HostName = hostName;
             string preferredName = this.Host.PreferredName;
 
-            if (DockingPaneStream.SplitSymbol(this.Name, preferredName))
+            if (this.Name != preferredName)
             {
                 this.Name = preferredName;
                 return true;

@@ -13,5 +13,11 @@ namespace Seldevel.Model
 		T GetValue<T>(IHostStatDef columnType, T defaultValue = default);
 		void SetValue(IHostStatDef columnType, object value);
 		object this[IHostStatDef columnType] { get; set; }
+		/// <summary>The definitions of the values, set by IRouteHostStats.SetStatDefs.</summary>
+		IxdaRex.ActivityDictionary StatDefs { get; set; }
+		/// <summary>Sets every value back to its default.</summary>
+		void ClearStats();
+		/// <summary>A copy of the values.</summary>
+		IRouteHostStat DeleteAddin();
 	}
 }
