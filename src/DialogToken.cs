@@ -878,7 +878,7 @@ namespace IxdaRex
                     tu = newMaxGlobalValue;
                 }
 
-                items.SplitClient(item => (item.ul.IncreaseActivity(tu))).ForEach(item => {
+                items.SplitClient(item => (item.ul.UpdateRouteMaxLatency(tu))).ForEach(item => {
                     IncreaseToolbar(item);
                 });
 
@@ -927,7 +927,7 @@ namespace IxdaRex
         {
             bool flag1 = false;
             bool flag2 = false;
-            PluginSettings ul = keywordsList.ul;
+            ProjectSet ul = keywordsList.ul;
             // Without a stat, the hop number is 0.
             ushort num = (ushort)((pathHandle == null) ? null : (pathHandle.StatDefs?.HostHopNumber[pathHandle, 0])).GetValueOrDefault();
             if (keywordsList.um != null)
@@ -980,7 +980,7 @@ namespace IxdaRex
                     "Jitter"
                 };
 
-                var list = new List<IComparer<PluginSettings>>()
+                var list = new List<IComparer<ProjectSet>>()
                 {
                     keywordsList
                 };

@@ -192,7 +192,7 @@ namespace IxdaRex {
           var row = rows[i];
           IRouteHostStat newStat = newStats.Stats.FirstOrDefault(stat => row.Host.HostID == stat.HostID);
           if (newStat != null) {
-            if (row.ClearOutline(newStat))
+            if (row.UpdateStats(newStat))
               updatedRows[i] = row;
           }
         }
@@ -242,13 +242,13 @@ namespace IxdaRex {
           }
         }
         var modified = false;
-        if (rows[i].ClearTemplate(above, below))
+        if (rows[i].UpdateValues(above, below))
           modified = true;
-        if (rows[i].IncreaseActivity(maxRouteLatency))
+        if (rows[i].UpdateRouteMaxLatency(maxRouteLatency))
           modified = true;
-        if (rows[i].UnregisterView(zeroSamples))
+        if (rows[i].UpdateZeroSamplesInSet(zeroSamples))
           modified = true;
-        if (rows[i].HidePage(HostHasTimegraph(rows[i].Host)))
+        if (rows[i].UpdateHasTimegraph(HostHasTimegraph(rows[i].Host)))
           modified = true;
         if (modified)
           updatedRows[i] = rows[i];
@@ -266,7 +266,7 @@ namespace IxdaRex {
         rows.RemoveAt(RowCount - 1);
       while (RowCount < newCount) {
         var newRow = new ProjectSet(RowCount + 1);
-        newRow.UncheckGroup();
+        newRow.Reset();
         rows.Add(newRow);
       }
       var targetHost = GetTargetHost();
@@ -274,15 +274,15 @@ namespace IxdaRex {
         var row = rows[hop];
         var host = hosts[hop];
         row.Collector = collector;
-        if (row.ReduceMethod(hop + 1, host == targetHost, host)) {
+        if (row.Update(hop + 1, host == targetHost, host)) {
           updatedRows[hop] = row;
         }
       }
       // Recomputes each row against the totals from before this rebuild. Changes made here are not
       // added to updatedRows.
       foreach (var row in rows) {
-        bool modified = row.IncreaseActivity(MaxRouteLatency);
-        row.UnregisterView(_zeroSamplesInSet);
+        bool modified = row.UpdateRouteMaxLatency(MaxRouteLatency);
+        row.UpdateZeroSamplesInSet(_zeroSamplesInSet);
       }
     }
 
@@ -310,7 +310,7 @@ namespace IxdaRex {
       lock (_lock) {
         for (int i = 0; i < rows.Count; i++) {
           if (rows[i].Host.HostID == hostID) {
-            if (rows[i].ReduceMethod(directionSymbol, commonText)) {
+            if (rows[i].UpdateNames(directionSymbol, commonText)) {
               updatedRows = new Dictionary<int, ProjectSet> { { i, rows[i] } };
               break;
             }
@@ -334,7 +334,7 @@ namespace IxdaRex {
       }
       for (var i = 0; i < rowSnapshot.Count; i++) {
         var row = rowSnapshot[i];
-        if (row.HidePage(HostHasTimegraph(row.Host)))
+        if (row.UpdateHasTimegraph(HostHasTimegraph(row.Host)))
           updatedRows.Add(i, row);
       }
       if (updatedRows.Count > 0 && UncheckGroup != null) {
