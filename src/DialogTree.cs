@@ -80,8 +80,8 @@ namespace IxdaRex
                 request.Content = content;
                 // Fixed header value "anonymous:" plus Base64 of ":anonymous"; it never carries
                 // the caller's credentials.
-                request.Headers.Add("Authorization", string.Concat("anonymous:", Convert.ToBase64String(Encoding.ASCII.GetBytes(":anonymous"))));
-                request.Headers.Add("User-Agent", string.Concat(adapter.Platform, ";", adapter.ToString()));
+                request.Headers.TryAddWithoutValidation("Authorization", string.Concat("anonymous:", Convert.ToBase64String(Encoding.ASCII.GetBytes(":anonymous"))));
+                request.Headers.TryAddWithoutValidation("User-Agent", string.Concat(adapter.Platform, ";", adapter.ToString()));
 
                 var response = await client.SendAsync(request, token);
                 // The body is read before the status check, so the error message carries only
