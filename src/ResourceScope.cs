@@ -10,12 +10,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
-using Chronic;
 using NLog;
 using IxdaRex.Core;
-using IxdaRex.Core.Controls;
-using IxdaRex.Core.Helpers;
-using IxdaRex.Core.PlotterLampData;
 using IxdaRex.WPF;
 using Seldevel.ExceptionManagement;
 
@@ -512,7 +508,7 @@ namespace IxdaRex
             {
                 // Any failure to launch an editor, such as no handler for the "edit" verb, is
                 // swallowed, so the button then does nothing visible.
-                Process.Start(new ProcessStartInfo(tempPath) { Verb = "edit" });
+                System.Diagnostics.Process.Start(new ProcessStartInfo(tempPath) { Verb = "edit" });
             }
             catch
             {
@@ -562,7 +558,7 @@ namespace IxdaRex
             // BitmapCacheOption.OnLoad decodes the whole image before the stream is disposed at
             // the end of the using block. Without it, the bitmap would read from a closed stream.
             // The bytes are decoded as PNG, and only the first frame is shown.
-            using (var memory = new MemoryStream(_exceptionBundle.Screenshot))
+            using (var memory = new System.IO.MemoryStream(_exceptionBundle.Screenshot))
             {
                 var decoder = new PngBitmapDecoder(memory, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
                 BitmapSource bitmapSource = decoder.Frames[0];
