@@ -6,11 +6,11 @@ namespace IxdaRex
 {
     internal sealed class ComponentStack
     {
-        internal static IpPacket ReduceMethod(object keywordsList)
+        internal static IPPacket ReduceMethod(object keywordsList)
         {
             // Returns null when the packet is not IP, so non-IP packets must be skipped by the
             // caller.
-            return keywordsList as IpPacket;
+            return keywordsList as IPPacket;
         }
     }
 }

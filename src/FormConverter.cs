@@ -9,9 +9,9 @@ namespace IxdaRex
         /// <summary>
         /// Soft cast: null for non-ICMPv4 packets, so other packet types can be skipped.
         /// </summary>
-        internal static ICMPv4Packet ReduceMethod (object keywordsList)
+        internal static IcmpV4Packet ReduceMethod (object keywordsList)
         {
-            return keywordsList as ICMPv4Packet;
+            return keywordsList as IcmpV4Packet;
         }
     }
 }

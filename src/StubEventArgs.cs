@@ -1,9 +1,8 @@
-using MiscUtil.Conversion;
+using PacketDotNet.Utils.Converters;
 using PacketDotNet;
 using PacketDotNet.Utils;
 using SharpPcap;
 using SharpPcap.LibPcap;
-using SharpPcap.WinPcap;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace IxdaRex
 				set;
 			}
 
-			public WinPcapDevice PacketCommunicator
+			public LibPcapLiveDevice PacketCommunicator
 			{
 				get;
 				set;
@@ -306,9 +305,6 @@ namespace IxdaRex
 			}
 		}
 
-		[DllImport("wpcap", EntryPoint = "pcap_lib_version", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern IntPtr GetPcapLibVersion();
-
 		private uint NextSequenceNumber()
 		{
 			return (uint)Interlocked.Increment(ref sequenceSeed);
@@ -329,7 +325,7 @@ namespace IxdaRex
 
 		private ushort ReservePort(IPAddress localAddress)
 		{
-			Socket socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+			Socket socket = new Socket(SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 			socket.Bind(new IPEndPoint(localAddress, 0));
 			ushort num = (ushort)DiskEventArgs.ReduceMethod(socket.LocalEndPoint).Port;
 			boundSockets.TryAdd(num, socket);
@@ -339,7 +335,7 @@ namespace IxdaRex
 		public void SendPackets(params PacketInformation[] packetRequests)
 		{
 			PacketInformation[] array = packetRequests;
-			for (int i = 0; i < MenuItemList.ReduceMethod(array); i++)
+			for (int i = 0; i < (int)MenuItemList.ReduceMethod(array); i++)
 			{
 				PacketInformation item = array[i];
 				sendQueue.TryAdd(item);
@@ -354,18 +350,6 @@ namespace IxdaRex
 				// The loop blocks until items arrive. It ends when Stop calls CompleteAdding.
 				foreach (PacketInformation item in sendQueue.GetConsumingEnumerable())
 				{
-					try
-					{
-						// The version call is only a probe that the pcap library loads. If it does
-						// not load, the request is reported as timed out instead of being sent.
-						Marshal.PtrToStringAnsi(GetPcapLibVersion());
-					}
-					catch (DllNotFoundException)
-					{
-						item.SetDidTimeout(ImageStream.ReduceMethod(46296));
-						packetResponse(this, item);
-						continue;
-					}
 					try
 					{
 						SendSyn(item);
@@ -394,7 +378,7 @@ namespace IxdaRex
 		private void SendSyn(PacketInformation request)
 		{
 			SaveBuilder(request.TargetAddress, out NetworkInfo networkInfo);
-			BuildHeaders(networkInfo, request, out EthernetPacket ethernetPacket, out IpPacket ipPacket);
+			BuildHeaders(networkInfo, request, out EthernetPacket ethernetPacket, out IPPacket ipPacket);
 			// The destination port comes from the request, and the source port is set below once a
 			// local port is reserved. The SYN flag with a zero acknowledgment number makes this
 			// the opening segment of a handshake.
@@ -402,7 +386,7 @@ namespace IxdaRex
 			{
 				SequenceNumber = NextSequenceNumber(),
 				AcknowledgmentNumber = 0u,
-				Syn = true,
+				Synchronize = true,
 				WindowSize = 100
 			};
 			byte[] array = StoreEventArgs.keywordsList;
@@ -440,7 +424,7 @@ namespace IxdaRex
 			ipPacket.PayloadPacket = tcpPacket;
 			ethernetPacket.PayloadPacket = ipPacket;
 			tcpPacket.UpdateCalculatedValues();
-			tcpPacket.UpdateTCPChecksum();
+			tcpPacket.UpdateTcpChecksum();
 			ipPacket.UpdateCalculatedValues();
 			DirectoryDictionary.ReduceMethod(ipPacket)?.UpdateIPChecksum();
 			ethernetPacket.UpdateCalculatedValues();
@@ -454,7 +438,7 @@ namespace IxdaRex
 		private void SendReset(PacketInformation request, TcpPacket reply)
 		{
 			SaveBuilder(request.TargetAddress, out NetworkInfo networkInfo);
-			BuildHeaders(networkInfo, request, out EthernetPacket ethernetPacket, out IpPacket ipPacket);
+			BuildHeaders(networkInfo, request, out EthernetPacket ethernetPacket, out IPPacket ipPacket);
 			// The RST takes its sequence number from the reply's acknowledgment number, and
 			// acknowledges the reply's SYN, which counts as one sequence number. The target then
 			// accepts the reset as belonging to the connection it opened.
@@ -462,13 +446,13 @@ namespace IxdaRex
 			{
 				SequenceNumber = reply.AcknowledgmentNumber,
 				AcknowledgmentNumber = reply.SequenceNumber + 1,
-				Rst = true,
+				Reset = true,
 				WindowSize = 100
 			};
 			ipPacket.PayloadPacket = tcpPacket;
 			ethernetPacket.PayloadPacket = ipPacket;
 			tcpPacket.UpdateCalculatedValues();
-			tcpPacket.UpdateTCPChecksum();
+			tcpPacket.UpdateTcpChecksum();
 			ipPacket.UpdateCalculatedValues();
 			DirectoryDictionary.ReduceMethod(ipPacket)?.UpdateIPChecksum();
 			ethernetPacket.UpdateCalculatedValues();
@@ -477,12 +461,12 @@ namespace IxdaRex
 
 		private void HandleCapture(RawCapture capture)
 		{
-			IpPacket ipPacket = ComponentStack.ReduceMethod(Packet.ParsePacket(capture.LinkLayerType, capture.Data).PayloadPacket);
-			if (ipPacket.Version == IpVersion.IPv4)
+			IPPacket ipPacket = ComponentStack.ReduceMethod(Packet.ParsePacket(capture.LinkLayerType, capture.Data).PayloadPacket);
+			if (ipPacket.Version == IPVersion.IPv4)
 			{
-				if (ipPacket.Protocol == IPProtocolType.ICMP)
+				if (ipPacket.Protocol == PacketDotNet.ProtocolType.Icmp)
 				{
-					ICMPv4Packet iCMPv4Packet = FormConverter.ReduceMethod(ipPacket.PayloadPacket);
+					IcmpV4Packet iCMPv4Packet = FormConverter.ReduceMethod(ipPacket.PayloadPacket);
 					if ((int)iCMPv4Packet.TypeCode == TimeExceededTypeCode)
 					{
 						// For a time-exceeded reply, the ICMP payload holds the original IP header
@@ -500,13 +484,13 @@ namespace IxdaRex
 						}
 					}
 				}
-				else if (ipPacket.Protocol == IPProtocolType.TCP)
+				else if (ipPacket.Protocol == PacketDotNet.ProtocolType.Tcp)
 				{
 					TcpPacket tcpPacket = NetworkSite.ReduceMethod(ipPacket.PayloadPacket);
 					// A SYN whose source port is pending is our own outgoing probe seen by the
 					// capture. Its capture time becomes the send time, which starts the timeout
 					// clock.
-					if (tcpPacket.Syn && pendingRequests.TryGetValue(tcpPacket.SourcePort, out PacketInformation value2))
+					if (tcpPacket.Synchronize && pendingRequests.TryGetValue(tcpPacket.SourcePort, out PacketInformation value2))
 					{
 						value2.SetSentAtDate(capture.Timeval.Date, MethodSet.ReduceMethod());
 						// Wakes the timeout thread so it can recompute its wait with the newly
@@ -516,7 +500,7 @@ namespace IxdaRex
 					}
 					// A SYN-ACK is addressed to our reserved port, so it is looked up by
 					// destination port.
-					if (tcpPacket.Syn && tcpPacket.Ack && pendingRequests.TryRemove(tcpPacket.DestinationPort, out value2))
+					if (tcpPacket.Synchronize && tcpPacket.Acknowledgment && pendingRequests.TryRemove(tcpPacket.DestinationPort, out value2))
 					{
 						value2.SetDidReplyAtDate(capture.Timeval.Date);
 						value2.SetReplyAddress(ipPacket.SourceAddress);
@@ -528,16 +512,16 @@ namespace IxdaRex
 					}
 				}
 			}
-			else if (ipPacket.Version == IpVersion.IPv6)
+			else if (ipPacket.Version == IPVersion.IPv6)
 			{
-				if (ipPacket.Protocol == IPProtocolType.ICMPV6)
+				if (ipPacket.Protocol == PacketDotNet.ProtocolType.IcmpV6)
 				{
-					ICMPv6Packet iCMPv6Packet = DialogFactory.ReduceMethod(ipPacket.PayloadPacket);
-					ByteArraySegment byteArraySegment = iCMPv6Packet.BytesHighPerformance;
+					IcmpV6Packet iCMPv6Packet = DialogFactory.ReduceMethod(ipPacket.PayloadPacket);
+					ByteArraySegment byteArraySegment = iCMPv6Packet.BytesSegment;
 					// Offset 48 skips the 8-byte ICMPv6 header and the 40-byte quoted IPv6 header,
 					// landing on the original TCP source port.
 					ushort uInt = EndianBitConverter.Big.ToUInt16(byteArraySegment.Bytes, byteArraySegment.Offset + 48);
-					if (iCMPv6Packet.Type == ICMPv6Types.TimeExceeded && pendingRequests.TryRemove(uInt, out PacketInformation value3))
+					if (iCMPv6Packet.Type == IcmpV6Type.TimeExceeded && pendingRequests.TryRemove(uInt, out PacketInformation value3))
 					{
 						value3.SetDidReplyAtDate(capture.Timeval.Date);
 						value3.SetReplyAddress(ipPacket.SourceAddress);
@@ -545,16 +529,16 @@ namespace IxdaRex
 						packetResponse(this, value3);
 					}
 				}
-				else if (ipPacket.Protocol == IPProtocolType.TCP)
+				else if (ipPacket.Protocol == PacketDotNet.ProtocolType.Tcp)
 				{
 					TcpPacket tcpPacket2 = NetworkSite.ReduceMethod(ipPacket.PayloadPacket);
-					if (tcpPacket2.Syn && pendingRequests.TryGetValue(tcpPacket2.SourcePort, out PacketInformation value4))
+					if (tcpPacket2.Synchronize && pendingRequests.TryGetValue(tcpPacket2.SourcePort, out PacketInformation value4))
 					{
 						value4.SetSentAtDate(capture.Timeval.Date, MethodSet.ReduceMethod());
 						timeoutSignal.Set();
 						return;
 					}
-					if (tcpPacket2.Syn && tcpPacket2.Ack && pendingRequests.TryRemove(tcpPacket2.DestinationPort, out value4))
+					if (tcpPacket2.Synchronize && tcpPacket2.Acknowledgment && pendingRequests.TryRemove(tcpPacket2.DestinationPort, out value4))
 					{
 						value4.SetDidReplyAtDate(capture.Timeval.Date);
 						value4.SetReplyAddress(ipPacket.SourceAddress);
@@ -578,7 +562,7 @@ namespace IxdaRex
 					return value;
 				}
 				value = new NetworkInfo();
-				WinPcapDevice winPcapDevice = FindCaptureDevice(networkInterface);
+				LibPcapLiveDevice winPcapDevice = FindCaptureDevice(networkInterface);
 				this.OpenCaptureDevice(winPcapDevice);
 				value.PacketCommunicator = winPcapDevice;
 				value.SourceMacAddress = networkInterface.GetPhysicalAddress();
@@ -636,7 +620,7 @@ namespace IxdaRex
 			return value;
 		}
 
-		private void BuildHeaders(NetworkInfo networkInfo, PacketInformation request, out EthernetPacket ethernetPacket, out IpPacket ipPacket)
+		private void BuildHeaders(NetworkInfo networkInfo, PacketInformation request, out EthernetPacket ethernetPacket, out IPPacket ipPacket)
 		{
 			if (request.TargetAddress.AddressFamily == AddressFamily.InterNetwork)
 			{
@@ -646,12 +630,12 @@ namespace IxdaRex
 				}
 				// Frames are always addressed to the gateway's MAC, so targets on the local subnet
 				// are also sent through that MAC.
-				ethernetPacket = new EthernetPacket(networkInfo.SourceMacAddress, networkInfo.GatewayMacAddressIPv4, EthernetPacketType.None);
+				ethernetPacket = new EthernetPacket(networkInfo.SourceMacAddress, networkInfo.GatewayMacAddressIPv4, EthernetType.None);
 				IPv4Packet iPv4Packet = new IPv4Packet(networkInfo.SourceIPAddressIPv4, request.TargetAddress)
 				{
 					Id = ipIdentification
 				};
-				iPv4Packet.Protocol = IPProtocolType.TCP;
+				iPv4Packet.Protocol = PacketDotNet.ProtocolType.Tcp;
 				// The hop value becomes the TTL, and routers along the path reply with
 				// time-exceeded messages when it runs out.
 				iPv4Packet.TimeToLive = (int)request.Hop;
@@ -664,10 +648,10 @@ namespace IxdaRex
 				{
 					throw new Exception(ImageStream.ReduceMethod(47039));
 				}
-				ethernetPacket = new EthernetPacket(networkInfo.SourceMacAddress, networkInfo.GatewayMacAddressIPv6, EthernetPacketType.None);
+				ethernetPacket = new EthernetPacket(networkInfo.SourceMacAddress, networkInfo.GatewayMacAddressIPv6, EthernetType.None);
 				IPv6Packet iPv6Packet = new IPv6Packet(networkInfo.SourceIPAddressIPv6, request.TargetAddress);
 				iPv6Packet.HopLimit = (int)request.Hop;
-				iPv6Packet.NextHeader = IPProtocolType.TCP;
+				iPv6Packet.NextHeader = PacketDotNet.ProtocolType.Tcp;
 				iPv6Packet.TrafficClass = (int)request.ToS;
 				ipPacket = iPv6Packet;
 			}
@@ -688,74 +672,41 @@ namespace IxdaRex
 			{
 				return null;
 			}
-			IpNetRow2 row = default(IpNetRow2);
-			row.Address = new byte[28];
-			row.PhysicalAddressBytes = new byte[32];
-			// The row's address bytes are filled in below from a marshalled copy of the gateway
-			// address structure, matching the native row layout of 28 address bytes.
-			row.State = NeighborState.Reachable;
-			if (addressFamily == AddressFamily.InterNetwork)
+			// The neighbour table of Linux lists IPv4 neighbours only; an IPv6 gateway falls back to
+			// the IPv4 gateway's MAC above.
+			if (addressFamily != AddressFamily.InterNetwork)
 			{
-				row.InterfaceIndex = (uint)iPProperties.GetIPv4Properties().Index;
-				LineLoader lineLoader = new LineLoader(iPAddress2);
-				int num = Marshal.SizeOf(lineLoader);
-				IntPtr intPtr = Marshal.AllocHGlobal(num);
-				Marshal.StructureToPtr(lineLoader, intPtr, fDeleteOld: true);
-				Marshal.Copy(intPtr, row.Address, 0, num);
-				Marshal.FreeHGlobal(intPtr);
-				LineLoader sourceAddress = new LineLoader(iPAddress);
-				int num2 = ResolveIpNetEntry2(ref row, ref sourceAddress);
-				// Error 67 means the neighbor could not be resolved. This is treated as "no
-				// gateway MAC" rather than as a failure.
-				if (num2 == 67)
-				{
-					return null;
-				}
-				if (num2 != 0)
-				{
-					throw new Win32Exception(num2);
-				}
+				return null;
 			}
-			else
+			for (int attempt = 0; attempt < 10; attempt++)
 			{
-				row.InterfaceIndex = (uint)iPProperties.GetIPv6Properties().Index;
-				AddinQueue gatewayAddress = new AddinQueue(iPAddress2);
-				int num3 = Marshal.SizeOf(gatewayAddress);
-				IntPtr intPtr2 = Marshal.AllocHGlobal(num3);
-				Marshal.StructureToPtr(gatewayAddress, intPtr2, fDeleteOld: true);
-				Marshal.Copy(intPtr2, row.Address, 0, num3);
-				Marshal.FreeHGlobal(intPtr2);
-				AddinQueue sourceAddress2 = new AddinQueue(iPAddress);
-				int num4 = ResolveIpNetEntry2(ref row, ref sourceAddress2);
-				if (num4 == 67)
+				// /proc/net/arp: IP address, HW type, flags, HW address, mask, device; flags 0x2
+				// marks a resolved entry.
+				foreach (string line in System.Linq.Enumerable.Skip(System.IO.File.ReadAllLines("/proc/net/arp"), 1))
 				{
-					return null;
+					string[] fields = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (fields.Length >= 6 && fields[0] == iPAddress2.ToString() && fields[5] == networkInterface.Name && (Convert.ToInt32(fields[2], 16) & 2) != 0)
+					{
+						return PhysicalAddress.Parse(fields[3].Replace(':', '-').ToUpperInvariant());
+					}
 				}
-				// For IPv6, error 87 (invalid parameter) is also treated as unresolved.
-				if (num4 == 87)
+				// No entry yet: a datagram to the gateway makes the kernel resolve it.
+				using (Socket trigger = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp))
 				{
-					return null;
+					trigger.Bind(new IPEndPoint(iPAddress, 0));
+					trigger.SendTo(new byte[1], new IPEndPoint(iPAddress2, 9));
 				}
-				if (num4 != 0)
-				{
-					throw new Win32Exception(num4);
-				}
+				Thread.Sleep(100);
 			}
-			// Only the first six bytes are used, which is the length of an Ethernet MAC address.
-			return new PhysicalAddress(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(row.PhysicalAddressBytes, 6)));
+			// Not resolved: treated as "no gateway MAC" rather than as a failure.
+			return null;
 		}
 
-		[DllImport("iphlpapi", EntryPoint = "ResolveIpNetEntry2", SetLastError = true)]
-		private static extern int ResolveIpNetEntry2(ref IpNetRow2 row, ref LineLoader sourceAddress);
-
-		[DllImport("iphlpapi", EntryPoint = "ResolveIpNetEntry2", SetLastError = true)]
-		private static extern int ResolveIpNetEntry2(ref IpNetRow2 row, ref AddinQueue sourceAddress);
-
-		private WinPcapDevice FindCaptureDevice(NetworkInterface networkInterface)
+		private LibPcapLiveDevice FindCaptureDevice(NetworkInterface networkInterface)
 		{
 			// Devices are matched by checking whether the pcap device name contains the interface
 			// id.
-			WinPcapDevice result = OutlineOptions.ReduceMethod(System.Linq.Enumerable.FirstOrDefault(CaptureDeviceList.Instance, captureDevice => captureDevice.Name.Contains(networkInterface.Id)));
+			LibPcapLiveDevice result = System.Linq.Enumerable.FirstOrDefault(CaptureDeviceList.Instance, captureDevice => captureDevice.Name.Contains(networkInterface.Id)) as LibPcapLiveDevice;
 			if (result == null)
 			{
 				throw new NetworkInterfaceDiscoveryException(PackageConverter.ReduceMethod(ImageStream.ReduceMethod(47239), networkInterface.Id), NetworkInterfaceDiscoveryException.DiscoveryFailureType.LivePacketDeviceMatch);
@@ -763,11 +714,11 @@ namespace IxdaRex
 			return result;
 		}
 
-		private void OpenCaptureDevice(WinPcapDevice device)
+		private void OpenCaptureDevice(LibPcapLiveDevice device)
 		{
 			// The 1000 ms read timeout applies to the capture loop. Only Ethernet links are
 			// accepted, because frames are built with Ethernet headers.
-			device.Open(OpenFlags.MaxResponsiveness, 1000);
+			device.Open(DeviceModes.MaxResponsiveness, 1000);
 			if (device.LinkType != LinkLayers.Ethernet)
 			{
 				throw new Exception(ImageStream.ReduceMethod(47354));
@@ -842,11 +793,11 @@ namespace IxdaRex
 		/// Exceptions from malformed or unrelated captured packets are swallowed, so that the
 		/// capture callback keeps running.
 		/// </summary>
-		private void OnPacketArrival(object sender, CaptureEventArgs e)
+		private void OnPacketArrival(object sender, PacketCapture e)
 		{
 			try
 			{
-				HandleCapture(e.Packet);
+				HandleCapture(e.GetPacket());
 			}
 			catch
 			{

@@ -7,9 +7,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Yields null for both null input and packets of another type.
 		/// </summary>
-		internal static ICMPv6Packet ReduceMethod(object keywordsList)
+		internal static IcmpV6Packet ReduceMethod(object keywordsList)
 		{
-			return keywordsList as ICMPv6Packet;
+			return keywordsList as IcmpV6Packet;
 		}
 	}
 }
