@@ -7,13 +7,15 @@ using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using MacAddressVendorLookup;
 using Seldevel.NetworkDiscovery;
+using SsdpRadar;
+using Zeroconf;
 
 namespace IxdaRex
 {
 	/// <summary>
 	/// The discovery engine of a local scan: one loop per method, each filling the device table
 	/// until the scan is cancelled. The MAC vendor table (oui.txt beside the program) is loaded once
-	/// per process. mDNS and SSDP need their libraries, which this build does not have.
+	/// per process.
 	/// </summary>
 	public class PathHelper
 	{
@@ -109,19 +111,43 @@ namespace IxdaRex
 		}
 
 		/// <summary>
-		/// mDNS browsing: needs the Zeroconf library, which this build does not have.
+		/// mDNS: browses the service types, then resolves their instances, adding each host with its
+		/// instance name; a pass every second. The group and port are the overrides setting
+		/// "MdnsEndPoint" (address:port), else the mDNS group.
 		/// </summary>
-		public Task IncreaseActivity(DeviceDesigner target, CancellationToken token)
+		public async Task IncreaseActivity(DeviceDesigner target, CancellationToken token)
 		{
-			return Task.FromException(new NotSupportedException(StringConstants.PROTO_MDNS_NAME));
+			while (!token.IsCancellationRequested)
+			{
+				ZeroconfResolver.MulticastEndPoint = EndPointSetting("MdnsEndPoint") ?? ZeroconfResolver.MulticastEndPoint;
+				var domains = await ZeroconfResolver.BrowseDomainsAsync(TimeSpan.FromMilliseconds(500), 1, 2000, null, token);
+				if (domains.Count > 0)
+					await ZeroconfResolver.ResolveAsync(domains.Select(d => d.Key), TimeSpan.FromSeconds(2), 1, 2000,
+						host => Add(target, IPAddress.Parse(host.IPAddress), StringConstants.PROTO_MDNS_NAME, device => AddDescription(device, host.DisplayName)), token);
+				await Task.Delay(Pause, token);
+			}
 		}
 
 		/// <summary>
-		/// SSDP search: needs the SsdpRadar library, which this build does not have.
+		/// SSDP: each pass searches for 6.5 seconds (five requests, a second for each description page),
+		/// adding each device with its friendly name, or its server header when it has no description;
+		/// the next pass a second later. The group and port are the overrides setting "SsdpEndPoint"
+		/// (address:port), else the SSDP group.
 		/// </summary>
-		public Task ClearTemplate(DeviceDesigner target, CancellationToken token)
+		public async Task ClearTemplate(DeviceDesigner target, CancellationToken token)
 		{
-			return Task.FromException(new NotSupportedException(StringConstants.PROTO_SSDP_NAME));
+			while (!token.IsCancellationRequested)
+			{
+				FinderService.MulticastEndPoint = EndPointSetting("SsdpEndPoint") ?? FinderService.MulticastEndPoint;
+				var devices = FinderService.StreamDevices(5, TimeSpan.FromMilliseconds(1000), TimeSpan.FromMilliseconds(6500), token);
+				while (await devices.OutputAvailableAsync(token))
+				{
+					var device = await devices.ReceiveAsync(token);
+					var name = device.Info?.FriendlyName ?? device.Server;
+					Add(target, device.RemoteEndPoint, StringConstants.PROTO_SSDP_NAME, item => AddDescription(item, name));
+				}
+				await Task.Delay(Pause, token);
+			}
 		}
 
 		/// <summary>
@@ -162,6 +188,22 @@ namespace IxdaRex
 				return false;
 			device.UnregisterView = protocols.Concat(new[] { protocol }).ToArray();
 			return true;
+		}
+
+		private static bool AddDescription(ProjectContext device, string description)
+		{
+			var descriptions = device.TestDirectory ?? new string[0];
+			if (description == null || descriptions.Contains(description))
+				return false;
+			device.TestDirectory = descriptions.Concat(new[] { description }).ToArray();
+			return true;
+		}
+
+		private static IPEndPoint EndPointSetting(string key)
+		{
+			var text = FileService.ReduceMethod.Value<string>(key);
+			var colon = text?.LastIndexOf(':') ?? -1;
+			return colon > 0 ? new IPEndPoint(IPAddress.Parse(text.Substring(0, colon).Trim('[', ']')), int.Parse(text.Substring(colon + 1))) : null;
 		}
 
 		private static bool Change<T>(T current, T value, Action<T> set)
