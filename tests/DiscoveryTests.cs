@@ -90,6 +90,46 @@ namespace IxdaRex.Tests
         }
 
         [Fact]
+        public void MdnsScanNamesTheServiceInstance()
+        {
+            using (var responder = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                Action answer = null;
+                answer = () => responder.ReceiveAsync().ContinueWith(t =>
+                {
+                    var query = new Makaretu.Dns.Message();
+                    query.Read(t.Result.Buffer, 0, t.Result.Buffer.Length);
+                    var reply = query.CreateResponse();
+                    if (query.Questions[0].Name == "_services._dns-sd._udp.local")
+                        reply.Answers.Add(new Makaretu.Dns.PTRRecord { Name = "_services._dns-sd._udp.local", DomainName = "_http._tcp.local" });
+                    else
+                    {
+                        reply.Answers.Add(new Makaretu.Dns.PTRRecord { Name = "_http._tcp.local", DomainName = "Kitchen speaker._http._tcp.local" });
+                        reply.AdditionalRecords.Add(new Makaretu.Dns.SRVRecord { Name = "Kitchen speaker._http._tcp.local", Target = "speaker.local", Port = 80 });
+                        reply.AdditionalRecords.Add(new Makaretu.Dns.ARecord { Name = "speaker.local", Address = IPAddress.Parse("127.0.0.2") });
+                    }
+                    var bytes = reply.ToByteArray();
+                    responder.Send(bytes, bytes.Length, t.Result.RemoteEndPoint);
+                    answer();
+                });
+                answer();
+                FileService.ReduceMethod["MdnsEndPoint"] = "127.0.0.1:" + ((IPEndPoint)responder.Client.LocalEndPoint).Port;
+                try
+                {
+                    var scan = new ToolbarTable(null, null, () => new NoNames());
+                    var device = Scan(scan.pathHandle, scan, d => d.TestDirectory != null);
+
+                    Assert.Equal("127.0.0.2", device.IPString);
+                    Assert.Equal(new[] { "Kitchen speaker" }, device.TestDirectory);
+                }
+                finally
+                {
+                    FileService.ReduceMethod.Remove("MdnsEndPoint");
+                }
+            }
+        }
+
+        [Fact]
         public void ArpScanGivesTheVendorFromTheShippedTable()
         {
             var scan = new ToolbarTable(null, () => new Neighbours(), () => new NoNames());
