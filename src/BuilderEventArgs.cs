@@ -194,7 +194,7 @@ namespace IxdaRex
 						}
 					}
 
-					debugWindow.JSEngine = ProcessProvider.JintEngine;
+					debugWindow.JSEngine = JSEngine.JintEngine;
 					// Removing before adding keeps exactly one OnScriptOutput subscription,
 					// however often this method runs.
 					page.ClearOutline -= OnScriptOutput;
@@ -212,8 +212,8 @@ namespace IxdaRex
 					// line that was running when the exception was raised.
 					debugInformation.CurrentStatement = new Jint.Parser.Ast.Statement();
 					debugInformation.CurrentStatement.Location = new Jint.Parser.Location();
-					debugInformation.CurrentStatement.Location.Start.Line = ProcessProvider.LoadPackage;
-					debugInformation.CurrentStatement.Location.End.Line = ProcessProvider.LoadPackage;
+					debugInformation.CurrentStatement.Location.Start.Line = JSEngine.LoadPackage;
+					debugInformation.CurrentStatement.Location.End.Line = JSEngine.LoadPackage;
 
 					// The debug window is updated through its own dispatcher, not the page's panel
 					// dispatcher.
@@ -233,7 +233,7 @@ namespace IxdaRex
 		{
 			if(debugWindow != null)
 			{
-				debugWindow.ClearTemplate(ProcessProvider.JintEngine, ImageStream.ReduceMethod(94075), text);
+				debugWindow.ClearTemplate(JSEngine.JintEngine, ImageStream.ReduceMethod(94075), text);
 			}
 		}
 

@@ -79,17 +79,17 @@ namespace IxdaRex.WPF
             if (screenResponse.WorkingStateData != null)
             {
                 WorkingStateData = screenResponse.WorkingStateData;
-                ScriptedPage.JSEngine.SetValue("PageState", WorkingStateData);
+                ScriptedPage.JSEngine.ReduceMethod("PageState", WorkingStateData);
             }
             if (screenResponse.EditableSettings != null)
             {
                 EditableSettings = screenResponse.EditableSettings;
-                ScriptedPage.JSEngine.SetValue("PageSettings", EditableSettings);
+                ScriptedPage.JSEngine.ReduceMethod("PageSettings", EditableSettings);
             }
             if (!String.IsNullOrEmpty(screenResponse.SerializedTraits))
             {
                 TraitTree = JsonConvert.DeserializeObject<TraitTree>(screenResponse.SerializedTraits);
-                var jsTrait = ScriptedPage.JSEngine.SetValue("TraitTree", TraitTree);
+                var jsTrait = ScriptedPage.JSEngine.ReduceMethod("TraitTree", TraitTree);
             }
 
             // The HTML field of an action response carries JSON, not markup. A leading byte-order
@@ -110,6 +110,14 @@ namespace IxdaRex.WPF
                     _panel.ParentPanel.Refresh();
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether this page is shown in a popup over its parent page.
+        /// </summary>
+        public bool IsInModal()
+        {
+            return _createdAsPopup;
         }
 
         public void GetModalPage(string page, ExpandoObject requestParams)
@@ -195,25 +203,25 @@ namespace IxdaRex.WPF
             // so the page's scripts can call them.
             ScriptedPage.UncheckGroup();
 
-            var jsSettings = ScriptedPage.JSEngine.SetValue("PageSettings", EditableSettings);
-            var jsState = ScriptedPage.JSEngine.SetValue("PageState", WorkingStateData);
-            var jsTrait = ScriptedPage.JSEngine.SetValue("TraitTree", TraitTree);
+            var jsSettings = ScriptedPage.JSEngine.ReduceMethod("PageSettings", EditableSettings);
+            var jsState = ScriptedPage.JSEngine.ReduceMethod("PageState", WorkingStateData);
+            var jsTrait = ScriptedPage.JSEngine.ReduceMethod("TraitTree", TraitTree);
 
-            var jsGetPage = ScriptedPage.JSEngine.SetValue("GetPage", new Action<string, ExpandoObject>(GetPage));
-            var jsGetModalPage = ScriptedPage.JSEngine.SetValue("GetModalPage", new Action<string, ExpandoObject>(GetModalPage));
-            var jsDoAction = ScriptedPage.JSEngine.SetValue("DoAction", new Func<string, ExpandoObject, ExpandoObject>(DoAction));
-            var jsLoader = ScriptedPage.JSEngine.SetValue("ResourceLoader", this);
-            var jsClose = ScriptedPage.JSEngine.SetValue("Close", new Action<bool>(Close));
-            var jsMsg = ScriptedPage.JSEngine.SetValue("ShowMessageBox", new Action<string>(ShowMessageBox));
-            var jsTemplateEditor = ScriptedPage.JSEngine.SetValue("TemplateEditor",
+            var jsGetPage = ScriptedPage.JSEngine.ReduceMethod("GetPage", new Action<string, ExpandoObject>(GetPage));
+            var jsGetModalPage = ScriptedPage.JSEngine.ReduceMethod("GetModalPage", new Action<string, ExpandoObject>(GetModalPage));
+            var jsDoAction = ScriptedPage.JSEngine.ReduceMethod("DoAction", new Func<string, ExpandoObject, ExpandoObject>(DoAction));
+            var jsLoader = ScriptedPage.JSEngine.ReduceMethod("ResourceLoader", this);
+            var jsClose = ScriptedPage.JSEngine.ReduceMethod("Close", new Action<bool>(Close));
+            var jsMsg = ScriptedPage.JSEngine.ReduceMethod("ShowMessageBox", new Action<string>(ShowMessageBox));
+            var jsTemplateEditor = ScriptedPage.JSEngine.ReduceMethod("TemplateEditor",
                 new Func<string,string,string,string, object>(TemplateEditor));
-            var jsIsModal = ScriptedPage.JSEngine.SetValue("IsInModal", new Func<bool>(IsInModal));
-            var jsRefreshPage = ScriptedPage.JSEngine.SetValue("RefreshPage", new Action(RefreshPage));
-            var jsAudioFile = ScriptedPage.JSEngine.SetValue("GetAudioFile", new Func<string>(OpenAudioFile));
-            var jsGetDirectory = ScriptedPage.JSEngine.SetValue("GetDirectory", new Func<string>(GetDirectory));
-            var jsIsServiceConnected = ScriptedPage.JSEngine.SetValue("IsServiceConnected", new Func<bool>(() => IxdaRexBuilder.SettingManager.IsHostAgent || MainWindow.IsServiceConnected));
-            var jsIsCLOpen = ScriptedPage.JSEngine.SetValue("CommandLoader", new Func<bool>(() => CommandLoader.IsOpen));
-            var jsUncheckGroup = ScriptedPage.JSEngine.SetValue("UncheckGroup", new Action<bool>((ignore) => CommandLoader.UncheckGroup(ignore)));
+            var jsIsModal = ScriptedPage.JSEngine.ReduceMethod("IsInModal", new Func<bool>(IsInModal));
+            var jsRefreshPage = ScriptedPage.JSEngine.ReduceMethod("RefreshPage", new Action(RefreshPage));
+            var jsAudioFile = ScriptedPage.JSEngine.ReduceMethod("GetAudioFile", new Func<string>(OpenAudioFile));
+            var jsGetDirectory = ScriptedPage.JSEngine.ReduceMethod("GetDirectory", new Func<string>(GetDirectory));
+            var jsIsServiceConnected = ScriptedPage.JSEngine.ReduceMethod("IsServiceConnected", new Func<bool>(() => IxdaRexBuilder.SettingManager.IsHostAgent || MainWindow.IsServiceConnected));
+            var jsIsCLOpen = ScriptedPage.JSEngine.ReduceMethod("CommandLoader", new Func<bool>(() => CommandLoader.IsOpen));
+            var jsUncheckGroup = ScriptedPage.JSEngine.ReduceMethod("UncheckGroup", new Action<bool>((ignore) => CommandLoader.UncheckGroup(ignore)));
             if (TraitTree != null)
             {
                 foreach (string traitJs in TraitTree.Javascripts)
@@ -224,7 +232,7 @@ namespace IxdaRex.WPF
                     var jsEngine = ScriptedPage.JSEngine.HidePage(traitJs);
                 }
             }
-            ScriptedPage.SetupPage(screenResponse.HTML);
+            ScriptedPage.ReduceMethod(screenResponse.HTML);
             _panel.ValidateFocus();
         }
 
