@@ -51,15 +51,22 @@ namespace IxdaRex
             AddToSolution(pingServer.Dispose);
             AddToSolution(database.Dispose);
 
+            // The alert system, fed each finished trace. Its store is PartitionStream over a database
+            // file of its own, as the session database that would hold it stays closed.
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var alertDatabase = new DockingPaneConverter(new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder { DataSource = Path.Combine(dataFolder, "alerts.db") }.ToString());
+            alertDatabase.Open();
+            AddToSolution(alertDatabase.Dispose);
+            var alerts = new Seldevel.Alerts.AlertSystem(Transport, new PartitionStream(new ToolboxAttribute(() => alertDatabase), cleanupService.TestDirectory), pingServer, license, () => settings.GetServerSettings().EmailSettings);
+            pingServer.EditEditor += alerts.OnTraceComplete;
+            AddToSolution(alerts.Dispose);
+
             // ---- Joined as their parts build (the lines to add, in this order) ----
             // The screen service:
             //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
             //   AddToSolution(screens.Dispose);
-            // The alert system:
-            //   var alerts = new Seldevel.Alerts.AlertSystem(<its ContextAttribute store in dataFolder>, pingServer, license, () => settings.GetServerSettings().EmailSettings);
-            //   AddToSolution(alerts.Dispose);
             // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process):
-            //   Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { ScreenService = screens, AlertSystem = alerts };
+            //   Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { ScreenService = screens, AlertSystem = alerts };  (alerts is joined above)
             // The web server, when its settings enable it:
             //   if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
             //   {
