@@ -376,20 +376,24 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// The samples held in the range, with their hosts and routes; null when none is held.
+        /// The samples held in the range (all of them when neither end is given), with their hosts
+        /// and routes; null when none is held.
         /// </summary>
         public SessionExport ExitView(DateTime startTime, DateTime endTime)
         {
+            var whole = startTime == default(DateTime) && endTime == default(DateTime);
             MenuList[] samples;
             lock (Entities.SampleSets)
-                samples = Entities.SampleSets.QuoteLine.Where(s => s.TraceDatime >= startTime && s.TraceDatime <= endTime).ToArray();
+                samples = Entities.SampleSets.QuoteLine.Where(s => whole || s.TraceDatime >= startTime && s.TraceDatime <= endTime).ToArray();
             if (samples.Length == 0)
                 return null;
             return new SessionExport
             {
                 Samples = samples,
                 Hosts = Hosts.GetHostsCopy(),
-                Routes = samples.Select(s => s.ReduceMethod).Distinct().ToArray()
+                Routes = samples.Select(s => s.ReduceMethod).Distinct().ToArray(),
+                Collector = this,
+                Range = whole ? null : new AddinFactory { Start = startTime.Ticks, End = endTime.Ticks }
             };
         }
 

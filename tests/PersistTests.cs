@@ -1,6 +1,11 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
 using IxdaRex;
+using Seldevel.Controller;
 using Microsoft.Data.Sqlite;
 using Seldevel.Persistence;
 using Xunit;
@@ -100,6 +105,58 @@ namespace IxdaRex.Tests
             }
             SqliteConnection.ClearAllPools();
             File.Delete(path);
+        }
+        /// <summary>
+        /// A trace's session saved through the remote API of the running service (SavePP2, written
+        /// by FormLoader) and loaded back (LoadPP2). FormLoader writes the file's title from a hidden
+        /// string (ImageStream 54567) while the reader wants the literal one, so reading the saved
+        /// file stops at the title; LoadPP2 stops before the reader, at the Sentinel squad it asks
+        /// to read the file (squads live in the session database, whose SQL is hidden).
+        /// </summary>
+        [Fact]
+        public async Task ASessionSavedThroughTheRemoteApiStopsAtItsTitleWhenLoaded()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-persist-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            using (var service = System.Diagnostics.Process.Start(start))
+            {
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.BeginOutputReadLine();
+                try
+                {
+                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
+                    {
+                        var server = connection.PingServer;
+                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
+                        var collector = server.GetCollectorByID(id);
+                        for (int i = 0; i < 50 && float.IsNaN(collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue)); i++)
+                            await Task.Delay(200);
+                        collector.Pause();
+
+                        var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
+                        server.CloseCollector(id);
+
+                        Assert.Equal(0xFF, file[0]);
+                        Assert.Equal(ImageStream.ReduceMethod(54567), System.Text.Encoding.ASCII.GetString(file, 1, ImageStream.ReduceMethod(54567).Length));
+                        var stop = Assert.ThrowsAny<Exception>(() => StreamEventArgs.ReduceMethod(new BinaryReader(new System.IO.MemoryStream(file)), out _, out _));
+                        Assert.Equal(ImageStream.ReduceMethod(54950), stop.Message);
+
+                        var progress = server.CreateProgressInfo();
+                        Assert.Null(await server.LoadPP2(file, progress.LoaderID, -1, true, null, "loopback"));
+                    }
+                }
+                finally
+                {
+                    service.Kill();
+                    service.WaitForExit();
+                    if (Directory.Exists(dataFolder))
+                        Directory.Delete(dataFolder, true);
+                }
+            }
         }
     }
 }
