@@ -276,16 +276,6 @@ namespace IxdaRex
                 Hosts.SetAliasName(host, newName);
         }
 
-        public string GetCsvString(bool wideFormat, string dateFormat, long focusDateStart, long focusDateEnd)
-        {
-            throw new NotSupportedException(nameof(GetCsvString));
-        }
-
-        public void QuoteProject(Stream csvDataStream, bool wideFormat, string dateFormat, AddinFactory focusRange)
-        {
-            throw new NotSupportedException(nameof(QuoteProject));
-        }
-
         /// <summary>
         /// The hub commands this viewer-side collector sends for its session.
         /// </summary>

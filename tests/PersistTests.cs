@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -136,6 +137,12 @@ namespace IxdaRex.Tests
                         for (int i = 0; i < 50 && float.IsNaN(collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue)); i++)
                             await Task.Delay(200);
                         collector.Pause();
+
+                        // The samples as CSV, a line per hop: the one hop is the target.
+                        var csv = collector.GetCsvString(false, "u", -1, -1).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                        Assert.Equal("Time,Hop,IP,Name,Latency (ms)", csv[0]);
+                        Assert.True(csv.Length > 1);
+                        Assert.All(csv.Skip(1), line => Assert.Contains(",1,127.0.0.1,", line));
 
                         var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
                         server.CloseCollector(id);
