@@ -48,7 +48,7 @@ namespace IxdaRex {
         }
         
         public static void WriteEntry(this ZipFile zip, string entryName, byte[] data) {
-            using (MemoryStream stream = new MemoryStream(data)) {
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(data)) {
                 // Every call runs its own update and commit, so writing several entries rewrites
                 // the archive once per entry.
                 zip.BeginUpdate();

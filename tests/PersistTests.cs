@@ -5,7 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using IxdaRex;
+using IxdaRex.WPF;
 using Seldevel.Controller;
 using Microsoft.Data.Sqlite;
 using Seldevel.Persistence;
@@ -145,6 +147,17 @@ namespace IxdaRex.Tests
                         Assert.All(csv.Skip(1), line => Assert.Contains(",1,127.0.0.1,", line));
 
                         var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
+
+                        // The workspace archive: its state and each session's file.
+                        var squad = new Squad { Guid = Guid.NewGuid(), Description = "loopback" };
+                        var workspace = Path.Combine(dataFolder, "loopback.ppws");
+                        await WorkspaceState.Export(server, squad, new XmlDockSiteLayout(), workspace, null);
+                        using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(workspace))
+                        {
+                            Assert.Contains(squad.Guid.ToString(), ZipFileExtensions.ReadEntryText(zip, "PPPlusWorkspace.json"));
+                            var session = server.GetCollectorSessionData().Single().SessionID;
+                            Assert.Equal(0xFF, ZipFileExtensions.ReadEntryBytes(zip, session + ".pp2")[0]);
+                        }
                         server.CloseCollector(id);
 
                         Assert.Equal(0xFF, file[0]);
@@ -163,6 +176,34 @@ namespace IxdaRex.Tests
                     if (Directory.Exists(dataFolder))
                         Directory.Delete(dataFolder, true);
                 }
+            }
+        }
+        /// <summary>
+        /// A squad's workspace saved (Squad_{guid}.json in the data folder) and found again for
+        /// the squad; a workspace file naming a type outside the layout is passed over.
+        /// </summary>
+        [Fact]
+        public void AWorkspaceIsFoundAgainForItsSquad()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-workspace-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(OptionsInfo.DataFolderVariable, dataFolder);
+            try
+            {
+                var squad = new Squad { Guid = Guid.NewGuid(), Description = "office" };
+                WorkspaceState.Save(new Squad { Guid = Guid.NewGuid(), Description = "other" }, new XmlDockSiteLayout());
+                File.WriteAllText(Path.Combine(dataFolder, "user-data", "Workspaces", "Squad_foreign.json"),
+                    "{\"SquadGuid\":\"" + squad.Guid + "\",\"Layout\":{\"$type\":\"System.IO.FileInfo, mscorlib\"}}");
+                WorkspaceState.Save(squad, new XmlDockSiteLayout());
+
+                var found = WorkspaceState.FindForSquad(squad);
+
+                Assert.Equal("office", found.SquadDescription);
+                Assert.NotNull(found.Layout);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(OptionsInfo.DataFolderVariable, null);
+                Directory.Delete(dataFolder, true);
             }
         }
     }
