@@ -6,12 +6,16 @@ using Seldevel.Persistence;
 
 namespace IxdaRex
 {
-    internal class ComponentContext : TemplateList
+    /// <summary>
+    /// The squad store of the session database (AspectFactory.SquadStorage): squads, their
+    /// sessions, summaries and summary entries. Its SQL is hidden (StoreTree).
+    /// </summary>
+    public class OutlineManager : ImageSerializer
     {
-        ActivityStream<SqliteConnection> database;
+        GroupAttribute<SqliteConnection> database;
         private Action<Exception> errorHandler;
 
-        public ComponentContext(ActivityStream<SqliteConnection> database, Action<Exception> errorHandler)
+        public OutlineManager(GroupAttribute<SqliteConnection> database, Action<Exception> errorHandler)
         {
             this.database = database;
             this.errorHandler = errorHandler;
@@ -21,9 +25,9 @@ namespace IxdaRex
         /// Loads every group and returns them ordered by creation time; rows that fail to parse are
         /// reported and left out.
         /// </summary>
-        public ISquad[] ClearTextFile()
+        public ISquad[] ReduceMethod()
         {
-            var squads = this.database.PrintBitmap(delegate (SqliteConnection connection)
+            var squads = this.database.UpdateMemory(delegate (SqliteConnection connection)
             {
                 return AddNode(connection);
             });
@@ -31,7 +35,7 @@ namespace IxdaRex
             // The comparison passes second before first and truncates the result's TotalSeconds to
             // an int, so any result under one second in magnitude compares as equal and those
             // groups keep no defined relative order.
-            squads.Sort((first, second) => (int)ActivityCollection.ClearTextFile(second.CreatedTimestamp, first.CreatedTimestamp).TotalSeconds);
+            squads.Sort((first, second) => (int)(second.CreatedTimestamp - first.CreatedTimestamp).TotalSeconds);
 
             return squads.ToArray();
         }
@@ -39,9 +43,9 @@ namespace IxdaRex
         /// <summary>
         /// Removes a group and its dependent records in four statements on one connection.
         /// </summary>
-        public void CopyPciture(int squadDbID)
+        public void UncheckGroup(int squadDbID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -67,14 +71,14 @@ namespace IxdaRex
         /// <summary>
         /// Inserts or updates a group, keyed on whether it already has a database id.
         /// </summary>
-        public void PrintBitmap(ISquad squad)
+        public void UpdateMemory(ISquad squad)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
                     command.Parameters.AddWithValue(StoreTree.ClearTextFile(133821), squad.Guid.ToString());
-                    command.Parameters.AddWithValue(StoreTree.ClearTextFile(133832), DirectoryEventArgs.ClearBookmark(squad.CreatedTimestamp));
+                    command.Parameters.AddWithValue(StoreTree.ClearTextFile(133832), PluginLoader.ClearOutline(squad.CreatedTimestamp));
                     command.Parameters.AddWithValue(StoreTree.ClearTextFile(26169), squad.Description);
 
                     // A DbID of zero marks a group never stored; any other value is treated as the
@@ -90,7 +94,7 @@ namespace IxdaRex
                         // The new row id is read on the same connection right after the insert,
                         // and stored back on the caller's object so the next save of it takes the
                         // update path.
-                        squad.DbID = DialogSet.ClearTextFile(connection);
+                        squad.DbID = connection.ReduceMethod();
                     }
                     else
                     {
@@ -106,9 +110,9 @@ namespace IxdaRex
         /// <summary>
         /// Loads the sessions of one group; unreadable rows are reported through the error handler.
         /// </summary>
-        public ISquadSession[] ClearBookmark(int squadDbID)
+        public ISquadSession[] ClearOutline(int squadDbID)
         {
-            return this.database.PrintBitmap(delegate(SqliteConnection connection)
+            return this.database.UpdateMemory(delegate(SqliteConnection connection)
             {
                 var sessions = new List<ISquadSession>();
 
@@ -131,7 +135,7 @@ namespace IxdaRex
                                 row.SessionID = reader.GetString(reader.GetOrdinal(StoreTree.ClearTextFile(34122)));
                                 row.ConfigID = reader.GetString(reader.GetOrdinal(StoreTree.ClearTextFile(134922)));
                                 row.TraceInterval = reader.GetInt32(reader.GetOrdinal(StoreTree.ClearTextFile(7281)));
-                                row.RunningState = reader.GetInt32(reader.GetOrdinal(StoreTree.ClearTextFile(134939)));
+                                row.RunningState = (CollectorRunningState)reader.GetInt32(reader.GetOrdinal(StoreTree.ClearTextFile(134939)));
 
                                 sessions.Add(row);
                             }
@@ -148,9 +152,9 @@ namespace IxdaRex
         /// Writes a session, trying the first statement and falling back to the second only when no
         /// row was affected.
         /// </summary>
-        public void BatchBuildPage(ISquadSession session)
+        public void ClearTemplate(ISquadSession session)
         {
-            this.database.CopyPciture(delegate(SqliteConnection connection)
+            this.database.UncheckGroup(delegate(SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -178,9 +182,9 @@ namespace IxdaRex
         /// <summary>
         /// Loads a single group by its guid.
         /// </summary>
-        public ISquad IncreaseTextFile(string guid)
+        public ISquad LoadPackage(string guid)
         {
-            return this.database.PrintBitmap(delegate (SqliteConnection connection)
+            return this.database.UpdateMemory(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -198,7 +202,7 @@ namespace IxdaRex
                         squad.Guid = System.Guid.Parse(guid);
                         squad.DbID = reader.GetInt32(reader.GetOrdinal(StoreTree.ClearTextFile(13022)));
                         squad.Description = reader.GetString(reader.GetOrdinal(StoreTree.ClearTextFile(33489)));
-                        squad.CreatedTimestamp = DirectoryEventArgs.BatchBuildPage(reader.GetInt64(reader.GetOrdinal(StoreTree.ClearTextFile(33512))));
+                        squad.CreatedTimestamp = PluginLoader.ClearTemplate(reader.GetInt64(reader.GetOrdinal(StoreTree.ClearTextFile(33512))));
 
                         return squad;
                     }
@@ -208,7 +212,7 @@ namespace IxdaRex
 
         public void OpenSelection(int dbID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -219,9 +223,9 @@ namespace IxdaRex
             });
         }
 
-        public void OpenSelection(string sessionID, int squadDbID)
+        public void IncreaseActivity(string sessionID, int squadDbID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -253,9 +257,9 @@ namespace IxdaRex
         /// <summary>
         /// Inserts or updates a summary report.
         /// </summary>
-        public void SavePlugin(ISquadSummary summary)
+        public void UnregisterView(ISquadSummary summary)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -274,7 +278,7 @@ namespace IxdaRex
                         int rowAffected = command.ExecuteNonQuery();
 
                         command.Parameters.Clear();
-                        summary.DbID = DialogSet.ClearTextFile(connection);
+                        summary.DbID = connection.ReduceMethod();
                     }
                     else
                     {
@@ -291,9 +295,9 @@ namespace IxdaRex
         /// <summary>
         /// Loads the summaries of one group, then fills their entry lists in a second query.
         /// </summary>
-        public ISquadSummary[] RebuildMenuItem(int squadDbID)
+        public ISquadSummary[] SplitClient(int squadDbID)
         {
-            return this.database.PrintBitmap(delegate (SqliteConnection connection)
+            return this.database.UpdateMemory(delegate (SqliteConnection connection)
             {
                 var summaries = new List<ISquadSummary>();
 
@@ -367,9 +371,9 @@ namespace IxdaRex
         /// <summary>
         /// Deletes the record with this id with two statements bound to the same value.
         /// </summary>
-        public void ViewResource(int dbID)
+        public void TestDirectory(int dbID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -391,9 +395,9 @@ namespace IxdaRex
         /// <summary>
         /// Inserts or updates one summary entry.
         /// </summary>
-        public void EditReference(ISquadSummaryEntry entry)
+        public void HidePage(ISquadSummaryEntry entry)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 // Entries must belong to a stored summary, so a SummaryDbID of zero is rejected
                 // before any command is created.
@@ -415,7 +419,7 @@ namespace IxdaRex
                         int rowAffected = command.ExecuteNonQuery();
 
                         command.Parameters.Clear();
-                        entry.DbID = DialogSet.ClearTextFile(connection);
+                        entry.DbID = connection.ReduceMethod();
                     }
                     else
                     {
@@ -436,7 +440,7 @@ namespace IxdaRex
 
         public void CheckTextFile(int dbID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -451,9 +455,9 @@ namespace IxdaRex
         /// <summary>
         /// Deletes entries matching a summary id, session id and host id together.
         /// </summary>
-        public void CheckTextFile(int summaryDbID, string sessionID, int hostID)
+        public void LoadBitmap(int summaryDbID, string sessionID, int hostID)
         {
-            this.database.CopyPciture(delegate (SqliteConnection connection)
+            this.database.UncheckGroup(delegate (SqliteConnection connection)
             {
                 using (var command = connection.CreateCommand())
                 {
@@ -490,7 +494,7 @@ namespace IxdaRex
                             row.DbID = reader.GetInt32(reader.GetOrdinal(StoreTree.ClearTextFile(13022)));
                             row.Guid = System.Guid.Parse(reader.GetString(reader.GetOrdinal(StoreTree.ClearTextFile(33480))));
                             row.Description = reader.GetString(reader.GetOrdinal(StoreTree.ClearTextFile(33489)));
-                            row.CreatedTimestamp = DirectoryEventArgs.BatchBuildPage(reader.GetInt64(reader.GetOrdinal(StoreTree.ClearTextFile(33512))));
+                            row.CreatedTimestamp = PluginLoader.ClearTemplate(reader.GetInt64(reader.GetOrdinal(StoreTree.ClearTextFile(33512))));
 
                             squads.Add(row);
                         }

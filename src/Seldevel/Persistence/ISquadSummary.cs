@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Seldevel.Persistence
 {
@@ -12,7 +13,7 @@ namespace Seldevel.Persistence
         Guid Guid { get; set; }
         string Description { get; set; }
         bool IsAllTargets { get; set; }
-        ISquadSummaryEntry[] Entries { get; set; }
+        List<ISquadSummaryEntry> Entries { get; set; }
         bool GenerateFile { get; }
     }
 }

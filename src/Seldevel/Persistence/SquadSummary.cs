@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Seldevel.Persistence
 {
@@ -9,11 +10,11 @@ namespace Seldevel.Persistence
         public Guid Guid { get; set; }
         public string Description { get; set; }
         public bool IsAllTargets { get; set; }
-        public ISquadSummaryEntry[] Entries { get; set; } = new ISquadSummaryEntry[0];
+        public List<ISquadSummaryEntry> Entries { get; set; } = new List<ISquadSummaryEntry>();
 
         /// <summary>
         /// True when the summary has host entries.
         /// </summary>
-        public bool GenerateFile => Entries != null && Entries.Length > 0;
+        public bool GenerateFile => Entries != null && Entries.Count > 0;
     }
 }
