@@ -84,9 +84,7 @@ namespace IxdaRex.Tests
                 {
                     using (var command = c.CreateCommand())
                     {
-                        // The tables as ProcessStack's literal SQL uses them; the program's own schema is hidden SQL.
-                        command.CommandText = "CREATE TABLE Sessions(_ID INTEGER PRIMARY KEY, SessionID TEXT, SessionPersistenceMode INTEGER, OriginalTarget TEXT, DynamicDnsMode INTEGER, MagnetoID TEXT, SentinelID TEXT, HubSentinelID INTEGER, HubSessionID INTEGER, CollectorMode INTEGER, TargetHostDbID INTEGER);"
-                            + "CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER)";
+                        command.CommandText = LiteralTables;
                         command.ExecuteNonQuery();
                     }
                 });
@@ -109,6 +107,76 @@ namespace IxdaRex.Tests
             SqliteConnection.ClearAllPools();
             File.Delete(path);
         }
+        // The tables as the literal SQL of ProcessStack and its insert commands uses them; the
+        // program's own schema is hidden SQL.
+        const string LiteralTables = "CREATE TABLE Sessions(_ID INTEGER PRIMARY KEY, SessionID TEXT, SessionPersistenceMode INTEGER, OriginalTarget TEXT, DynamicDnsMode INTEGER, MagnetoID TEXT, SentinelID TEXT, HubSentinelID INTEGER, HubSessionID INTEGER, CollectorMode INTEGER, TargetHostDbID INTEGER);"
+            + "CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER);"
+            + "CREATE TABLE PathHandle(_ID INTEGER PRIMARY KEY, Session INTEGER, Popularity INTEGER, RouteID INTEGER);"
+            + "CREATE TABLE DataSetDetail(DataSetID INTEGER, HostID INTEGER, HopID INTEGER);"
+            + "CREATE TABLE SampleSets(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Route INTEGER, DateTime INTEGER, Latencies BLOB);"
+            + "CREATE TABLE SessionComments(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Timestamp INTEGER, Comment TEXT, CommentID INTEGER, UpdateNumber INTEGER, Deleted INTEGER)";
+
+        static long Scalar(GroupAttribute<SqliteConnection> group, string sql) => group.UpdateMemory(c =>
+        {
+            using (var command = c.CreateCommand())
+            {
+                command.CommandText = sql;
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        });
+
+        /// <summary>
+        /// A session's bulk save (ProcessStack.IncreaseActivity: hosts, the route with its hops,
+        /// sample sets and comments in one transaction) through the literal SQL of its insert
+        /// commands; a trace start is stored after a timeout set one interval before it.
+        /// </summary>
+        [Fact]
+        public void ASessionsSamplesAreStoredWithATimeoutSetBeforeATraceStart()
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var path = Path.GetTempFileName();
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            {
+                connection.Open();
+                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
+                group.UncheckGroup(c =>
+                {
+                    using (var command = c.CreateCommand())
+                    {
+                        command.CommandText = LiteralTables;
+                        command.ExecuteNonQuery();
+                    }
+                });
+                var session = new ProcessStack(new AspectFactory(group), group, 0, e => throw e) { SessionID = "trace-2", OriginalTarget = "far" };
+                var entities = new TreeNodeStream();
+                var hosts = new Seldevel.Model.Hosts();
+                var near = hosts.GetOrAddHost("near", IPAddress.Parse("198.51.100.1"), "");
+                var far = hosts.GetOrAddHost("far", IPAddress.Parse("203.0.113.9"), "");
+                hosts.SetTargetHost(far);
+                var route = entities.Routes.LoadBitmap(new PartitionEventArgs(new[] { near, far }), out _);
+                var start = new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+                foreach (var time in new[] { start, start.AddSeconds(10) })
+                {
+                    var sample = new MenuList(time == start, time, TimeSpan.FromSeconds(10), route) { IsComplete = true };
+                    sample.HostLatencies.UncheckGroup(1, 1.5f);
+                    sample.HostLatencies.UncheckGroup(2, 20f);
+                    entities.SampleSets.DeleteDevice(sample);
+                }
+                entities.Comments.TestDirectory(start, "note");
+
+                session.IncreaseActivity(entities, hosts, null);
+
+                Assert.Equal(3, Scalar(group, "SELECT COUNT(*) FROM SampleSets WHERE SessionID = " + session.DbID));
+                Assert.Equal(PluginLoader.ClearOutline(start.AddSeconds(-10)), Scalar(group, "SELECT MIN(DateTime) FROM SampleSets"));
+                Assert.Equal(near.DbID, Scalar(group, "SELECT HostID FROM DataSetDetail WHERE HopID = 1 AND DataSetID = " + route.DbID));
+                Assert.Equal(far.DbID, Scalar(group, "SELECT HostID FROM DataSetDetail WHERE HopID = 2 AND DataSetID = " + route.DbID));
+                Assert.Equal(1, Scalar(group, "SELECT COUNT(*) FROM SessionComments WHERE Comment = 'note' AND SessionID = " + session.DbID));
+                session.DeleteDevice();
+            }
+            SqliteConnection.ClearAllPools();
+            File.Delete(path);
+        }
+
         /// <summary>
         /// A trace's session saved through the remote API of the running service (SavePP2, written
         /// by FormLoader) and loaded back (LoadPP2). FormLoader writes the file's title from a hidden
