@@ -97,6 +97,9 @@ namespace Remoting
                 (type, bytes) => new IPAddress(bytes));
             RegisterCustomSerializer<Uri>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(obj.ToString())),
                 (type, bytes) => new Uri(Encoding.UTF8.GetString(bytes)));
+            // Settings edited on a settings screen go to the service as their JSON.
+            RegisterCustomSerializer<MetaUI.MetaSettings>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(((MetaUI.MetaSettings) obj).Serialize(false))),
+                (type, bytes) => MetaUI.MetaSettings.Deserialize(Encoding.UTF8.GetString(bytes)));
         }
 
         void ApplySurrogate(Type type, MetaType metaType)
