@@ -8,8 +8,16 @@ namespace IxdaRex
     /// A host on a route (router or target). The empty host (IPAddress.None) stands for a hop that
     /// did not answer.
     /// </summary>
+    [Remoting.ConstructClass(Remoting.ConstructType.All)]
     public class AssistantDictionary : IHost
     {
+        /// <summary>
+        /// A host as it arrives over the remoting link, its values set after.
+        /// </summary>
+        public AssistantDictionary()
+        {
+        }
+
         public AssistantDictionary(string hostName, IPAddress ipAddress, string aliasName)
         {
             HostName = hostName ?? string.Empty;

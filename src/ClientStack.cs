@@ -6,8 +6,6 @@ using Seldevel.Model;
 
 using MessagePack;
 using ProtoBuf;
-using Seldevel.Diagnostics;
-using Seldevel.Extensions;
 using System.Text;
 
 namespace IxdaRex
@@ -21,9 +19,9 @@ namespace IxdaRex
     {
         private int _HostID;
 
-        private EditorStack _StatDefs;
+        private ActivityDictionary _StatDefs;
 
-        private ResourceConverter _HostStatusMode;
+        private Seldevel.Controller.CollectorStatus _HostStatusMode;
 
         private DateTime _RangeStart;
 
@@ -41,7 +39,7 @@ namespace IxdaRex
             RangeEnd = DateTime.MinValue;
         }
 
-        public ClientStack(int HostID, ResourceConverter HostStatusMode, EditorStack StatDefs)
+        public ClientStack(int HostID, Seldevel.Controller.CollectorStatus HostStatusMode, ActivityDictionary StatDefs)
             : this()
         {
             this.HostID = HostID;
@@ -59,13 +57,13 @@ namespace IxdaRex
             set => _HostID = value;
         }
 
-        public EditorStack StatDefs
+        public ActivityDictionary StatDefs
         {
             get => _StatDefs;
             set => _StatDefs = value;
         }
 
-        public ResourceConverter HostStatusMode
+        public Seldevel.Controller.CollectorStatus HostStatusMode
         {
             get => _HostStatusMode;
             set => _HostStatusMode = value;
@@ -115,7 +113,7 @@ namespace IxdaRex
                 MessagePack.Resolvers.ContractlessStandardResolver.Instance);
         }
 
-        public T GetValue<T>(ToolbarSet<T> columnType, T defaultValue = default)
+        public T GetValue<T>(ActionInvoker<T> columnType, T defaultValue = default)
         {
             if (columnType == null) return defaultValue;
             // Throws IndexOutOfRangeException when RelativePosition falls outside the current
@@ -167,7 +165,7 @@ namespace IxdaRex
             }
         }
 
-        public void SetValue<T>(ToolbarSet<T> columnType, T value)
+        public void SetValue<T>(ActionInvoker<T> columnType, T value)
         {
             if (columnType != null)
                 _StatValues[columnType.RelativePosition] = value;
@@ -201,7 +199,7 @@ namespace IxdaRex
                 throw new Exception(StoreTree.ClearTextFile(59793));
             }
 
-            IEnumerable<IHostStatDef> columnTypes = StatDefs.PrintBitmap();
+            IEnumerable<IHostStatDef> columnTypes = StatDefs.UpdateMemory();
 
             // Count() and the loop below each enumerate PrintBitmap, so it must give the same
             // sequence both times.
@@ -255,11 +253,11 @@ namespace IxdaRex
             SetDefaults();
         }
 
-        public object ClearBookmark()
+        public IRouteHostStat DeleteAddin()
         {
             // Shallow copy: the clone shares the same value array, so a write through either
             // object is seen by both.
-            return MemberwiseClone();
+            return (IRouteHostStat)MemberwiseClone();
         }
     }
 }

@@ -225,14 +225,88 @@ namespace IxdaRex
 
         public bool HasBeenPersisted() => _persisted;
 
+        /// <summary>
+        /// The statistics of the given hosts (all hosts of the newest route when null) over the
+        /// samples of the range, one value for each stat definition asked for.
+        /// </summary>
         public IRouteHostStats GetTraceStatsByHostIDs(int[] hostIDs, DateTime startDatime, DateTime endDatime, int[] StatDefIDs)
         {
-            throw new NotSupportedException(nameof(GetTraceStatsByHostIDs));
+            var statDefs = _pingServer.StatDefs.UnregisterView(StatDefIDs);
+            var result = new RouteHostStats();
+            lock (Entities.SampleSets)
+            {
+                var samples = Entities.SampleSets.QuoteLine.Where(s => s.IsComplete && s.TraceDatime >= startDatime && s.TraceDatime <= endDatime).ToList();
+                var route = samples.Count == 0 ? null : samples[samples.Count - 1].ReduceMethod.Hosts;
+                if (route != null)
+                    result.RouteHosts = route.GetHostIDs();
+                var hosts = hostIDs != null ? Hosts.GetHostsByHostIDs(hostIDs) : route == null ? Enumerable.Empty<AssistantDictionary>() : route.Values.Where(h => !h.IsEmpty()).Distinct();
+                result.Stats = hosts.Select(host => (IRouteHostStat)SelectAspect(host, route, samples, statDefs, startDatime, endDatime)).ToArray();
+            }
+            return result;
         }
 
         public IRouteHostStats GetTraceStats(DateTime startDatime, DateTime endDatime, int[] StatDefIDs)
         {
-            throw new NotSupportedException(nameof(GetTraceStats));
+            return GetTraceStatsByHostIDs(null, startDatime, endDatime, StatDefIDs);
+        }
+
+        /// <summary>
+        /// One host's statistics over the samples: packets sent and lost; of the replies' latency
+        /// the last, minimum, average and maximum, and the jitter (the mean difference between
+        /// replies that follow each other).
+        /// </summary>
+        private ClientStack SelectAspect(AssistantDictionary host, RouteHosts route, List<MenuList> samples, ActivityDictionary statDefs, DateTime startDatime, DateTime endDatime)
+        {
+            var stat = new ClientStack(host.HostID, Status, statDefs) { RangeStart = startDatime, RangeEnd = endDatime };
+            int total = 0, lost = 0;
+            float last = float.NaN, previous = float.NaN, jitterSum = 0;
+            int jitterCount = 0;
+            var replies = new List<float>();
+            foreach (var sample in samples)
+            {
+                float latency;
+                if (!sample.UncheckGroup(host, out latency) || NetworkSet.IncreaseActivity(latency))
+                    continue;
+                total++;
+                if (NetworkSet.UncheckGroup(latency))
+                {
+                    lost++;
+                    continue;
+                }
+                if (latency < 0)
+                    continue;
+                replies.Add(latency);
+                last = latency;
+                if (!float.IsNaN(previous))
+                {
+                    jitterSum += Math.Abs(latency - previous);
+                    jitterCount++;
+                }
+                previous = latency;
+            }
+            ushort hop;
+            SetStat(stat, statDefs.TotalPacketCount, total);
+            SetStat(stat, statDefs.LostPacketCount, lost);
+            SetStat(stat, statDefs.LastLatency, last);
+            SetStat(stat, statDefs.Jitter, jitterCount == 0 ? 0f : jitterSum / jitterCount);
+            SetStat(stat, statDefs.Average, replies.Count == 0 ? float.NaN : replies.Average());
+            SetStat(stat, statDefs.Minimum, replies.Count == 0 ? float.NaN : replies.Min());
+            SetStat(stat, statDefs.Maximum, replies.Count == 0 ? float.NaN : replies.Max());
+            SetStat(stat, statDefs.HostHopNumber, route != null && route.TryGetHopNumber(host, out hop) ? hop : (ushort)0);
+            SetStat(stat, statDefs.HasAlert, HostHasAlert(host.HostID));
+            SetStat(stat, statDefs.CollectorStatus, Status);
+            SetStat(stat, statDefs.ConfigName, GetConfigurationName() ?? string.Empty);
+            SetStat(stat, statDefs.SentinelName, SentinelID ?? string.Empty);
+            return stat;
+        }
+
+        /// <summary>
+        /// Sets the value of a stat that was asked for; the others are not in the values.
+        /// </summary>
+        private static void SetStat(ClientStack stat, IHostStatDef statDef, object value)
+        {
+            if (statDef != null)
+                stat.SetValue(statDef, value);
         }
 
         /// <summary>
@@ -246,7 +320,7 @@ namespace IxdaRex
 
         public IDataPointBuckets GetDataPointBuckets(int hostID, DateTime startTime, DateTime endTime, long ticksPerPoint, bool includeJitter)
         {
-            throw new NotSupportedException(nameof(GetDataPointBuckets));
+            return ProjectSite.ReduceMethod(this, Entities, hostID, startTime, endTime, ticksPerPoint, includeJitter);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace IxdaRex
     /// A summary: hosts of several collectors shown together. It passes on the hop results, name
     /// changes and collector changes of its hosts, and reports each host added or removed.
     /// </summary>
+    [HasSurrogateType(typeof(SummaryProxy))]
     public class PartitionConverter : RemotableService, ISummary
     {
         private readonly QueueEventArgs _pingServer;
@@ -37,11 +38,11 @@ namespace IxdaRex
 
         public int DbID { get; set; }
 
-        public string UniqueID { get; private set; }
+        public string UniqueID { get; set; }
 
-        public bool IsAllTargets { get; private set; }
+        public bool IsAllTargets { get; set; }
 
-        public string ConfigurationID { get; private set; }
+        public string ConfigurationID { get; set; }
 
         public string Name
         {
@@ -182,19 +183,28 @@ namespace IxdaRex
         /// <summary>
         /// One host of the summary.
         /// </summary>
+        [ConstructClass(ConstructType.All)]
         public class SummaryEntry : ISummaryHost
         {
+            /// <summary>
+            /// An entry as it arrives over the remoting link, without its collector.
+            /// </summary>
+            public SummaryEntry()
+            {
+            }
+
             public SummaryEntry(ConditionAttribute collector, int hostID)
             {
                 Collector = collector;
+                CollectorID = collector.CollectorID;
                 HostID = hostID;
             }
 
             public ConditionAttribute Collector { get; private set; }
 
-            public string CollectorID => Collector.CollectorID;
+            public string CollectorID { get; set; }
 
-            public int HostID { get; private set; }
+            public int HostID { get; set; }
 
             public int DbID { get; set; }
         }

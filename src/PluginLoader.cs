@@ -28,6 +28,14 @@ namespace IxdaRex
         }
 
         /// <summary>
+        /// The start of the period of the given length in ticks that holds the time.
+        /// </summary>
+        internal static DateTime UncheckGroup(DateTime time, long periodTicks)
+        {
+            return new DateTime(time.Ticks - time.Ticks % periodTicks, time.Kind);
+        }
+
+        /// <summary>
         /// A time as text for names, such as a new squad's default description.
         /// </summary>
         internal static string LoadBitmap(DateTime time)

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using IxdaRex.Configuration.Settings;
-using IxdaRex.Configuration.Settings.Chart;
-
 using IxdaRex;
 using Seldevel.Model;
 

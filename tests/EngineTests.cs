@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -14,8 +16,9 @@ using Xunit;
 namespace IxdaRex.Tests
 {
     /// <summary>
-    /// Traces with ICMP on a raw socket (root), through the scheduler and ToolboxFactory joined the
-    /// way the collector joins them. The far tests build their own network namespaces:
+    /// Traces with ICMP on a raw socket (root): on loopback through the scheduler and ToolboxFactory
+    /// joined the way the collector joins them, and through the remote API of the running service.
+    /// The far tests build their own network namespaces:
     /// this host - 198.51.100.2 (r1) - 198.51.100.6 (r2) - 203.0.113.2 (far).
     /// </summary>
     public class EngineTests : IDisposable
@@ -46,6 +49,8 @@ namespace IxdaRex.Tests
             Ip($"link del {prefix}h0");
             foreach (var n in new[] { "r1", "r2", "far" })
                 Ip($"netns del {prefix}{n}");
+            if (File.Exists($"/run/netns/{prefix}r3"))
+                Ip($"netns del {prefix}r3");
             netnsLock.Dispose();
         }
 
@@ -156,28 +161,197 @@ namespace IxdaRex.Tests
             Assert.InRange(latencies[latencies.Count / 2], 0f, 1f);
         }
 
-        [Fact]
-        public void TraceFindsTheRoutersOfAHostTwoRoutersAwayInOrder()
+        /// <summary>
+        /// Puts a third router between r1 and r2: this host - r1 - 198.51.100.10 (r3) - r2 - far.
+        /// </summary>
+        void AddRouterBetweenTheRouters()
         {
-            BuildNamespaces(farAnswersEcho: true);
-
-            var traces = Trace("203.0.113.2", 3);
-
-            Assert.Equal(new[] { "198.51.100.2", "198.51.100.6", "203.0.113.2" }, Route(traces.Last()));
-            Assert.All(traces.Last().HostLatencies.Values, latency => Assert.InRange(latency, 0f, 400f));
+            string p = prefix;
+            Ip($"netns add {p}r3");
+            InNs("r2", "sysctl -qw net.ipv4.conf.all.rp_filter=0");
+            InNs("r2", "sysctl -qw net.ipv4.conf.default.rp_filter=0");
+            InNs("r1", $"ip link add {p}r1c type veth peer name {p}r3a netns {p}r3");
+            InNs("r3", $"ip link add {p}r3b type veth peer name {p}r2c netns {p}r2");
+            InNs("r1", $"ip addr add 198.51.100.9/30 dev {p}r1c");
+            InNs("r3", $"ip addr add 198.51.100.10/30 dev {p}r3a");
+            InNs("r3", $"ip addr add 198.51.100.13/30 dev {p}r3b");
+            InNs("r2", $"ip addr add 198.51.100.14/30 dev {p}r2c");
+            InNs("r1", $"ip link set {p}r1c up");
+            InNs("r3", $"ip link set {p}r3a up");
+            InNs("r3", $"ip link set {p}r3b up");
+            InNs("r2", $"ip link set {p}r2c up");
+            InNs("r3", "sysctl -qw net.ipv4.ip_forward=1");
+            InNs("r3", "ip route add 203.0.113.0/24 via 198.51.100.14");
+            InNs("r3", "ip route add 198.51.100.0/30 via 198.51.100.9");
+            InNs("r1", "ip route replace 203.0.113.0/24 via 198.51.100.10");
         }
 
         [Fact]
-        public void TargetThatDoesNotAnswerShowsItsSamplesAsLost()
+        public async Task TraceFindsTheRoutersOfAHostTwoRoutersAwayInOrder()
+        {
+            BuildNamespaces(farAnswersEcho: true);
+            using (var service = await EngineService.Start())
+            {
+                var routeChanges = new ConcurrentQueue<IRouteChangeEventArgs>();
+                service.PingServer.RouteChangedEvent += routeChanges.Enqueue;
+                var collector = service.Trace("203.0.113.2");
+
+                var stats = service.TraceAndPause(collector, 3);
+
+                Assert.Equal(new[] { "198.51.100.2", "198.51.100.6", "203.0.113.2" }, service.Route(collector, stats));
+                // Each hop has a sample each interval, and its statistics are those of its samples.
+                foreach (var stat in stats.Stats)
+                {
+                    Assert.True(service.StatDefs.TotalPacketCount[stat] >= 3);
+                    Assert.Equal(0, service.StatDefs.LostPacketCount[stat]);
+                    var bucket = Assert.Single(collector.GetDataPointBuckets(stat.HostID, DateTime.MinValue.AddYears(1), DateTime.UtcNow.AddYears(1), TimeSpan.FromDays(3650).Ticks, false).Points);
+                    Assert.Equal(bucket.LatencyCount, service.StatDefs.TotalPacketCount[stat]);
+                    Assert.InRange(service.StatDefs.Average[stat], 0f, 400f);
+                    Assert.Equal(bucket.AverageLatency, service.StatDefs.Average[stat], 3);
+                }
+
+                // The route changes while the trace is paused: the first trace after it stores a new route.
+                int changesBefore = routeChanges.Count;
+                AddRouterBetweenTheRouters();
+                collector.Start();
+
+                stats = service.TraceAndPause(collector, 6);
+
+                Assert.Equal(new[] { "198.51.100.2", "198.51.100.10", "198.51.100.6", "203.0.113.2" }, service.Route(collector, stats));
+                Assert.Equal(changesBefore + 1, routeChanges.Count);
+                Assert.Equal(stats.RouteHosts, routeChanges.Last().HostIDs);
+            }
+        }
+
+        [Fact]
+        public async Task TargetThatDoesNotAnswerShowsItsSamplesAsLost()
         {
             BuildNamespaces(farAnswersEcho: false);
+            using (var service = await EngineService.Start())
+            {
+                var collector = service.Trace("203.0.113.2");
 
-            var traces = Trace("203.0.113.2", 3);
+                var stats = service.TraceAndPause(collector, 3);
 
-            var last = traces.Last();
-            Assert.Equal(new[] { "198.51.100.2", "198.51.100.6", "203.0.113.2" }, Route(last));
-            Assert.InRange(last.HostLatencies[1], 0f, 400f);
-            Assert.All(traces.Skip(1), trace => Assert.True(NetworkSet.UncheckGroup(trace.HostLatencies[3])));
+                Assert.Equal(new[] { "198.51.100.2", "198.51.100.6", "203.0.113.2" }, service.Route(collector, stats));
+                var router = stats.Stats.Single(stat => stat.HostID == stats.RouteHosts[0]);
+                Assert.InRange(service.StatDefs.Average[router], 0f, 400f);
+                var target = stats.Stats.Single(stat => stat.HostID == collector.TargetHost.HostID);
+                Assert.Equal(service.StatDefs.TotalPacketCount[target], service.StatDefs.LostPacketCount[target]);
+                Assert.True(float.IsNaN(service.StatDefs.Average[target]));
+            }
+        }
+
+        [Fact]
+        public async Task SummaryListsHostsOfTwoTraces()
+        {
+            using (var service = await EngineService.Start())
+            {
+                var first = service.PingServer.GetCollectorByID(service.PingServer.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(500), null, false));
+                var second = service.PingServer.GetCollectorByID(service.PingServer.CreateNewTrace("127.0.0.2", IPAddress.Parse("127.0.0.2"), null, null, TimeSpan.FromMilliseconds(500), null, false));
+                var summary = service.PingServer.GetAllTargetsSummary();
+
+                service.PingServer.AddHostToSummary(summary.UniqueID, first.CollectorID, first.TargetHost.HostID);
+                service.PingServer.AddHostToSummary(summary.UniqueID, second.CollectorID, second.TargetHost.HostID);
+
+                var hosts = service.PingServer.FindSummaryByUniqueID(summary.UniqueID).Hosts.Select(host => host.CollectorID + "/" + host.HostID).OrderBy(host => host);
+                Assert.Equal(new[] { first, second }.Select(c => c.CollectorID + "/" + c.TargetHost.HostID).OrderBy(host => host), hosts);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The service started in another process (as root, in this machine's network namespace), with
+    /// a client connected through the remote API.
+    /// </summary>
+    sealed class EngineService : IDisposable
+    {
+        readonly System.Diagnostics.Process process;
+        readonly string dataFolder;
+        ServerConnection connection;
+
+        EngineService(System.Diagnostics.Process process, string dataFolder)
+        {
+            this.process = process;
+            this.dataFolder = dataFolder;
+        }
+
+        public IPingServer PingServer => connection.PingServer;
+
+        /// <summary>The host stat definitions of the service, as a client reads its statistics.</summary>
+        public ActivityDictionary StatDefs { get; private set; }
+
+        public static async Task<EngineService> Start()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-engine-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            var service = new EngineService(System.Diagnostics.Process.Start(start), dataFolder);
+            try
+            {
+                var running = new ManualResetEventSlim();
+                service.process.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.process.BeginOutputReadLine();
+                Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                service.connection = await ServerConnection.Connect("127.0.0.1", 9636);
+                service.StatDefs = new ActivityDictionary(await service.PingServer.GetAllHostStatDefs());
+                return service;
+            }
+            catch
+            {
+                service.Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>A trace of the target every half second, not started yet.</summary>
+        public ICollector Trace(string target)
+        {
+            return PingServer.GetCollectorByID(PingServer.CreateNewTrace(target, IPAddress.Parse(target), null, null, TimeSpan.FromMilliseconds(500), null, false));
+        }
+
+        /// <summary>
+        /// Starts the trace if paused, waits until the target has the given number of samples,
+        /// pauses, and returns the statistics of every host of the newest route once the traces
+        /// under way are done.
+        /// </summary>
+        public IRouteHostStats TraceAndPause(ICollector collector, int samples)
+        {
+            if (collector.GetStatus() != CollectorStatus.Running)
+                collector.Start();
+            var until = DateTime.UtcNow.AddSeconds(40);
+            while (DateTime.UtcNow < until && TargetSamples(collector) < samples)
+                Thread.Sleep(250);
+            Assert.Equal(CollectorStatus.Paused, collector.Pause());
+            Thread.Sleep(1000);
+            var stats = collector.GetTraceStats(DateTime.MinValue, DateTime.MaxValue, StatDefs.HidePage());
+            stats.SetStatDefs(StatDefs);
+            return stats;
+        }
+
+        int TargetSamples(ICollector collector)
+        {
+            var stats = collector.GetTraceStatsByHostIDs(new[] { collector.TargetHost.HostID }, DateTime.MinValue, DateTime.MaxValue, StatDefs.HidePage());
+            stats.SetStatDefs(StatDefs);
+            return StatDefs.TotalPacketCount[stats.Stats.Single()];
+        }
+
+        /// <summary>The addresses of the newest route's hops, in order, as the client reads its hosts.</summary>
+        public string[] Route(ICollector collector, IRouteHostStats stats)
+        {
+            return collector.GetHosts(stats.RouteHosts).Select(host => host.IPAddress.ToString()).ToArray();
+        }
+
+        public void Dispose()
+        {
+            // The client closes first, so the service's port is free again for the next service.
+            connection?.Dispose();
+            Thread.Sleep(500);
+            process.Kill();
+            process.WaitForExit();
+            if (Directory.Exists(dataFolder))
+                Directory.Delete(dataFolder, true);
         }
     }
 }

@@ -1,19 +1,27 @@
 using System.Net;
+using Remoting;
 
 namespace Seldevel.Model
 {
 	/// <summary>
 	/// A host seen on a route (router or target), as readers see it.
 	/// </summary>
+	[Contract(1)]
 	public interface IHost
 	{
-		int HostID { get; }
-		int DbID { get; }
-		string HostName { get; }
-		string AliasName { get; }
+		[Member(1)]
+		int HostID { get; set; }
+		[Member(2)]
+		int DbID { get; set; }
+		[Member(3)]
+		string HostName { get; set; }
+		[Member(4)]
+		string AliasName { get; set; }
 		string PreferredName { get; }
-		IPAddress IPAddress { get; }
-		long UpdateNumber { get; }
+		[Member(5)]
+		IPAddress IPAddress { get; set; }
+		[Member(6)]
+		long UpdateNumber { get; set; }
 		bool IsEmpty();
 	}
 }

@@ -1,3 +1,4 @@
+using Remoting;
 using IxdaRex;
 
 namespace Seldevel.Model
@@ -6,9 +7,12 @@ namespace Seldevel.Model
 	/// The statistics of every host of a route over a time range; RouteHosts holds the route's
 	/// host ids by hop.
 	/// </summary>
+	[Contract(1)]
 	public interface IRouteHostStats
 	{
+		[Member(1)]
 		IRouteHostStat[] Stats { get; set; }
+		[Member(2)]
 		int[] RouteHosts { get; set; }
 		void SetStatDefs(ActivityDictionary statDefs);
 	}
