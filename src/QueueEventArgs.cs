@@ -128,8 +128,14 @@ namespace IxdaRex
 
             // The packet types this engine sends; the disk dictionary finds each probe's generator
             // among them by the configuration's PingTypeID.
-            if (!DiskDictionary.aib.Exists(info => info.ID == TemplateService.keywordsList))
-                DisposeDirectory(new PacketGenInfo { ID = TemplateService.keywordsList, Name = TemplateService.keywordsList, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() });
+            foreach (var packetType in new[]
+            {
+                new PacketGenInfo { ID = TemplateService.keywordsList, Name = TemplateService.keywordsList, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() },
+                new PacketGenInfo { ID = IconTable.GeneratorName, Name = IconTable.GeneratorName, GenericPacketType = GenericPacketType.UDP, CreateGenerator = info => new IconTable(), CreateSettings = info => new PacketGeneratorSettings() },
+                new PacketGenInfo { ID = StubEventArgs.keywordsList, Name = StubEventArgs.keywordsList, GenericPacketType = GenericPacketType.TCP, CreateGenerator = info => new StubEventArgs(), CreateSettings = info => new PartitionTable() }
+            })
+                if (!DiskDictionary.aib.Exists(info => info.ID == packetType.ID))
+                    DisposeDirectory(packetType);
 
             // Exceptions raised by the disk dictionary are forwarded to TestProcess subscribers
             // through HideProcess. With no subscribers they are dropped silently.
