@@ -37,7 +37,7 @@ namespace IxdaRex
         // WPF Controls.
         protected abstract Outline ControlPanelControl { get; }
         public abstract DockingPaneQueue TraceGrid { get; }
-        public abstract MenuItemDesigner TgvmCollection { get; }
+        public abstract Toolbar TgvmCollection { get; }
         public abstract DockSite EmbeddedDockSite { get; }
         public abstract ToolWindow AlertToolWindow { get; }
 
@@ -61,6 +61,29 @@ namespace IxdaRex
             // under its own key.
             SerializationId = UniqueId.ToString();
             ServerConnection = connection;
+            Initialized += (sender, e) => ConnectParts();
+        }
+
+        /// <summary>
+        /// Once the subclass's parts exist: the dock site, the sentinel picker, the hop grid and
+        /// the engine's settings and hub events are joined to the handlers below.
+        /// </summary>
+        private void ConnectParts()
+        {
+            EmbeddedDockSite.WindowRegistered += EmbeddedDockSite_WindowRegistered;
+            EmbeddedDockSite.WindowsClosing += EmbeddedDockSite_WindowsClosing;
+            EmbeddedDockSite.WindowAutoHidePopupOpened += EmbeddedDockSite_WindowAutoHidePopupOpened;
+            ControlPanelControl.bmh.ItemsSource = MainWindow.Instance.bsr;
+            ControlPanelControl.bmh.DropDownOpened += SentinelComboBox_DropDownOpened;
+            ControlPanelControl.bmh.SelectionChanged += SentinelComboBox_SelectionChanged;
+            TraceGrid.hopList.SelectionChanged += List_SelectionChanged;
+            TraceGrid.hopList.SelectionChanged += (sender, e) => SelectSentinelForSelection();
+            ((INotifyCollectionChanged)TraceGrid.hopList.Items).CollectionChanged += BaseTraceWindow_CollectionChanged;
+            TraceGrid.ColumnsSizeChanged += ColumnChanged;
+            TraceGrid.HopRowAdded += UpdateHopRow;
+            ServerConnection.PingServer.SettingsChangedEvent += SettingsChanged;
+            ServerConnection.PingServer.MagnetoClientConnectionChanged += MagnetoConnectionChanged;
+            RefreshControlPanel();
         }
         #endregion
 
@@ -143,7 +166,7 @@ namespace IxdaRex
                 // enabled, and collapsed otherwise.
                 magnetoPanel.Visibility = (await MainWindow.Instance.PingServer.IsMagnetoEnabledAsync() ? Visibility.Visible : Visibility.Collapsed);
 
-                ControlPanelControl.EditReference();
+                ControlPanelControl.HidePage();
             }
             catch (Exception e)
             {
@@ -183,12 +206,12 @@ namespace IxdaRex
         private void UpdateHopRow(HopRow hopRow)
         {
             // Hops with no host use id -1 for the graph lookup.
-            hopRow.HasTimeGraph = TgvmCollection.CheckAspect(hopRow.Host?.HostID ?? -1, hopRow.Collector?.CollectorID);
+            hopRow.HasTimeGraph = TgvmCollection.IsHostInTimegraph(hopRow.Host?.HostID ?? -1, hopRow.Collector?.CollectorID);
             // True when the host is null or not empty, so a null host passes this test too.
             if (!hopRow?.Host?.IsEmpty() ?? true)
             {
-                MenuItemDesigner designer = TgvmCollection;
-                StoreDesigner roster = designer.FindPackage(hopRow.Host);
+                Toolbar designer = TgvmCollection;
+                ClientCollection roster = designer.GetView(hopRow.Host);
                 if (roster != null)
                 {
                     // Keeps the found entry's hop number in step with the row's current hop.

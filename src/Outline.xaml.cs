@@ -4,11 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using IxdaRex.Util;
 using IxdaRex.WPF;
 using Seldevel.Controller;
 using Seldevel.Model;
-using Seldevel.Util;
 using Application = System.Windows.Application;
 using System.Collections.Specialized;
 using Seldevel.Licensing;
@@ -47,6 +45,12 @@ namespace IxdaRex
         }
 
         #region Constructor
+        public Outline()
+        {
+            InitializeComponent();
+            ((INotifyCollectionChanged)bmj.Items).CollectionChanged += Configs_CollectionChanged;
+        }
+
         private void OnSizeChanged(object s, SizeChangedEventArgs e)
         {
             UpdateOverflow();
@@ -72,7 +76,7 @@ namespace IxdaRex
             // drop-down is closed before the popup appears over it.
             Dispatcher.BeginInvoke((Action) delegate
             {
-                blu.bon.IsDropDownOpen = false;
+                blu.partEditBox.IsDropDownOpen = false;
                 ClearOutline(
                     string.Format("{0} {1}", target, LocalizationResources.Strings.InvalidTraceTargetTip),
                     LocalizationResources.Strings.InvalidTraceTarget);
@@ -90,7 +94,7 @@ namespace IxdaRex
                 AllowsTransparency = true,
                 StaysOpen = false,
                 IsOpen = true,
-                PlacementTarget = blu.bop,
+                PlacementTarget = blu.partEditBox,
                 Child = settings,
             };
             // A click on the message or a key press in the toolbar dismisses it; ClearTemplate

@@ -24,6 +24,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public string SerializationId { get; set; }
 
+        public string Title { get; set; }
+
         public bool IsOpen { get; private set; }
 
         public bool IsActive { get; private set; }
