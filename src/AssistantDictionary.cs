@@ -8,8 +8,16 @@ namespace IxdaRex
     /// A host on a route (router or target). The empty host (IPAddress.None) stands for a hop that
     /// did not answer.
     /// </summary>
+    [Remoting.ConstructClass(Remoting.ConstructType.All)]
     public class AssistantDictionary : IHost
     {
+        /// <summary>
+        /// For the remoting, which builds a host sent to the UI and then sets its members.
+        /// </summary>
+        private AssistantDictionary()
+        {
+        }
+
         public AssistantDictionary(string hostName, IPAddress ipAddress, string aliasName)
         {
             HostName = hostName ?? string.Empty;

@@ -86,7 +86,7 @@ namespace IxdaRex {
     public bool FinalDestinationReached {
       get {
         if (RowCount > 0) {
-          return rows.Last().Host == GetTargetHost.Invoke();
+          return rows.Last().Host.HostID == GetTargetHost.Invoke()?.HostID;
         }
         return false;
       }
@@ -274,7 +274,7 @@ namespace IxdaRex {
         var row = rows[hop];
         var host = hosts[hop];
         row.Collector = collector;
-        if (row.Update(hop + 1, host == targetHost, host)) {
+        if (row.Update(hop + 1, host.HostID == targetHost?.HostID, host)) {
           updatedRows[hop] = row;
         }
       }

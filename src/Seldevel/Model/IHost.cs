@@ -5,15 +5,22 @@ namespace Seldevel.Model
 	/// <summary>
 	/// A host seen on a route (router or target), as readers see it.
 	/// </summary>
+	[Remoting.Contract(1)]
 	public interface IHost
 	{
-		int HostID { get; }
-		int DbID { get; }
-		string HostName { get; }
-		string AliasName { get; }
+		[Remoting.Member(1)]
+		int HostID { get; set; }
+		[Remoting.Member(2)]
+		int DbID { get; set; }
+		[Remoting.Member(3)]
+		string HostName { get; set; }
+		[Remoting.Member(4)]
+		string AliasName { get; set; }
 		string PreferredName { get; }
-		IPAddress IPAddress { get; }
-		long UpdateNumber { get; }
+		[Remoting.Member(5)]
+		IPAddress IPAddress { get; set; }
+		[Remoting.Member(6)]
+		long UpdateNumber { get; set; }
 		bool IsEmpty();
 	}
 }
