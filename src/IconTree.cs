@@ -24,29 +24,29 @@ namespace IxdaRex
         /// </summary>
         public IList<DirectoryEditor> ReduceMethod()
         {
-            string arpout = Vector.UncheckGroup(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.SystemX86), @"arp.exe"), new string[] { "-a" });
-
-            //Get the active network interface IP address
-            string localip_str = BravadoState.ReduceMethod()[0];
+            // The kernel's neighbour table, which Linux lists in /proc/net/arp where Windows has
+            // arp.exe -a: a header line, then IP address, HW type, flags, HW address, mask, device.
+            string arpout = File.ReadAllText("/proc/net/arp");
 
             List<DirectoryEditor> localArpCache = new List<DirectoryEditor>();
 
-            // Splitting on both CR and LF and dropping empties gives one entry per CRLF line.
+            // Splitting on both CR and LF and dropping empties gives one entry per line.
             string[] matches = arpout.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < matches.Length; i++)
+            for (int i = 1; i < matches.Length; i++)
             {
                 var line = matches[i];
-                if (line.Contains(localip_str))
+                // An empty separator array splits on whitespace; dropping empty entries
+                // collapses the column padding.
+                var arp = line.Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
+                // Flag 0x2 marks a resolved neighbour; one still being resolved has no hardware
+                // address yet.
+                if (arp.Length >= 6 && (Convert.ToInt32(arp[2], 16) & 2) != 0)
                 {
-                    // An empty separator array splits on whitespace; dropping empty entries
-                    // collapses the column padding, leaving the address at index 0 and the
-                    // hardware address at 1.
-                    var arp = line.Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
                     IPAddress ip = IPAddress.Parse(arp[0]);
-                    var mac_str = arp[1];
-                    // Each hyphen-separated pair is read as a hex byte, so "00-1a-2b" gives 0x00,
+                    var mac_str = arp[3];
+                    // Each colon-separated pair is read as a hex byte, so "00:1a:2b" gives 0x00,
                     // 0x1A, 0x2B.
-                    PhysicalAddress mac = new PhysicalAddress(mac_str.Split(new char[] { '-' }).Cast<String>().Select(x => Convert.ToByte(x, 16)).ToArray());
+                    PhysicalAddress mac = new PhysicalAddress(mac_str.Split(new char[] { ':' }).Select(x => Convert.ToByte(x, 16)).ToArray());
 
                     var ipMac = new DirectoryEditor(ip, mac);
 
