@@ -21,7 +21,7 @@ namespace MagHubShared.Messaging.Messages.SentinelMessages
         public string RequestGuid { get; set; }
 
         [Key(2)]
-        [MessagePackMember(3)]
+        [MessagePackMember(2)]
         public string MagnetoUniqueID { get; set; }
     }
     [MessagePackObject]
