@@ -47,8 +47,9 @@ namespace IxdaRex
             pingServer.FormatAssembly += cleanupService.TestDirectory;
             pingServer.SetExceptionBundleSystemStates = bundle => cleanupService.GenerateFile(bundle, false);
             // The discovery scan an agent runs when the hub asks it for its local network's devices
-            // (LndRequestMessage): ARP from the neighbour table, host names by the program's resolver.
-            pingServer.PublishTreeNode(() => new ToolbarTable(null, () => new IconTree(), () => Addin.Resolver));
+            // (LndRequestMessage): ICMP echo for the subnet sweep, ARP from the neighbour table, host
+            // names by the program's resolver.
+            pingServer.PublishTreeNode(() => new ToolbarTable(() => new SubnetPinger(), () => new IconTree(), () => Addin.Resolver));
             // The hub bridge: with both hub roles off it makes no connection.
             pingServer.SaveAction();
             AddToSolution(pingServer.Dispose);
