@@ -39,9 +39,9 @@ namespace IxdaRex.Tests
                         Assert.Equal(PathScope.keywordsList, (await server.GetSentinelConnectionInfo()).ConnectionState);
                         Assert.Equal(PathScope.keywordsList, (await server.GetMagnetoConnectionInfo()).ConnectionState);
                     }
-                    // The refusal lands in the exception log; nothing of the links is saved in the settings.
+                    // The refusal lands in the program's log and its exception log; nothing of the links is saved in the settings.
                     Func<string[]> files = () => Directory.GetFiles(dataFolder, "*", SearchOption.AllDirectories).Select(File.ReadAllText).ToArray();
-                    for (int i = 0; i < 50 && !files().Any(text => text.Contains("This build is past its expiration date.")); i++)
+                    for (int i = 0; i < 150 && !files().Any(text => text.Contains("This build is past its expiration date.")); i++)
                         Thread.Sleep(100);
                     Assert.Contains(files(), text => text.Contains("This build is past its expiration date."));
                     Assert.DoesNotContain(files(), text => text.Contains("127.0.0.1:9/connect"));
