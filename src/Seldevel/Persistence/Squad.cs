@@ -18,11 +18,12 @@ namespace Seldevel.Persistence
         public bool HasDefaultDescription => Description != null && Description.StartsWith("Squad-");
 
         /// <summary>
-        /// The P++ file format is not in this code.
+        /// The P++ reader (ComponentQueue) is not in the build, and a file FormLoader writes stops
+        /// at the reader's title check (StreamEventArgs.ReduceMethod, hidden title 54567).
         /// </summary>
         public string OrderVector(byte[] fileBytes, string loaderID, bool importToDB, int numOfSamples, string newSessionID, out System.Net.IPAddress targetIP, out string targetHostname)
         {
-            throw new NotSupportedException("P++ file format");
+            throw new NotSupportedException("P++ reader");
         }
 
         /// <summary>
