@@ -141,6 +141,21 @@ namespace IxdaRex.Tests
             }
         }
 
+        /// <summary>
+        /// A second connection in the client process, made once the first is warm (as a reconnect
+        /// after a restart is), gets its answers, and so does the first.
+        /// </summary>
+        [Fact]
+        public async System.Threading.Tasks.Task TwoServerConnectionsInOneProcessEachGetTheirAnswers()
+        {
+            using (var service = await EngineService.Start())
+            using (var second = await ServerConnection.Connect("127.0.0.1", 9636))
+            {
+                Assert.Equal(service.PingServer.GetDefaultConfigID(), second.PingServer.GetDefaultConfigID());
+                Assert.False(string.IsNullOrEmpty(service.PingServer.GetDefaultConfigID()));
+            }
+        }
+
         [Fact]
         public void CallTheServiceCannotServeComesBackAsErrorAndLinkStays()
         {

@@ -45,6 +45,9 @@ namespace Seldevel.Controller
 				transport.Dispose();
 				throw;
 			}
+			// The transport ends Connect on its reading thread; the caller goes on elsewhere, so a
+			// call it makes at once does not block the thread that must read the reply.
+			await Task.Yield();
 			return new ServerConnection(transport);
 		}
 
