@@ -2,8 +2,6 @@ using Seldevel.Controller;
 using Seldevel.Model;
 using Seldevel.Settings;
 using Seldevel.ViewModel;
-using Seldevel.WPF.Utilities;
-using Seldevel.WPF.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -21,7 +19,7 @@ namespace IxdaRex
 {
     public partial class DockingPaneQueue : UserControl, AssistantQueue  
     {
-        AssemblyTree assemblyTree;
+        StubInfo assemblyTree;
         ContextMenu _columnMenu = new ContextMenu();
         DirectoryOptions finalRow;
         PartitionDesigner graphHeader;
@@ -39,10 +37,10 @@ namespace IxdaRex
         GeneralSettings generalSettings;
         public System.Windows.Rect cbx = new System.Windows.Rect( 0, 0, 0, PartitionResolver.bsa );
         public System.Windows.Rect cby = new System.Windows.Rect ( 0, 0, 0, PartitionResolver.bsa );
-        public DatabaseProvider cbz;
+        public ActivityStack cbz;
         public float cca;
         public GridViewColumn ccb;        
-        DatabaseProvider defaultColumns;         
+        ActivityStack defaultColumns;         
         public System.Windows.Rect userDataInitialized = new System.Windows.Rect( 0, 0, 0, PartitionResolver.bsa );
         bool loaded;
         private const int CELL_PADDING_ALLOWANCE_PER_SIDE = 2;
@@ -109,7 +107,7 @@ namespace IxdaRex
             {
                 var gridColumn = column;
                 var menuItem = new MenuItem();
-                menuItem.Header = gridColumn.bzi.MenuCaption;
+                menuItem.Header = gridColumn.TableColumn.MenuCaption;
                 menuItem.IsCheckable = true;
                 if (gridColumn.Visible)
                 {
@@ -162,8 +160,8 @@ namespace IxdaRex
             hopGridView.Columns.Clear();
             foreach (var defaultColumn in Enumerable.Reverse(defaultColumns))
             {
-                var column = GridColumns.FirstOrDefault(c => c.bzi.Name == defaultColumn.Name);
-                column.Width = defaultColumn.PrintBitmap;
+                var column = GridColumns.FirstOrDefault(c => c.TableColumn.Name == defaultColumn.Name);
+                column.Width = defaultColumn.UpdateMemory;
                 column.Visible = defaultColumn.Visible;
             }
             isResizingColumns = false;
@@ -201,7 +199,7 @@ namespace IxdaRex
             return hopRows.FirstOrDefault(row => row.Host == currentWrapper);
         }
 
-        public void OpenSelection(DisplaySettings currentWrapper, GeneralSettings handlerInitialized, ObservableCollection<IxdaRex.WPF.HopRow> userDataInitialized, PartitionLoader node, DatabaseProvider namesInstance, DatabaseProvider activeName, ContextMenu outputLength, bool managerLength, AssemblyTree childValues = null)
+        public void OpenSelection(DisplaySettings currentWrapper, GeneralSettings handlerInitialized, ObservableCollection<IxdaRex.WPF.HopRow> userDataInitialized, PartitionLoader node, ActivityStack namesInstance, ActivityStack activeName, ContextMenu outputLength, bool managerLength, StubInfo childValues = null)
         {
             defaultColumns = activeName;
             displaySettings = currentWrapper;
@@ -213,7 +211,7 @@ namespace IxdaRex
             if (ForSummary)
             {
                 assemblyTree = childValues;
-                assemblyTree?.ClearTextFile(hopRows);
+                assemblyTree?.ReduceMethod(hopRows);
                 hopList.SelectionMode = SelectionMode.Extended;
             }
             else 
@@ -488,7 +486,7 @@ namespace IxdaRex
         /// Four units are added to the measured text width. For example, text measuring 50 gives
         /// 54.
         /// </summary>
-        public float ClearTextFile(ControlDictionary currentWrapper, string handlerInitialized)
+        public float ClearTextFile(MethodStack currentWrapper, string handlerInitialized)
         {
             const int padding = 4;
             FormattedText ft = new FormattedText(handlerInitialized, System.Globalization.CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(this.hopList.FontFamily, hopList.FontStyle, hopList.FontWeight, hopList.FontStretch), hopList.FontSize, Brushes.Black);                           
@@ -505,33 +503,33 @@ namespace IxdaRex
             var column = GridColumns.FirstOrDefault(c => c == currentWrapper);
             if (column != null)
             {
-                return column.bzh;
+                return column.PropertyName;
             }
             return string.Empty;
         }
 
-        public TemplateInvoker BuildQueue()
+        public ActionFactory BuildQueue()
         {
             // The column collections belong to the UI thread, so calls from other threads are
             // marshalled and wait for the result.
             if (!Dispatcher.CheckAccess())
             {
-                return Dispatcher.Invoke<TemplateInvoker>(BuildQueue);
+                return Dispatcher.Invoke<ActionFactory>(BuildQueue);
             }
             // Hidden columns are not in hopGridView.Columns, so IndexOf gives -1 for them.
             // RemoveDisk reads that as "remove".
-            return new TemplateInvoker(GridColumns
+            return new ActionFactory(GridColumns
                 .Select(ToIndexedColumn)
                 .Select(pair => new ColumnDisplayState
                 {
                     Index = pair.index,
                     Width = pair.col.Width,
-                    ColDefName = pair.col.bzi.Name
+                    ColDefName = pair.col.TableColumn.Name
                 })
                 .ToList());
         }
 
-        public void RemoveDisk(TemplateInvoker currentWrapper)
+        public void RemoveDisk(ActionFactory currentWrapper)
         {
             if (currentWrapper == null)
             {
@@ -548,7 +546,7 @@ namespace IxdaRex
             // and is removed.
             foreach (ColumnDisplayState state in currentWrapper.OrderBy(s => s.Index))
             {
-                var column = GridColumns.FirstOrDefault(c => c.bzi.Name == state.ColDefName);
+                var column = GridColumns.FirstOrDefault(c => c.TableColumn.Name == state.ColDefName);
                 if (column == null)
                 {
                     continue;
@@ -663,7 +661,7 @@ namespace IxdaRex
             { 
                 return; 
             }
-            tree.BatchBuildPage(sender, e); 
+            tree.ClearTemplate(sender, e); 
         }
 
         public void OrderQueue()
@@ -705,8 +703,8 @@ namespace IxdaRex
 
         public void CheckAspect()
         {
-            AssemblyTree tree = assemblyTree;
-            tree?.CopyPciture();             
+            StubInfo tree = assemblyTree;
+            tree?.UncheckGroup();             
         }
         /// <summary>
         /// The critical band goes into userDataInitialized and the warning band into cby. cbx then
@@ -858,9 +856,9 @@ namespace IxdaRex
             ResizeColumns();
         }
 
-        EditorConverter<SelectionStack, int> ToIndexedColumn(SelectionStack column)
+        (SelectionStack col, int index) ToIndexedColumn(SelectionStack column)
         {
-            return new EditorConverter<SelectionStack, int>(column, hopGridView.Columns.IndexOf(column));
+            return (column, hopGridView.Columns.IndexOf(column));
         }
 
         void ResizeColumns(GridViewColumn resizedColumn = null)
@@ -903,7 +901,7 @@ namespace IxdaRex
                 var column = hopGridView.Columns[idx] as SelectionStack;
                 // Columns whose SizeAbility is zero or less keep their width and take no share of
                 // the extra space.
-                if ((column != null) && (column.bzi.SizeAbility > 0))
+                if ((column != null) && (column.TableColumn.SizeAbility > 0))
                 {
                     remaining.Add(column);
                 }
@@ -925,15 +923,15 @@ namespace IxdaRex
             // reset or a saved layout.
             foreach (var column in GridColumns)
             {
-                if (column.Visible != column.bzi.Visible)
+                if (column.Visible != column.TableColumn.Visible)
                 {
-                    column.bzi.Visible = column.Visible;
+                    column.TableColumn.Visible = column.Visible;
                 }
-                if (column.Width != column.bzi.PrintBitmap)
+                if (column.Width != column.TableColumn.UpdateMemory)
                 {
-                    column.bzi.PrintBitmap = (float)column.Width;
+                    column.TableColumn.UpdateMemory = (float)column.Width;
                 }
-                if (column.bzi is IResponseColColumnDictionary && (column.bzi as IResponseColColumnDictionary).auz)
+                if (column.TableColumn is IResponseColColumnDictionary && (column.TableColumn as IResponseColColumnDictionary).auz)
                 {
                     foreach (var row in hopRows)
                     {

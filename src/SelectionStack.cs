@@ -34,7 +34,7 @@ namespace IxdaRex
         }
 
         public string PropertyName;
-        public ControlDictionary TableColumn;
+        public MethodStack TableColumn;
 
         private Action<SelectionStack> _visibilityChanged;
         public event Action<SelectionStack> VisibilityChanged
@@ -84,7 +84,7 @@ namespace IxdaRex
             }
         }
 
-        public SelectionStack(GridViewColumnCollection collection, ControlDictionary tableColumn)
+        public SelectionStack(GridViewColumnCollection collection, MethodStack tableColumn)
         {
             // Added before Header is set, so the column is briefly in the grid with no header.
             collection.Add(this);
@@ -93,7 +93,7 @@ namespace IxdaRex
                 Width = MinColumnWidth;
             Tooltip = tableColumn.Hint;
             // This width replaces the minimum set just above.
-            Width = tableColumn.PrintBitmap;
+            Width = tableColumn.UpdateMemory;
             TableColumn = tableColumn;
             _collection = collection;
         }

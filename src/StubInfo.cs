@@ -46,8 +46,8 @@ namespace IxdaRex
 
         private void Sort(GridViewColumnHeader header, bool toggle)
         {
-            var processQueue = IxdaRex.ProjectList.ReduceMethod(header.Column);
-            var methodStack = processQueue != null ? processQueue.bzi : CommandConverter.keywordsList;
+            var processQueue = header.Column as SelectionStack;
+            var methodStack = processQueue != null ? processQueue.TableColumn : null;
 
             // Clears the old header's arrow before drawing a new one, so at most one header shows
             // a sort adorner.
@@ -59,7 +59,7 @@ namespace IxdaRex
                 // change sortDirection before the toggle below runs.
                 if (!ReferenceEquals(dialog.CurrentSort, methodStack))
                 {
-                    if (IxdaRex.ProjectTable.ReduceMethod(methodStack) == null || ConfigService.ReduceMethod(dialog.CurrentSort) == null)
+                    if (IxdaRex.ProjectTable.ReduceMethod(methodStack) == null || IxdaRex.ProjectTable.ReduceMethod(dialog.CurrentSort) == null)
                     {
                         IxdaRex.PaneService.ReduceMethod(ref sortDirection);
                     }

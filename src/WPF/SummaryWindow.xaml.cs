@@ -49,7 +49,7 @@ namespace IxdaRex.WPF
         /// <summary>The summary's view model: its items, their rows and the time graphs.</summary>
         public DialogToken SummarySettings { get; private set; }
 
-        protected override Outline ControlPanelControl => controlPanel;
+        protected override Outline ControlPanelControl => byq;
 
         public override DockingPaneQueue TraceGrid => traceGrid;
 

@@ -10,13 +10,13 @@ namespace IxdaRex
     /// Adds Name and IP submenus to a trace-row context menu and routes their actions for the row
     /// returned by getRow.
     /// </summary>
-    internal class SolutionList
+    public class SymbolContext
     {
-        public event DatabaseLayout RebuildMenu;
+        public event MemorySite CopyPciture;
 
-        public event Action<ICollector, IHost> PublishProject;
+        public event Action<ICollector, IHost> ClearTextFile;
 
-        private Func<FunctionAttribute> getRow;
+        private Func<IxdaRex.WPF.HopRow> getRow;
         private MenuItem nameMenuItem;
         private MenuItem copyNameMenuItem;
         private MenuItem renameMenuItem;
@@ -24,35 +24,35 @@ namespace IxdaRex
         private MenuItem ipMenuItem;
         private MenuItem copyIpMenuItem;
 
-        public SolutionList(ContextMenu contextMenu, Func<FunctionAttribute> getRow)
+        public SymbolContext(ContextMenu contextMenu, Func<IxdaRex.WPF.HopRow> getRow)
         {
             this.getRow = getRow;
 
-            this.nameMenuItem = new MenuItem { Header = MenuProvider.PublishProject(5521) };
+            this.nameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(5521) };
             // Inserted at positions 0 and 1 so these items lead any items already in the menu.
             contextMenu.Items.Insert(0, this.nameMenuItem);
 
 
-            this.copyNameMenuItem = new MenuItem { Header = MenuProvider.PublishProject(126045) };
+            this.copyNameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126045) };
             this.copyNameMenuItem.Click += this.OnCopyNameClick;
             this.nameMenuItem.Items.Add(this.copyNameMenuItem);
 
 
-            this.renameMenuItem = new MenuItem { Header = MenuProvider.PublishProject(126064) };
+            this.renameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126064) };
             this.renameMenuItem.Click += this.OnRenameClick;
             this.nameMenuItem.Items.Add(this.renameMenuItem);
 
 
-            this.reResolveMenuItem = new MenuItem { Header = MenuProvider.PublishProject(126097) };
+            this.reResolveMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126097) };
             this.reResolveMenuItem.Click += this.OnReResolveClick;
             this.nameMenuItem.Items.Add(this.reResolveMenuItem);
 
 
-            this.ipMenuItem = new MenuItem { Header = MenuProvider.PublishProject(7559) };
+            this.ipMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(7559) };
             contextMenu.Items.Insert(1, this.ipMenuItem);
 
 
-            this.copyIpMenuItem = new MenuItem { Header = MenuProvider.PublishProject(126150) };
+            this.copyIpMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126150) };
             this.copyIpMenuItem.Click += this.OnCopyIpClick;
             this.ipMenuItem.Items.Add(this.copyIpMenuItem);
 
@@ -71,15 +71,15 @@ namespace IxdaRex
                 {
                     // A blank or whitespace result counts as a cancel, so the rename event is not
                     // raised.
-                    string newName = DomainSettings.RebuildMenu(
-                        MenuProvider.PublishProject(126014),
+                    string newName = AspectScope.LoadConnection(
+                        ImageStream.ReduceMethod(126014),
                         host.PreferredName);
 
                     if (!string.IsNullOrWhiteSpace(newName))
                     {
-                        // RebuildMenu has no null check here, so this throws when no handler is
+                        // CopyPciture has no null check here, so this throws when no handler is
                         // attached.
-                        RebuildMenu(row.Collector, host, newName);
+                        CopyPciture(row.Collector, host, newName);
                     }
                 }
             }
@@ -88,10 +88,9 @@ namespace IxdaRex
         private void OnReResolveClick(object sender, RoutedEventArgs e)
         {
             var row = this.getRow();
-            // With no trace graph row, the collector falls back to VectorFactory.fontList; when
-            // that is null as well, nothing is re-resolved.
+            // With no trace graph row there is no collector, and nothing is re-resolved.
             var collector = row == null || row.TraceGraphRow == null
-                ? VectorFactory.fontList
+                ? null
                 : row.TraceGraphRow.Collector;
 
             // getRow is called again here, and a missing row sends host ID 0.
@@ -111,21 +110,21 @@ namespace IxdaRex
             // 8274.
             this.copyNameMenuItem.Visibility = row?.Host != null
                                            && !string.IsNullOrWhiteSpace(row.Host.HostName)
-                                           && !XmlFileConverter.PublishProject(row.Host.HostName, MenuProvider.PublishProject(8274))
+                                           && !AspectTable.ReduceMethod(row.Host.HostName, ImageStream.ReduceMethod(8274))
                                              ? Visibility.Visible
                                              : Visibility.Collapsed;
 
-            this.nameMenuItem.Header = row != null ? (object)row.Name : ComponentCollection.fontList;
-            this.ipMenuItem.Header = row != null ? (object)row.IP : ComponentCollection.fontList;
+            this.nameMenuItem.Header = row != null ? (object)row.Name : null;
+            this.ipMenuItem.Header = row != null ? (object)row.IP : null;
         }
 
-        public void ClosePackage(object sender, ContextMenuEventArgs e)
+        public void BatchBuildPage(object sender, ContextMenuEventArgs e)
         {
             var row = this.getRow();
 
             // Marking the event handled stops the menu from opening, either when there is no row
-            // or when BuilderSet returns non-null for it.
-            if (row == null || BuilderSet.PublishProject(row) != null)
+            // or when it is the final row.
+            if (row == null || row.IsFinalRow)
             {
                 e.Handled = true;
             }
@@ -134,13 +133,13 @@ namespace IxdaRex
         private void OnCopyNameClick(object sender, RoutedEventArgs e)
         {
             var row = this.getRow();
-            Clipboard.SetDataObject(row == null ? (object)ComponentCollection.fontList : row.Name);
+            Clipboard.SetDataObject(row == null ? (object)string.Empty : row.Name);
         }
 
         private void OnCopyIpClick(object sender, RoutedEventArgs e)
         {
             var row = this.getRow();
-            Clipboard.SetDataObject(row == null ? (object)ComponentCollection.fontList : row.IP);
+            Clipboard.SetDataObject(row == null ? (object)string.Empty : row.IP);
         }
     }
 }
