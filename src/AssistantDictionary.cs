@@ -12,9 +12,9 @@ namespace IxdaRex
     public class AssistantDictionary : IHost
     {
         /// <summary>
-        /// For the remoting, which builds a host sent to the UI and then sets its members.
+        /// A host as it arrives over the remoting link, its values set after.
         /// </summary>
-        private AssistantDictionary()
+        public AssistantDictionary()
         {
         }
 

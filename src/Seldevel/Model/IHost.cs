@@ -1,25 +1,26 @@
 using System.Net;
+using Remoting;
 
 namespace Seldevel.Model
 {
 	/// <summary>
 	/// A host seen on a route (router or target), as readers see it.
 	/// </summary>
-	[Remoting.Contract(1)]
+	[Contract(1)]
 	public interface IHost
 	{
-		[Remoting.Member(1)]
+		[Member(1)]
 		int HostID { get; set; }
-		[Remoting.Member(2)]
+		[Member(2)]
 		int DbID { get; set; }
-		[Remoting.Member(3)]
+		[Member(3)]
 		string HostName { get; set; }
-		[Remoting.Member(4)]
+		[Member(4)]
 		string AliasName { get; set; }
 		string PreferredName { get; }
-		[Remoting.Member(5)]
+		[Member(5)]
 		IPAddress IPAddress { get; set; }
-		[Remoting.Member(6)]
+		[Member(6)]
 		long UpdateNumber { get; set; }
 		bool IsEmpty();
 	}
