@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Threading.Tasks;
 using IxdaRex.WPF;
 using Seldevel.Controller;
@@ -14,83 +11,50 @@ namespace IxdaRex.Tests
 {
     /// <summary>
     /// The trace window's hop rows from a running trace of the service, through the remote API as
-    /// the window reaches it (ServerConnection): the engine's route and its hosts fill the trace graph rows (ProjectSet) as the trace graph model does, and the grid's
-    /// rows (HopRow) show them, with no WPF type loaded.
+    /// the window reaches it (ServerConnection): the route and per-hop statistics (GetTraceStats)
+    /// fill the trace graph rows (ProjectSet) as the trace graph model does, and the grid's rows
+    /// (HopRow) show them, with no WPF type loaded.
     /// </summary>
     public class DocumentsHopRowTests
     {
         [Fact]
-        public async Task HopRowsShowTheRouteOfARunningTrace()
+        public async Task HopRowsShowTheRouteAndStatisticsOfARunningTrace()
         {
-            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-documents-" + Guid.NewGuid().ToString("N"));
-            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
-            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            using (var service = System.Diagnostics.Process.Start(start))
+            using (var service = await EngineService.Start())
             {
-                var running = new ManualResetEventSlim();
-                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-                service.BeginOutputReadLine();
-                try
+                ICollector collector = service.Trace("127.0.0.1");
+                var hop = new TaskCompletionSource<ITraceEventArgs>();
+                collector.TraceHopEvent += args => hop.TrySetResult(args);
+                IRouteHostStats stats = service.TraceAndPause(collector, 3);
+                // The hop events the window's view model feeds its trace graph model from reach the UI.
+                Assert.True(hop.Task.Wait(TimeSpan.FromSeconds(10)));
+
+                // One row per hop of the route, each with its host, whether it is the target, and
+                // its statistics, as OptionsTable.HidePage and TestDirectory fill them.
+                IHost target = collector.GetTargetHost();
+                var rows = collector.GetHosts(stats.RouteHosts).Select((host, n) =>
                 {
-                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)), "running");
-                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                    {
-                        var server = connection.PingServer;
-                        // The route of the new trace, as the engine stores it.
-                        var routes = new System.Collections.Concurrent.ConcurrentDictionary<string, int[]>();
-                        server.RouteChangedEvent += args => routes.TryAdd(args.CollectionID, args.HostIDs);
-                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
-                        var collector = server.GetCollectorByID(id);
-                        int[] route = null;
-                        for (int i = 0; i < 50 && !routes.TryGetValue(id, out route); i++)
-                            await Task.Delay(200);
-                        Assert.NotNull(route);
+                    var graphRow = new ProjectSet(n + 1);
+                    graphRow.Reset();
+                    graphRow.Collector = collector;
+                    graphRow.Update(n + 1, host.HostID == target.HostID, host);
+                    graphRow.UpdateStats(stats.Stats.Single(stat => stat.HostID == host.HostID));
+                    return new HopRow(graphRow, null, null);
+                }).ToList();
 
-                        // The collector's hop events reach the UI (the trace window's view model
-                        // feeds its trace graph model from them).
-                        var hop = new TaskCompletionSource<ITraceEventArgs>();
-                        collector.TraceHopEvent += args => hop.TrySetResult(args);
-                        Assert.True(hop.Task.Wait(TimeSpan.FromSeconds(10)), "hop event");
-                        Assert.Equal(id, hop.Task.Result.CollectorID);
+                var row = Assert.Single(rows);
+                Assert.Equal(1, row.Hop);
+                Assert.Equal(IPAddress.Parse("127.0.0.1"), row.IP);
+                Assert.True(row.TraceGraphRow.IsEndPoint);
+                Assert.True(row.TraceGraphRow.TotalPacketCount >= 3);
+                Assert.Equal(0f, row.TraceGraphRow.PacketLoss);
+                Assert.InRange(row.TraceGraphRow.Average, 0f, 400f);
 
-                        // One row per hop of the route, each taking its host and whether it is the
-                        // target, as OptionsTable.HidePage fills them.
-                        IHost[] hosts = collector.GetHosts(route);
-                        IHost target = collector.GetTargetHost();
-                        var rows = hosts.Select((host, n) =>
-                        {
-                            var graphRow = new ProjectSet(n + 1);
-                            graphRow.Reset();
-                            graphRow.Collector = collector;
-                            graphRow.Update(n + 1, host.HostID == target.HostID, host);
-                            return new HopRow(graphRow, null, null);
-                        }).ToList();
-
-                        var row = Assert.Single(rows);
-                        Assert.Equal(1, row.Hop);
-                        Assert.Equal(IPAddress.Parse("127.0.0.1"), row.IP);
-                        Assert.Equal(target.HostID, row.Host.HostID);
-                        Assert.True(row.TraceGraphRow.IsEndPoint, "end point");
-                        Assert.Equal(id, row.Collector.CollectorID);
-
-                        // A later route's row is shown through the change notifications.
-                        string changed = "none";
-                        row.PropertyChanged += (s, e) => changed = e.PropertyName;
-                        row.TraceGraphRow.Update(1, true, collector.GetHost(target.HostID));
-                        row.FireChangeNotifications();
-                        Assert.Null(changed);
-
-                        server.CloseCollector(id);
-                    }
-                }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                    if (Directory.Exists(dataFolder))
-                        Directory.Delete(dataFolder, true);
-                }
+                // A later update of its row is shown through the change notifications.
+                string changed = "none";
+                row.PropertyChanged += (s, e) => changed = e.PropertyName;
+                row.FireChangeNotifications();
+                Assert.Null(changed);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace IxdaRex.WPF
             InitializeComponent();
 
             traceGrid.OpenSelection(SummarySettings.DisplaySettings, SummarySettings.GeneralSettings, hopRows, null,
-                SummarySettings.ColDefs, SummarySettings.DefaultColDefs, null, true);
+                SummarySettings.ColDefs, SummarySettings.DefaultColDefs, null, true, new StubInfo(SummarySettings, Dispatcher));
             alertToolWindow = new ToolWindow(embeddedDockSite);
 
             // Item changes reach the grid on the dispatcher, batched by the view model.
