@@ -1,8 +1,8 @@
 using MetaUI;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
-using IxdaRex.ScreenService;
 using IxdaRex.WPF.TemplateEditor;
+using ScreenService;
 using Seldevel.Alerts;
 using Seldevel.Alerts.Actions;
 using System;
@@ -16,7 +16,6 @@ using ExpandoObjectConverter = Newtonsoft.Json.Converters.ExpandoObjectConverter
 using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
 using LiteHtmlSharp.Wpf;
 using Microsoft.Win32;
-using IxdaRex.WPF.TemplateEditor.View;
 using System.IO;
 
 namespace IxdaRex.WPF

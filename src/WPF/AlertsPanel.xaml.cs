@@ -1,7 +1,6 @@
 namespace IxdaRex.WPF
 {
     using ScreenService;
-    using IxdaRex.Plugin.SPI;
     using System;
     using System.Linq;
     using System.Windows;
