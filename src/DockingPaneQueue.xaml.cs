@@ -106,7 +106,7 @@ namespace IxdaRex
             foreach (var column in GridColumns)
             {
                 var gridColumn = column;
-                var menuItem = new MenuItem();
+                var menuItem = new System.Windows.Controls.MenuItem();
                 menuItem.Header = gridColumn.TableColumn.MenuCaption;
                 menuItem.IsCheckable = true;
                 if (gridColumn.Visible)
@@ -349,7 +349,7 @@ namespace IxdaRex
             }
             catch (Exception ex)
             {
-                IxdaRex.WPF.MainWindow.ExceptionHandler.ViewResource(ex);
+                IxdaRex.WPF.MainWindow.ExceptionHandler.TestDirectory(ex);
             }
         }
         public void AddNode(float currentWrapper)
@@ -377,7 +377,7 @@ namespace IxdaRex
             loaded = true;
             scrollViewer = scrollViewer ?? ProjectProvider.GetChildOfType<ScrollViewer>(hopList);
             hopGridView.ColumnHeaderContextMenu = _columnMenu;           
-            var resetMenuItem = new MenuItem
+            var resetMenuItem = new System.Windows.Controls.MenuItem
             {
                 Header = StoreTree.ClearTextFile(107674)
             };            
@@ -472,7 +472,7 @@ namespace IxdaRex
                 }
                 foreach (var column in GridColumns)
                 {
-                    column.ClearTextFile += OnColumnVisibilityChanged;
+                    column.VisibilityChanged += OnColumnVisibilityChanged;
                 }
             }
             ResizeColumns();
@@ -880,11 +880,11 @@ namespace IxdaRex
             var resizedStack = GridColumns.FirstOrDefault(column => column == resizedColumn);
             if (resizedStack != null)
             {
-                // A drag is clamped to the column's bzg width before the remaining space is shared
+                // A drag is clamped to the column's minimum width before the remaining space is shared
                 // out.
-                if (resizedColumn.ActualWidth < resizedStack.bzg)
+                if (resizedColumn.ActualWidth < resizedStack.MinColumnWidth)
                 {
-                    resizedColumn.Width = resizedStack.bzg;
+                    resizedColumn.Width = resizedStack.MinColumnWidth;
                 }
             }
             // Example: a viewport of 802 gives 800; if the shown columns total 700, extra is 100.

@@ -119,12 +119,12 @@ namespace IxdaRex
 
         #region Private/Protected Methods
 
-        private DialogTable GridType
+        private ConnectionSet GridType
         {
-            // Windows for which ViewInfo.ClearTextFile returns null use handlerInitialized, the
-            // others userDataInitialized; the column-save tick splits target and summary layouts
+            // Windows for which ViewInfo.ClearTextFile returns null use pathHandle, the
+            // others userData; the column-save tick splits target and summary layouts
             // on the same test.
-            get { return (ViewInfo.ClearTextFile(this) == null ? DialogTable.handlerInitialized : DialogTable.userDataInitialized); }
+            get { return (ViewInfo.ClearTextFile(this) == null ? ConnectionSet.pathHandle : ConnectionSet.userData); }
         }
 
         private void RebuildTraceGridMenu()
@@ -170,7 +170,7 @@ namespace IxdaRex
             }
             catch (Exception e)
             {
-                MainWindow.ExceptionHandler.ViewResource(e);
+                MainWindow.ExceptionHandler.TestDirectory(e);
             }
         }
 
@@ -199,7 +199,7 @@ namespace IxdaRex
             // Force unselect the "Add a new sentinel" in the combo box.
             ControlPanelControl.bmh.SelectedItem = ControlPanelControl.bmh.Items[0];
 
-            QueueHelper builder = new QueueHelper(PackageTable.currentWrapper);
+            AddinSerializer builder = new AddinSerializer(ConditionInfo.keywordsList);
             builder.ShowDialog();
         }
 
@@ -257,11 +257,11 @@ namespace IxdaRex
                                                     // Store the column configuration.
                                                     if (ViewInfo.ClearTextFile(this) == null)
                                                     {
-                                                        AssemblyContext.EphemeralSettings.DefaultTargetColumnState = JsonConvert.SerializeObject(TraceGrid.BuildQueue());
+                                                        MethodQueue.EphemeralSettings.DefaultTargetColumnState = JsonConvert.SerializeObject(TraceGrid.BuildQueue());
                                                     }
                                                     else
                                                     {
-                                                        AssemblyContext.EphemeralSettings.DefaultSummaryColumnState = JsonConvert.SerializeObject(TraceGrid.BuildQueue());
+                                                        MethodQueue.EphemeralSettings.DefaultSummaryColumnState = JsonConvert.SerializeObject(TraceGrid.BuildQueue());
                                                     }
                                                 };
                     columnStateTimer.Start();
@@ -387,14 +387,14 @@ namespace IxdaRex
         {
             // Only rows with a trace graph row, a non-empty host, and a null ClearTextFile result
             // are passed on as targets.
-            return TraceGrid.hopList.Items.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
+            return TraceGrid.hopList.Items.OfType<HopRow>().Where(row => !row.IsFinalRow && 
                                                                                 row.TraceGraphRow != null && 
                                                                                 !row.TraceGraphRow.Host.IsEmpty()).Select(row => row.TraceGraphRow);
         }
 
         protected virtual IEnumerable<ProjectSet> OpenSelection()
         {
-            return TraceGrid.hopList.SelectedItems.OfType<HopRow>().Where(row => AddinSerializer.ClearTextFile(row) == null && 
+            return TraceGrid.hopList.SelectedItems.OfType<HopRow>().Where(row => !row.IsFinalRow && 
                                                                                         row.TraceGraphRow != null && 
                                                                                         !row.TraceGraphRow.Host.IsEmpty()).Select(row => row.TraceGraphRow);
         }
@@ -433,7 +433,7 @@ namespace IxdaRex
                 if (sentinelId != null)
                 {
                     List<ComboBoxSentinelItem> objects = ControlPanelControl.bmh.Items.Cast<ComboBoxSentinelItem>().ToList();
-                    ComboBoxSentinelItem match = objects?.FirstOrDefault(item => ImageLoader.ClearTextFile(item?.SentinelInfo?.UniqueID, sentinelId));
+                    ComboBoxSentinelItem match = objects?.FirstOrDefault(item => AspectTable.ReduceMethod(item?.SentinelInfo?.UniqueID, sentinelId));
                     // With no matching entry the current selection is left unchanged.
                     if (match != null)
                     {

@@ -17,42 +17,42 @@ namespace IxdaRex
         public event Action<ICollector, IHost> ClearTextFile;
 
         private Func<IxdaRex.WPF.HopRow> getRow;
-        private MenuItem nameMenuItem;
-        private MenuItem copyNameMenuItem;
-        private MenuItem renameMenuItem;
-        private MenuItem reResolveMenuItem;
-        private MenuItem ipMenuItem;
-        private MenuItem copyIpMenuItem;
+        private System.Windows.Controls.MenuItem nameMenuItem;
+        private System.Windows.Controls.MenuItem copyNameMenuItem;
+        private System.Windows.Controls.MenuItem renameMenuItem;
+        private System.Windows.Controls.MenuItem reResolveMenuItem;
+        private System.Windows.Controls.MenuItem ipMenuItem;
+        private System.Windows.Controls.MenuItem copyIpMenuItem;
 
         public SymbolContext(ContextMenu contextMenu, Func<IxdaRex.WPF.HopRow> getRow)
         {
             this.getRow = getRow;
 
-            this.nameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(5521) };
+            this.nameMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(5521) };
             // Inserted at positions 0 and 1 so these items lead any items already in the menu.
             contextMenu.Items.Insert(0, this.nameMenuItem);
 
 
-            this.copyNameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126045) };
+            this.copyNameMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(126045) };
             this.copyNameMenuItem.Click += this.OnCopyNameClick;
             this.nameMenuItem.Items.Add(this.copyNameMenuItem);
 
 
-            this.renameMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126064) };
+            this.renameMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(126064) };
             this.renameMenuItem.Click += this.OnRenameClick;
             this.nameMenuItem.Items.Add(this.renameMenuItem);
 
 
-            this.reResolveMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126097) };
+            this.reResolveMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(126097) };
             this.reResolveMenuItem.Click += this.OnReResolveClick;
             this.nameMenuItem.Items.Add(this.reResolveMenuItem);
 
 
-            this.ipMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(7559) };
+            this.ipMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(7559) };
             contextMenu.Items.Insert(1, this.ipMenuItem);
 
 
-            this.copyIpMenuItem = new MenuItem { Header = ImageStream.ReduceMethod(126150) };
+            this.copyIpMenuItem = new System.Windows.Controls.MenuItem { Header = ImageStream.ReduceMethod(126150) };
             this.copyIpMenuItem.Click += this.OnCopyIpClick;
             this.ipMenuItem.Items.Add(this.copyIpMenuItem);
 

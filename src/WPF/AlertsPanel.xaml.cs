@@ -62,7 +62,7 @@ namespace IxdaRex.WPF
         /// </summary>
         public bool IsOnDefaultPage()
         {
-            return this.MetaCtrl.CurrentPageName == DefaultPageName;
+            return this.MetaCtrl.CurrentPageName == InitialPageName;
         }
 
         public void ShowPage(string pageName = InitialPageName) => MetaCtrl.GetPage(pageName, null);
@@ -115,7 +115,7 @@ namespace IxdaRex.WPF
             if (MetaCtrl.CurrentPageName != null
                 && TargetsChanging(oldTargets))
             {
-                MetaCtrl.GetPage(DefaultPageName, null);
+                MetaCtrl.GetPage(InitialPageName, null);
             }
         }
 
