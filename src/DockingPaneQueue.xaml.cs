@@ -23,7 +23,7 @@ namespace IxdaRex
         ContextMenu _columnMenu = new ContextMenu();
         DirectoryOptions finalRow;
         PartitionDesigner graphHeader;
-        PartitionLoader graphs;
+        BitmapCollection graphs;
         public ActionSet cbk;
         bool forSummary;
         ScrollViewer scrollViewer;
@@ -199,7 +199,7 @@ namespace IxdaRex
             return hopRows.FirstOrDefault(row => row.Host == currentWrapper);
         }
 
-        public void OpenSelection(DisplaySettings currentWrapper, GeneralSettings handlerInitialized, ObservableCollection<IxdaRex.WPF.HopRow> userDataInitialized, PartitionLoader node, ActivityStack namesInstance, ActivityStack activeName, ContextMenu outputLength, bool managerLength, StubInfo childValues = null)
+        public void OpenSelection(DisplaySettings currentWrapper, GeneralSettings handlerInitialized, ObservableCollection<IxdaRex.WPF.HopRow> userDataInitialized, BitmapCollection node, ActivityStack namesInstance, ActivityStack activeName, ContextMenu outputLength, bool managerLength, StubInfo childValues = null)
         {
             defaultColumns = activeName;
             displaySettings = currentWrapper;
@@ -298,7 +298,7 @@ namespace IxdaRex
             // The graph panel is only told about the click when the row has a collector ID.
             if (!String.IsNullOrEmpty ( collectorId ))
             {
-                graphs.RebuildMenuItem(row.Collector.CollectorID, row.Host.HostID);
+                graphs.SplitClient(row.Collector.CollectorID, row.Host.HostID);
             }
         }
 
@@ -317,7 +317,7 @@ namespace IxdaRex
             }
             foreach (var row in selectedRows)
             {
-                var graph = graphs.IncreaseTextFile ( row.Host );
+                var graph = graphs.LoadPackage(row.Host);
                 if (graph != null)
                 {
                     graph.GraphVM.IsHighlighted = true;

@@ -29,7 +29,8 @@ namespace IxdaRex.WPF
 
             InitializeComponent();
 
-            traceGrid.OpenSelection(SummarySettings.DisplaySettings, SummarySettings.GeneralSettings, hopRows, null,
+            traceGrid.OpenSelection(SummarySettings.DisplaySettings, SummarySettings.GeneralSettings, hopRows,
+                new BitmapCollection(SummarySettings.TimeGraph, SummarySettings.DisplaySettings, SummarySettings.TgvmCollection, timeGraphs, true, timeGraphScroller),
                 SummarySettings.ColDefs, SummarySettings.DefaultColDefs, null, true, new StubInfo(SummarySettings, Dispatcher));
             alertToolWindow = new ToolWindow(embeddedDockSite);
 

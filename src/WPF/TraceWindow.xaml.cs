@@ -41,7 +41,8 @@ namespace IxdaRex.WPF
 
             InitializeComponent();
 
-            traceGrid.OpenSelection(display, TraceSettings.GeneralSettings, hopRows, null,
+            traceGrid.OpenSelection(display, TraceSettings.GeneralSettings, hopRows,
+                new BitmapCollection(TraceSettings.TimeGraph, display, TraceSettings.TgvmCollection, timeGraphs, false, timeGraphScroller),
                 TraceSettings.ColDefs, TraceSettings.DefaultColDefs, null, false);
             alertToolWindow = new ToolWindow(embeddedDockSite);
 
