@@ -15,8 +15,8 @@ namespace IxdaRex
         {
             using (var stream = IxdaRex.WPF.EmbeddedHelper.GetStreamFromResource(ImageStream.ReduceMethod(111244), true))
             {
-                var image = new Bitmap(stream);
-                using (var ms = new MemoryStream())
+                var image = new System.Drawing.Bitmap(stream);
+                using (var ms = new System.IO.MemoryStream())
                 {
                     image.Save(ms, ImageFormat.Bmp);
                     // ToArray still works after the MemoryStream is closed.

@@ -31,7 +31,7 @@ namespace IxdaRex
             // The panel needs PreviewScrollViewer, which exists only after InitializeComponent.
             this.htmlPanel = new LiteHtmlPanel(PreviewScrollViewer, MasterCss, new DeploymentDictionary(), true);
             // The first render is queued at Render priority instead of run inline.
-            this.Dispatcher.ReduceMethod(ClearOutline, System.Windows.Threading.DispatcherPriority.Render);
+            this.Dispatcher.ClearTextFile(ClearOutline, System.Windows.Threading.DispatcherPriority.Render);
         }
 
         private static readonly string MasterCss = ScreenResources.Resources.GetString(ImageStream.ReduceMethod(87704), true);

@@ -308,7 +308,7 @@ namespace IxdaRex.WPF
             {
                 HtmlTemplate = htmlBodyTemplate, TextTemplate = textBodyTemplate, SubjectTemplate = subjectTemplate
             };
-            var dlg = new EmailTemplateView(vm)
+            var dlg = new ClientFactory(vm)
             {
                 Owner = MainWindow.Instance
             };
