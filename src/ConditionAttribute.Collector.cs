@@ -233,14 +233,16 @@ namespace IxdaRex
         {
             var statDefs = _pingServer.StatDefs.UnregisterView(StatDefIDs);
             var result = new RouteHostStats();
-            lock (Entities.SampleSets)
+            var configName = GetConfigurationName() ?? string.Empty;
+            // The trace driver changes the samples under the lock of the entities.
+            lock (Entities)
             {
                 var samples = Entities.SampleSets.QuoteLine.Where(s => s.IsComplete && s.TraceDatime >= startDatime && s.TraceDatime <= endDatime).ToList();
                 var route = samples.Count == 0 ? null : samples[samples.Count - 1].ReduceMethod.Hosts;
                 if (route != null)
                     result.RouteHosts = route.GetHostIDs();
-                var hosts = hostIDs != null ? Hosts.GetHostsByHostIDs(hostIDs) : route == null ? Enumerable.Empty<AssistantDictionary>() : route.Values.Where(h => !h.IsEmpty()).Distinct();
-                result.Stats = hosts.Select(host => (IRouteHostStat)SelectAspect(host, route, samples, statDefs, startDatime, endDatime)).ToArray();
+                var hosts = hostIDs != null ? Hosts.GetHostsByHostIDs(hostIDs).ToList() : route == null ? new List<AssistantDictionary>() : route.Values.Where(h => !h.IsEmpty()).Distinct().ToList();
+                result.Stats = hosts.Select(host => (IRouteHostStat)SelectAspect(host, route, samples, statDefs, configName, startDatime, endDatime)).ToArray();
             }
             return result;
         }
@@ -255,7 +257,7 @@ namespace IxdaRex
         /// the last, minimum, average and maximum, and the jitter (the mean difference between
         /// replies that follow each other).
         /// </summary>
-        private ClientStack SelectAspect(AssistantDictionary host, RouteHosts route, List<MenuList> samples, ActivityDictionary statDefs, DateTime startDatime, DateTime endDatime)
+        private ClientStack SelectAspect(AssistantDictionary host, RouteHosts route, List<MenuList> samples, ActivityDictionary statDefs, string configName, DateTime startDatime, DateTime endDatime)
         {
             var stat = new ClientStack(host.HostID, Status, statDefs) { RangeStart = startDatime, RangeEnd = endDatime };
             int total = 0, lost = 0;
@@ -295,7 +297,7 @@ namespace IxdaRex
             SetStat(stat, statDefs.HostHopNumber, route != null && route.TryGetHopNumber(host, out hop) ? hop : (ushort)0);
             SetStat(stat, statDefs.HasAlert, HostHasAlert(host.HostID));
             SetStat(stat, statDefs.CollectorStatus, Status);
-            SetStat(stat, statDefs.ConfigName, GetConfigurationName() ?? string.Empty);
+            SetStat(stat, statDefs.ConfigName, configName);
             SetStat(stat, statDefs.SentinelName, SentinelID ?? string.Empty);
             return stat;
         }

@@ -92,6 +92,9 @@ namespace IxdaRex.Tests
             InNs("far", $"ip link set {p}fa up");
             InNs("r1", "sysctl -qw net.ipv4.ip_forward=1");
             InNs("r2", "sysctl -qw net.ipv4.ip_forward=1");
+            // Routers answer each probe: no rate limit on their time-exceeded replies.
+            InNs("r1", "sysctl -qw net.ipv4.icmp_ratelimit=0");
+            InNs("r2", "sysctl -qw net.ipv4.icmp_ratelimit=0");
             InNs("r1", "ip route add 203.0.113.0/24 via 198.51.100.6");
             InNs("r2", "ip route add 198.51.100.0/30 via 198.51.100.5");
             InNs("far", "ip route add default via 203.0.113.1");
@@ -181,6 +184,7 @@ namespace IxdaRex.Tests
             InNs("r3", $"ip link set {p}r3b up");
             InNs("r2", $"ip link set {p}r2c up");
             InNs("r3", "sysctl -qw net.ipv4.ip_forward=1");
+            InNs("r3", "sysctl -qw net.ipv4.icmp_ratelimit=0");
             InNs("r3", "ip route add 203.0.113.0/24 via 198.51.100.14");
             InNs("r3", "ip route add 198.51.100.0/30 via 198.51.100.9");
             InNs("r1", "ip route replace 203.0.113.0/24 via 198.51.100.10");
@@ -283,6 +287,9 @@ namespace IxdaRex.Tests
 
         public static async Task<EngineService> Start()
         {
+            // Other test runs on this machine start the service on the same port: wait until it is free.
+            for (int i = 0; i < 120 && PortTaken(); i++)
+                Thread.Sleep(500);
             var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-engine-" + Guid.NewGuid().ToString("N"));
             var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
             var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
@@ -302,6 +309,20 @@ namespace IxdaRex.Tests
             {
                 service.Dispose();
                 throw;
+            }
+        }
+
+        static bool PortTaken()
+        {
+            try
+            {
+                using (var client = new System.Net.Sockets.TcpClient())
+                    client.Connect("127.0.0.1", 9636);
+                return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
             }
         }
 
