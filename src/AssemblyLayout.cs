@@ -9,7 +9,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token showing the latency of the current ping.
 	/// </summary>
-	public class AssemblyLayout : ServerToken
+	public class AssemblyLayout : MethodStack
 	{
 		/// <summary>
 		/// Token name
@@ -61,7 +61,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token flagging lag spikes.
 	/// </summary>
-	public class PcitureCollection : ServerToken
+	public class PcitureCollection : MethodStack
 	{
 		/// <summary>
 		/// Token name
@@ -91,7 +91,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token showing the packet loss percentage.
 	/// </summary>
-	public class DiskConverter : ServerToken
+	public class DiskConverter : MethodStack
 	{
 		/// <summary>
 		/// Token name
@@ -111,7 +111,7 @@ namespace IxdaRex
 			SizeAbility = 0;
 			// Right-aligns the percentage column unlike the other tokens here, which keep the
 			// default alignment.
-			ColumnAlignment = 3;
+			Align = (GroupProvider)3;
 			StatsNeeded = new[] { StatNames.LostPacketCount, StatNames.AllPackets };
 			Visible = true;
 			UpdateMemory = 45;
@@ -140,7 +140,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token showing the hop number.
 	/// </summary>
-	public class ServerInvoker : BookmarkOptions
+	public class ServerInvoker : MethodStack
 	{
 		/// <summary>
 		/// Token name
@@ -192,7 +192,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token showing the IP address.
 	/// </summary>
-	public class Menu : BookmarkOptions
+	public class Menu : MethodStack
 	{
 		/// <summary>
 		/// Token name
@@ -268,7 +268,7 @@ namespace IxdaRex
 	/// <summary>
 	/// Token showing the resolved hostname.
 	/// </summary>
-	public class DockingPaneScope : BookmarkOptions
+	public class DockingPaneScope : MethodStack
 	{
 		/// <summary>
 		/// Token name

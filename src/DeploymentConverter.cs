@@ -36,7 +36,21 @@ namespace IxdaRex
         {
             return "";
         }
-        public abstract int Compare(ProjectSet x, ProjectSet y);
+        /// <summary>
+        /// Columns without an order of their own sort by their cell text.
+        /// </summary>
+        public virtual int Compare(ProjectSet x, ProjectSet y)
+        {
+            return string.CompareOrdinal(UncheckGroup(x), UncheckGroup(y));
+        }
+
+        /// <summary>
+        /// A latency or percentage as its cell shows it.
+        /// </summary>
+        protected string ClearTemplate(float value)
+        {
+            return value.ToString("0.#");
+        }
 
         public object LoadPackage()
         {

@@ -59,16 +59,16 @@ namespace IxdaRex
                 BatchBuildDirectory();
             }
             TgvmCollection = new Toolbar(keywordsList, this, true, EffectiveMode);
-            TgvmCollection.yq = new Toolbar.BookmarkEditor(ExtractAssembly);
-            TgvmCollection.LoadPackage += new OutlineLayout(UnregisterView);
-            TgvmCollection.UncheckGroup += new Action<BuilderStream>(DeleteDevice);
+            TgvmCollection.JumpPointRequested = new Toolbar.BookmarkEditor(ExtractAssembly);
+            TgvmCollection.ScrollError += new OutlineLayout(UnregisterView);
+            TgvmCollection.AddedRemovedTimegraphHost += new Action<BuilderStream>(DeleteDevice);
             summary.TraceHopEvent += new ControlSite(CheckActivator);
             summary.HostNameResolved += new PackageStack(QuoteMenu);
             summary.TargetHostChanged += new SelectionOptions(CleanFile);
             summary.SummaryChanged += new ResourceSet(OrderWindow);
-            summary.SummaryRenamed += new SymbolTable(TestActivity);
+            summary.SummaryRenamed += new Action<string, string>(TestActivity);
             summary.CollectorConfigurationChanged += new PartitionSet(DetachCommand);
-            summary.CollectorStatusChanged += new BuilderDictionary(JoinSymbol);
+            summary.CollectorStatusChanged += new ClientStream(JoinSymbol);
             sy.HidePage += new Action(QuoteLine);
             sy.UpdateMemory += new Action(Order);
             sy.IncreaseActivity += new Action(BatchBuildPane);
@@ -231,7 +231,7 @@ namespace IxdaRex
 
             if (target != null)
             {
-                target.um.IPAddress = keywordsList.IPAddress;
+                ((AssistantDictionary)target.um).IPAddress = keywordsList.IPAddress;
                 dai.TargetItem = target;
                 scheduleInRenderQueue?.Invoke(() => onItemChange(dai));
             }
@@ -272,6 +272,8 @@ namespace IxdaRex
         private sealed partial class ItemFilters
         {
             public static readonly ItemFilters Instance = new ItemFilters();
+
+            public bool UncheckGroup(DeploymentInvoker item) => item != null;
         }
         #endregion
 
@@ -360,7 +362,7 @@ namespace IxdaRex
                     sy.InteractionMode = PathContext.AssemblyList.userData;
                     return;
                 }
-                if (sy.InteractionMode == PathContext.AssemblyList.runTimeTable)
+                if (sy.InteractionMode == PathContext.AssemblyList.keywordsList)
                 {
                     sy.IsLiveScrolling = true;
                 }
@@ -369,7 +371,7 @@ namespace IxdaRex
 
         public async Task AttachCondition()
         {
-            foreach (ISummaryItem summaryItem in summary.Hosts)
+            foreach (ISummaryHost summaryItem in summary.Hosts)
             {
                 await CleanGroup(summaryItem.CollectorID, summaryItem.HostID).ConfigureAwait(false);
             }
@@ -491,7 +493,7 @@ namespace IxdaRex
         {
             // A refresh is queued in the first two modes always, and in the other two only while
             // not live scrolling.
-            if (sy.InteractionMode == PathContext.AssemblyList.pathHandle || sy.InteractionMode == PathContext.AssemblyList.versionLength || (((sy.InteractionMode == PathContext.AssemblyList.runTimeTable || sy.InteractionMode == PathContext.AssemblyList.userData) && !sy.IsLiveScrolling)))
+            if (sy.InteractionMode == PathContext.AssemblyList.pathHandle || sy.InteractionMode == PathContext.AssemblyList.versionLength || (((sy.InteractionMode == PathContext.AssemblyList.keywordsList || sy.InteractionMode == PathContext.AssemblyList.userData) && !sy.IsLiveScrolling)))
             {
                 pendingUpdates.TryAdd(refreshAllKey, null);
                 var u = updateSignal.Set();
@@ -536,7 +538,7 @@ namespace IxdaRex
                         updateSignal.Set();
                     }
 
-                    TgvmCollection.TestActivity(keywordsList, true);
+                    TgvmCollection.SyncResult(keywordsList, true);
                 }
             }
         }
@@ -581,7 +583,7 @@ namespace IxdaRex
 
         private async Task<DeploymentInvoker> CleanGroup(string keywordsList, int pathHandle)
         {
-            DeploymentInvoker dev = DomainFactory.keywordsList;
+            DeploymentInvoker dev = DomainFactory.Value;
             ICollector collector = await sz.GetCollectorByIDAsync(keywordsList).ConfigureAwait(false);
 
             if (collector != null)
@@ -595,7 +597,7 @@ namespace IxdaRex
 
         private DeploymentInvoker CleanGroup(ICollector keywordsList, IHost pathHandle)
         {
-            DeploymentInvoker devInv = DomainFactory.keywordsList;
+            DeploymentInvoker devInv = DomainFactory.Value;
 
             if (keywordsList == null)
             {
@@ -660,7 +662,7 @@ namespace IxdaRex
         public void GeneratePath(DeploymentInvoker keywordsList)
         {
             CollectorStatus closed = keywordsList.Collector.Close(false);
-            TgvmCollection.AttachCondition(keywordsList.um);
+            TgvmCollection.RemoveView(keywordsList.um);
         }
 
         public bool ReduceBitmap(string keywordsList)
@@ -707,7 +709,7 @@ namespace IxdaRex
 
         public ClientCollection EditMemory(ICollector keywordsList, IHost pathHandle)
         {
-            var dashboard = TgvmCollection.OrderIcon(pathHandle, keywordsList.CollectorID);
+            var dashboard = TgvmCollection.HostView(pathHandle, keywordsList.CollectorID);
             var timeRange = dashboard.Collector.GetDataTemporals();
             // The dashboard's time bounds are set from the collector's current data range.
             dashboard.MostRecentTime = timeRange.End;
@@ -753,7 +755,7 @@ namespace IxdaRex
             summary.HostNameResolved -= new PackageStack(QuoteMenu);
             summary.SummaryChanged -= new ResourceSet(OrderWindow);
             summary.TargetHostChanged -= new SelectionOptions(CleanFile);
-            summary.SummaryRenamed -= new SymbolTable(TestActivity);
+            summary.SummaryRenamed -= new Action<string, string>(TestActivity);
             summary.CollectorConfigurationChanged -= new PartitionSet(DetachCommand);
             if (pendingChanges != null)
             {
@@ -932,12 +934,12 @@ namespace IxdaRex
             ushort num = (ushort)((pathHandle == null) ? null : (pathHandle.StatDefs?.HostHopNumber[pathHandle, 0])).GetValueOrDefault();
             if (keywordsList.um != null)
             {
-                flag2 = ul.ReduceMethod((int)num, keywordsList.uo, keywordsList.um);
+                flag2 = ul.Update((int)num, keywordsList.uo, keywordsList.um);
             }
             // Hop is only overwritten when a stat is present.
             if (pathHandle != null)
             {
-                flag1 = ul.ClearOutline(pathHandle);
+                flag1 = ul.UpdateStats(pathHandle);
                 ul.Hop = num;
             }
             // Both checks have already run. The change is reported once if either reported a

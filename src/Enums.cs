@@ -663,14 +663,6 @@ namespace IxdaRex
         }
     }
 
-    class ViewResolver
-    {
-        internal static Menu ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Menu;
-        }
-    }
-
     class ViewSerializerDeviceStream
     {
         internal static nuint ReduceMethod(ImageType[] keywordsList)

@@ -51,7 +51,7 @@ namespace IxdaRex
             }
             var canvas = ixdaRexRenderer.createCanvas(new Size(intImageWidth, intImageHeight));
             var trace = resources.ClearTemplate(target);
-            var stream = new MemoryStream();
+            var stream = new System.IO.MemoryStream();
             lock (trace)
             {
                 DisplaySettings settings = trace.sv;

@@ -45,9 +45,9 @@ namespace IxdaRex
             TraceGraphViewModel.UpdateMemory += SplitStore;
 
             TgvmCollection = new Toolbar(_collectorService, this, false, keywordsList.GetCurrent().EffectiveMode);
-            TgvmCollection.LoadPackage += AllocateStub;
-            TgvmCollection.UncheckGroup += DeleteDevice;
-            TgvmCollection.GetHostIndex = ExtractAssembly;
+            TgvmCollection.ScrollError += AllocateStub;
+            TgvmCollection.AddedRemovedTimegraphHost += DeleteDevice;
+            TgvmCollection.JumpPointRequested = ExtractAssembly;
 
             TimeGraph.HidePage += QuoteLine;
 
@@ -187,11 +187,11 @@ namespace IxdaRex
             // time-log view resumes live scrolling.
             if (!TgvmCollection.HasTimeGraphs)
             {
-                if (TimeGraph.InteractionMode == VisualizationNavigationMode.History)
+                if (TimeGraph.InteractionMode == PathContext.AssemblyList.versionLength)
                 {
-                    TimeGraph.InteractionMode = VisualizationNavigationMode.Time;
+                    TimeGraph.InteractionMode = PathContext.AssemblyList.userData;
                 }
-                else if (TimeGraph.InteractionMode == VisualizationNavigationMode.TimeLog)
+                else if (TimeGraph.InteractionMode == PathContext.AssemblyList.keywordsList)
                 {
                     TimeGraph.IsLiveScrolling = true;
                 }
@@ -203,9 +203,9 @@ namespace IxdaRex
             // The trace graph follows the right edge of the focus only in history or sample view,
             // or in time or time-log view when the graph is not live scrolling or the collector is
             // not running.
-            if (TimeGraph.InteractionMode == VisualizationNavigationMode.History ||
-                TimeGraph.InteractionMode == VisualizationNavigationMode.Sample ||
-                ((TimeGraph.InteractionMode == VisualizationNavigationMode.TimeLog || TimeGraph.InteractionMode == VisualizationNavigationMode.Time) && (!TimeGraph.IsLiveScrolling || !IsRunning)))
+            if (TimeGraph.InteractionMode == PathContext.AssemblyList.versionLength ||
+                TimeGraph.InteractionMode == PathContext.AssemblyList.pathHandle ||
+                ((TimeGraph.InteractionMode == PathContext.AssemblyList.keywordsList || TimeGraph.InteractionMode == PathContext.AssemblyList.userData) && (!TimeGraph.IsLiveScrolling || !IsRunning)))
             {
                 TraceGraphViewModel.AddOptions(TimeGraph.FocusRightTime);
             }
@@ -220,8 +220,8 @@ namespace IxdaRex
             // before HostAliasNameChanged fires, so handlers see the new names.
             if (args.HostID == TargetHost?.HostID)
             {
-                TargetHost.AliasName = args.AliasName;
-                TargetHost.HostName = args.HostName;
+                ((AssistantDictionary)TargetHost).AliasName = args.AliasName;
+                ((AssistantDictionary)TargetHost).HostName = args.HostName;
 
                 HostAliasNameChanged?.Invoke(TargetHost);
             }
@@ -233,7 +233,7 @@ namespace IxdaRex
         {
             // The visibility flag is passed along so the time graph collection can tell whether
             // this session is shown.
-            TgvmCollection.TestActivity(traceArgs, IsVisible);
+            TgvmCollection.SyncResult(traceArgs, IsVisible);
 
             // Don't go backwards with MostRecentTrace
             if (TimeGraph.MostRecentTrace < traceArgs.TraceDate)
@@ -265,7 +265,7 @@ namespace IxdaRex
         public void OrderFunction()
         {
             var host = TargetHost;
-            var hostData = TgvmCollection.OrderIcon(host, CollectorID);
+            var hostData = TgvmCollection.HostView(host, CollectorID);
         }
 
         public void CloneEmulator(ICollector collector, bool subscribeToEvents = true)
@@ -285,7 +285,7 @@ namespace IxdaRex
             // five-minute period and live scrolling on.
             if (Collector.RequiresEntireDataAggregation())
             {
-                TimeGraph.InteractionMode = VisualizationNavigationMode.TimeLog;
+                TimeGraph.InteractionMode = PathContext.AssemblyList.keywordsList;
                 TimeGraph.TimeGraphPeriod = TimeSpan.FromMinutes(5);
                 TimeGraph.IsLiveScrolling = true;
             }
@@ -459,7 +459,7 @@ namespace IxdaRex
 
         public ClientCollection AllocateClient(IHost Host)
         {
-            return TgvmCollection.OrderIcon(Host, CollectorID);
+            return TgvmCollection.HostView(Host, CollectorID);
         }
 
         public float BatchBuildFunction(out TimeSpan selectedDuration)
@@ -493,7 +493,7 @@ namespace IxdaRex
 
         private void ExtractDirectory()
         {
-            TgvmCollection.IncreaseActivity();
+            TgvmCollection.RefreshBehaviorInMenu();
         }
 
         public IHost FreeTreeNode(int hostID)
@@ -513,7 +513,7 @@ namespace IxdaRex
             // service returns for this ID, which may not be the same object as Collector.
             // Collector is set to null even when the service has no such instance.
             TraceGraphViewModel.ClearOutline();
-            TgvmCollection.HidePage();
+            TgvmCollection.HideTimegraphsOnKeyNavigationMode();
 
             if (HasCollector)
             {
@@ -549,7 +549,7 @@ namespace IxdaRex
             TraceGraphViewModel.ExtractAssembly();
             // The handler removed here is UnregisterView, but AllocateStub is the one added in the
             // constructor.
-            TgvmCollection.LoadPackage -= UnregisterView;
+            TgvmCollection.ScrollError -= UnregisterView;
             TgvmCollection.UnregisterView();
         }
 
@@ -583,7 +583,7 @@ namespace IxdaRex
         }
 
         private IHost ToggleTemplate() => Collector.TargetHost;
-        private bool ListPlugin(IHost host) => TgvmCollection.DeleteDevice(host);
+        private bool ListPlugin(IHost host) => TgvmCollection.IsHostInTimegraph(host);
         private void SplitStore(Exception exception) => UnregisterView(exception);
         private void AllocateStub(Exception exception) => UnregisterView(exception);
     }

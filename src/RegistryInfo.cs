@@ -152,7 +152,7 @@ namespace IxdaRex
             {
                 foreach(DeploymentInvoker ping in pathHandle.TestDirectory())
                 {
-                    bool startsAcquired = ping.ul.ReduceMethod(0, ping.uo, ping.um);
+                    bool startsAcquired = ping.ul.Update(0, ping.uo, ping.um);
 
                     JObject target = new JObject();
                     target["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(ping.SessionID, ImageStream.ReduceMethod(6738), ping.um.HostID));

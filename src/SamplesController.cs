@@ -28,7 +28,7 @@ namespace IxdaRex
             var trace = resources.ClearTemplate(target);
             lock (trace)
             {
-                var stream = new MemoryStream();
+                var stream = new System.IO.MemoryStream();
                 trace.FindEmulator(stream, -1, default(DateTime), default(DateTime)).Wait();
                 stream.Position = 0;
                 return File(stream, "application/pp2", trace.TargetHost.PreferredName + ".pp2");
