@@ -442,7 +442,7 @@ namespace IxdaRex
         {
             // Takes a consistent snapshot of the view and the cached range under the bucket lock.
             // This lets the slow collector query in BatchBuildPane run outside the lock.
-            lock (dataPoints.BucketList)
+            lock (dataPoints.keywordsList)
             {
                 // Copy current state and release lock.
                 var nextDisplay = new FileInvoker
@@ -502,7 +502,7 @@ namespace IxdaRex
             } else if (tup == null && throwIfTimedOut){
                  // Forced path after a timeout: the cache is cleared and a fresh snapshot is taken
                  // under one lock, so the load that follows starts from empty.
-                 lock (dataPoints.BucketList)
+                 lock (dataPoints.keywordsList)
                  {
                     dataPoints.ReduceMethod();
                     tup = EnablePlugin();
@@ -579,7 +579,7 @@ namespace IxdaRex
             // This query runs outside the lock, so drawing can read the old buckets while it is
             // loading.
             var newBuckets = Collector.GetDataPointBuckets(Host.HostID, start, end, nextDisplay.TicksPerPoint, nextDisplay.JitterEnabled);
-            lock (dataPoints.BucketList)
+            lock (dataPoints.keywordsList)
             {
                 // The whole cache is cleared when the column width inputs (count, period or
                 // jitter) changed, because old buckets were sized for a different step.
@@ -595,18 +595,18 @@ namespace IxdaRex
                     // Among the buckets at or before the left buffer edge, the one selected here
                     // survives pruning. This keeps a point off the left edge to draw the line in
                     // from.
-                    var lastBucket = FunctionType.UpdateMemory(dataPoints.BucketList.Where(kvp => kvp.Key <= bufferLeftTicks), kvp => kvp.Key);
-                    while (dataPoints.BucketList.Count > 0 && dataPoints.BucketList.Keys[0] < bufferLeftTicks)
+                    var lastBucket = FunctionType.UpdateMemory(dataPoints.keywordsList.Where(kvp => kvp.Key <= bufferLeftTicks), kvp => kvp.Key);
+                    while (dataPoints.keywordsList.Count > 0 && dataPoints.keywordsList.Keys[0] < bufferLeftTicks)
                     {
-                        if (dataPoints.BucketList.Keys[0] != lastBucket.Key)
+                        if (dataPoints.keywordsList.Keys[0] != lastBucket.Key)
                         {
-                            dataPoints.BucketList.RemoveAt(0); ++pruneFront;
+                            dataPoints.keywordsList.RemoveAt(0); ++pruneFront;
                         }
                         else { break; }
                     }
-                    while (dataPoints.BucketList.Count > 0 && dataPoints.BucketList.Keys[dataPoints.BucketList.Count - 1] > bufferRightTicks)
+                    while (dataPoints.keywordsList.Count > 0 && dataPoints.keywordsList.Keys[dataPoints.keywordsList.Count - 1] > bufferRightTicks)
                     {
-                        dataPoints.BucketList.RemoveAt(dataPoints.BucketList.Count - 1); ++pruneEnd;
+                        dataPoints.keywordsList.RemoveAt(dataPoints.keywordsList.Count - 1); ++pruneEnd;
                     }
                 }
                 if (newBuckets != null)
@@ -617,12 +617,12 @@ namespace IxdaRex
                         // is keyed at end, and unit n at end minus n columns.
                         long period = nextDisplay.TicksPerPoint * b.UnitNumber;
                         DateTime time = end.Subtract(TimeSpan.FromTicks(period));
-                        dataPoints.BucketList[time.Ticks] = b;
+                        dataPoints.keywordsList[time.Ticks] = b;
                     }
                 }
                 // MinValue marks an empty cache.
-                nextDisplay.OldestContained = dataPoints.BucketList.Count == 0 ? Int64.MinValue : dataPoints.BucketList.Keys[0];
-                nextDisplay.NewestContained = dataPoints.BucketList.Count == 0 ? Int64.MinValue : dataPoints.BucketList.Keys[dataPoints.BucketList.Count - 1];
+                nextDisplay.OldestContained = dataPoints.keywordsList.Count == 0 ? Int64.MinValue : dataPoints.keywordsList.Keys[0];
+                nextDisplay.NewestContained = dataPoints.keywordsList.Count == 0 ? Int64.MinValue : dataPoints.keywordsList.Keys[dataPoints.keywordsList.Count - 1];
                 dataPoints.JitterEnabled = nextDisplay.JitterEnabled;
                 dataPoints.PlotPointCount = nextDisplay.PlotPointCount;
                 dataPoints.ViewPeriod = nextDisplay.ViewPeriod;
@@ -638,11 +638,11 @@ namespace IxdaRex
         {
             float maxLatency = 0;
             DriveLoader[] result;
-            lock (dataPoints.BucketList)
+            lock (dataPoints.keywordsList)
             {
                 // With no right edge or no buckets there is nothing to plot, and an empty array is
                 // returned.
-                if (ViewRightTime == DateTime.MinValue || dataPoints.BucketList.Count == 0)
+                if (ViewRightTime == DateTime.MinValue || dataPoints.keywordsList.Count == 0)
                 {
                     result = new DriveLoader[0];
                 }
@@ -671,7 +671,7 @@ namespace IxdaRex
                         }
                     }
                     long ticksPerPoint = TicksPerPoint;
-                    if (dataPoints.BucketList.Keys.Count == 0)
+                    if (dataPoints.keywordsList.Keys.Count == 0)
                     {
                         return graphListRaw;
                     }
@@ -679,18 +679,18 @@ namespace IxdaRex
                     // at the first bucket keyed at or after that column's time, or at the last
                     // bucket when all keys are earlier.
                     long nowTicks = RegisterOutline(numBuckets - 1, ticksPerPoint);
-                    var srcIndex = TemplateDictionary.UncheckGroup(dataPoints.BucketList.Keys, nowTicks);
+                    var srcIndex = TemplateDictionary.UncheckGroup(dataPoints.keywordsList.Keys, nowTicks);
                     if (srcIndex < 0)
                     {
                         srcIndex = ~srcIndex;
-                        if (srcIndex == dataPoints.BucketList.Keys.Count)
+                        if (srcIndex == dataPoints.keywordsList.Keys.Count)
                         {
                             --srcIndex;
                         }
                     }
 
-                    long nextTicks = dataPoints.BucketList.Keys[srcIndex];
-                    var nextData = dataPoints.BucketList.Values[srcIndex];
+                    long nextTicks = dataPoints.keywordsList.Keys[srcIndex];
+                    var nextData = dataPoints.keywordsList.Values[srcIndex];
                     int fillIndex = -1; // >-1 means next-fill is active
                     // Each column takes the nearest bucket keyed at or after its time. A bucket
                     // covers the Period ticks before its key.
@@ -698,11 +698,11 @@ namespace IxdaRex
                     {
                         var pointGraphData = graphListRaw[desIndex];
                         long time = RegisterOutline(desIndex, ticksPerPoint);
-                        while (srcIndex > 0 && dataPoints.BucketList.Keys[srcIndex - 1] >= time)
+                        while (srcIndex > 0 && dataPoints.keywordsList.Keys[srcIndex - 1] >= time)
                         {
                             --srcIndex;
-                            nextData = dataPoints.BucketList.Values[srcIndex];
-                            nextTicks = dataPoints.BucketList.Keys[srcIndex];
+                            nextData = dataPoints.keywordsList.Values[srcIndex];
+                            nextTicks = dataPoints.keywordsList.Keys[srcIndex];
                         }
                         if (nextTicks >= time)
                         {
@@ -730,7 +730,7 @@ namespace IxdaRex
                                     pointGraphData.AverageLatency = nextData.FirstLatency;
                                     pointGraphData.Jitter = nextData.Jitter;
                                     pointGraphData.LatencyCount = 1;
-                                    pointGraphData.LostPacketCount = (short)(nextData.FirstLatency.UncheckGroup() ? 1 : 0);
+                                    pointGraphData.LostPacketCount = (short)(NetworkSet.UncheckGroup(nextData.FirstLatency) ? 1 : 0);
                                     pointGraphData.HasNotParticipating = nextData.FirstIsNotParticipating;
                                 }
                                 fillIndex = -1; // Next-fill off
@@ -972,13 +972,13 @@ namespace IxdaRex
         public bool GeneratePath(DateTime time)
         {
             bool removed = false;
-            lock (dataPoints.BucketList)
+            lock (dataPoints.keywordsList)
             {
                 // Drops every cached bucket keyed at or after the given time, newest first.
                 // Returns whether anything was removed.
-                while (dataPoints.BucketList.Count > 0 && dataPoints.BucketList.Keys[dataPoints.BucketList.Count - 1] >= time.Ticks)
+                while (dataPoints.keywordsList.Count > 0 && dataPoints.keywordsList.Keys[dataPoints.keywordsList.Count - 1] >= time.Ticks)
                 {
-                    dataPoints.BucketList.RemoveAt(dataPoints.BucketList.Count - 1);
+                    dataPoints.keywordsList.RemoveAt(dataPoints.keywordsList.Count - 1);
                     removed = true;
                 }
             }

@@ -20,6 +20,15 @@ namespace IxdaRex
         }
 
         /// <summary>
+        /// The time cut down to a whole multiple of the step (a time-graph bucket's start): 12:00:07
+        /// with 5-second steps gives 12:00:05.
+        /// </summary>
+        internal static DateTime UncheckGroup(this DateTime time, long stepTicks)
+        {
+            return new DateTime(time.Ticks - time.Ticks % stepTicks, time.Kind);
+        }
+
+        /// <summary>
         /// The time query argument of a hub start request: now, plus an offset in milliseconds.
         /// </summary>
         internal static (string param, object value) ResetData(long offsetMilliseconds)
