@@ -192,8 +192,8 @@ namespace IxdaRex
                     // Spans under one hour show only times of day. The second flag passed below is
                     // true for timestamps less than a day old.
                     bool showTimeOnly = (rightTime - leftTime < TimeSpan.FromHours(1));
-                    string leftTimeLabel = ResourceList.PathSerializer.ReduceMethod(ResourceList.LoadPackage(leftTime, (DateTime.Now - leftTime) < TimeSpan.FromDays(1), showTimeOnly));
-                    string rightTimeLabel = ResourceList.PathSerializer.ReduceMethod(ResourceList.LoadPackage(rightTime, (DateTime.Now - rightTime) < TimeSpan.FromDays(1), showTimeOnly));
+                    string leftTimeLabel = (string)(ResourceList.LoadPackage(leftTime, (DateTime.Now - leftTime) < TimeSpan.FromDays(1), showTimeOnly));
+                    string rightTimeLabel = (string)(ResourceList.LoadPackage(rightTime, (DateTime.Now - rightTime) < TimeSpan.FromDays(1), showTimeOnly));
                     return String.Format(TreeContext.tracerouteSendLabel, ViewPeriod.ToDisplayString(), leftTimeLabel, rightTimeLabel);
                 }
             }
@@ -531,7 +531,7 @@ namespace IxdaRex
                     QuoteLine(false);
                 }
             }
-            catch (TreeNodeTree)
+            catch (ThreadAbortException)
             {
             }
             catch (OperationCanceledException)
@@ -748,7 +748,7 @@ namespace IxdaRex
                             pointGraphData.LatencyMaximum = nextData.LatencyMaximum;
                             pointGraphData.Jitter = nextData.Jitter;
                             pointGraphData.BucketNumber = desIndex;
-                            pointGraphData.HasData = true;
+                            pointGraphData.keywordsList = true;
                             // Tracks the highest average in the window, including the two
                             // off-screen columns.
                             if (pointGraphData.AverageLatency > maxLatency)

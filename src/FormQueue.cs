@@ -6,7 +6,7 @@ namespace IxdaRex
 {
     public static class FormQueue
     {
-        public static readonly List<StreamHelper> keywordsList = new List<StreamHelper> {};
+        public static readonly List<MethodStack> keywordsList = new List<MethodStack> {};
         
         public static ActivityStack ReduceMethod(ConnectionSet keywordsList, LicenseStatusMode pathHandle, bool userData = false, ActivityDictionary versionLength = null)
         {
@@ -37,7 +37,7 @@ namespace IxdaRex
             // Filtering keeps list order, so EmulatorAttribute stays last and registered handlers
             // follow the built-in ones.
             keywordsHashSet.AddRange(from item in modelList
-                where item.GridType.HasFlag(keywordsList)
+                where item.GridType.HasFlag((StubType)keywordsList)
                 select item);
 
             // When null, StatDefs keeps its default.
@@ -49,7 +49,7 @@ namespace IxdaRex
             return keywordsHashSet;
         }
 
-        public static void UncheckGroup(StreamHelper keywordsList)
+        public static void UncheckGroup(MethodStack keywordsList)
         {
             // Appends to the shared static list, which every later ReduceMethod call reads;
             // duplicates are not removed and are added twice.

@@ -66,7 +66,7 @@ namespace IxdaRex
         {
             foreach (var v in _views)
             {
-                v.Value.UpdateColorsFromPlotter();
+                v.Value.IncreaseAddin();
             }
         }
 
@@ -99,21 +99,21 @@ namespace IxdaRex
         {
             ClientCollection view = new ClientCollection();
             view.IsJitterEnabled = () => IsJitterEnabled();
-            view.NotifyMemory = (o) => MaxDelayMsForScale(o);
+            view.addMaxLatencyFunc = (o) => MaxDelayMsForScale(o);
 
             // An unknown collector yields null before any handler is hooked or the view is stored.
             ICollector collector = _sdk.GetCollectorByID(collectorID);
             if (collector == null)
                 return null;
 
-            view.Initialize(collector, host, _processSet, _panelState.sy, EffectiveMode);
+            view.DeleteDevice(collector, host, _processSet, _panelState.sy, EffectiveMode);
 
             int hopNumberToCentralise = JumpPointRequested != null ? JumpPointRequested(host, collectorID) : 0;
-            view.ScrollError += ForwardException;
+            view.ReduceMethod += ForwardException;
             view.HopNumber = hopNumberToCentralise;
-            view.OddBuildRequestTime += TimegraphSyncedScrollChanged;
-            view.MemoryNotified += TimegraphCloseRequested;
-            view.ViewUpdated += () => PopUpRequested?.Invoke(view.Collector.CollectorID, view.Host.HostID);
+            view.ClearOutline += TimegraphSyncedScrollChanged;
+            view.LoadBitmap += TimegraphCloseRequested;
+            view.HidePage += () => PopUpRequested?.Invoke(view.Collector.CollectorID, view.Host.HostID);
 
             // Adding a graph asks again for the hop number of every existing view. A zero answer
             // leaves that view's hop number unchanged.
@@ -140,7 +140,7 @@ namespace IxdaRex
             // still raised with it.
             if (_views.TryAdd(host, view))
             {
-                bool hostAdded = _hosts.TryAdd(ClientCollection.CreateKey(collectorID, host.HostID), host);
+                bool hostAdded = _hosts.TryAdd(ClientCollection.BatchBuildDirectory(collectorID, host.HostID), host);
             }
 
             AddedRemovedTimegraphHost?.Invoke(new BuilderStream
@@ -186,7 +186,7 @@ namespace IxdaRex
                         _timebarMostRecentMaxLatency = highestLatency;
                         foreach (ClientCollection tg in _views.Values.Where(t => t != view).OrderByDescending(t => t.HopNumber))
                         {
-                            tg.UpdateScale();
+                            tg.SearchSelection();
                         }
                     }
 
@@ -241,7 +241,7 @@ namespace IxdaRex
         {
             foreach (KeyValuePair<IHost, ClientCollection> kvp in _views)
             {
-                kvp.Value.JitterShowHideChanged();
+                kvp.Value.ResolveStore();
             }
         }
 
@@ -323,7 +323,7 @@ namespace IxdaRex
 
         private IHost HaveHostValue(string collectorID, int hostID)
         {
-            string hostKey = ClientCollection.CreateKey(collectorID, hostID);
+            string hostKey = ClientCollection.BatchBuildDirectory(collectorID, hostID);
             IHost Host = null;
             if (_hosts.TryGetValue(hostKey, out Host))
             {
@@ -503,7 +503,7 @@ namespace IxdaRex
                 }
                 else if (viewChanged)
                 {
-                    tg.UpdateView();
+                    tg.GenerateFile();
                 }
             }
             else
