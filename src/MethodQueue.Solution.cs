@@ -65,14 +65,19 @@ namespace IxdaRex
             // The screen service:
             //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
             //   AddToSolution(screens.Dispose);
-            // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process):
-            //   Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { ScreenService = screens, AlertSystem = alerts };  (alerts is joined above)
-            // The web server, when its settings enable it:
-            //   if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
-            //   {
-            //       WebServerHost.Start(Connection, settings, <canvas factory>, <content root>, cleanupService.TestDirectory);
-            //       AddToSolution(WebServerHost.Stop);
-            //   }
+            //   and ScreenService = screens on the connection below.
+
+            // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process).
+            Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { AlertSystem = alerts };
+
+            // The web server, when its settings enable it: it serves wwwroot beside the program, draws
+            // its graphs on System.Drawing canvases, and takes saved settings (its login) as they come.
+            if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
+            {
+                WebServerHost.Start(Connection, settings, size => new NGraphics.SystemDrawingImageCanvas(size), AppDomain.CurrentDomain.BaseDirectory, cleanupService.TestDirectory);
+                pingServer.SettingsChangedEvent += args => WebServerHost.UpdateSettings(settings.GetServerSettings().WebServerSettings);
+                AddToSolution(WebServerHost.Stop);
+            }
         }
 
         /// <summary>

@@ -50,8 +50,12 @@ namespace IxdaRex {
                 .AddFormatterMappings()
                 .AddViews()
                 .AddJsonFormatters()
-                .ConfigureApplicationPartManager(m =>
-                    m.FeatureProviders.Add(new ControllerFeatureProvider()))
+                .ConfigureApplicationPartManager(m => {
+                    // No assembly is scanned (the program's types include WPF ones, which Mono
+                    // cannot load): the provider below names the controllers.
+                    m.ApplicationParts.Clear();
+                    m.FeatureProviders.Add(new ControllerFeatureProvider());
+                })
                 .AddControllersAsServices();
 
 

@@ -1,7 +1,18 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json.Linq;
+using Seldevel.Controller;
+using Seldevel.Settings;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -20,6 +31,82 @@ namespace IxdaRex.Tests
         }
 
         static string Basic(string credentials) => "Basic " + Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(credentials));
+
+        /// <summary>
+        /// The service with its web server enabled on a loopback port, as a user sets it in the
+        /// server settings: the page, a running trace's JSON and its pause verb under /cmd, its
+        /// graph as a PNG under /getimage, and a wrong password refused.
+        /// </summary>
+        [Fact]
+        public async Task TheRunningServiceServesATraceOnItsWebPort()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-web-" + Guid.NewGuid().ToString("N"));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            Directory.CreateDirectory(Path.Combine(dataFolder, "user-data"));
+            var storage = new SettingStorage(Path.Combine(dataFolder, "user-data"), MethodQueue.ReadResourceFile);
+            var serverSettings = storage.GetServerSettings();
+            serverSettings.WebServerSettings.ServerEnabled = true;
+            serverSettings.WebServerSettings.Port = port;
+            serverSettings.WebServerSettings.Authenticate = true;
+            serverSettings.WebServerSettings.Username = "admin";
+            serverSettings.WebServerSettings.Password = "secret";
+            storage.SaveServerSettings(serverSettings);
+
+            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            using (var service = System.Diagnostics.Process.Start(start))
+            using (var web = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") })
+            {
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.BeginOutputReadLine();
+                try
+                {
+                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                    web.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:wrong")));
+                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                    web.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:secret")));
+                    Assert.Contains("<html>", await web.GetStringAsync(""));
+
+                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
+                    {
+                        var server = connection.PingServer;
+                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
+                        var collector = server.GetCollectorByID(id);
+                        var route = new TaskCompletionSource<bool>();
+                        collector.TraceHopEvent += args => { if (args.TraceComplete) route.TrySetResult(true); };
+                        Assert.True(route.Task.Wait(TimeSpan.FromSeconds(30)));
+                        string session = Uri.EscapeDataString(collector.SessionID);
+
+                        var trace = JObject.Parse(await web.GetStringAsync($"cmd?ID={session}&Hosts"));
+                        Assert.Equal("127.0.0.1", (string)trace["Session"]["TargetIpAddress"]);
+                        Assert.True((bool)trace["Session"]["Running"]);
+                        Assert.Contains(trace["Hosts"], hop => (string)hop["TargetIpAddress"] == "127.0.0.1");
+
+                        var image = await web.GetByteArrayAsync($"getimage?ID={session}");
+                        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, image.Take(4));
+
+                        var paused = JObject.Parse(await web.GetStringAsync($"cmd/stoptrace?ID={session}"));
+                        Assert.False((bool)paused["Session"]["Running"]);
+                        Assert.Equal(CollectorStatus.Paused, collector.GetStatus());
+                        server.CloseCollector(id);
+                    }
+                }
+                finally
+                {
+                    service.Kill();
+                    service.WaitForExit();
+                    if (Directory.Exists(dataFolder))
+                        Directory.Delete(dataFolder, true);
+                }
+            }
+        }
 
         [Fact]
         public void BasicAuthenticationLetsOnlyTheRightCredentialsThrough()
