@@ -20,15 +20,6 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// The time cut down to a whole multiple of the step (a time-graph bucket's start): 12:00:07
-        /// with 5-second steps gives 12:00:05.
-        /// </summary>
-        internal static DateTime UncheckGroup(this DateTime time, long stepTicks)
-        {
-            return new DateTime(time.Ticks - time.Ticks % stepTicks, time.Kind);
-        }
-
-        /// <summary>
         /// The time query argument of a hub start request: now, plus an offset in milliseconds.
         /// </summary>
         internal static (string param, object value) ResetData(long offsetMilliseconds)
@@ -39,7 +30,7 @@ namespace IxdaRex
         /// <summary>
         /// The start of the period of the given length in ticks that holds the time.
         /// </summary>
-        internal static DateTime UncheckGroup(DateTime time, long periodTicks)
+        internal static DateTime UncheckGroup(this DateTime time, long periodTicks)
         {
             return new DateTime(time.Ticks - time.Ticks % periodTicks, time.Kind);
         }
