@@ -30,6 +30,15 @@ namespace IxdaRex.Tests
             return passed ? 200 : context.Response.StatusCode;
         }
 
+        /// <summary>A GET that fails with the server's message (the web server answers an error as text).</summary>
+        static async Task<string> Get(HttpClient web, string url)
+        {
+            var response = await web.GetAsync(url);
+            var body = Encoding.GetEncoding("ISO-8859-1").GetString(await response.Content.ReadAsByteArrayAsync());
+            Assert.True(response.IsSuccessStatusCode, url + ": " + body);
+            return body;
+        }
+
         static string Basic(string credentials) => "Basic " + Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(credentials));
 
         /// <summary>
@@ -68,11 +77,6 @@ namespace IxdaRex.Tests
                 try
                 {
                     Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
-                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
-                    web.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:wrong")));
-                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
-                    web.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("admin:secret")));
-                    Assert.Contains("<html>", await web.GetStringAsync(""));
 
                     using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
                     {
@@ -84,15 +88,21 @@ namespace IxdaRex.Tests
                         Assert.True(route.Task.Wait(TimeSpan.FromSeconds(30)));
                         string session = Uri.EscapeDataString(collector.SessionID);
 
-                        var trace = JObject.Parse(await web.GetStringAsync($"cmd?ID={session}&Hosts"));
+                        Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                        web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:wrong"));
+                        Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                        web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:secret"));
+                        Assert.Contains("<html>", await web.GetStringAsync(""));
+
+                        var trace = JObject.Parse(await Get(web, $"cmd?ID={session}&Hosts"));
                         Assert.Equal("127.0.0.1", (string)trace["Session"]["TargetIpAddress"]);
                         Assert.True((bool)trace["Session"]["Running"]);
                         Assert.Contains(trace["Hosts"], hop => (string)hop["TargetIpAddress"] == "127.0.0.1");
 
-                        var image = await web.GetByteArrayAsync($"getimage?ID={session}");
+                        var image = Encoding.GetEncoding("ISO-8859-1").GetBytes(await Get(web, $"getimage?ID={session}"));
                         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, image.Take(4));
 
-                        var paused = JObject.Parse(await web.GetStringAsync($"cmd/stoptrace?ID={session}"));
+                        var paused = JObject.Parse(await Get(web, $"cmd/stoptrace?ID={session}"));
                         Assert.False((bool)paused["Session"]["Running"]);
                         Assert.Equal(CollectorStatus.Paused, collector.GetStatus());
                         server.CloseCollector(id);
