@@ -30,7 +30,7 @@ namespace IxdaRex
         /// <summary>
         /// The start of the period of the given length in ticks that holds the time.
         /// </summary>
-        internal static DateTime UncheckGroup(DateTime time, long periodTicks)
+        internal static DateTime UncheckGroup(this DateTime time, long periodTicks)
         {
             return new DateTime(time.Ticks - time.Ticks % periodTicks, time.Kind);
         }
