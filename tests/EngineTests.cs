@@ -58,7 +58,7 @@ namespace IxdaRex.Tests
                 p.WaitForExit();
         }
 
-        void InNs(string ns, string args) => Ip($"netns exec {prefix}{ns} {args}");
+        internal void InNs(string ns, string args) => Ip($"netns exec {prefix}{ns} {args}");
 
         internal void BuildNamespaces(bool farAnswersEcho)
         {
