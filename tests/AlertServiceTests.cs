@@ -68,97 +68,88 @@ namespace IxdaRex.Tests
                 }
                 SqliteConnection.ClearAllPools();
 
-                System.Diagnostics.Process service = null;
+                var service = StartService(dataFolder);
                 try
                 {
-                    ServerConnection connection;
-                    AlertSystemProxy alerts;
-                    // Other test runs on this machine start their services on the same port: this
-                    // one is the service that holds this alert.
-                    while (true)
+                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
+                    using (var alerts = new AlertSystemProxy(AlertSystem.ServiceName, connection.Transport))
                     {
-                        await Until(() => !Listening(9636), 240);
-                        service = StartService(dataFolder);
-                        connection = await ServerConnection.Connect("127.0.0.1", 9636);
-                        alerts = new AlertSystemProxy(AlertSystem.ServiceName, connection.Transport);
-                        if (alerts.GetAlertConfigCount() == 1)
-                            break;
-                        alerts.Dispose();
-                        connection.Dispose();
-                        service.Kill();
-                        service.WaitForExit();
-                    }
-                    using (connection)
-                    using (alerts)
-                    {
-                            connection.Transport.ContextExceptionEvent += (s, e) => Console.WriteLine("DEBUG EX " + e);
-                            connection.Transport.TraceMessage += m => { if (m.Type == Remoting.MessageType.InvokeEvent) Console.WriteLine("DEBUG EV " + m.FunctionName); };
-                            var fired = new List<IClientAlertActionEventArgs>();
-                            alerts.ClientAlertActionFired += e => { lock (fired) fired.Add(e); };
+                        var fired = new List<IClientAlertActionEventArgs>();
+                        alerts.ClientAlertActionFired += e => { lock (fired) fired.Add(e); };
 
-                            var id = connection.PingServer.CreateNewTrace("203.0.113.2", IPAddress.Parse("203.0.113.2"), null, null, TimeSpan.FromMilliseconds(500), null, true);
-                            var collector = connection.PingServer.GetCollectorByID(id);
-                            await Until(() => collector.FindHostByIP(IPAddress.Parse("203.0.113.2")) > 0);
-                            int far = collector.FindHostByIP(IPAddress.Parse("203.0.113.2"));
-                            alerts.AddHostToAlert(bundle.AlertConfig.ID, collector.SessionID, far);
-                            await Until(() => collector.HostHasAlert(far));
-                            Assert.True(collector.HostHasAlert(far));
-                            Assert.Empty(alerts.GetAlertLogEntries());
+                        var id = connection.PingServer.CreateNewTrace("203.0.113.2", IPAddress.Parse("203.0.113.2"), null, null, TimeSpan.FromMilliseconds(500), null, true);
+                        var collector = connection.PingServer.GetCollectorByID(id);
+                        await Until(() => collector.FindHostByIP(IPAddress.Parse("203.0.113.2")) > 0);
+                        int far = collector.FindHostByIP(IPAddress.Parse("203.0.113.2"));
+                        alerts.AddHostToAlert(bundle.AlertConfig.ID, collector.SessionID, far);
+                        await Until(() => collector.HostHasAlert(far));
+                        Assert.True(collector.HostHasAlert(far));
+                        Assert.Empty(alerts.GetAlertLogEntries());
 
-                            namespaces.InNs("r2", "ip route add blackhole 203.0.113.2/32");
-                            await Until(() => alerts.GetAlertLogEntries().Any());
-                            namespaces.InNs("r2", "ip route del blackhole 203.0.113.2/32");
-                            await Until(() => alerts.GetAlertLogEntries().Count() >= 2);
-                            await Task.Delay(2000);
-                            connection.PingServer.CloseCollector(id);
+                        namespaces.InNs("r2", "ip route add blackhole 203.0.113.2/32");
+                        await Until(() => alerts.GetAlertLogEntries().Any());
+                        namespaces.InNs("r2", "ip route del blackhole 203.0.113.2/32");
+                        await Until(() => alerts.GetAlertLogEntries().Count() >= 2);
+                        await Task.Delay(2000);
+                        connection.PingServer.CloseCollector(id);
 
-                            var log = alerts.GetAlertLogEntries().ToList();
-                            Assert.Equal(new[] { ConditionTriggeredState.FailChanged, ConditionTriggeredState.PassChanged }, log.Select(e => e.ConditionState).ToArray());
-                            Assert.Equal(new[] { start.ID, end.ID }, log.Select(e => e.AlertActionID).ToArray());
-                            lock (fired)
-                                Assert.Equal(new[] { "far down:False", "far down:True" }, fired.Select(e => e.AlertName + ":" + e.ConditionStatePassed));
+                        var log = alerts.GetAlertLogEntries().ToList();
+                        Assert.Equal(new[] { ConditionTriggeredState.FailChanged, ConditionTriggeredState.PassChanged }, log.Select(e => e.ConditionState).ToArray());
+                        Assert.Equal(new[] { start.ID, end.ID }, log.Select(e => e.AlertActionID).ToArray());
+                        lock (fired)
+                            Assert.Equal(new[] { "far down:False", "far down:True" }, fired.Select(e => e.AlertName + ":" + e.ConditionStatePassed));
                     }
                 }
                 finally
                 {
-                    service?.Kill();
-                    service?.WaitForExit();
-                    if (Directory.Exists(dataFolder))
-                        { Console.WriteLine("DATA " + dataFolder); }
+                    service.Kill();
+                    service.WaitForExit();
+                    Directory.Delete(dataFolder, true);
                 }
             }
         }
 
-        static System.Diagnostics.Process StartService(string dataFolder)
+        /// <summary>
+        /// Starts the service on the data folder. Other test runs on this machine start their
+        /// services on the same port, so it waits until the port is free and the service started
+        /// is the one listening there.
+        /// </summary>
+        internal static System.Diagnostics.Process StartService(string dataFolder)
         {
             var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
             var startInfo = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
             startInfo.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            var service = System.Diagnostics.Process.Start(startInfo);
-            var running = new ManualResetEventSlim();
-            service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-            service.BeginOutputReadLine();
-            Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
-            return service;
+            for (var until = DateTime.UtcNow.AddMinutes(5); ; )
+            {
+                while (Listener(9636) != null && DateTime.UtcNow < until)
+                    Thread.Sleep(500);
+                var service = System.Diagnostics.Process.Start(startInfo);
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.BeginOutputReadLine();
+                if (running.Wait(TimeSpan.FromSeconds(60)) && Listener(9636) == "pid=" + service.Id + ",")
+                    return service;
+                if (!service.HasExited)
+                    service.Kill();
+                service.WaitForExit();
+                Assert.True(DateTime.UtcNow < until, "the service's port stays taken");
+            }
         }
 
-        static async Task Until(Func<bool> condition, int tries = 60)
+        /// <summary>The process listening on the port, as ss names it ("pid=N,"), or null.</summary>
+        static string Listener(int port)
         {
-            for (int i = 0; i < tries && !condition(); i++)
+            var ss = System.Diagnostics.Process.Start(new ProcessStartInfo("ss", $"-ltnpH sport = :{port}") { UseShellExecute = false, RedirectStandardOutput = true });
+            var output = ss.StandardOutput.ReadToEnd();
+            ss.WaitForExit();
+            var match = System.Text.RegularExpressions.Regex.Match(output, @"pid=\d+,");
+            return match.Success ? match.Value : null;
+        }
+
+        static async Task Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 60 && !condition(); i++)
                 await Task.Delay(500);
-        }
-
-        static bool Listening(int port)
-        {
-            try
-            {
-                using (new System.Net.Sockets.TcpClient("127.0.0.1", port))
-                    return true;
-            }
-            catch (System.Net.Sockets.SocketException)
-            {
-                return false;
-            }
         }
     }
 }
