@@ -2,7 +2,11 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Remoting;
+using Seldevel.Controller;
 using Seldevel.ExceptionManagement;
 using SupportServer;
 using Xunit;
@@ -40,6 +44,56 @@ namespace IxdaRex.Tests
                 Assert.Equal("owners:" + MethodQueue.AppName + ";cpu: 4,os: Linux;message:custom data", (string)fields["notify"]);
                 Assert.Equal(bundle.ToZip().Length, new FileInfo(Path.Combine(ticket, "system-state.zip")).Length);
                 Assert.Contains("1", answer);
+            }
+        }
+
+        /// <summary>
+        /// The boundary-exception service's event under its own name. The program's proxy
+        /// (NetworkStack) subscribes under a hidden name, MemoryTree.SplitSymbol(55282), which no
+        /// server event has.
+        /// </summary>
+        class BoundaryExceptions : Remotable
+        {
+            public BoundaryExceptions(IClientTransport transport) : base(DeviceEditor.ServiceName, transport)
+            {
+            }
+
+            public event QueueToken StrandedServerException
+            {
+                add { SubscribeEvent(value, nameof(StrandedServerException)); }
+                remove { UnsubscribeEvent(value, nameof(StrandedServerException)); }
+            }
+        }
+
+        [Fact]
+        public async Task ATextExceptionThroughTheRemoteApiIsLoggedAndReachesAConnectedClient()
+        {
+            var service = AlertServiceTests.StartService(folder);
+            try
+            {
+                using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
+                {
+                    // The transport hands a service's events to its first proxy: this one replaces
+                    // the program's.
+                    ((Remotable)connection.BoundaryExceptionService).Dispose();
+                    var boundary = new BoundaryExceptions(connection.Transport);
+                    var message = ImageStream.ReduceMethod(76744);
+                    var received = new TaskCompletionSource<ExceptionBundle>();
+                    boundary.StrandedServerException += bundle => { if (bundle.ShortDisplayMessage == message) received.TrySetResult(bundle); };
+                    await Task.Delay(500);
+
+                    connection.PingServer.ThrowTextException();
+
+                    Assert.True(received.Task.Wait(TimeSpan.FromSeconds(20)));
+                    // The exception log, under the name BitmapQueue gives it.
+                    var log = JsonConvert.DeserializeObject<ExceptionLogState>(File.ReadAllText(Path.Combine(folder, ImageStream.ReduceMethod(93334))));
+                    Assert.Contains(log.Bundles, b => b.Id == received.Task.Result.Id && b.ShortDisplayMessage == message);
+                }
+            }
+            finally
+            {
+                service.Kill();
+                service.WaitForExit();
             }
         }
     }

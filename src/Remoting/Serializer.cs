@@ -97,6 +97,9 @@ namespace Remoting
                 (type, bytes) => new IPAddress(bytes));
             RegisterCustomSerializer<Uri>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(obj.ToString())),
                 (type, bytes) => new Uri(Encoding.UTF8.GetString(bytes)));
+            // Exception reports travel as the JSON the exception log keeps them in.
+            RegisterCustomSerializer<Seldevel.ExceptionManagement.ExceptionBundle>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(obj))),
+                (type, bytes) => Newtonsoft.Json.JsonConvert.DeserializeObject(Encoding.UTF8.GetString(bytes), type));
         }
 
         void ApplySurrogate(Type type, MetaType metaType)
