@@ -71,7 +71,7 @@ namespace IxdaRex
 		public string StatDefName { get => _statDefName; set => _statDefName = value; }
 
 		/// <inheritdoc />
-		public override string UncheckGroup(ProjectSet ctx)
+		public override string UncheckGroup(PluginSettings ctx)
 		{
 			if (ctx?.Stats != null)
 			{
@@ -85,7 +85,7 @@ namespace IxdaRex
 		}
 
 		/// <inheritdoc />
-		public override int Compare(ProjectSet x, ProjectSet y)
+		public override int Compare(PluginSettings x, PluginSettings y)
 		{
 			// Stats are looked up by this token's Name, so both rows must define a stat def with
 			// that name.
