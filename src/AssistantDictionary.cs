@@ -55,6 +55,8 @@ namespace IxdaRex
 
         public string PreferredName => !string.IsNullOrEmpty(AliasName) ? AliasName : !string.IsNullOrEmpty(HostName) ? HostName : IsEmpty() ? string.Empty : IPAddress.ToString();
 
+        public string FullDisplayName => IsEmpty() || PreferredName == IPAddress.ToString() ? PreferredName : string.Format("{0} ({1})", PreferredName, IPAddress);
+
         /// <summary>
         /// A host is valid when it has an address and a non-negative id.
         /// </summary>

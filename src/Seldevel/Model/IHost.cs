@@ -18,6 +18,8 @@ namespace Seldevel.Model
 		[Member(4)]
 		string AliasName { get; set; }
 		string PreferredName { get; }
+		/// <summary>The preferred name with the address, where the name is not the address.</summary>
+		string FullDisplayName { get; }
 		[Member(5)]
 		IPAddress IPAddress { get; set; }
 		[Member(6)]
