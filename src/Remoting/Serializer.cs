@@ -100,6 +100,9 @@ namespace Remoting
             // Exception reports travel as the JSON the exception log keeps them in.
             RegisterCustomSerializer<Seldevel.ExceptionManagement.ExceptionBundle>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(obj))),
                 (type, bytes) => Newtonsoft.Json.JsonConvert.DeserializeObject(Encoding.UTF8.GetString(bytes), type));
+            // Settings edited on a settings screen go to the service as their JSON.
+            RegisterCustomSerializer<MetaUI.MetaSettings>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(((MetaUI.MetaSettings) obj).Serialize(false))),
+                (type, bytes) => MetaUI.MetaSettings.Deserialize(Encoding.UTF8.GetString(bytes)));
         }
 
         void ApplySurrogate(Type type, MetaType metaType)
