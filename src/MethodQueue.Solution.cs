@@ -61,12 +61,16 @@ namespace IxdaRex
             pingServer.EditEditor += alerts.OnTraceComplete;
             AddToSolution(alerts.Dispose);
 
+            // The engine's own services as one connection: the web interface's, and a UI's with the
+            // engine in its process (BuiltIn).
+            Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { AlertSystem = alerts };
+
             // ---- Joined as their parts build (the lines to add, in this order) ----
             // The screen service:
             //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
             //   AddToSolution(screens.Dispose);
-            // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process):
-            //   Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { ScreenService = screens, AlertSystem = alerts };  (alerts is joined above)
+            // The screen service on the engine's connection (joined above):
+            //   Connection.ScreenService = screens;
             // The web server, when its settings enable it:
             //   if (settings.GetServerSettings().WebServerSettings.ServerEnabled)
             //   {

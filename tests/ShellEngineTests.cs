@@ -33,8 +33,9 @@ namespace IxdaRex.Tests
                     {
                         var ids = await Startup.CreateTraces(connection.PingServer, new[] { "127.0.0.1" });
 
-                        var collector = connection.PingServer.GetCollectorByID(Assert.Single(ids));
-                        Assert.Equal("127.0.0.1", collector.TargetHost.IPAddress.ToString());
+                        var id = Assert.Single(ids);
+                        Assert.Contains(id, connection.PingServer.GetRunningCollectorsIDs());
+                        Assert.Equal("127.0.0.1", connection.PingServer.GetCollectorByID(id).OriginalTarget);
                     }
                 }
                 finally

@@ -47,6 +47,7 @@ namespace IxdaRex.WPF
 
             CommandBindings.Add(new CommandBinding(SettingsCommands.EngineSettings, (s, e) => ShowSettings(), Connected_CanExecute));
             CommandBindings.Add(new CommandBinding(SettingsCommands.DisplaySettings, (s, e) => ShowSettings(), Connected_CanExecute));
+            BindTraceCommands();
             openSessionFileMenu.Click += async (s, e) =>
             {
                 var dialog = new OpenFileDialog { Filter = "IxdaRex sessions (.nm2)|*.nm2" };
@@ -312,6 +313,9 @@ namespace IxdaRex.WPF
 
         // The screens of other parts, each opened from a part of its own so that the main window
         // builds while one of them does not.
+
+        /// <summary>The trace commands of the menus, on the active trace (MainWindow.Commands.cs).</summary>
+        partial void BindTraceCommands();
 
         /// <summary>Opens the trace window of a collector.</summary>
         partial void OpenTrace(string collectorID);
