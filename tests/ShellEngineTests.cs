@@ -4,13 +4,14 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using IxdaRex.WPF;
+using Seldevel.Licensing;
 using Xunit;
 
 namespace IxdaRex.Tests
 {
     /// <summary>
     /// The non-UI end of the main window's chains, against the service under Mono: the /target
-    /// job through the connection the LocalService mode makes.
+    /// and protocol_url jobs through the connection the LocalService mode makes.
     /// </summary>
     public class ShellEngineTests
     {
@@ -31,6 +32,14 @@ namespace IxdaRex.Tests
                     Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
                     using (var connection = await Startup.ConnectEngine(AppArguments.EngineModeValue.LocalService, null))
                     {
+                        // protocol_url: a hub link goes to the hub (refused there by the build-expiry
+                        // check, in the exception log), not to the licence service, which would throw
+                        // on it; a licensing link to the licence service, which refuses its key.
+                        Assert.Null(await Startup.OpenProtocolUrl(connection, "maghub://client:key@127.0.0.1:1/"));
+                        var license = await Startup.OpenProtocolUrl(connection, "ixdarex://licensing/?licenseKey=AAAA-BBBB&customerEmail=a@example.com");
+                        Assert.False(license.IsOK);
+                        Assert.Equal(InvalidReason.InvalidKeyString, license.InvalidReason);
+
                         var ids = await Startup.CreateTraces(connection.PingServer, new[] { "127.0.0.1" });
 
                         var id = Assert.Single(ids);

@@ -1,6 +1,5 @@
 using System.Linq;
 using ActiproSoftware.Windows.Controls.Docking;
-using IxdaRex.WPF.SessionManagement;
 using Seldevel.Model;
 using Seldevel.Persistence;
 
@@ -12,15 +11,6 @@ namespace IxdaRex.WPF
     /// </summary>
     public partial class MainWindow
     {
-        /// <summary>
-        /// The session browser: the sessions the engine has stored; an opened one becomes a trace
-        /// document.
-        /// </summary>
-        partial void OpenSessionBrowser()
-        {
-            new ServerProvider(new SessionManagementViewModel(Connection, collectorID => OpenTrace(collectorID))).ShowDialog();
-        }
-
         /// <summary>
         /// A trace document of the engine's collector (a new trace, a session file, a stored
         /// session, a command-line target), docked in the main dock site; closed, it leaves the
