@@ -66,6 +66,8 @@ namespace IxdaRex.WPF
             updateMenu.Click += (s, e) => CheckForUpdates(true);
             donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
             ConnectLicenseMenu();
+            ConnectSupportMenu();
+            ConnectExportMenu();
         }
 
         public static MainWindow Instance { get; private set; }
@@ -346,6 +348,12 @@ namespace IxdaRex.WPF
         partial void ConnectLicenseMenu();
 
         partial void ShowWelcome();
+
+        /// <summary>The export as text of the File menu (MainWindow.Export.cs).</summary>
+        partial void ConnectExportMenu();
+
+        /// <summary>The support ticket of the Help menu (MainWindow.Support.cs).</summary>
+        partial void ConnectSupportMenu();
 
         /// <summary>The update check, at start and on demand (MainWindow.Updates.cs).</summary>
         partial void CheckForUpdates(bool userInitiated);
