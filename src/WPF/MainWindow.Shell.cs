@@ -77,7 +77,11 @@ namespace IxdaRex.WPF
 
         public static GeneralSettings GeneralSettings => Settings?.GetClientSettings()?.General;
 
-        public static BitmapQueue ExceptionHandler => MethodQueue.ExceptionHandler;
+        /// <summary>
+        /// The UI's own exception handler (the one Startup.UI made). Not the application's, which the
+        /// engine replaces with its own when it runs in this process behind a port (BuiltInRemote).
+        /// </summary>
+        public static BitmapQueue ExceptionHandler => Instance?.cleanup ?? MethodQueue.ExceptionHandler;
 
         public static bool IsServiceConnected => Instance != null && Instance.ServiceIsConnected;
 
