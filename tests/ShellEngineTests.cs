@@ -44,7 +44,7 @@ namespace IxdaRex.Tests
 
                         var id = Assert.Single(ids);
                         Assert.Contains(id, connection.PingServer.GetRunningCollectorsIDs());
-                        Assert.Equal("127.0.0.1", connection.PingServer.GetCollectorByID(id).OriginalTarget);
+                        Assert.Equal("127.0.0.1", connection.PingServer.GetCollectorByID(id).TargetHost.IPAddress.ToString());
                     }
                 }
                 finally
