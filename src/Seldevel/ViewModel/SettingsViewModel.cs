@@ -4,7 +4,6 @@ using System;
 using Newtonsoft.Json;
 using Seldevel.Controller;
 using Seldevel.Licensing;
-using Seldevel.PingPacket;
 using Seldevel.Settings;
 using MetaUI;
 
