@@ -63,6 +63,7 @@ namespace IxdaRex.WPF
             importSettingsMenu.Click += (s, e) => ShowMigration();
             alertsManagerMenu.Click += (s, e) => ShowAlertLog();
             offlineNoticesMenu.Click += (s, e) => ShowOfflineNotices();
+            connectionsMenu.Click += (s, e) => new ContextSite(new ProcessWindow.ProcessSelectorViewModel(TraceConnection), dockSite).Activate();
             updateMenu.Click += (s, e) => CheckForUpdates(true);
             donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
             ConnectLicenseMenu();
@@ -303,6 +304,20 @@ namespace IxdaRex.WPF
         private void Connected_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = Connection != null;
+        }
+
+        /// <summary>The process selector's choice: a trace to the remote end of a connection of this machine.</summary>
+        private async void TraceConnection(System.Net.IPAddress address)
+        {
+            try
+            {
+                foreach (var collectorID in await Startup.CreateTraces(PingServer, new[] { address.ToString() }))
+                    OpenTrace(collectorID);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.TestDirectory(ex);
+            }
         }
 
         /// <summary>The window of the sentinels' offline notices, opened on the first notice.</summary>
