@@ -816,14 +816,6 @@ namespace IxdaRex
         }
     }
 
-    class XmlFileHelperDeviceStream
-    {
-        internal static DatabaseFactory[] ReduceMethod(int keywordsList)
-        {
-            return new DatabaseFactory[keywordsList];
-        }
-    }
-
     class XmlFileLayoutDeviceStream
     {
         internal static nuint ReduceMethod(GroupSerializer.GroupEventArgs[] keywordsList)
