@@ -10,6 +10,16 @@ namespace IxdaRex
     public static class ResourceSettings
     {
         /// <summary>
+        /// Runs the function on a thread of its own (RunSTATask) and gives its result, or ends as
+        /// cancelled once the timeout elapses. A request cancelled before the start runs nothing.
+        /// </summary>
+        public static Task<T> ReduceMethod<T>(Func<T> function, TimeSpan timeout, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return RunSTATask(function, (int)timeout.TotalMilliseconds);
+        }
+
+        /// <summary>
         /// Runs the function on a new single-threaded apartment thread. The task ends with the
         /// result, with the function's exception, or as cancelled once the timeout in milliseconds
         /// elapses, whichever comes first.
