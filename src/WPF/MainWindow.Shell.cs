@@ -47,6 +47,7 @@ namespace IxdaRex.WPF
 
             CommandBindings.Add(new CommandBinding(SettingsCommands.EngineSettings, (s, e) => ShowSettings(), Connected_CanExecute));
             CommandBindings.Add(new CommandBinding(SettingsCommands.DisplaySettings, (s, e) => ShowSettings(), Connected_CanExecute));
+            BindTraceCommands();
             openSessionFileMenu.Click += async (s, e) =>
             {
                 var dialog = new OpenFileDialog { Filter = "IxdaRex sessions (.nm2)|*.nm2" };
@@ -62,9 +63,12 @@ namespace IxdaRex.WPF
             importSettingsMenu.Click += (s, e) => ShowMigration();
             alertsManagerMenu.Click += (s, e) => ShowAlertLog();
             offlineNoticesMenu.Click += (s, e) => ShowOfflineNotices();
+            connectionsMenu.Click += (s, e) => new ContextSite(new ProcessWindow.ProcessSelectorViewModel(TraceConnection), dockSite).Activate();
             updateMenu.Click += (s, e) => CheckForUpdates(true);
             donateMenu.Click += (s, e) => new StoreLoader { Owner = this }.ShowDialog();
             ConnectLicenseMenu();
+            ConnectSupportMenu();
+            ConnectExportMenu();
         }
 
         public static MainWindow Instance { get; private set; }
@@ -74,7 +78,11 @@ namespace IxdaRex.WPF
 
         public static GeneralSettings GeneralSettings => Settings?.GetClientSettings()?.General;
 
-        public static BitmapQueue ExceptionHandler => MethodQueue.ExceptionHandler;
+        /// <summary>
+        /// The UI's own exception handler (the one Startup.UI made). Not the application's, which the
+        /// engine replaces with its own when it runs in this process behind a port (BuiltInRemote).
+        /// </summary>
+        public static BitmapQueue ExceptionHandler => Instance?.cleanup ?? MethodQueue.ExceptionHandler;
 
         public static bool IsServiceConnected => Instance != null && Instance.ServiceIsConnected;
 
@@ -298,6 +306,20 @@ namespace IxdaRex.WPF
             e.CanExecute = Connection != null;
         }
 
+        /// <summary>The process selector's choice: a trace to the remote end of a connection of this machine.</summary>
+        private async void TraceConnection(System.Net.IPAddress address)
+        {
+            try
+            {
+                foreach (var collectorID in await Startup.CreateTraces(PingServer, new[] { address.ToString() }))
+                    OpenTrace(collectorID);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.TestDirectory(ex);
+            }
+        }
+
         /// <summary>The window of the sentinels' offline notices, opened on the first notice.</summary>
         private BookmarkDesigner ShowOfflineNotices()
         {
@@ -312,6 +334,9 @@ namespace IxdaRex.WPF
 
         // The screens of other parts, each opened from a part of its own so that the main window
         // builds while one of them does not.
+
+        /// <summary>The trace commands of the menus, on the active trace (MainWindow.Commands.cs).</summary>
+        partial void BindTraceCommands();
 
         /// <summary>Opens the trace window of a collector.</summary>
         partial void OpenTrace(string collectorID);
@@ -342,6 +367,12 @@ namespace IxdaRex.WPF
         partial void ConnectLicenseMenu();
 
         partial void ShowWelcome();
+
+        /// <summary>The export as text of the File menu (MainWindow.Export.cs).</summary>
+        partial void ConnectExportMenu();
+
+        /// <summary>The support ticket of the Help menu (MainWindow.Support.cs).</summary>
+        partial void ConnectSupportMenu();
 
         /// <summary>The update check, at start and on demand (MainWindow.Updates.cs).</summary>
         partial void CheckForUpdates(bool userInitiated);
