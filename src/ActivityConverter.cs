@@ -19,5 +19,31 @@ namespace IxdaRex
 		{
 			return length < 0 ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pointer) : System.Runtime.InteropServices.Marshal.PtrToStringAnsi(pointer, length);
 		}
+		/// <summary>
+		/// The ID a migrated configuration gets, derived from its name: the same name always gives
+		/// the same ID, so the workspace's targets find the configuration they name.
+		/// </summary>
+		internal static System.Guid ClearOutline(string name)
+		{
+			using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+			{
+				return new System.Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(name ?? "")));
+			}
+		}
+
+		/// <summary>
+		/// One step of the transform that decodes a secret the earlier version stored (the migration's
+		/// passwords). The transform and its keys are not in the code, so a stored secret can't be
+		/// decoded: the section that holds it is then kept as unknown, with this message.
+		/// </summary>
+		internal static byte[] ClearTemplate(byte[] data, byte[] key)
+		{
+			throw new System.NotSupportedException("The earlier version's stored secrets can't be decoded.");
+		}
+
+		internal static byte[] IncreaseActivity(byte[] data)
+		{
+			throw new System.NotSupportedException("The earlier version's stored secrets can't be decoded.");
+		}
 	}
 }

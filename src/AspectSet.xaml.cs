@@ -5,9 +5,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using IxdaRex.WPF.LegacyMigrations;
-using IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
-using IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
-using IxdaRex.WPF.ViewModel;
+using static IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
+using static IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
 using EMail = IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos.EMail;
 
 namespace IxdaRex

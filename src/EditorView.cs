@@ -146,11 +146,6 @@ namespace IxdaRex
 		System.Collections.Generic.IEnumerable<Seldevel.Alerts.AlertLogEntry> GetLogEntries();
 	}
 
-	internal sealed class CommandManager
-	{
-		internal static System.Windows.Controls.TextBlock Value;
-	}
-
 	/// <summary>
 	/// Returns a Task, so a caller that wants the report finished before going on must await it.
 	/// </summary>

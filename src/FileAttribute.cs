@@ -2,8 +2,8 @@ using MetaUI;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using IxdaRex.WPF.LegacyMigrations;
-using IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
-using IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
+using static IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
+using static IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
 using Seldevel.Alerts;
 using Seldevel.Alerts.Actions;
 using Seldevel.Alerts.Conditions;
@@ -256,7 +256,7 @@ namespace IxdaRex
                                 // either one belong to this pair.
                                 var newServerConfig = new ServerConfiguration();
                                 serverSettings.Configurations.Add(newServerConfig);
-                                var newClientConfig = new ClientConfiguration(newServerConfig.Shared);
+                                var newClientConfig = new ClientConfiguration((SharedConfiguration)newServerConfig.Shared);
                                 clientSettings.Configurations.Add(newClientConfig);
 
                                 // The ID is derived from the configuration name, and the client
@@ -295,7 +295,7 @@ namespace IxdaRex
                                                 // The cast to ushort is unchecked by default, so
                                                 // values above 65535 wrap around. For example, 65536
                                                 // becomes 0.
-                                                newServerConfig.Engine.PacketGenSettings.TCPPort = (ushort)config.TCPTargetPort.Value;
+                                                IconConverter.ReduceMethod(newServerConfig.Engine.PacketGenSettings).TCPPort = (ushort)config.TCPTargetPort.Value;
                                             }
                                             break;
                                         case IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos.PacketType.ptUDP:

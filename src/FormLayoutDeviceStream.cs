@@ -5,8 +5,6 @@ using System.Security.Permissions;
 using System.Xml.Serialization;
 using Seldevel;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
-using Seldevel.Data.Store;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 
 namespace IxdaRex

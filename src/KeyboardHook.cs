@@ -1,13 +1,5 @@
 namespace IxdaRex
 {
-    internal sealed class PluginService
-    {
-        internal static void ReduceMethod(ref System.Nullable<int> keywordsList)
-        {
-            // Sets the nullable int to no value, which differs from zero.
-            keywordsList = default(System.Nullable<int>);
-        }
-    }
     internal sealed class PluginSettingsDeviceStream
     {
         internal static void ReduceMethod(ref System.Collections.Generic.List<IxdaRex.WPF.HopRow>.Enumerator keywordsList)

@@ -169,7 +169,7 @@ namespace IxdaRex
             // parent is; levels = 1 searches path and its parent.
             for(var level = 0; level <= levels; level++)
             {
-                var found = Directory.GetDirectories(current).FirstOrDefault(directory => AspectTable.ReduceMethod(new DirectoryInfo(directory).Name, directoryName));
+                var found = Directory.GetDirectories(current).FirstOrDefault(directory => AspectTable.ReduceMethod(new System.IO.DirectoryInfo(directory).Name, directoryName));
                 if (found != null)
                 {
                     return found;

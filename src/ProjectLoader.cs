@@ -2,8 +2,8 @@ using IniParser;
 using IniParser.Model;
 using IniParser.Model.Configuration;
 using IniParser.Parser;
-using IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
-using IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
+using static IxdaRex.WPF.LegacyMigrations.LegacyAlertSettings;
+using static IxdaRex.WPF.LegacyMigrations.LegacySettingsPocos;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -45,9 +45,11 @@ namespace IxdaRex
 				}
 			}
 		}
-		private static readonly Regex NameNoisePattern;
-		private static readonly Dictionary<string, string> TextVariables;
-		private static readonly Dictionary<string, string> BodyVariables;
+		private static readonly Regex NameNoisePattern = new Regex(StoreTree.ClearTextFile(173408), RegexOptions.IgnoreCase | RegexOptions.Compiled);
+		// The variable names of the earlier version's texts are hidden strings, and so are the
+		// formats of their values: no variable is known here.
+		private static readonly Dictionary<string, string> TextVariables = new Dictionary<string, string>();
+		private static readonly Dictionary<string, string> BodyVariables = new Dictionary<string, string>();
 		private static readonly byte[] FirstKey;
 		private static readonly byte[] SecondKey;
 		public static IEnumerable<QueueAttribute> ReduceMethod()

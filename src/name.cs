@@ -29,15 +29,4 @@ namespace IxdaRex
 		}
 		public void Dispose() {}
 	}
-	public static class ImageToken
-	{
-		public static T ReduceMethod<T>(this IEnumerable<QueueAttribute> items)
-			where T : QueueAttribute
-		{
-			// Returns the first item of type T, or null when none matches or the list is empty.
-			var match = items.OfType<T>().FirstOrDefault();
-
-			return match;
-		}
-	}
 }

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class CommandManager
+	{
+		internal static System.Windows.Controls.TextBlock Value;
+	}
+}
