@@ -172,7 +172,7 @@ namespace IxdaRex
 					// the life of the process.
 					if(debugWindow == null)
 					{
-						debugWindow = MemoryLoader.SplitClient(ContextResolver.keywordsList);
+						debugWindow = MemoryLoader.SplitClient(ContextResolver.Value);
 
 						var mainWindow = MainWindow.Instance;
 						if(mainWindow != null)

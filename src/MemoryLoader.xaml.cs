@@ -57,7 +57,7 @@ namespace IxdaRex
             InitializeComponent();
             // Reads the persisted break-at-start flag. A missing key leaves the XAML default, and
             // an unreadable value is ignored.
-            using (RegistryKey key1 = Registry.CurrentUser.OpenSubKey(ImageStream.ReduceMethod(89414), true))
+            using (RegistryKey key1 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ImageStream.ReduceMethod(89414), true))
                 if (key1 != null)
                     try { this.cbBreakEnabled.IsChecked = ((int)key1.GetValue(ImageStream.ReduceMethod(120488), this.cbBreakEnabled.IsChecked.Value ? 1 : 0)) != 0; }
                     catch { }
@@ -757,7 +757,7 @@ namespace IxdaRex
         /// gets the instance only after construction, through the event. All later UI calls must go
         /// through Dispatcher.Invoke.
         /// </summary>
-        public static MemoryLoader SplitClient(CommandOptions errorHandler)
+        public static MemoryLoader SplitClient(ExceptionHandler errorHandler)
         {
             var ret = default(MemoryLoader);
             ManualResetEventSlim shown = new ManualResetEventSlim();
@@ -961,7 +961,7 @@ namespace IxdaRex
         /// </summary>
         private void cbBreakEnabled_Clicked(object sender, RoutedEventArgs e)
         {
-            using (RegistryKey key1 = Registry.CurrentUser.CreateSubKey(ImageStream.ReduceMethod(89414)))
+            using (RegistryKey key1 = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ImageStream.ReduceMethod(89414)))
             {
                 key1.SetValue(ImageStream.ReduceMethod(120488), this.cbBreakEnabled.IsChecked.Value ? 1 : 0);
             }

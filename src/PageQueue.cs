@@ -31,7 +31,7 @@ namespace IxdaRex
             // encrypted output is written.
             string text = Path.Combine(Path.GetTempPath(), PackageConverter.ReduceMethod(Guid.NewGuid().ToString(), ImageStream.ReduceMethod(15476)));
             // Only the folder's contents are archived, without the folder itself as a top entry.
-            ZipFile.CreateFromDirectory(sourceDirectory, text, CompressionLevel.Optimal, false, new DirectoryQueue());
+            System.IO.Compression.ZipFile.CreateFromDirectory(sourceDirectory, text, CompressionLevel.Optimal, false, new DirectoryQueue());
             RegistryDesigner.UpdateMemory(text, outputPath, ImageStream.ReduceMethod(15485));
             File.Delete(text);
         }
@@ -61,7 +61,7 @@ namespace IxdaRex
         private static void AddDirectoryToZip(string directory, ZipOutputStream zipStream, int rootLength)
         {
             string[] files = Directory.GetFiles(directory);
-            for (int i = 0; i < MenuConverter.ReduceMethod(files); i++)
+            for (int i = 0; i < (int)MenuConverter.ReduceMethod(files); i++)
             {
                 string text = files[i];
                 FileInfo fileInfo = new FileInfo(text);
@@ -78,7 +78,7 @@ namespace IxdaRex
                 zipStream.CloseEntry();
             }
             string[] directories = Directory.GetDirectories(directory);
-            for (int i = 0; i < MenuConverter.ReduceMethod(directories); i++)
+            for (int i = 0; i < (int)MenuConverter.ReduceMethod(directories); i++)
             {
                 AddDirectoryToZip(directories[i], zipStream, rootLength);
             }
@@ -92,7 +92,7 @@ namespace IxdaRex
             if (versionLength != null) {
                 WriteHashList(sourceDirectory);
             }
-            MemoryStream memoryStream = new MemoryStream();
+            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
             // Sets a process-wide default, so it also affects other SharpZipLib users in the same
             // process.
             ZipConstants.DefaultCodePage = Encoding.UTF8.CodePage;
@@ -128,18 +128,5 @@ namespace IxdaRex
             }
             File.WriteAllLines(text, list.ToArray());
         }
-    }
-
-    public class ActionResolver : EventArgs
-    {
-        public string keywordsList;
-        public byte[] acz;
-    }
-
-    public class TextFileToken : EventArgs
-    {
-        public string keywordsList;
-        public byte[] ada;
-        public bool adb;
     }
 }

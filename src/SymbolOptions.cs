@@ -14,7 +14,7 @@ namespace IxdaRex
 	/// </summary>
 	public class SymbolOptions
 	{
-		public Dictionary<string, MemoryStream> keywordsList;
+		public Dictionary<string, System.IO.MemoryStream> keywordsList;
 		public string pathHandle = PageQueue.userData;
 		private ZipFile _zipFile;
 		public bool aef;
@@ -46,7 +46,7 @@ namespace IxdaRex
 				{
 					throw new Exception(PackageConverter.ReduceMethod(ImageStream.ReduceMethod(16953), aeg));
 				}
-				MemoryStream baseStream = new MemoryStream(data);
+				System.IO.MemoryStream baseStream = new System.IO.MemoryStream(data);
 				// Set before the ZipFile is built so entry names are read as UTF-8; this is a
 				// process-wide setting and affects every later zip opened.
 				ZipConstants.DefaultCodePage = Encoding.UTF8.CodePage;
@@ -106,7 +106,7 @@ namespace IxdaRex
 				{
 					return false;
 				}
-				using (MemoryStream memoryStream = new MemoryStream())
+				using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
 				{
 					_zipFile.GetInputStream(i).CopyTo(memoryStream);
 					byte[] data = memoryStream.ToArray();
@@ -182,7 +182,7 @@ namespace IxdaRex
 			}
 			using (Stream stream = HidePage(keywordsList))
 			{
-				using (MemoryStream memoryStream = new MemoryStream())
+				using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
 				{
 					if (stream.CanSeek)
 					{

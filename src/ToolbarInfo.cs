@@ -9,6 +9,19 @@ namespace IxdaRex
     /// </summary>
     internal static class ToolbarInfo
     {
+        /// <summary>
+        /// Signs data with a private key in RSA XML form: the base64 RSA signature over the data's
+        /// SHA-256 hash, as UpdateMemory checks it.
+        /// </summary>
+        internal static string UncheckGroup(byte[] data, string privateKey)
+        {
+            using (var rsa = new RSACryptoServiceProvider())
+            {
+                rsa.FromXmlString(privateKey);
+                return Convert.ToBase64String(rsa.SignData(data, CryptoConfig.MapNameToOID("SHA256")));
+            }
+        }
+
         internal static bool UpdateMemory(byte[] data, byte[] signature, string publicKey)
         {
             if (string.IsNullOrEmpty(publicKey))
