@@ -131,7 +131,7 @@ namespace IxdaRex
 		{
 			if(url.ToLower().StartsWith(ImageStream.ReduceMethod(894)))
 			{
-				Process.Start(url);
+				System.Diagnostics.Process.Start(url);
 			}
 		}
 
