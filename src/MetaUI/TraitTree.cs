@@ -207,7 +207,7 @@ namespace MetaUI
             }
         }
 
-        public string Serialize(bool formatted)
+        public string Serialize(bool formatted = false)
         {
             return JsonConvert.SerializeObject(this, formatted ? Formatting.Indented : Formatting.None);
         }
@@ -222,6 +222,14 @@ namespace MetaUI
         /// Init must run after deserialization to restore parent links, the tree reference and
         /// typed values.
         /// </summary>
+        /// <summary>
+        /// Settings with an empty tree, for a request that carries none.
+        /// </summary>
+        public static MetaSettings Empty()
+        {
+            return new MetaSettings();
+        }
+
         public static MetaSettings Deserialize(string json)
         {
             var settings = JsonConvert.DeserializeObject<MetaSettings>(json);

@@ -1,7 +1,7 @@
 using MetaUI;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
-using IxdaRex.ScreenService;
+using ScreenService;
 using IxdaRex.WPF.TemplateEditor;
 using Seldevel.Alerts;
 using Seldevel.Alerts.Actions;
