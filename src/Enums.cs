@@ -628,14 +628,6 @@ namespace IxdaRex
         }
     }
 
-    class ViewLoader
-    {
-        internal static Seldevel.ScriptedDOMPage.ButtonControlHtmlElement ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Seldevel.ScriptedDOMPage.ButtonControlHtmlElement;
-        }
-    }
-
     class ViewOptions
     {
         internal static nuint ReduceMethod(MenuList[] keywordsList)

@@ -41,7 +41,7 @@ namespace IxdaRex
             if (frame != null)
             {
                 frame.Continue = false;
-                frame = MenuInfo.keywordsList;
+                frame = null;
             }
         }
 

@@ -1,7 +1,6 @@
 namespace IxdaRex.WPF
 {
     using ScreenService;
-    using IxdaRex.Plugin.SPI;
     using System;
     using System.Linq;
     using System.Windows;
@@ -63,7 +62,7 @@ namespace IxdaRex.WPF
         /// </summary>
         public bool IsOnDefaultPage()
         {
-            return this.MetaCtrl.CurrentPageName == DefaultPageName;
+            return this.MetaCtrl.CurrentPageName == InitialPageName;
         }
 
         public void ShowPage(string pageName = InitialPageName) => MetaCtrl.GetPage(pageName, null);
@@ -116,7 +115,7 @@ namespace IxdaRex.WPF
             if (MetaCtrl.CurrentPageName != null
                 && TargetsChanging(oldTargets))
             {
-                MetaCtrl.GetPage(DefaultPageName, null);
+                MetaCtrl.GetPage(InitialPageName, null);
             }
         }
 
