@@ -23,7 +23,8 @@ namespace IxdaRex
     {
         const string UpgradeCodePath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes";
 
-        private static readonly int[] Bands64;
+        // Windows Installer packs a GUID by reversing its first three groups and then each byte (two characters) of the rest.
+        private static readonly int[] Bands64 = { 8, 4, 4, 2, 2, 2, 2, 2, 2, 2, 2 };
 
         /// <summary>
         /// Returns null when no upgrade code is registered for the product, but an empty string
