@@ -1,6 +1,14 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using IxdaRex;
+using IxdaRex.WPF;
+using Seldevel.Controller;
 using Microsoft.Data.Sqlite;
 using Seldevel.Persistence;
 using Xunit;
@@ -76,9 +84,7 @@ namespace IxdaRex.Tests
                 {
                     using (var command = c.CreateCommand())
                     {
-                        // The tables as ProcessStack's literal SQL uses them; the program's own schema is hidden SQL.
-                        command.CommandText = "CREATE TABLE Sessions(_ID INTEGER PRIMARY KEY, SessionID TEXT, SessionPersistenceMode INTEGER, OriginalTarget TEXT, DynamicDnsMode INTEGER, MagnetoID TEXT, SentinelID TEXT, HubSentinelID INTEGER, HubSessionID INTEGER, CollectorMode INTEGER, TargetHostDbID INTEGER);"
-                            + "CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER)";
+                        command.CommandText = LiteralTables;
                         command.ExecuteNonQuery();
                     }
                 });
@@ -100,6 +106,173 @@ namespace IxdaRex.Tests
             }
             SqliteConnection.ClearAllPools();
             File.Delete(path);
+        }
+        // The tables as the literal SQL of ProcessStack and its insert commands uses them; the
+        // program's own schema is hidden SQL.
+        const string LiteralTables = "CREATE TABLE Sessions(_ID INTEGER PRIMARY KEY, SessionID TEXT, SessionPersistenceMode INTEGER, OriginalTarget TEXT, DynamicDnsMode INTEGER, MagnetoID TEXT, SentinelID TEXT, HubSentinelID INTEGER, HubSessionID INTEGER, CollectorMode INTEGER, TargetHostDbID INTEGER);"
+            + "CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER);"
+            + "CREATE TABLE PathHandle(_ID INTEGER PRIMARY KEY, Session INTEGER, Popularity INTEGER, RouteID INTEGER);"
+            + "CREATE TABLE DataSetDetail(DataSetID INTEGER, HostID INTEGER, HopID INTEGER);"
+            + "CREATE TABLE SampleSets(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Route INTEGER, DateTime INTEGER, Latencies BLOB);"
+            + "CREATE TABLE SessionComments(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Timestamp INTEGER, Comment TEXT, CommentID INTEGER, UpdateNumber INTEGER, Deleted INTEGER)";
+
+        static long Scalar(GroupAttribute<SqliteConnection> group, string sql) => group.UpdateMemory(c =>
+        {
+            using (var command = c.CreateCommand())
+            {
+                command.CommandText = sql;
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        });
+
+        /// <summary>
+        /// A session's bulk save (ProcessStack.IncreaseActivity: hosts, the route with its hops,
+        /// sample sets and comments in one transaction) through the literal SQL of its insert
+        /// commands; a trace start is stored after a timeout set one interval before it.
+        /// </summary>
+        [Fact]
+        public void ASessionsSamplesAreStoredWithATimeoutSetBeforeATraceStart()
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var path = Path.GetTempFileName();
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            {
+                connection.Open();
+                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
+                group.UncheckGroup(c =>
+                {
+                    using (var command = c.CreateCommand())
+                    {
+                        command.CommandText = LiteralTables;
+                        command.ExecuteNonQuery();
+                    }
+                });
+                var session = new ProcessStack(new AspectFactory(group), group, 0, e => throw e) { SessionID = "trace-2", OriginalTarget = "far" };
+                var entities = new TreeNodeStream();
+                var hosts = new Seldevel.Model.Hosts();
+                var near = hosts.GetOrAddHost("near", IPAddress.Parse("198.51.100.1"), "");
+                var far = hosts.GetOrAddHost("far", IPAddress.Parse("203.0.113.9"), "");
+                hosts.SetTargetHost(far);
+                var route = entities.Routes.LoadBitmap(new PartitionEventArgs(new[] { near, far }), out _);
+                var start = new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+                foreach (var time in new[] { start, start.AddSeconds(10) })
+                {
+                    var sample = new MenuList(time == start, time, TimeSpan.FromSeconds(10), route) { IsComplete = true };
+                    sample.HostLatencies.UncheckGroup(1, 1.5f);
+                    sample.HostLatencies.UncheckGroup(2, 20f);
+                    entities.SampleSets.DeleteDevice(sample);
+                }
+                entities.Comments.TestDirectory(start, "note");
+
+                session.IncreaseActivity(entities, hosts, null);
+
+                Assert.Equal(3, Scalar(group, "SELECT COUNT(*) FROM SampleSets WHERE SessionID = " + session.DbID));
+                Assert.Equal(PluginLoader.ClearOutline(start.AddSeconds(-10)), Scalar(group, "SELECT MIN(DateTime) FROM SampleSets"));
+                Assert.Equal(near.DbID, Scalar(group, "SELECT HostID FROM DataSetDetail WHERE HopID = 1 AND DataSetID = " + route.DbID));
+                Assert.Equal(far.DbID, Scalar(group, "SELECT HostID FROM DataSetDetail WHERE HopID = 2 AND DataSetID = " + route.DbID));
+                Assert.Equal(1, Scalar(group, "SELECT COUNT(*) FROM SessionComments WHERE Comment = 'note' AND SessionID = " + session.DbID));
+                session.DeleteDevice();
+            }
+            SqliteConnection.ClearAllPools();
+            File.Delete(path);
+        }
+
+        /// <summary>
+        /// A trace's session saved through the remote API of the running service (SavePP2, written
+        /// by FormLoader) and loaded back (LoadPP2). FormLoader writes the file's title from a hidden
+        /// string (ImageStream 54567) while the reader wants the literal one, so reading the saved
+        /// file stops at the title; LoadPP2 stops before the reader, at the Sentinel squad it asks
+        /// to read the file (squads live in the session database, whose SQL is hidden).
+        /// </summary>
+        [Fact]
+        public async Task ASessionSavedThroughTheRemoteApiStopsAtItsTitleWhenLoaded()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-persist-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
+            using (var service = System.Diagnostics.Process.Start(start))
+            {
+                var running = new ManualResetEventSlim();
+                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
+                service.BeginOutputReadLine();
+                try
+                {
+                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
+                    {
+                        var server = connection.PingServer;
+                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
+                        var collector = server.GetCollectorByID(id);
+                        for (int i = 0; i < 50 && float.IsNaN(collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue)); i++)
+                            await Task.Delay(200);
+                        collector.Pause();
+
+                        // The samples as CSV, a line per hop: the one hop is the target.
+                        var csv = collector.GetCsvString(false, "u", -1, -1).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                        Assert.Equal("Time,Hop,IP,Name,Latency (ms)", csv[0]);
+                        Assert.True(csv.Length > 1);
+                        Assert.All(csv.Skip(1), line => Assert.Contains(",1,127.0.0.1,", line));
+
+                        var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
+
+                        // The workspace archive: its state and each session's file.
+                        var squad = new Squad { Guid = Guid.NewGuid(), Description = "loopback" };
+                        var workspace = Path.Combine(dataFolder, "loopback.ppws");
+                        await WorkspaceState.Export(server, squad, new XmlDockSiteLayout(), workspace, null);
+                        using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(workspace))
+                        {
+                            Assert.Contains(squad.Guid.ToString(), ZipFileExtensions.ReadEntryText(zip, "PPPlusWorkspace.json"));
+                            var session = server.GetCollectorSessionData().Single().SessionID;
+                            Assert.Equal(0xFF, ZipFileExtensions.ReadEntryBytes(zip, session + ".pp2")[0]);
+                        }
+                        server.CloseCollector(id);
+
+                        Assert.Equal(0xFF, file[0]);
+                        Assert.Equal(ImageStream.ReduceMethod(54567), System.Text.Encoding.ASCII.GetString(file, 1, ImageStream.ReduceMethod(54567).Length));
+                        var stop = Assert.ThrowsAny<Exception>(() => StreamEventArgs.ReduceMethod(new BinaryReader(new System.IO.MemoryStream(file)), out _, out _));
+                        Assert.Equal(ImageStream.ReduceMethod(54950), stop.Message);
+
+                        var progress = server.CreateProgressInfo();
+                        Assert.Null(await server.LoadPP2(file, progress.LoaderID, -1, true, null, "loopback"));
+                    }
+                }
+                finally
+                {
+                    service.Kill();
+                    service.WaitForExit();
+                    if (Directory.Exists(dataFolder))
+                        Directory.Delete(dataFolder, true);
+                }
+            }
+        }
+        /// <summary>
+        /// A squad's workspace saved (Squad_{guid}.json in the data folder) and found again for
+        /// the squad; a workspace file naming a type outside the layout is passed over.
+        /// </summary>
+        [Fact]
+        public void AWorkspaceIsFoundAgainForItsSquad()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-workspace-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable(OptionsInfo.DataFolderVariable, dataFolder);
+            try
+            {
+                var squad = new Squad { Guid = Guid.NewGuid(), Description = "office" };
+                WorkspaceState.Save(new Squad { Guid = Guid.NewGuid(), Description = "other" }, new XmlDockSiteLayout());
+                File.WriteAllText(Path.Combine(dataFolder, "user-data", "Workspaces", "Squad_foreign.json"),
+                    "{\"SquadGuid\":\"" + squad.Guid + "\",\"Layout\":{\"$type\":\"System.IO.FileInfo, mscorlib\"}}");
+                WorkspaceState.Save(squad, new XmlDockSiteLayout());
+
+                var found = WorkspaceState.FindForSquad(squad);
+
+                Assert.Equal("office", found.SquadDescription);
+                Assert.NotNull(found.Layout);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(OptionsInfo.DataFolderVariable, null);
+                Directory.Delete(dataFolder, true);
+            }
         }
     }
 }

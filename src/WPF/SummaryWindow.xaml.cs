@@ -29,8 +29,9 @@ namespace IxdaRex.WPF
 
             InitializeComponent();
 
-            traceGrid.OpenSelection(SummarySettings.DisplaySettings, SummarySettings.GeneralSettings, hopRows, null,
-                SummarySettings.ColDefs, SummarySettings.DefaultColDefs, null, true);
+            traceGrid.OpenSelection(SummarySettings.DisplaySettings, SummarySettings.GeneralSettings, hopRows,
+                new BitmapCollection(SummarySettings.TimeGraph, SummarySettings.DisplaySettings, SummarySettings.TgvmCollection, timeGraphs, true, timeGraphScroller),
+                SummarySettings.ColDefs, SummarySettings.DefaultColDefs, null, true, new StubInfo(SummarySettings, Dispatcher));
             alertToolWindow = new ToolWindow(embeddedDockSite);
 
             // Item changes reach the grid on the dispatcher, batched by the view model.
@@ -49,7 +50,7 @@ namespace IxdaRex.WPF
         /// <summary>The summary's view model: its items, their rows and the time graphs.</summary>
         public DialogToken SummarySettings { get; private set; }
 
-        protected override Outline ControlPanelControl => controlPanel;
+        protected override Outline ControlPanelControl => byq;
 
         public override DockingPaneQueue TraceGrid => traceGrid;
 
