@@ -295,17 +295,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarDictionary
-    {
-        /// <summary>
-        /// A negative length throws OverflowException; zero gives an empty array.
-        /// </summary>
-        internal static Microsoft.Win32.RegistryView[] ReduceMethod(int keywordsList)
-        {
-            return new Microsoft.Win32.RegistryView[keywordsList];
-        }
-    }
-
     class ToolbarResolver
     {
         internal static StoreProvider ReduceMethod(object keywordsList)
@@ -636,14 +625,6 @@ namespace IxdaRex
         internal static Stub ReduceMethod(object keywordsList)
         {
             return (Stub)keywordsList;
-        }
-    }
-
-    class ViewLoader
-    {
-        internal static Seldevel.ScriptedDOMPage.ButtonControlHtmlElement ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Seldevel.ScriptedDOMPage.ButtonControlHtmlElement;
         }
     }
 
