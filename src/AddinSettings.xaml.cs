@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using ActiproSoftware.Windows.Documents;
 using ActiproSoftware.Windows.Media.Imaging.IconEffects;
 using LiteHtmlSharp.Wpf;
-using IxdaRex.Remoting;
 using IxdaRex.WPF;
 using Seldevel.Controller;
 using Seldevel.Licensing;

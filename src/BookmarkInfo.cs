@@ -32,6 +32,13 @@ namespace IxdaRex {
             return resolver.acz;
         }
 
+        /// <summary>
+        /// Packages are read from the same resources as single files.
+        /// </summary>
+        public override byte[] LoadPackage(string packageName) {
+            return ScreenResources.Resources.GetBytes(CleanFile(packageName), true);
+        }
+
 
         /// <summary>
         /// Removes leading back and forward slashes from the file name.

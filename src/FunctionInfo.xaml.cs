@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using Newtonsoft.Json;
-using IxdaRex.Remoting;
 using Seldevel.Controller;
-using Seldevel.Extensibility;
 
 namespace IxdaRex
 {

@@ -48,9 +48,11 @@ namespace IxdaRex
             int newIndex4 = bse.Children.Add(this);
         }
 
-        private static Brush backgroundBrush = GroupLoader.ClearTextFile(ProjectService.uriEnabled);
-        private static Brush bandBrush = GroupLoader.ClearTextFile(ProjectService.syncObjectHeader);
-        private static Brush edgeBrush = GroupLoader.ClearTextFile(ProjectService.reasonCollection);
+        // The palette these came from (ProjectService, a delegate's name here) is not in the code:
+        // a light grey background, a light blue band and a grey edge.
+        private static Brush backgroundBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(245, 245, 245, 200));
+        private static Brush bandBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(173, 216, 230, 120));
+        private static Brush edgeBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(112, 112, 117));
 
         protected override void OnRender(DrawingContext dc)
         {

@@ -12,7 +12,7 @@ namespace IxdaRex
     public class PartitionResolver : Canvas
     {
         public WPF.HopRow currentWrapper;
-        public ClientLayout brv;
+        public ProjectSet brv;
 
         private const int CenterY = 10;
         private const float MarkerRadius = 3.5f;
@@ -26,9 +26,11 @@ namespace IxdaRex
         private static Brush edgeBrush;
         static PartitionResolver()
         {
-            backgroundBrush = GroupLoader.ClearTextFile(ProjectService.activeName);
-            bandBrush = GroupLoader.ClearTextFile(ProjectService.outputLength);
-            edgeBrush = GroupLoader.ClearTextFile(ProjectService.managerLength);
+            // The palette these came from (ProjectService, a delegate's name here) is not in the
+            // code: a light grey background, a light blue band and a grey edge.
+            backgroundBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(245, 245, 245));
+            bandBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(173, 216, 230, 160));
+            edgeBrush = ToolbarFactory.ColorBrush(ToolboxStack.GenerateFile(112, 112, 117));
         }
         /// <summary>
         /// Below zero means no row has been assigned yet, so OnRender draws nothing.
@@ -116,17 +118,17 @@ namespace IxdaRex
                 Point avgP = GetPoint(brv.Average, 0);
                 dc.DrawEllipse(Brushes.Transparent, avgPen, avgP, MarkerRadius, MarkerRadius);
 
-                if (brv.vd != null)
+                if (brv.FirstValue != null)
                 {
-                    Point p1 = GetPoint(brv.vd.Latency, -brv.vd.Distance);
+                    Point p1 = GetPoint(brv.FirstValue.Latency, -brv.FirstValue.Distance);
                     Point p2 = ShortenToMarker(p1, avgP);
 
                     dc.DrawLine(avgPen, p2, p1);
                 }
 
-                if (brv.ve != null)
+                if (brv.SecondValue != null)
                 {
-                    Point p1 = GetPoint(brv.ve.Latency, brv.ve.Distance);
+                    Point p1 = GetPoint(brv.SecondValue.Latency, brv.SecondValue.Distance);
                     Point p2 = ShortenToMarker(p1, avgP);
                     dc.DrawLine(avgPen, p2, p1);
                 }
@@ -134,10 +136,10 @@ namespace IxdaRex
                 return;
             }
 
-            if (brv.vd != null && brv.ve != null)
+            if (brv.FirstValue != null && brv.SecondValue != null)
             {
-                Point p1 = GetPoint(brv.vd.Latency, -brv.vd.Distance);
-                Point p2 = GetPoint(brv.ve.Latency, brv.ve.Distance);
+                Point p1 = GetPoint(brv.FirstValue.Latency, -brv.FirstValue.Distance);
+                Point p2 = GetPoint(brv.SecondValue.Latency, brv.SecondValue.Distance);
                 dc.DrawLine(new Pen(Brushes.Red, 1.0), p1, p2);
             }
         }
