@@ -12,8 +12,6 @@ using Seldevel.Alerts;
 using Seldevel.Alerts.Actions;
 using Seldevel.Alerts.Conditions;
 using Seldevel.Controller;
-using Seldevel.Licensing;
-using Seldevel.Settings;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -21,7 +19,8 @@ namespace IxdaRex.Tests
     /// <summary>
     /// The alert system of the running service, through the remote API: an alert bound to the far
     /// host of a trace in the engine tests' namespaces fires when a blackhole route in a router's
-    /// namespace stops the host answering, and again when the route is gone.
+    /// namespace stops the host answering (an e-mail to the SMTP stand-in) and when the route is
+    /// gone (a line in a file); the alert log lists both and the client is told of both.
     /// </summary>
     public class AlertServiceTests
     {
@@ -36,21 +35,11 @@ namespace IxdaRex.Tests
             {
                 namespaces.BuildNamespaces(farAnswersEcho: true);
 
-                // The mail server the e-mail settings name.
                 Directory.CreateDirectory(userData);
-                var settings = new SettingStorage(userData, (name, required) => null);
-                settings.EnsureDefaultSettingsCreated(LicenseStatusMode.Unknown);
-                var server = settings.GetServerSettings();
-                server.EmailSettings.SmtpServer = "127.0.0.1";
-                server.EmailSettings.ServerPort = receiver.Port;
-                server.EmailSettings.UseStartTls = false;
-                server.EmailSettings.ReturnAddress = "alerts@example.com";
-                settings.SaveServerSettings(server);
-
                 // The alert as the alert page stores it: one lost reply fails it; one action on
                 // the start of failing, one on its end.
-                var start = new AlertActionConfig { Name = "down", ActionType = new LogToFile().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsStart,
-                    ConfigData = new JObject { ["LogFile"] = Path.Combine(dataFolder, "down.log") } };
+                var start = new AlertActionConfig { Name = "down", ActionType = new SendEmail().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsStart,
+                    ConfigData = new JObject { ["SendEmailTo"] = "ops@example.com" } };
                 var end = new AlertActionConfig { Name = "up", ActionType = new LogToFile().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsEnd,
                     ConfigData = new JObject { ["LogFile"] = Path.Combine(dataFolder, "up.log") } };
                 var bundle = new AlertComponentConfigBundle
@@ -74,6 +63,14 @@ namespace IxdaRex.Tests
                     using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
                     using (var alerts = new AlertSystemProxy(AlertSystem.ServiceName, connection.Transport))
                     {
+                        // The mail server, set as the settings screen sets it.
+                        var settings = MetaUI.MetaSettings.Deserialize(connection.PingServer.GetSettingMetaUI(null).Settings);
+                        settings["EmailSettings.SmtpServer"].Value = "127.0.0.1";
+                        settings["EmailSettings.ServerPort"].Value = receiver.Port;
+                        settings["EmailSettings.UseStartTls"].Value = false;
+                        settings["EmailSettings.ReturnAddress"].Value = "alerts@example.com";
+                        connection.PingServer.SaveMetaSettings(settings);
+
                         var fired = new List<IClientAlertActionEventArgs>();
                         alerts.ClientAlertActionFired += e => { lock (fired) fired.Add(e); };
 
@@ -98,6 +95,17 @@ namespace IxdaRex.Tests
                         Assert.Equal(new[] { start.ID, end.ID }, log.Select(e => e.AlertActionID).ToArray());
                         lock (fired)
                             Assert.Equal(new[] { "far down:False", "far down:True" }, fired.Select(e => e.AlertName + ":" + e.ConditionStatePassed));
+
+                        // The e-mail of the start, its templates rendered for the far host.
+                        await Until(() => File.Exists(Path.Combine(mailFolder, "1.eml")));
+                        var mail = File.ReadAllText(Path.Combine(mailFolder, "1.eml"));
+                        Assert.Contains("Subject: 203.0.113.2 Down!", mail);
+                        Assert.Contains("To: ops@example.com", mail);
+                        Assert.Contains("Alert \"far down\" fired for", mail);
+                        Assert.Contains("filename=data.pp2", mail);
+                        Assert.Contains("filename=timegraph.png", mail);
+                        Assert.Single(Directory.GetFiles(mailFolder));
+                        Assert.Contains("PassChanged", File.ReadAllText(Path.Combine(dataFolder, "up.log")));
                     }
                 }
                 finally

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -6,6 +7,8 @@ using System.Net.Sockets;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 using Seldevel.Alerts;
+using Seldevel.Alerts.Actions;
+using Seldevel.Alerts.Conditions;
 using Seldevel.Settings.Server;
 using Xunit;
 
@@ -13,31 +16,41 @@ namespace IxdaRex.Tests
 {
     public class AlertTests
     {
-        // Each trigger against (state, changed): fail-each, fail-start, pass-end, pass-each.
         static EmailSettings Mail(int port) => new EmailSettings { SmtpServer = "127.0.0.1", ServerPort = port, UseStartTls = false, ReturnAddress = "alerts@example.com" };
 
-        [Fact]
-        public void EmailReachesTheMailServer()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "ixdarex-mail-" + Guid.NewGuid().ToString("N"));
-            using (var receiver = new SmtpReceiver.SmtpReceiver("127.0.0.1", 0, folder))
-                SmtpUtil.SendEmail(Mail(receiver.Port), "ops@example.com", "far-host Down!", "text", "<h2>html</h2>").Wait();
-            var message = File.ReadAllText(Path.Combine(folder, "1.eml"));
-            Assert.Contains("Subject: far-host Down!", message);
-            Assert.Contains("To: ops@example.com", message);
-        }
-
-        [Fact]
-        public void EmailToAClosedPortFailsWithTheReason()
+        static int ClosedPort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var error = Assert.ThrowsAny<Exception>(() => SmtpUtil.SendEmail(Mail(port), "ops@example.com", "s", "b", null).Wait());
-            Assert.IsType<SocketException>(error.GetBaseException());
+            return port;
         }
-    
+
+        // Test-fire sends at once: the error of the send, or null when the mail server took it.
+        [Fact]
+        public void TestFireAnswersTheSendErrorOrNull()
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var folder = Path.Combine(Path.GetTempPath(), "ixdarex-mail-" + Guid.NewGuid().ToString("N"));
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = ":memory:" }.ToString()))
+            using (var receiver = new SmtpReceiver.SmtpReceiver("127.0.0.1", 0, folder))
+            {
+                connection.Open();
+                var settings = Mail(receiver.Port);
+                var alerts = new AlertSystem(null, new PartitionStream(new ToolboxAttribute(() => connection), e => throw e), null, null, () => settings);
+                var action = new SendEmail { SendEmailTo = "ops@example.com", AlertSystem = alerts, Host = new AssistantDictionary(2, "far", IPAddress.Parse("203.0.113.9"), null),
+                    Alert = new Alert { Name = "far down", Condition = new LatencySampleCountCondition(), Actions = new List<AlertAction>() } };
+
+                Assert.Null(action.PerformTestAlert());
+                Assert.Contains("Subject: far Down!", File.ReadAllText(Path.Combine(folder, "1.eml")));
+
+                settings.ServerPort = ClosedPort();
+                Assert.Equal(new SocketException((int)SocketError.ConnectionRefused).Message, action.PerformTestAlert());
+            }
+            Directory.Delete(folder, true);
+        }
+
         // The store makes its tables, keeps what an alert is made of, and trims the log to the newest entries.
         [Fact]
         public void AlertStoreKeepsConfigsAndTrimsTheLog()

@@ -6,6 +6,7 @@ using IxdaRex;
 using Newtonsoft.Json.Linq;
 using NLog;
 using Remoting;
+using Seldevel.Alerts.Actions;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Model;
@@ -268,6 +269,13 @@ namespace Seldevel.Alerts
 				action.PingServer = pingServer;
 				action.LicenseService = licenseService;
 				action.AlertSystem = this;
+				// The e-mail's graphs are drawn on this machine's image canvas, its session data
+				// exported with this machine's platform.
+				if (action is SendEmail email)
+				{
+					email.CreatePlatformCanvas = size => new NGraphics.SystemDrawingImageCanvas(size);
+					email.PP2ExportPlatformInfo = ExportPlatformInfo;
+				}
 				actions.Add(action);
 			}
 
@@ -281,6 +289,14 @@ namespace Seldevel.Alerts
 				HostID = hostID,
 				CollectorID = collector.CollectorID
 			};
+		}
+
+		private static void ExportPlatformInfo(out string machineInfo, out OptionsCollection platform, out string os, out string build)
+		{
+			machineInfo = Environment.MachineName;
+			platform = PackageManager.ProductInfo.PP2Platform;
+			os = Environment.OSVersion.ToString();
+			build = PackageManager.ProductInfo.AboutInfo.ToString();
 		}
 
 		/// <summary>
