@@ -27,6 +27,13 @@ namespace IxdaRex.Tests
             return port;
         }
 
+        static SendEmail Email(EmailSettings settings, SqliteConnection connection)
+        {
+            var alerts = new AlertSystem(null, new PartitionStream(new ToolboxAttribute(() => connection), e => throw e), null, null, () => settings);
+            return new SendEmail { SendEmailTo = "ops@example.com", AlertSystem = alerts, Host = new AssistantDictionary(2, "far", IPAddress.Parse("203.0.113.9"), null),
+                Alert = new Alert { Name = "far down", Condition = new LatencySampleCountCondition(), Actions = new List<AlertAction>() } };
+        }
+
         // Test-fire sends at once: the error of the send, or null when the mail server took it.
         [Fact]
         public void TestFireAnswersTheSendErrorOrNull()
@@ -38,15 +45,37 @@ namespace IxdaRex.Tests
             {
                 connection.Open();
                 var settings = Mail(receiver.Port);
-                var alerts = new AlertSystem(null, new PartitionStream(new ToolboxAttribute(() => connection), e => throw e), null, null, () => settings);
-                var action = new SendEmail { SendEmailTo = "ops@example.com", AlertSystem = alerts, Host = new AssistantDictionary(2, "far", IPAddress.Parse("203.0.113.9"), null),
-                    Alert = new Alert { Name = "far down", Condition = new LatencySampleCountCondition(), Actions = new List<AlertAction>() } };
+                var action = Email(settings, connection);
 
                 Assert.Null(action.PerformTestAlert());
                 Assert.Contains("Subject: far Down!", File.ReadAllText(Path.Combine(folder, "1.eml")));
 
                 settings.ServerPort = ClosedPort();
                 Assert.Equal(new SocketException((int)SocketError.ConnectionRefused).Message, action.PerformTestAlert());
+            }
+            Directory.Delete(folder, true);
+        }
+
+        // A fired e-mail the mail server did not take is sent again after its RetrySeconds.
+        [Fact]
+        public void AFiredEmailIsSentAgainUntilTheMailServerTakesIt()
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var folder = Path.Combine(Path.GetTempPath(), "ixdarex-mail-" + Guid.NewGuid().ToString("N"));
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = ":memory:" }.ToString()))
+            {
+                connection.Open();
+                var settings = Mail(ClosedPort());
+                var action = Email(settings, connection);
+                action.RetrySeconds = 1;
+
+                action.PerformAction(ConditionState.Fail, true, null);
+                System.Threading.Thread.Sleep(1500);
+                Assert.False(Directory.Exists(folder));
+                using (new SmtpReceiver.SmtpReceiver("127.0.0.1", settings.ServerPort, folder))
+                    for (int i = 0; i < 50 && !File.Exists(Path.Combine(folder, "1.eml")); i++)
+                        System.Threading.Thread.Sleep(100);
+                Assert.True(File.Exists(Path.Combine(folder, "1.eml")));
             }
             Directory.Delete(folder, true);
         }
