@@ -848,13 +848,6 @@ namespace IxdaRex
         }
     }
 
-    class XmlFileOptionsDeviceStream
-    {
-        internal static RuntimeTypeHandle ReduceMethod()
-        {
-            return typeof(AddinEventArgs).TypeHandle;
-        }
-    }
 
     class XmlFileQueue
     {

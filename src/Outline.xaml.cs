@@ -134,7 +134,7 @@ namespace IxdaRex
 
         public void UnregisterView(PathContext context)
         {
-            AddinEventArgs.ReduceMethod(bmf, (text, useCurrent) =>
+            AddinEventArgs.CreateEvents(bmf, (text, useCurrent) =>
             {
                 return ApplyFocusText(context, text, useCurrent);
             });
