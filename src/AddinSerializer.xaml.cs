@@ -63,7 +63,7 @@ namespace IxdaRex
                  .AppendFormat(ImageStream.ReduceMethod(91636), quote, link, quote, quote)
                  .AppendFormat(ImageStream.ReduceMethod(91884), plus, plus);
 
-            Process.Start(title.ToString());
+            System.Diagnostics.Process.Start(title.ToString());
         }
         
         /// <summary>

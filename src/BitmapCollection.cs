@@ -39,7 +39,7 @@ namespace IxdaRex
             _tgvmCollection                       = tgvmCollection;
             _itemsControl.SizeChanged             += OnItemsControlSizeChanged;
             _itemsControl.ItemsSource             = this;
-            tgvmCollection.UncheckGroup           += OnGroupsChanged;
+            tgvmCollection.AddedRemovedTimegraphHost += OnGroupsChanged;
             CollectionChanged                     += OnCollectionChanged;
 
             // Without a scroll container there is no scrolling and no first sizing pass; sizing
@@ -124,7 +124,7 @@ namespace IxdaRex
                 return;
             }
 
-            var mvmCollections = _tgvmCollection.JoinSymbol();
+            var mvmCollections = _tgvmCollection.GetAllViews();
 
             //Remove nodes
             var nodes = this.ToArray();

@@ -144,7 +144,7 @@ namespace IxdaRex
                                 if (idx >= 0)
                                     position = idx + 1;
                             }
-                            gridColumn.CopyPciture(position);
+                            gridColumn.MoveTo(position);
                         }
                     };
                 }
@@ -409,7 +409,7 @@ namespace IxdaRex
                             OnColumnWidthChanged(column);
                         }
                     };                    
-                    if (dict is IInlineGraphControlDictionary)
+                    if (dict is EmulatorAttribute)
                     {
                         ccb = column;
                         column.CellTemplate = (DataTemplate)this.FindResource(StoreTree.ClearTextFile(107989));                        
@@ -428,19 +428,19 @@ namespace IxdaRex
                         // setting HorizontalContentAlignment to 'Stretch only affected cells ' and not headers. We want it for cells ' but not headers
                         header.HorizontalAlignment = HorizontalAlignment.Stretch;
                     }
-                    else if (dict is HostNameColDictionary && !ForSummary)
+                    else if (dict is DockingPaneScope && !ForSummary)
                     {                        
                         column.CellTemplate = (DataTemplate)this.FindResource(StoreTree.ClearTextFile(108037));
                     }
-                    else if (dict is HostNameColDictionary && ForSummary)
+                    else if (dict is DockingPaneScope && ForSummary)
                     {                        
                         column.CellTemplate = (DataTemplate)this.FindResource(StoreTree.ClearTextFile(108084));
                     }
-                    else if (dict is IPColDictionary)
+                    else if (dict is Menu)
                     {                        
                         column.CellTemplate = (DataTemplate)this.FindResource(StoreTree.ClearTextFile(108133));
                     }
-                    else if (dict is IResponseColColumnDictionary)
+                    else if (dict is AssemblyLayout)
                     {                        
                         if (!ForSummary)
                         {
@@ -931,7 +931,7 @@ namespace IxdaRex
                 {
                     column.TableColumn.UpdateMemory = (float)column.Width;
                 }
-                if (column.TableColumn is IResponseColColumnDictionary && (column.TableColumn as IResponseColColumnDictionary).auz)
+                if (column.TableColumn is AssemblyLayout)
                 {
                     foreach (var row in hopRows)
                     {

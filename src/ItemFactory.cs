@@ -23,6 +23,10 @@ namespace IxdaRex
 		First = 0,
 		Second = 1,
 		Third = 2,
+		// The names the sentinel window (AddinSerializer) reads its purpose under.
+		keywordsList = First,
+		pathHandle = Second,
+		userData = Third,
 	}
 
 	internal sealed class IconDesigner

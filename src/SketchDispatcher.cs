@@ -25,11 +25,6 @@ namespace IxdaRex
 		internal static TreeNodeType Value;
 	}
 
-	internal sealed class ConnectionInvoker
-	{
-		internal static System.Windows.Media.ImageSource Value;
-	}
-
 	internal sealed class ConnectionQueue
 	{
 		internal static DriveLoader Value;

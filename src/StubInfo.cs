@@ -97,7 +97,7 @@ namespace IxdaRex
                 sortedHeader = header;
 
                 if (sortDirection.HasValue) AddSortAdorner(header, sortDirection.Value,
-                    (ImageSource)ConnectionInvoker.keywordsList);
+                    ConnectionInvoker.Value);
             }
         }
 

@@ -35,6 +35,8 @@ namespace IxdaRex.WPF
 
         public ProjectSet TraceGraphRow => traceGraphRow;
 
+        public DisplaySettings Settings => displaySettings;
+
         public IHost Host => traceGraphRow?.Host;
 
         public ICollector Collector => traceGraphRow?.Collector;
