@@ -131,7 +131,7 @@ namespace IxdaRex
 		{
 			if(url.ToLower().StartsWith(ImageStream.ReduceMethod(894)))
 			{
-				Process.Start(url);
+				System.Diagnostics.Process.Start(url);
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace IxdaRex
 					// the life of the process.
 					if(debugWindow == null)
 					{
-						debugWindow = MemoryLoader.SplitClient(ContextResolver.keywordsList);
+						debugWindow = MemoryLoader.SplitClient(ContextResolver.Value);
 
 						var mainWindow = MainWindow.Instance;
 						if(mainWindow != null)

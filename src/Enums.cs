@@ -295,17 +295,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolbarDictionary
-    {
-        /// <summary>
-        /// A negative length throws OverflowException; zero gives an empty array.
-        /// </summary>
-        internal static Microsoft.Win32.RegistryView[] ReduceMethod(int keywordsList)
-        {
-            return new Microsoft.Win32.RegistryView[keywordsList];
-        }
-    }
-
     class ToolbarResolver
     {
         internal static StoreProvider ReduceMethod(object keywordsList)
@@ -639,14 +628,6 @@ namespace IxdaRex
         }
     }
 
-    class ViewLoader
-    {
-        internal static Seldevel.ScriptedDOMPage.ButtonControlHtmlElement ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Seldevel.ScriptedDOMPage.ButtonControlHtmlElement;
-        }
-    }
-
     class ViewOptions
     {
         internal static nuint ReduceMethod(MenuList[] keywordsList)
@@ -660,14 +641,6 @@ namespace IxdaRex
         internal static Action<ComponentOptions[]> ReduceMethod(object keywordsList)
         {
             return (Action<ComponentOptions[]>)keywordsList;
-        }
-    }
-
-    class ViewResolver
-    {
-        internal static Menu ReduceMethod(object keywordsList)
-        {
-            return keywordsList as Menu;
         }
     }
 
@@ -813,14 +786,6 @@ namespace IxdaRex
         internal static Func<string>[] ReduceMethod(int keywordsList)
         {
             return new Func<string>[keywordsList];
-        }
-    }
-
-    class XmlFileHelperDeviceStream
-    {
-        internal static DatabaseFactory[] ReduceMethod(int keywordsList)
-        {
-            return new DatabaseFactory[keywordsList];
         }
     }
 
