@@ -90,7 +90,7 @@ namespace IxdaRex
             string html = resourceLoader.ReducePlugin(page, templateModel);
             ((LiteHtmlSharp.Container)htmlPanel.Container).Render(html);
 
-            pageInfo.keywordsList = PcitureProvider.ClearTemplate(Connection.LicenseService.GetCurrent());
+            pageInfo.keywordsList = PcitureProvider.GetEffectiveModeLabel(Connection.LicenseService.GetCurrent());
             pageInfo.versionLength = Path.GetFileNameWithoutExtension(page);
             pageInfo.userData = "Windows";
             pageInfo.pathHandle = resourceLoader.TestDirectory(page);
@@ -124,7 +124,7 @@ namespace IxdaRex
 
         public void JoinSymbol(string url)
         {
-            Process.Start(url);
+            System.Diagnostics.Process.Start(url);
         }
 
         private void OnLinkClicked(string url)

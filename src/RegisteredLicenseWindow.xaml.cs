@@ -169,7 +169,7 @@ namespace IxdaRex
                     // Each argument except the program path is quoted, so arguments with spaces
                     // survive the restart; a quote inside an argument is not escaped.
                     string arguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => "\"" + arg + "\""));
-                    Process.Start(Application.ResourceAssembly.Location, arguments);
+                    System.Diagnostics.Process.Start(Application.ResourceAssembly.Location, arguments);
                     // The new process starts before shutdown, so the applied license takes effect
                     // in a fresh instance.
                     Application.Current.Shutdown();
