@@ -90,7 +90,7 @@ namespace IxdaRex
             string html = resourceLoader.ReducePlugin(page, templateModel);
             ((LiteHtmlSharp.Container)htmlPanel.Container).Render(html);
 
-            pageInfo.keywordsList = PcitureProvider.GetEffectiveModeLabel(Connection.LicenseService.GetCurrent());
+            pageInfo.keywordsList = PathStack.SelectPackage(Connection.LicenseService.GetCurrent());
             pageInfo.versionLength = Path.GetFileNameWithoutExtension(page);
             pageInfo.userData = "Windows";
             pageInfo.pathHandle = resourceLoader.TestDirectory(page);

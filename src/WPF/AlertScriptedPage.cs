@@ -218,8 +218,8 @@ namespace IxdaRex.WPF
             var jsRefreshPage = ScriptedPage.JSEngine.ReduceMethod("RefreshPage", new Action(RefreshPage));
             var jsAudioFile = ScriptedPage.JSEngine.ReduceMethod("GetAudioFile", new Func<string>(OpenAudioFile));
             var jsGetDirectory = ScriptedPage.JSEngine.ReduceMethod("GetDirectory", new Func<string>(GetDirectory));
-            var jsIsServiceConnected = ScriptedPage.JSEngine.ReduceMethod("IsServiceConnected", new Func<bool>(() => IxdaRexBuilder.SettingManager.IsHostAgent || MainWindow.IsServiceConnected));
-            var jsIsCLOpen = ScriptedPage.JSEngine.ReduceMethod("CommandLoader", new Func<bool>(() => CommandLoader.IsOpen));
+            var jsIsServiceConnected = ScriptedPage.JSEngine.ReduceMethod("IsServiceConnected", new Func<bool>(() => OptionsInfo.ReduceMethod() || MainWindow.IsServiceConnected));
+            var jsIsCLOpen = ScriptedPage.JSEngine.ReduceMethod("CommandLoader", new Func<bool>(() => CommandLoader.UpdateMemory()));
             var jsUncheckGroup = ScriptedPage.JSEngine.ReduceMethod("UncheckGroup", new Action<bool>((ignore) => CommandLoader.UncheckGroup(ignore)));
             if (TraitTree != null)
             {
