@@ -813,13 +813,6 @@ namespace IxdaRex
         }
     }
 
-    class XmlFileOptionsDeviceStream
-    {
-        internal static RuntimeTypeHandle ReduceMethod()
-        {
-            return typeof(AddinEventArgs).TypeHandle;
-        }
-    }
 
     class XmlFileQueue
     {
