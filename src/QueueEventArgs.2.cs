@@ -487,7 +487,7 @@ namespace IxdaRex
     {
       var result = new List<ISummaryDetails>();
       // The all-targets summary always comes first, ahead of the summaries in bgl.
-      result.Add(SummaryDetails.FromSummary(bgm));
+      result.Add(SummaryDetails.FromSummary(GetAllTargetsSummary()));
 
       lock (bgl)
       {
