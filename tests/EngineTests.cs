@@ -214,6 +214,10 @@ namespace IxdaRex.Tests
                     Assert.Equal(bucket.AverageLatency, service.StatDefs.Average[stat], 3);
                 }
 
+                // A trace with UDP probes, picked as a client picks a packet type: a configuration with it.
+                var udp = service.Trace("203.0.113.2", service.NewConfiguration(IconTable.GeneratorName));
+                Assert.Equal(new[] { "198.51.100.2", "198.51.100.6", "203.0.113.2" }, service.Route(udp, service.TraceAndPause(udp, 3)));
+
                 // The route changes while the trace is paused: the first trace after it stores a new route.
                 int changesBefore = routeChanges.Count;
                 AddRouterBetweenTheRouters();
@@ -327,9 +331,25 @@ namespace IxdaRex.Tests
         }
 
         /// <summary>A trace of the target every half second, not started yet.</summary>
-        public ICollector Trace(string target)
+        public ICollector Trace(string target, string configID = null)
         {
-            return PingServer.GetCollectorByID(PingServer.CreateNewTrace(target, IPAddress.Parse(target), null, null, TimeSpan.FromMilliseconds(500), null, false));
+            return PingServer.GetCollectorByID(PingServer.CreateNewTrace(target, IPAddress.Parse(target), null, configID, TimeSpan.FromMilliseconds(500), null, false));
+        }
+
+        /// <summary>
+        /// Adds a configuration with the given packet type to the service's settings as the
+        /// settings screen does, and returns its ID.
+        /// </summary>
+        public string NewConfiguration(string pingTypeID)
+        {
+            var settings = MetaUI.MetaSettings.Deserialize(PingServer.GetSettingMetaUI(null).Settings);
+            var configuration = PingServer.GetNewServerConfig();
+            string id = Guid.NewGuid().ToString();
+            configuration["ID"].SetValue(id);
+            configuration["Engine.PingTypeID"].SetValue(pingTypeID);
+            settings["Configurations"].AddChild(configuration.Root);
+            PingServer.SaveMetaSettings(settings);
+            return id;
         }
 
         /// <summary>
