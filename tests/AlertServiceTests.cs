@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -57,12 +56,12 @@ namespace IxdaRex.Tests
                 }
                 SqliteConnection.ClearAllPools();
 
-                var service = StartService(dataFolder);
                 try
                 {
-                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                    using (var alerts = new AlertSystemProxy(AlertSystem.ServiceName, connection.Transport))
+                    using (var service = await EngineService.Start(dataFolder))
+                    using (var alerts = new AlertSystemProxy(AlertSystem.ServiceName, service.Connection.Transport))
                     {
+                        var connection = service.Connection;
                         // The mail server, set as the settings screen sets it.
                         var settings = MetaUI.MetaSettings.Deserialize(connection.PingServer.GetSettingMetaUI(null).Settings);
                         settings["EmailSettings.SmtpServer"].Value = "127.0.0.1";
@@ -111,48 +110,9 @@ namespace IxdaRex.Tests
                 }
                 finally
                 {
-                    service.Kill();
-                    service.WaitForExit();
                     Directory.Delete(dataFolder, true);
                 }
             }
-        }
-
-        /// <summary>
-        /// Starts the service on the data folder. Other test runs on this machine start their
-        /// services on the same port, so it waits until the port is free and the service started
-        /// is the one listening there.
-        /// </summary>
-        internal static System.Diagnostics.Process StartService(string dataFolder)
-        {
-            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
-            var startInfo = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
-            startInfo.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            for (var until = DateTime.UtcNow.AddMinutes(5); ; )
-            {
-                while (Listener(9636) != null && DateTime.UtcNow < until)
-                    Thread.Sleep(500);
-                var service = System.Diagnostics.Process.Start(startInfo);
-                var running = new ManualResetEventSlim();
-                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-                service.BeginOutputReadLine();
-                if (running.Wait(TimeSpan.FromSeconds(60)) && Listener(9636) == "pid=" + service.Id + ",")
-                    return service;
-                if (!service.HasExited)
-                    service.Kill();
-                service.WaitForExit();
-                Assert.True(DateTime.UtcNow < until, "the service's port stays taken");
-            }
-        }
-
-        /// <summary>The process listening on the port, as ss names it ("pid=N,"), or null.</summary>
-        static string Listener(int port)
-        {
-            var ss = System.Diagnostics.Process.Start(new ProcessStartInfo("ss", $"-ltnpH sport = :{port}") { UseShellExecute = false, RedirectStandardOutput = true });
-            var output = ss.StandardOutput.ReadToEnd();
-            ss.WaitForExit();
-            var match = System.Text.RegularExpressions.Regex.Match(output, @"pid=\d+,");
-            return match.Success ? match.Value : null;
         }
 
         static async Task Until(Func<bool> condition)

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -187,63 +186,42 @@ namespace IxdaRex.Tests
         [Fact]
         public async Task ASessionSavedThroughTheRemoteApiStopsAtItsTitleWhenLoaded()
         {
-            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-persist-" + Guid.NewGuid().ToString("N"));
-            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
-            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            using (var service = System.Diagnostics.Process.Start(start))
+            using (var service = await EngineService.Start())
             {
-                var running = new ManualResetEventSlim();
-                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-                service.BeginOutputReadLine();
-                try
+                var server = service.PingServer;
+                var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
+                var collector = server.GetCollectorByID(id);
+                for (int i = 0; i < 50 && float.IsNaN(collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue)); i++)
+                    await Task.Delay(200);
+                collector.Pause();
+
+                // The samples as CSV, a line per hop: the one hop is the target.
+                var csv = collector.GetCsvString(false, "u", -1, -1).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal("Time,Hop,IP,Name,Latency (ms)", csv[0]);
+                Assert.True(csv.Length > 1);
+                Assert.All(csv.Skip(1), line => Assert.Contains(",1,127.0.0.1,", line));
+
+                var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
+
+                // The workspace archive: its state and each session's file.
+                var squad = new Squad { Guid = Guid.NewGuid(), Description = "loopback" };
+                var workspace = Path.Combine(service.DataFolder, "loopback.ppws");
+                await WorkspaceState.Export(server, squad, new XmlDockSiteLayout(), workspace, null);
+                using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(workspace))
                 {
-                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
-                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                    {
-                        var server = connection.PingServer;
-                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
-                        var collector = server.GetCollectorByID(id);
-                        for (int i = 0; i < 50 && float.IsNaN(collector.GetTargetHostAverageLatency(DateTime.MinValue, DateTime.MaxValue)); i++)
-                            await Task.Delay(200);
-                        collector.Pause();
-
-                        // The samples as CSV, a line per hop: the one hop is the target.
-                        var csv = collector.GetCsvString(false, "u", -1, -1).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                        Assert.Equal("Time,Hop,IP,Name,Latency (ms)", csv[0]);
-                        Assert.True(csv.Length > 1);
-                        Assert.All(csv.Skip(1), line => Assert.Contains(",1,127.0.0.1,", line));
-
-                        var file = await server.SavePP2(id, default(DateTime), default(DateTime), -1, null);
-
-                        // The workspace archive: its state and each session's file.
-                        var squad = new Squad { Guid = Guid.NewGuid(), Description = "loopback" };
-                        var workspace = Path.Combine(dataFolder, "loopback.ppws");
-                        await WorkspaceState.Export(server, squad, new XmlDockSiteLayout(), workspace, null);
-                        using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(workspace))
-                        {
-                            Assert.Contains(squad.Guid.ToString(), ZipFileExtensions.ReadEntryText(zip, "PPPlusWorkspace.json"));
-                            var session = server.GetCollectorSessionData().Single().SessionID;
-                            Assert.Equal(0xFF, ZipFileExtensions.ReadEntryBytes(zip, session + ".pp2")[0]);
-                        }
-                        server.CloseCollector(id);
-
-                        Assert.Equal(0xFF, file[0]);
-                        Assert.Equal(ImageStream.ReduceMethod(54567), System.Text.Encoding.ASCII.GetString(file, 1, ImageStream.ReduceMethod(54567).Length));
-                        var stop = Assert.ThrowsAny<Exception>(() => StreamEventArgs.ReduceMethod(new BinaryReader(new System.IO.MemoryStream(file)), out _, out _));
-                        Assert.Equal(ImageStream.ReduceMethod(54950), stop.Message);
-
-                        var progress = server.CreateProgressInfo();
-                        Assert.Null(await server.LoadPP2(file, progress.LoaderID, -1, true, null, "loopback"));
-                    }
+                    Assert.Contains(squad.Guid.ToString(), ZipFileExtensions.ReadEntryText(zip, "PPPlusWorkspace.json"));
+                    var session = server.GetCollectorSessionData().Single().SessionID;
+                    Assert.Equal(0xFF, ZipFileExtensions.ReadEntryBytes(zip, session + ".pp2")[0]);
                 }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                    if (Directory.Exists(dataFolder))
-                        Directory.Delete(dataFolder, true);
-                }
+                server.CloseCollector(id);
+
+                Assert.Equal(0xFF, file[0]);
+                Assert.Equal(ImageStream.ReduceMethod(54567), System.Text.Encoding.ASCII.GetString(file, 1, ImageStream.ReduceMethod(54567).Length));
+                var stop = Assert.ThrowsAny<Exception>(() => StreamEventArgs.ReduceMethod(new BinaryReader(new System.IO.MemoryStream(file)), out _, out _));
+                Assert.Equal(ImageStream.ReduceMethod(54950), stop.Message);
+
+                var progress = server.CreateProgressInfo();
+                Assert.Null(await server.LoadPP2(file, progress.LoaderID, -1, true, null, "loopback"));
             }
         }
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -39,18 +38,6 @@ namespace IxdaRex.Tests
             Assert.Equal(8123, reloaded.WebServerSettings.Port);
             Assert.Equal(TimeSpan.FromSeconds(10), reloaded.Configurations[0].Engine.TraceInterval);
         }
-        System.Diagnostics.Process StartService()
-        {
-            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
-            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            var service = System.Diagnostics.Process.Start(start);
-            var running = new ManualResetEventSlim();
-            service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-            service.BeginOutputReadLine();
-            Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
-            return service;
-        }
 
         /// <summary>
         /// A server setting changed through the remote API of the running service, as the settings
@@ -61,27 +48,14 @@ namespace IxdaRex.Tests
         [Fact]
         public async Task ASettingChangedThroughTheRemoteApiIsInTheFileAfterARestart()
         {
-            using (var service = StartService())
+            using (var service = await EngineService.Start(dataFolder))
             {
-                try
-                {
-                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                    {
-                        var settings = MetaUI.MetaSettings.Deserialize(connection.PingServer.GetSettingMetaUI(null).Settings);
-                        settings["WebServerSettings.Port"].Value = 8123;
-                        connection.PingServer.SaveMetaSettings(settings);
-                    }
-                }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                }
+                var settings = MetaUI.MetaSettings.Deserialize(service.PingServer.GetSettingMetaUI(null).Settings);
+                settings["WebServerSettings.Port"].Value = 8123;
+                service.PingServer.SaveMetaSettings(settings);
             }
-            using (var service = StartService())
+            using (await EngineService.Start(dataFolder))
             {
-                service.Kill();
-                service.WaitForExit();
             }
 
             Assert.Equal(8123, new SettingStorage(Path.Combine(dataFolder, "user-data"), (name, required) => null).GetServerSettings().WebServerSettings.Port);

@@ -68,32 +68,24 @@ namespace IxdaRex.Tests
         [Fact]
         public async Task ATextExceptionThroughTheRemoteApiIsLoggedAndReachesAConnectedClient()
         {
-            var service = AlertServiceTests.StartService(folder);
-            try
+            using (var service = await EngineService.Start(folder))
             {
-                using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                {
-                    // The transport hands a service's events to its first proxy: this one replaces
-                    // the program's.
-                    ((Remotable)connection.BoundaryExceptionService).Dispose();
-                    var boundary = new BoundaryExceptions(connection.Transport);
-                    var message = ImageStream.ReduceMethod(76744);
-                    var received = new TaskCompletionSource<ExceptionBundle>();
-                    boundary.StrandedServerException += bundle => { if (bundle.ShortDisplayMessage == message) received.TrySetResult(bundle); };
-                    await Task.Delay(500);
+                var connection = service.Connection;
+                // The transport hands a service's events to its first proxy: this one replaces
+                // the program's.
+                ((Remotable)connection.BoundaryExceptionService).Dispose();
+                var boundary = new BoundaryExceptions(connection.Transport);
+                var message = ImageStream.ReduceMethod(76744);
+                var received = new TaskCompletionSource<ExceptionBundle>();
+                boundary.StrandedServerException += bundle => { if (bundle.ShortDisplayMessage == message) received.TrySetResult(bundle); };
+                await Task.Delay(500);
 
-                    connection.PingServer.ThrowTextException();
+                connection.PingServer.ThrowTextException();
 
-                    Assert.True(received.Task.Wait(TimeSpan.FromSeconds(20)));
-                    // The exception log, under the name BitmapQueue gives it.
-                    var log = JsonConvert.DeserializeObject<ExceptionLogState>(File.ReadAllText(Path.Combine(folder, ImageStream.ReduceMethod(93334))));
-                    Assert.Contains(log.Bundles, b => b.Id == received.Task.Result.Id && b.ShortDisplayMessage == message);
-                }
-            }
-            finally
-            {
-                service.Kill();
-                service.WaitForExit();
+                Assert.True(received.Task.Wait(TimeSpan.FromSeconds(20)));
+                // The exception log, under the name BitmapQueue gives it.
+                var log = JsonConvert.DeserializeObject<ExceptionLogState>(File.ReadAllText(Path.Combine(folder, ImageStream.ReduceMethod(93334))));
+                Assert.Contains(log.Bundles, b => b.Id == received.Task.Result.Id && b.ShortDisplayMessage == message);
             }
         }
     }

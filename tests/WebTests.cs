@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -65,56 +64,42 @@ namespace IxdaRex.Tests
             serverSettings.WebServerSettings.Password = "secret";
             storage.SaveServerSettings(serverSettings);
 
-            var program = new Uri(typeof(MethodQueue).Assembly.CodeBase).LocalPath;
-            var start = new ProcessStartInfo("mono", $"\"{program}\" /service") { UseShellExecute = false, RedirectStandardOutput = true };
-            start.EnvironmentVariables["IXDAREX_DATA"] = dataFolder;
-            using (var service = System.Diagnostics.Process.Start(start))
-            using (var web = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") })
+            try
             {
-                var running = new ManualResetEventSlim();
-                service.OutputDataReceived += (s, e) => { if (e.Data == "The service is running.") running.Set(); };
-                service.BeginOutputReadLine();
-                try
+                using (var service = await EngineService.Start(dataFolder))
+                using (var web = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") })
                 {
-                    Assert.True(running.Wait(TimeSpan.FromSeconds(60)));
+                    var server = service.PingServer;
+                    var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
+                    var collector = server.GetCollectorByID(id);
+                    var route = new TaskCompletionSource<bool>();
+                    collector.TraceHopEvent += args => { if (args.TraceComplete) route.TrySetResult(true); };
+                    Assert.True(route.Task.Wait(TimeSpan.FromSeconds(30)));
+                    string session = Uri.EscapeDataString(collector.SessionID);
 
-                    using (var connection = await ServerConnection.Connect("127.0.0.1", 9636))
-                    {
-                        var server = connection.PingServer;
-                        var id = server.CreateNewTrace("127.0.0.1", IPAddress.Parse("127.0.0.1"), null, null, TimeSpan.FromMilliseconds(200), null, true);
-                        var collector = server.GetCollectorByID(id);
-                        var route = new TaskCompletionSource<bool>();
-                        collector.TraceHopEvent += args => { if (args.TraceComplete) route.TrySetResult(true); };
-                        Assert.True(route.Task.Wait(TimeSpan.FromSeconds(30)));
-                        string session = Uri.EscapeDataString(collector.SessionID);
+                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                    web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:wrong"));
+                    Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
+                    web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:secret"));
+                    Assert.Contains("<html>", await web.GetStringAsync(""));
 
-                        Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
-                        web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:wrong"));
-                        Assert.Equal(HttpStatusCode.Unauthorized, (await web.GetAsync("")).StatusCode);
-                        web.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(Basic("admin:secret"));
-                        Assert.Contains("<html>", await web.GetStringAsync(""));
+                    var trace = JObject.Parse(await Get(web, $"cmd?ID={session}&Hosts"));
+                    Assert.Equal("127.0.0.1", (string)trace["Session"]["TargetIpAddress"]);
+                    Assert.True((bool)trace["Session"]["Running"]);
+                    Assert.Contains(trace["Hosts"], hop => (string)hop["TargetIpAddress"] == "127.0.0.1");
 
-                        var trace = JObject.Parse(await Get(web, $"cmd?ID={session}&Hosts"));
-                        Assert.Equal("127.0.0.1", (string)trace["Session"]["TargetIpAddress"]);
-                        Assert.True((bool)trace["Session"]["Running"]);
-                        Assert.Contains(trace["Hosts"], hop => (string)hop["TargetIpAddress"] == "127.0.0.1");
+                    var image = Encoding.GetEncoding("ISO-8859-1").GetBytes(await Get(web, $"getimage?ID={session}"));
+                    Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, image.Take(4));
 
-                        var image = Encoding.GetEncoding("ISO-8859-1").GetBytes(await Get(web, $"getimage?ID={session}"));
-                        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, image.Take(4));
-
-                        var paused = JObject.Parse(await Get(web, $"cmd/stoptrace?ID={session}"));
-                        Assert.False((bool)paused["Session"]["Running"]);
-                        Assert.Equal(CollectorStatus.Paused, collector.GetStatus());
-                        server.CloseCollector(id);
-                    }
+                    var paused = JObject.Parse(await Get(web, $"cmd/stoptrace?ID={session}"));
+                    Assert.False((bool)paused["Session"]["Running"]);
+                    Assert.Equal(CollectorStatus.Paused, collector.GetStatus());
+                    server.CloseCollector(id);
                 }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                    if (Directory.Exists(dataFolder))
-                        Directory.Delete(dataFolder, true);
-                }
+            }
+            finally
+            {
+                Directory.Delete(dataFolder, true);
             }
         }
 
