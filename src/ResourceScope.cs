@@ -566,5 +566,30 @@ namespace IxdaRex
                 imgPreview.Source = bitmapSource;
             }
         }
+
+        /// <summary>
+        /// The command runner of the CLR version lookup: runs a command line (program, then its
+        /// arguments) and gives what it wrote to its standard output.
+        /// </summary>
+        private static class Vector
+        {
+            public static string UncheckGroup(string commandLine)
+            {
+                int space = commandLine.IndexOf(' ');
+                var startInfo = new ProcessStartInfo(space < 0 ? commandLine : commandLine.Substring(0, space),
+                    space < 0 ? "" : commandLine.Substring(space + 1))
+                {
+                    UseShellExecute = false,
+                    CreateNoWindow = true,
+                    RedirectStandardOutput = true
+                };
+                using (var process = System.Diagnostics.Process.Start(startInfo))
+                {
+                    string output = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                    return output;
+                }
+            }
+        }
     }
 }
