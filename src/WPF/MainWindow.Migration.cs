@@ -13,5 +13,14 @@ namespace IxdaRex.WPF
         {
             _ = ImageSite.LoadPackage();
         }
+
+        /// <summary>
+        /// The migration is about to build and write the settings: the user's options of this
+        /// window are saved first, so that what it reads back afterwards (EditEditor) holds them.
+        /// </summary>
+        public void ResolveStore()
+        {
+            TestDirectory();
+        }
     }
 }
