@@ -218,10 +218,10 @@ namespace IxdaRex
         /// Read from a TimeGraphs element containing TimeGraph items. Stays null when the element
         /// is missing.
         /// </summary>
-        private List<ResourceSerializer> timeGraphs;
+        private List<LegacyTimeGraphSettings> timeGraphs;
         [XmlArray("TimeGraphs")]
         [XmlArrayItem("TimeGraph")]
-        public List<ResourceSerializer> TimeGraphs
+        public List<LegacyTimeGraphSettings> TimeGraphs
         {
             get
             {
@@ -235,12 +235,12 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// Derives the identifier from UniqueID through QueueService.ClearBookmark and returns it
+        /// Derives the identifier from UniqueID through ActivityConverter.ClearOutline and returns it
         /// as a string.
         /// </summary>
         public string GetTargetId()
         {
-            return QueueService.ClearBookmark(UniqueID).ToString();
+            return ActivityConverter.ClearOutline(UniqueID).ToString();
         }
     }
 }

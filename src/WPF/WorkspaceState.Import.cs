@@ -24,14 +24,14 @@ namespace IxdaRex.WPF
         /// The ":" plus separator pairs are removed, and the text is wrapped in a PwsFile root
         /// element so XmlSerializer gets a single document to read.
         /// </summary>
-        public static DomainHelper FromPwsFile(string xmlFile)
+        public static PwsFile FromPwsFile(string xmlFile)
         {
-            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(DomainHelper));
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(PwsFile));
 
             var pwsXml = xmlFile.Replace($":{Path.DirectorySeparatorChar}", "");
             var tempXml = $"<PwsFile>{pwsXml}</PwsFile>";
 
-            var pwsFile = (DomainHelper) serializer.Deserialize(new StringReader(tempXml));
+            var pwsFile = (PwsFile) serializer.Deserialize(new StringReader(tempXml));
 
             // Targets with no name are dropped so that the import never starts a session without a
             // name.
@@ -58,9 +58,9 @@ namespace IxdaRex.WPF
                 var squad = pingServer.StartNewSquad(Path.GetFileNameWithoutExtension(importFile));
                 var xmlfile = FromPwsFile(pwsXml);
                 var cancelTokenSource = new CancellationTokenSource();
-                var batchOperation = new DialogList(Path.Combine(Path.GetDirectoryName(importFile), Path.GetFileNameWithoutExtension(importFile)), xmlfile.Targets, pingServer, cancelTokenSource, importAsLive);
+                var batchOperation = new PwsImport(Path.Combine(Path.GetDirectoryName(importFile), Path.GetFileNameWithoutExtension(importFile)), xmlfile.Targets, pingServer, cancelTokenSource, importAsLive);
                 if (showProgressWindow) {
-                        AspectList.EnableContext("PP+ is importing", batchOperation.BatchTask, MainWindow.Instance, null, TimeSpan.FromSeconds(0.5), true, cancelTokenSource, false, batchOperation);
+                        GroupHelper.UpdateMemory("PP+ is importing", batchOperation.BatchTask, MainWindow.Instance, null, TimeSpan.FromSeconds(0.5), true, cancelTokenSource, false, batchOperation);
                 }
 
                 await batchOperation.BatchTask;
@@ -82,7 +82,7 @@ namespace IxdaRex.WPF
 
                     // Count is the number of sessions, so the progress in the loop runs from 0 to
                     // 100 over all entries.
-                    var batchOperation = new LineHelper { Count = pp2Entries.Count };
+                    var batchOperation = new SelectionEditor { Count = pp2Entries.Count };
 
                     var currentOperation = new CancellationTokenSource();
                     // The progress window waits on this task. It completes only after the
@@ -91,7 +91,7 @@ namespace IxdaRex.WPF
                     var batchDone = new TaskCompletionSource<object>();
 
                     if (showProgressWindow) {
-                        AspectList.EnableContext("Importing sessions", batchDone.Task, MainWindow.Instance, null, TimeSpan.FromSeconds(0.5), true, currentOperation, false, batchOperation);
+                        GroupHelper.UpdateMemory("Importing sessions", batchDone.Task, MainWindow.Instance, null, TimeSpan.FromSeconds(0.5), true, currentOperation, false, batchOperation);
                     }
 
                     for (var i = 0; i < pp2Entries.Count; i++)
@@ -118,12 +118,12 @@ namespace IxdaRex.WPF
                                         statusMessage = $"Importing session {i+1} of {pp2Entries.Count}: " + args.StatusMessage;
                                 }
 
-                                batchOperation.SelectBuilder(new ProgressChangedEventArgs { ProgressPercent = args.ProgressPercent, StatusMessage = statusMessage });
+                                batchOperation.ClearOutline(new ProgressChangedEventArgs { ProgressPercent = args.ProgressPercent, StatusMessage = statusMessage });
                             };
 
                             // progressInfo is cleared after the load, so a cancel that arrives
                             // later does nothing to a session that has already finished.
-                            currentOperation.Token.Register(() => progressInfo?.Cancel());
+                            currentOperation.Token.Register(() => (progressInfo as ProgressInfo)?.Cancel());
 
                             // "restore" this session and rename
                             string loaderId = await PackageTable.PacketMethod(pingServer, zipEntryBytes, progressInfo.LoaderID, -1, true, null, null);
@@ -140,7 +140,7 @@ namespace IxdaRex.WPF
                             json = json.Replace(replaceSessionWithThisName, importedCollector.SessionID);
 
                             // Example: the 2nd of 4 entries reports (1+1)/4*100 = 50.
-                            batchOperation.SelectBuilder(new ProgressChangedEventArgs { ProgressPercent = (i + 1)/(float) pp2Entries.Count*100 });
+                            batchOperation.ClearOutline(new ProgressChangedEventArgs { ProgressPercent = (i + 1)/(float) pp2Entries.Count*100 });
                         } catch (OperationCanceledException) {
                         } catch (Exception ex) {
                             MainWindow.ExceptionHandler.TestDirectory(ex);
