@@ -23,8 +23,8 @@ namespace IxdaRex.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(dataFolder))
-                Directory.Delete(dataFolder, true);
+            // The engine in this process may still be writing its log there.
+            try { Directory.Delete(dataFolder, true); } catch (IOException) { }
         }
 
     }
