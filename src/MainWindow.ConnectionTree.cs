@@ -185,9 +185,9 @@ namespace IxdaRex
             // The indexes follow the order of configHandleMenu in the XAML: 2 is Remove, 3 is Move
             // Up and 4 is Move Down. Reordering the menu items means updating these indexes.
             ContextMenu mKwl = (ContextMenu)FindResource("configHandleMenu");
-            (mKwl.Items[2] as MenuItem).IsEnabled = viewModel.CanRemoveConfig(info.configTargetsMeta);
-            (mKwl.Items[3] as MenuItem).IsEnabled = viewModel.CanMoveConfigUp(info.configTargetsMeta);
-            (mKwl.Items[4] as MenuItem).IsEnabled = viewModel.CanMoveConfigDown(info.configTargetsMeta);
+            (mKwl.Items[2] as System.Windows.Controls.MenuItem).IsEnabled = viewModel.CanRemoveConfig(info.configTargetsMeta);
+            (mKwl.Items[3] as System.Windows.Controls.MenuItem).IsEnabled = viewModel.CanMoveConfigUp(info.configTargetsMeta);
+            (mKwl.Items[4] as System.Windows.Controls.MenuItem).IsEnabled = viewModel.CanMoveConfigDown(info.configTargetsMeta);
         }
 
         #region configuration
@@ -375,7 +375,7 @@ namespace IxdaRex
                     viewModel.CurrentConfigMeta = (node.configMeta);
                 }
 
-                var eparams = new ScreenRequest() { Page = node.page, RequestParams = new System.Dynamic.ExpandoObject() };
+                var eparams = new ContextConverter() { Page = node.page, RequestParams = new System.Dynamic.ExpandoObject() };
                 if (node.showUnAve)
                 {
                     viewModel.SetInitialPingType();
@@ -425,7 +425,7 @@ namespace IxdaRex
                 int generateIndex = PlotGrid.Children.Add(sv);
 
                 var context = new HtmlRenderContext(sv, MasterCss, "config") { RootClass = "WorryOutline", FontSize = 12, 
-                    JSEngine = new ScriptEngine(null, 
+                    JSEngine = new ProcessProvider(null, 
                     new Type[]
                     { 
                         typeof(ScriptBindings.HostApi),
@@ -449,16 +449,16 @@ namespace IxdaRex
                 context.Actions.LicenseRequested += EnterMagnetoLicense;
                 context.Actions.SupportRequested += OpenSupportTicket;
 
-                context.JSEngine.SetValue("adminReportDir", viewModel);
-                context.JSEngine.SetValue("adminReportFile", viewModel.Settings);
-                context.JSEngine.SetValue("traitTree", viewModel.TraitTree);
-                context.JSEngine.SetValue("adminReportFileRoot", viewModel.TraitTree.Root);
-                context.JSEngine.SetValue("LICENSEINFO", MainWindow.Instance.License);
-                context.JSEngine.SetValue("MAIN", MainWindow.Instance);
-                context.JSEngine.SetValue("HOSTPATTERN", new Func<string>(GetPingTypeTemplate));
+                context.JSEngine.ReduceMethod("adminReportDir", viewModel);
+                context.JSEngine.ReduceMethod("adminReportFile", viewModel.Settings);
+                context.JSEngine.ReduceMethod("traitTree", viewModel.TraitTree);
+                context.JSEngine.ReduceMethod("adminReportFileRoot", viewModel.TraitTree.Root);
+                context.JSEngine.ReduceMethod("LICENSEINFO", MainWindow.Instance.License);
+                context.JSEngine.ReduceMethod("MAIN", MainWindow.Instance);
+                context.JSEngine.ReduceMethod("HOSTPATTERN", new Func<string>(GetPingTypeTemplate));
 
                 // Files the page references are read from the embedded "adminReportFile" folder.
-                context.ResolveFile = file => EmbeddedFiles.ReadText(Path.Combine("adminReportFile", file), true);
+                context.ResolveFile = file => ScreenResources.Resources.GetString(Path.Combine("adminReportFile", file), true);
 
                 //now we call the render engine
                 context.Render(generator.HTML);
