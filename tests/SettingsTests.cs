@@ -42,8 +42,7 @@ namespace IxdaRex.Tests
         /// <summary>
         /// A server setting changed through the remote API of the running service, as the settings
         /// screen does (GetSettingMetaUI, SaveMetaSettings), is in server_settings.json after the
-        /// service restarted. (The screen also asks for its layout, "settings", whose resource
-        /// settings.reference.json is not in the tree.)
+        /// service restarted.
         /// </summary>
         [Fact]
         public async Task ASettingChangedThroughTheRemoteApiIsInTheFileAfterARestart()
@@ -59,6 +58,25 @@ namespace IxdaRex.Tests
             }
 
             Assert.Equal(8123, new SettingStorage(Path.Combine(dataFolder, "user-data"), (name, required) => null).GetServerSettings().WebServerSettings.Port);
+        }
+
+        /// <summary>
+        /// The settings screen's layout from the running service: the program's settings.reference.json,
+        /// whose traits find the engine's settings sent with it.
+        /// </summary>
+        [Fact]
+        public async Task TheSettingsLayoutComesWithItsSettings()
+        {
+            using (var service = await EngineService.Start(dataFolder))
+            {
+                var meta = service.PingServer.GetSettingMetaUI("settings");
+                var traits = Newtonsoft.Json.JsonConvert.DeserializeObject<MetaUI.TraitTree>(meta.Traits);
+                var settings = MetaUI.MetaSettings.Deserialize(meta.Settings);
+
+                Assert.NotEmpty(traits.Root.Children);
+                Assert.All(traits.Root.Children, trait => Assert.NotNull(settings.GetSetting(trait.SettingPath)));
+                Assert.NotNull(traits.Root.GetBySetting(settings["WebServerSettings"].Path));
+            }
         }
     }
 }
