@@ -3,19 +3,21 @@ using AngleSharp.Dom;
 using AngleSharp.Dom.Events;
 using AngleSharp.Html.Dom;
 
+using IxdaRex;
 using System;
+using System.Linq;
 
-namespace IxdaRex.WPF
+namespace Seldevel.ScriptedDOMPage
 {
     public class ControlHtmlElement
     {
         protected MutationObserver _mutationObserver;
-        protected FileSite _invokeOnUIThread;
+        protected ConditionProvider _invokeOnUIThread;
         private ControlElementPosition _renderedPosition;
         private ControlElementSize _size = new ControlElementSize(0, 0);
         private static int nextControlIdent = 0;
 
-        public ControlHtmlElement(IHtmlElement htmlElement, FileSite invokeOnUIThread)
+        public ControlHtmlElement(IHtmlElement htmlElement, ConditionProvider invokeOnUIThread)
         {
             this.HtmlElement = htmlElement;
             this._invokeOnUIThread = invokeOnUIThread;
@@ -28,13 +30,13 @@ namespace IxdaRex.WPF
 
             // Inline width and height are mirrored into attributes. A missing style or an empty
             // value leaves the attribute untouched.
-            if (!String.IsNullOrEmpty(htmlElement.Style?.Width))
+            if (!String.IsNullOrEmpty(InlineStyle(htmlElement, "width")))
             {
-                htmlElement.SetAttribute("width", htmlElement.Style.Width);
+                htmlElement.SetAttribute("width", InlineStyle(htmlElement, "width"));
             }
-            if (!String.IsNullOrEmpty(htmlElement.Style?.Height))
+            if (!String.IsNullOrEmpty(InlineStyle(htmlElement, "height")))
             {
-                htmlElement.SetAttribute("height", htmlElement.Style.Height);
+                htmlElement.SetAttribute("height", InlineStyle(htmlElement, "height"));
             }
 
             this._mutationObserver = new MutationObserver(MutationCallback);
@@ -50,7 +52,18 @@ namespace IxdaRex.WPF
 
         public IHtmlElement HtmlElement { get; protected set; }
 
+        /// <summary>
+        /// A declaration of the element's style attribute (AngleSharp 0.13 has no CSSOM without AngleSharp.Css).
+        /// </summary>
+        private static string InlineStyle(IHtmlElement element, string name)
+        {
+            return (element.GetAttribute("style") ?? "").Split(';').Select(d => d.Split(':'))
+                .Where(d => d.Length == 2 && d[0].Trim() == name).Select(d => d[1].Trim()).FirstOrDefault();
+        }
+
         public int LiteHtmlTagIdent { get; set; }
+
+        public LiteHtmlSharp.Container LiteHtmlContainer { get; set; }
 
         public virtual string Type { get { return "controlElement"; } }
 
@@ -168,6 +181,15 @@ namespace IxdaRex.WPF
                     SizeChanged(this, _size);
                 }
             }
+        }
+
+        /// <summary>
+        /// Takes the box the renderer laid the element out in.
+        /// </summary>
+        public void SetRect(int x, int y, int width, int height)
+        {
+            RenderedPosition = new ControlElementPosition(x, y);
+            Size = new ControlElementSize(width, height);
         }
 
         public void TriggerRemovedFromDom()
