@@ -24,21 +24,9 @@ namespace IxdaRex.Tests
         [Fact]
         public void SessionDatabaseOpensUnderMonoAndStoresAHost()
         {
-            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
-            var path = Path.GetTempFileName();
-            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            // The table as ProcessStack reads it back; the program's own schema is hidden SQL.
+            WithTables("CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER)", group =>
             {
-                connection.Open();
-                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
-                group.UncheckGroup(c =>
-                {
-                    using (var command = c.CreateCommand())
-                    {
-                        // The table as ProcessStack reads it back; the program's own schema is hidden SQL.
-                        command.CommandText = "CREATE TABLE Hosts(_ID INTEGER PRIMARY KEY, SessionID INTEGER, IP TEXT, HostName TEXT, Description TEXT, HostID INTEGER, UpdateNumber INTEGER)";
-                        command.ExecuteNonQuery();
-                    }
-                });
                 int id = group.UncheckGroup(c =>
                 {
                     using (var insert = new HostInsert(c))
@@ -61,9 +49,7 @@ namespace IxdaRex.Tests
                         return (string)command.ExecuteScalar();
                     }
                 }));
-            }
-            SqliteConnection.ClearAllPools();
-            File.Delete(path);
+            });
         }
 
         /// <summary>
@@ -73,20 +59,8 @@ namespace IxdaRex.Tests
         [Fact]
         public void ASessionIsStoredAndReopenedByItsId()
         {
-            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
-            var path = Path.GetTempFileName();
-            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            WithTables(LiteralTables, group =>
             {
-                connection.Open();
-                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
-                group.UncheckGroup(c =>
-                {
-                    using (var command = c.CreateCommand())
-                    {
-                        command.CommandText = LiteralTables;
-                        command.ExecuteNonQuery();
-                    }
-                });
                 var store = new AspectFactory(group);
                 var session = new ProcessStack(store, group, 0, e => throw e) { SessionID = "trace-1", OriginalTarget = "localhost" };
                 session.LoadPackage(SessionPersistenceMode.PersistLocally);
@@ -102,9 +76,7 @@ namespace IxdaRex.Tests
                 Assert.Equal(SessionPersistenceMode.PersistLocally, reopened.PersistenceMode);
                 Assert.Equal("localhost", reopened.OriginalTarget);
                 reopened.DeleteDevice();
-            }
-            SqliteConnection.ClearAllPools();
-            File.Delete(path);
+            });
         }
         // The tables as the literal SQL of ProcessStack and its insert commands uses them; the
         // program's own schema is hidden SQL.
@@ -114,6 +86,32 @@ namespace IxdaRex.Tests
             + "CREATE TABLE DataSetDetail(DataSetID INTEGER, HostID INTEGER, HopID INTEGER);"
             + "CREATE TABLE SampleSets(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Route INTEGER, DateTime INTEGER, Latencies BLOB);"
             + "CREATE TABLE SessionComments(_ID INTEGER PRIMARY KEY, SessionID INTEGER, Timestamp INTEGER, Comment TEXT, CommentID INTEGER, UpdateNumber INTEGER, Deleted INTEGER)";
+
+        /// <summary>
+        /// Runs test on a session database file opened the way AspectFactory.BatchBuildDirectory does (provider,
+        /// DockingPaneConverter, ToolboxAttribute), with the tables the given SQL makes.
+        /// </summary>
+        static void WithTables(string tables, Action<GroupAttribute<SqliteConnection>> test)
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var path = Path.GetTempFileName();
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            {
+                connection.Open();
+                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
+                group.UncheckGroup(c =>
+                {
+                    using (var command = c.CreateCommand())
+                    {
+                        command.CommandText = tables;
+                        command.ExecuteNonQuery();
+                    }
+                });
+                test(group);
+            }
+            SqliteConnection.ClearAllPools();
+            File.Delete(path);
+        }
 
         static long Scalar(GroupAttribute<SqliteConnection> group, string sql) => group.UpdateMemory(c =>
         {
@@ -132,20 +130,8 @@ namespace IxdaRex.Tests
         [Fact]
         public void ASessionsSamplesAreStoredWithATimeoutSetBeforeATraceStart()
         {
-            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
-            var path = Path.GetTempFileName();
-            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = path }.ToString()))
+            WithTables(LiteralTables, group =>
             {
-                connection.Open();
-                GroupAttribute<SqliteConnection> group = new ToolboxAttribute(() => connection);
-                group.UncheckGroup(c =>
-                {
-                    using (var command = c.CreateCommand())
-                    {
-                        command.CommandText = LiteralTables;
-                        command.ExecuteNonQuery();
-                    }
-                });
                 var session = new ProcessStack(new AspectFactory(group), group, 0, e => throw e) { SessionID = "trace-2", OriginalTarget = "far" };
                 var entities = new TreeNodeStream();
                 var hosts = new Seldevel.Model.Hosts();
@@ -171,9 +157,7 @@ namespace IxdaRex.Tests
                 Assert.Equal(far.DbID, Scalar(group, "SELECT HostID FROM DataSetDetail WHERE HopID = 2 AND DataSetID = " + route.DbID));
                 Assert.Equal(1, Scalar(group, "SELECT COUNT(*) FROM SessionComments WHERE Comment = 'note' AND SessionID = " + session.DbID));
                 session.DeleteDevice();
-            }
-            SqliteConnection.ClearAllPools();
-            File.Delete(path);
+            });
         }
 
         /// <summary>
