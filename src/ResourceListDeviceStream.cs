@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MagHubShared.Messaging.Messages.SentinelMessages;
-using Seldevel.Collector.Logging;
 
 namespace IxdaRex
 {

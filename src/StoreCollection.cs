@@ -1,4 +1,3 @@
-using Seldevel.Costello;
 
 namespace IxdaRex
 {

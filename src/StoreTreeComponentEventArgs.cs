@@ -15,7 +15,6 @@ using ActiproSoftware.Windows.Media.Imaging;
 using System.Windows.Interop;
 using IxdaRex.WPF.Helpers;
 using ActiproSoftware.Windows.Controls.Docking;
-using IxdaRex.WPF.ViewModels;
 
 namespace IxdaRex
 {

@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Windows;
 using Seldevel.Alerts;
-using TableDefinition = Seldevel.Common.TableDefinition;
 
 namespace IxdaRex
 {

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Seldevel.Common.Plugin.Messaging;
 
 namespace IxdaRex
 {

@@ -1,7 +1,4 @@
 using System.IO;
-using IxdaRex.WPF.Messages;
-using IxdaRex.WPF.ViewModels;
-using IxdaRex.WPF.Hubproxies;
 using ActiproSoftware.Windows.Media.Imaging;
 using System.IO.Compression;
 using ScriptEditor;

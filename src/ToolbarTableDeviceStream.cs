@@ -1,5 +1,4 @@
 using Seldevel.Alerts;
-using Seldevel.Alerts.Actions.SMTPHelpers;
 
 namespace IxdaRex
 {

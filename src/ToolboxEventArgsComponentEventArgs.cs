@@ -1,5 +1,4 @@
 using ScriptEditor;
-using Seldevel.Patcher;
 using WindowsInstaller;
 
 namespace IxdaRex

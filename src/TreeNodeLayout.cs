@@ -1,4 +1,4 @@
-using SharpPcap.WinPcap;
+using WinPcapDevice = SharpPcap.LibPcap.LibPcapLiveDevice;
 
 namespace IxdaRex;
 

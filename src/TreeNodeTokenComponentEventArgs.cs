@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Linq;
 using IxdaRex.WPF.LegacyMigrations;
-using IxdaRex.Weather;
 using ActiproSoftware.Windows.Controls.Cells;
 using ActiproSoftware.Windows.Controls.DataGrid.Converters;
 using ActiproSoftware.Windows.Data;

@@ -1,4 +1,3 @@
-using IxdaRex.WPF.SentinelTree;
 using System.Collections.Generic;
 
 namespace IxdaRex

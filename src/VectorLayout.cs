@@ -1,4 +1,3 @@
-using Seldevel.Statistics.Api;
 using System;
 using System.Net.Http;
 

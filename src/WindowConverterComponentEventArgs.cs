@@ -1,5 +1,4 @@
 using System;
-using Seldevel.Archives;
 
 namespace IxdaRex
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using System.Data.SQLite;
 
 namespace IxdaRex.WPF
 {
