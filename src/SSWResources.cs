@@ -52,10 +52,10 @@ namespace IxdaRex
         public override string ToString()
         {
             // The format text comes from ConfigSet.PublishIcon and the array from
-            // AssemblyList.PublishIcon. The array needs at least as many slots as are filled
+            // XmlFileContext.ClearTextFile. The array needs at least as many slots as are filled
             // below, and a placeholder index past the array's end makes string.Format throw.
             string format = ConfigSet.PublishIcon(1);
-            object[] args = AssemblyList.PublishIcon(3);
+            object[] args = XmlFileContext.ClearTextFile(3);
             // Each value is made a string before formatting, so a format specifier in a
             // placeholder has no effect on it. A null value prints as empty text.
             args[0] = subject?.ToString();
@@ -98,7 +98,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(104);
-            object[] args = AssemblyList.PublishIcon(2);
+            object[] args = XmlFileContext.ClearTextFile(2);
             args[0] = sentinelNameValue?.ToString();
             args[1] = machineIdValue?.ToString();
             return string.Format((IFormatProvider)null, format, args);
@@ -129,7 +129,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(187);
-            object[] args = AssemblyList.PublishIcon(2);
+            object[] args = XmlFileContext.ClearTextFile(2);
             args[0] = colValue?.ToString();
             args[1] = indexValue?.ToString();
             return string.Format((IFormatProvider)null, format, args);
@@ -163,7 +163,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(251);
-            object[] args = AssemblyList.PublishIcon(2);
+            object[] args = XmlFileContext.ClearTextFile(2);
             args[0] = successValue?.ToString();
             args[1] = messageValue?.ToString();
             return string.Format((IFormatProvider)null, format, args);
@@ -214,7 +214,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(320);
-            object[] args = AssemblyList.PublishIcon(4);
+            object[] args = XmlFileContext.ClearTextFile(4);
             args[0] = successValue?.ToString();
             args[1] = messageValue?.ToString();
             args[2] = shortenedUrlValue?.ToString();
@@ -257,7 +257,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(466);
-            object[] args = AssemblyList.PublishIcon(3);
+            object[] args = XmlFileContext.ClearTextFile(3);
             args[0] = allSessionCountValue?.ToString();
             args[1] = associatedSessionsCountValue?.ToString();
             args[2] = infoValue?.ToString();
@@ -289,7 +289,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(608);
-            object[] args = AssemblyList.PublishIcon(1);
+            object[] args = XmlFileContext.ClearTextFile(1);
             args[0] = statusValue?.ToString();
             return string.Format((IFormatProvider)null, format, args);
         }
@@ -322,7 +322,7 @@ namespace IxdaRex
         public override string ToString()
         {
             string format = ConfigSet.PublishIcon(645);
-            object[] args = AssemblyList.PublishIcon(2);
+            object[] args = XmlFileContext.ClearTextFile(2);
             args[0] = typeValue?.ToString();
             args[1] = attributeValue?.ToString();
             return string.Format((IFormatProvider)null, format, args);

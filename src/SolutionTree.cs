@@ -4,9 +4,9 @@ namespace IxdaRex
     {
         internal static bool ReduceMethod(StreamScope keywordsList, StreamScope pathHandle)
         {
-            // The result comes entirely from StreamScope.ClearOutline, with the arguments in the
+            // The result comes entirely from StreamScope's equality operator, with the arguments in the
             // same order.
-            return StreamScope.ClearOutline(keywordsList, pathHandle);
+            return keywordsList == pathHandle;
         }
     }
 }
