@@ -231,7 +231,7 @@ namespace IxdaRex
             {
                 // Sorting happens in place under the write lock so no reader sees a partly sorted
                 // list.
-                result = ReferenceSerializer.AttachProject<T>(this.queryPosition, comparer);
+                result = ProcessSettings.UpdateMemory<T>(this.queryPosition, comparer);
             }
             finally
             {

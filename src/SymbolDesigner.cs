@@ -15,7 +15,7 @@ namespace IxdaRex
         public byte[] GetResourceBytes(string resource)
         {
             using (var s = WPF.EmbeddedHelper.GetStreamFromResource("icons8-ping.png", true)) {
-                var result = new Bitmap(s);
+                var result = new System.Drawing.Bitmap(s);
 
                 using (var ms = new MemoryStream()) {
                     result.Save(ms, ImageFormat.Bmp);
