@@ -3,7 +3,7 @@ using System.Net.NetworkInformation;
 
 namespace IxdaRex
 {
-	internal class TextFileQueue : TemplateLayout
+	internal class TextFileQueue : MenuContext
 	{
 		/// <summary>
 		/// Passes the connection and a looked-up string to the base layout.
@@ -17,9 +17,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Adds nothing to the base behaviour.
 		/// </summary>
-		protected override void ClearTextFile(String value)
+		protected override void ReduceMethod(String value)
 		{
-			base.ClearTextFile(value);
+			base.ReduceMethod(value);
 		}
 	}
 }
