@@ -126,8 +126,8 @@ namespace IxdaRex
 			});
 		}
 		/// <summary>
-		/// Stores the text block and emits a tag referring to it by index, so the script never
-		/// embeds the raw text; whitespace-only blocks are dropped.
+		/// Stores the text block and emits a call that writes it by index (iterateGroups), so the
+		/// script never embeds the raw text; whitespace-only blocks are dropped.
 		/// </summary>
 		public void HidePage(string text)
 		{
@@ -135,11 +135,11 @@ namespace IxdaRex
 			{
 				this.literals.Add(text);
 				int index = this.literals.Count - 1;
-				this.script.AppendLine(string.Format("<Link tag=\"{0}\" />", index));
+				this.script.AppendLine(string.Format("iterateGroups({0});", index));
 			}
 		}
 		/// <summary>
-		/// A block starting with '=' becomes a Bind element for its trimmed expression.
+		/// A block starting with '=' becomes a call that writes its trimmed expression (systemOutput).
 		/// </summary>
 		public void TestDirectory(string code)
 		{
@@ -148,7 +148,7 @@ namespace IxdaRex
 				if (code[0] == '=')
 				{
 					code = code.Substring(1).Trim();
-					code = "<Bind to=\"" + code + "\" />";
+					code = "systemOutput(" + code + ");";
 				}
 				this.script.Append(code);
 				this.script.Append(Environment.NewLine);

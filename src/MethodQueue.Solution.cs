@@ -65,14 +65,22 @@ namespace IxdaRex
             pingServer.EditEditor += alerts.OnTraceComplete;
             AddToSolution(alerts.Dispose);
 
-            // ---- Joined as their parts build (the lines to add, in this order) ----
-            // The screen service:
-            //   var screens = new ScreenService.ScreenServer(<its ComponentFactory resource loader>, Transport);
-            //   AddToSolution(screens.Dispose);
-            //   and ScreenService = screens on the connection below.
+            // The screen service: its pages are read from the folder screens beside the program, and
+            // their scripts reach the alert system, the engine and, for each request, a new alert
+            // to fill.
+            var pages = new ConnectionSettings();
+            pages.AddOptions(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "screens"));
+            var screens = new ScreenService.ScreenServer(pages, Transport);
+            screens.ScriptAddins.Add("AlertSystem", alerts);
+            screens.ScriptAddins.Add("PingServer", pingServer);
+            screens.ScriptAddinSetters.Add("NewAlertBundles", () => new System.Collections.Generic.List<Seldevel.Alerts.AlertComponentConfigBundle>
+            {
+                new Seldevel.Alerts.AlertComponentConfigBundle { AlertConfig = new Seldevel.Alerts.AlertConfig(), ConditionConfig = new Seldevel.Alerts.AlertConditionConfig(), ActionConfigs = { new Seldevel.Alerts.AlertActionConfig() } }
+            });
+            AddToSolution(screens.Dispose);
 
             // The engine's own services as one connection (the web interface's, and a UI's with the engine in its process).
-            Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { AlertSystem = alerts };
+            Connection = new Seldevel.Controller.ServerConnection(pingServer, license) { AlertSystem = alerts, ScreenService = screens };
 
             // The web server, when its settings enable it: it serves wwwroot beside the program, draws
             // its graphs on System.Drawing canvases, and takes saved settings (its login) as they come.

@@ -99,9 +99,9 @@ namespace ScreenService
             // Lets subscribers set up the script engine before the page script runs.
             if (OnScriptAboutToLoad != null)
             {
-                OnScriptAboutToLoad(scriptHelper.template.templateData.JintEngine, _loader, scriptHelper.template.SetData);
+                OnScriptAboutToLoad(scriptHelper.template.keywordsList.JintEngine, _loader, scriptHelper.template.ReduceMethod);
             }
-            result.HTML = scriptHelper.template.LoadPage(request.Page, directoryHTML, args, _loader);
+            result.HTML = scriptHelper.template.TestDirectory(request.Page, directoryHTML, args, _loader);
 
             // Returns the state object the script may have changed, so it goes back to the caller.
             result.WorkingStateData = request.WorkingStateData;
@@ -174,7 +174,7 @@ namespace ScreenService
                 {
                     this.Result.EditableSettings = new MetaUI.MetaSettings(data);
                 }
-                template.templateData.SetData(PageState.templateDataEditorSettingsName, this.Result.EditableSettings);
+                template.keywordsList.ReduceMethod(PageState.templateDataEditorSettingsName, this.Result.EditableSettings);
                 MetaDataSet = true;
             }
             public void MergeTraitsFromFile(string Filename, string mergePath)
@@ -208,7 +208,7 @@ namespace ScreenService
                     this.Traits.MergeTraits(subtree, path, false);
                 }
                 // Republishes Root so scripts see the merged tree.
-                var ignored = template.templateData.SetData(nameof(Traits.Root), this.Traits.Root);
+                var ignored = template.keywordsList.ReduceMethod(nameof(Traits.Root), this.Traits.Root);
 
             }
         }

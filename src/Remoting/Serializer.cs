@@ -103,6 +103,10 @@ namespace Remoting
             // Settings edited on a settings screen go to the service as their JSON.
             RegisterCustomSerializer<MetaUI.MetaSettings>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(((MetaUI.MetaSettings) obj).Serialize(false))),
                 (type, bytes) => MetaUI.MetaSettings.Deserialize(Encoding.UTF8.GetString(bytes)));
+            // Alerts saved through the alert system go to the service as their JSON, each trigger as its value.
+            var alertJson = new Newtonsoft.Json.JsonSerializerSettings { Converters = { new Seldevel.Utils.EnumerationConverter() } };
+            RegisterCustomSerializer<List<Seldevel.Alerts.AlertComponentConfigBundle>>(new SerializeFunc((obj) => Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(obj, alertJson))),
+                (type, bytes) => Newtonsoft.Json.JsonConvert.DeserializeObject(Encoding.UTF8.GetString(bytes), type, alertJson));
         }
 
         void ApplySurrogate(Type type, MetaType metaType)

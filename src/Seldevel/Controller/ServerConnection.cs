@@ -25,6 +25,7 @@ namespace Seldevel.Controller
 		{
 			Transport = transport;
 			BoundaryExceptionService = new NetworkStack(DeviceEditor.ServiceName, transport);
+			ScreenService = new global::ScreenService.ScreenServiceProxy(global::ScreenService.PageState.serverServiceName, transport);
 		}
 
 		/// <summary>
@@ -59,7 +60,7 @@ namespace Seldevel.Controller
 
 		public IBoundaryExceptionService BoundaryExceptionService { get; private set; }
 
-		/// <summary>The engine's screens (scripted pages); the engine sets it on its own connection.</summary>
+		/// <summary>The engine's screens (scripted pages), or their proxy on a connection with a transport.</summary>
 		public ScreenService.IScreenService ScreenService { get; set; }
 
 		/// <summary>The engine's alert system, or its proxy on a connection with a transport.</summary>
@@ -79,6 +80,7 @@ namespace Seldevel.Controller
 			((Remotable)LicenseService).Dispose();
 			((Remotable)BoundaryExceptionService).Dispose();
 			(AlertSystem as Remotable)?.Dispose();
+			(ScreenService as Remotable)?.Dispose();
 			Transport.Dispose();
 		}
 	}
