@@ -17,7 +17,7 @@ namespace IxdaRex
             // time it is needed rather than holding one captured value.
             viewModel = new SettingsViewModel(() => server.License, server.PingServer, localMCFile);
 
-            // Settings must be loaded before ReloadTree, which reads "Sentries", "Config" and the
+            // Settings must be loaded before ReloadTree, which reads the configurations and the
             // flags straight from them.
             viewModel.Load();
             ReloadTree();

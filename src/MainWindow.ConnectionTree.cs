@@ -20,11 +20,11 @@ namespace IxdaRex
         {
             treeView.Items.Clear();
 
-            var topWorry = viewModel.Settings.GetSetting("Sentries");
-            var configs = viewModel.Settings.GetSetting("Config");
+            var topWorry = viewModel.Settings.GetSetting("Configurations");
+            var configs = viewModel.Settings.GetSetting("ServerSettings.Configurations");
 
-            bool showCloud = viewModel.Settings.GetSetting("Sentries.Cloud.Enable").GetValue<bool>();
-            bool disableEditing = viewModel.Settings.GetSetting("DisableEditing").GetValue<bool>();
+            bool showCloud = viewModel.Settings.GetSetting("CloudServerSettings.IsMagnetoClient").GetValue<bool>();
+            bool disableEditing = viewModel.Settings.GetSetting("CloudServerSettings.IsSentinelClient").GetValue<bool>();
             // The first configuration starts out as current. Every branch below, including the
             // Free and non-Professional ones, assumes configs.Children[0] and topWorry.Children[0]
             // exist.
@@ -105,10 +105,10 @@ namespace IxdaRex
                     }
                     foreach (MetaUI.MetaSetting config in configs.Children)
                     {
-                        string configID = config["Id"].ValueStr;
-                        // x is the "Sentries" entry whose Id matches this config. If none matches,
+                        string configID = config["ID"].ValueStr;
+                        // x is the client configuration whose ID matches this config. If none matches,
                         // x is null and x["Name"] below throws.
-                        MetaUI.MetaSetting x = (from md in topWorry.Children where md["Id"].ValueStr == configID select md).FirstOrDefault();
+                        MetaUI.MetaSetting x = (from md in topWorry.Children where md["ID"].ValueStr == configID select md).FirstOrDefault();
                         TreeViewItem configBase;
                         int configIndex = treeView.Items.Add(configBase = new TreeViewItem()
                                                               {
@@ -202,7 +202,7 @@ namespace IxdaRex
         {
             if (mi_selectedInfoContext != null)
             {
-                viewModel.RemoveConfigID(mi_selectedInfoContext.configTargetsMeta["Id"].ValueStr);
+                viewModel.RemoveConfigID(mi_selectedInfoContext.configTargetsMeta["ID"].ValueStr);
                 ReloadTree();
             }
         }
@@ -211,7 +211,7 @@ namespace IxdaRex
         {
             if (mi_selectedInfoContext != null)
             {
-                viewModel.MoveConfigUp(mi_selectedInfoContext.configTargetsMeta["Id"].ValueStr);
+                viewModel.MoveConfigUp(mi_selectedInfoContext.configTargetsMeta["ID"].ValueStr);
                 ReloadTree();
             }
         }
@@ -220,7 +220,7 @@ namespace IxdaRex
         {
             if (mi_selectedInfoContext != null)
             {
-                viewModel.MoveConfigDown(mi_selectedInfoContext.configTargetsMeta["Id"].ValueStr);
+                viewModel.MoveConfigDown(mi_selectedInfoContext.configTargetsMeta["ID"].ValueStr);
                 ReloadTree();
             }
         }
@@ -229,7 +229,7 @@ namespace IxdaRex
         {
             if (mi_selectedInfoContext != null)
             {
-                viewModel.CloneConfigID(mi_selectedInfoContext.configTargetsMeta["Id"].ValueStr);
+                viewModel.CloneConfigID(mi_selectedInfoContext.configTargetsMeta["ID"].ValueStr);
                 ReloadTree();
             }
         }
@@ -382,7 +382,7 @@ namespace IxdaRex
                     ((IDictionary<String, object>)eparams.RequestParams)["PingType"] = this.viewModel.GetPingType();
                 }
 
-                var disableSentryEditData = viewModel.Settings.GetSetting("DisableEditing").GetValue<bool>();
+                var disableSentryEditData = viewModel.Settings.GetSetting("CloudServerSettings.IsSentinelClient").GetValue<bool>();
 
                 ((IDictionary<String, object>)eparams.RequestParams)["DisableSentryEdit"] = disableSentryEditData;
 
@@ -393,17 +393,17 @@ namespace IxdaRex
                     // A node holds references captured when the tree was built. If the
                     // configuration was removed or the settings reloaded since then, IndexOf
                     // returns -1 and the load fails rather than binding to a wrong slot.
-                    int index = viewModel.Settings["Sentries"].Children.IndexOf(node.configTargetsMeta);
+                    int index = viewModel.Settings["Configurations"].Children.IndexOf(node.configTargetsMeta);
                     if (index < 0)
                     {
                         throw new Exception("Configuration " + node.configTargetsMeta["Name"].Value + " is missing. This bug happened in deeeeeeeps");
                     }
 
-                    // The aliases point at the index in "Sentries" and reuse that same index for
-                    // "Config", so both lists must stay in the same order; otherwise a page would
-                    // edit one configuration's settings against another's targets.
-                    viewModel.Settings.Aliases["configMeta"] = "Config[" + index + "]";
-                    viewModel.Settings.Aliases["configTargetsMeta"] = "Sentries[" + index + "]";
+                    // The aliases point at the index in the client's "Configurations" and reuse that
+                    // same index for the engine's, so both lists must stay in the same order; otherwise
+                    // a page would edit one configuration's settings against another's targets.
+                    viewModel.Settings.Aliases["configMeta"] = "ServerSettings.Configurations[" + index + "]";
+                    viewModel.Settings.Aliases["configTargetsMeta"] = "Configurations[" + index + "]";
                 }
                 else
                 {
