@@ -35,10 +35,12 @@ namespace IxdaRex.Tests
                 namespaces.BuildNamespaces(farAnswersEcho: true);
 
                 Directory.CreateDirectory(userData);
-                // The alert as the alert page stores it: one lost reply fails it; one action on
-                // the start of failing, one on its end.
+                // The alert as the alert page stores it: one lost reply fails it; an e-mail and a
+                // sound (played by the clients) on the start of failing, a line on its end.
                 var start = new AlertActionConfig { Name = "down", ActionType = new SendEmail().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsStart,
                     ConfigData = new JObject { ["SendEmailTo"] = "ops@example.com" } };
+                var sound = new AlertActionConfig { Name = "sound", ActionType = new PlaySound().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsStart,
+                    ConfigData = new JObject { ["SoundFile"] = "down.wav" } };
                 var end = new AlertActionConfig { Name = "up", ActionType = new LogToFile().TypeID, StateTrigger = ConditionStateTrigger.WhenAlertConditionsEnd,
                     ConfigData = new JObject { ["LogFile"] = Path.Combine(dataFolder, "up.log") } };
                 var bundle = new AlertComponentConfigBundle
@@ -46,7 +48,7 @@ namespace IxdaRex.Tests
                     AlertConfig = new AlertConfig { Name = "far down" },
                     ConditionConfig = new AlertConditionConfig { Name = "lost", ConditionType = new LatencySampleCountCondition().TypeID,
                         ConfigData = new JObject { ["SamplesToExamine"] = 1, ["SamplesOver"] = 1, ["OverMS"] = 100 } },
-                    ActionConfigs = { start, end }
+                    ActionConfigs = { start, sound, end }
                 };
                 SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
                 using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = Path.Combine(userData, "alerts.db") }.ToString()))
@@ -85,15 +87,19 @@ namespace IxdaRex.Tests
                         namespaces.InNs("r2", "ip route add blackhole 203.0.113.2/32");
                         await Until(() => alerts.GetAlertLogEntries().Any());
                         namespaces.InNs("r2", "ip route del blackhole 203.0.113.2/32");
-                        await Until(() => alerts.GetAlertLogEntries().Count() >= 2);
+                        await Until(() => alerts.GetAlertLogEntries().Count() >= 3);
                         await Task.Delay(2000);
                         connection.PingServer.CloseCollector(id);
 
                         var log = alerts.GetAlertLogEntries().ToList();
-                        Assert.Equal(new[] { ConditionTriggeredState.FailChanged, ConditionTriggeredState.PassChanged }, log.Select(e => e.ConditionState).ToArray());
-                        Assert.Equal(new[] { start.ID, end.ID }, log.Select(e => e.AlertActionID).ToArray());
+                        Assert.Equal(new[] { ConditionTriggeredState.FailChanged, ConditionTriggeredState.FailChanged, ConditionTriggeredState.PassChanged }, log.Select(e => e.ConditionState).ToArray());
+                        Assert.Equal(new[] { start.ID, sound.ID, end.ID }, log.Select(e => e.AlertActionID).ToArray());
                         lock (fired)
-                            Assert.Equal(new[] { "far down:False", "far down:True" }, fired.Select(e => e.AlertName + ":" + e.ConditionStatePassed));
+                        {
+                            Assert.Equal(new[] { "far down:False", "far down:False", "far down:True" }, fired.Select(e => e.AlertName + ":" + e.ConditionStatePassed));
+                            // The client is told of the sound with its file, as the main window plays it.
+                            Assert.Equal("down.wav", Seldevel.Settings.SettingsBase.Deserialize<PlaySound>(fired.Single(e => e.AlertActionType == sound.ActionType).SerializedAlertAction).SoundFile);
+                        }
 
                         // The e-mail of the start, its templates rendered for the far host.
                         await Until(() => File.Exists(Path.Combine(mailFolder, "1.eml")));
