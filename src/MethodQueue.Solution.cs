@@ -17,7 +17,7 @@ namespace IxdaRex
 
         /// <summary>
         /// Builds the engine, in order: the settings storage, the licence service, the default
-        /// settings, the engine with its persistence, the screen service, the alert system and,
+        /// settings, the engine with its persistence, the alert system, the screen service and,
         /// when its settings enable it, the web server. Each part registers with Transport.
         /// </summary>
         public void BuildSolution(BitmapQueue cleanupService, bool isService, out DeviceService licenseService)

@@ -121,7 +121,7 @@ namespace IxdaRex.Tests
             }
         }
 
-        static async Task Until(Func<bool> condition)
+        internal static async Task Until(Func<bool> condition)
         {
             for (int i = 0; i < 60 && !condition(); i++)
                 await Task.Delay(500);

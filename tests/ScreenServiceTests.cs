@@ -41,7 +41,7 @@ namespace IxdaRex.Tests
                         var screens = service.Connection.ScreenService;
                         var id = service.PingServer.CreateNewTrace("203.0.113.2", IPAddress.Parse("203.0.113.2"), null, null, TimeSpan.FromMilliseconds(500), null, true);
                         var collector = service.PingServer.GetCollectorByID(id);
-                        await Until(() => collector.FindHostByIP(IPAddress.Parse("203.0.113.2")) > 0);
+                        await AlertServiceTests.Until(() => collector.FindHostByIP(IPAddress.Parse("203.0.113.2")) > 0);
                         int far = collector.FindHostByIP(IPAddress.Parse("203.0.113.2"));
 
                         // The panel's state as AlertScriptedPage sends it: the selected hosts.
@@ -66,9 +66,9 @@ namespace IxdaRex.Tests
                         Assert.Equal(new[] { alertID + ":" + far }, alerts.GetAllAlertConfigsForSession(collector.SessionID).Select(a => a.AlertID + ":" + a.HostID));
                         Assert.Contains($"Alert {alertID} on host {far}", screens.GetPage(new ContextConverter { Page = "SidebarLanding/Alerts.html", WorkingStateData = state }).HTML);
 
-                        await Until(() => collector.HostHasAlert(far));
+                        await AlertServiceTests.Until(() => collector.HostHasAlert(far));
                         namespaces.InNs("r2", "ip route add blackhole 203.0.113.2/32");
-                        await Until(() => alerts.GetAlertLogEntries().Any());
+                        await AlertServiceTests.Until(() => alerts.GetAlertLogEntries().Any());
                         service.PingServer.CloseCollector(id);
 
                         var entry = alerts.GetAlertLogEntries().Single();
@@ -134,12 +134,6 @@ namespace IxdaRex.Tests
             {
                 Directory.Delete(dataFolder, true);
             }
-        }
-
-        static async Task Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 60 && !condition(); i++)
-                await Task.Delay(500);
         }
     }
 }
