@@ -8,7 +8,6 @@ using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Seldevel;
-using Seldevel.ImportExport;
 using Seldevel.Model;
 
 namespace IxdaRex;
@@ -22,28 +21,28 @@ public class ComponentQueue
 
     // ReSharper disable UnusedAutoPropertyAccessor.Local
     // ReSharper disable MemberCanBePrivate.Local
-    private ActivatorToken header;
+    private StreamEventArgs header;
 
     private BinaryReader reader;
 
-    public ActivatorToken PptHeader
+    public StreamEventArgs PptHeader
     {
         get => header;
         private set => header = value;
     }
 
-    public NetworkSite PptMetadata { get; set; }
+    public ActionList PptMetadata { get; set; }
     public uint PptCRC { get; set; }
     public int PptHostCount { get; set; }
     public int PptRouteCount { get; set; }
 
-    public List<ActivatorSet> PptRoutes { get; set; }
+    public List<PcitureOptions> PptRoutes { get; set; }
 
     public int PptTotalSampleCount { get; set; }
     public List<DateTime> PptSampleTimes { get; set; }
-    public List<ProcessManager> PptHosts { get; set; }
+    public List<ToolboxManager> PptHosts { get; set; }
     public int PptCommentCount { get; set; }
-    public List<ConnectionTable> PptComments { get; set; }
+    public List<IconSet> PptComments { get; set; }
     // ReSharper restore MemberCanBePrivate.Local
     // ReSharper restore UnusedAutoPropertyAccessor.Local
 
@@ -56,7 +55,7 @@ public class ComponentQueue
         var hopCount = 0;
 
         // Files older than this version store the hop count in one byte, newer ones in four.
-        if (DriveList.PublishIcon(PptHeader.FileVersion, 2.32m))
+        if (PptHeader.FileVersion < 2.32m)
             hopCount = Convert.ToInt32(reader.ReadByte());
         else
             hopCount = reader.ReadInt32();
@@ -73,13 +72,13 @@ public class ComponentQueue
     ///   Unpacks the hop-info for a route.
     /// </summary>
     /// <param name="currentRoute">Route being unpacked.</param>
-    private void ReadHostIndexes(ActivatorSet currentRoute)
+    private void ReadHostIndexes(PcitureOptions currentRoute)
     {
         var indexes = new List<int>();
         for (var i = 0; i < currentRoute.HopCount; i++) indexes.Add(reader.ReadInt32());
 
         // The host index array is sized from the count actually read, which equals HopCount.
-        currentRoute.HostIndexes = BitmapInvoker.PublishIcon(indexes.Count);
+        currentRoute.HostIndexes = AssemblyConverter.ReduceMethod(indexes.Count);
         for (var i = 0; i < indexes.Count; i++) currentRoute.HostIndexes[i] = indexes[i];
     }
 
@@ -92,11 +91,11 @@ public class ComponentQueue
         if (PptRouteCount < 0)
             throw new InvalidDataException();
 
-        PptRoutes = new List<ActivatorSet>();
+        PptRoutes = new List<PcitureOptions>();
 
         for (var i = 0; i < PptRouteCount; i++)
         {
-            var routeToBeUnpacked = new ActivatorSet();
+            var routeToBeUnpacked = new PcitureOptions();
             routeToBeUnpacked.HopCount = ReadHopCount();
 
             routeToBeUnpacked.SampleStart = reader.ReadInt32();
@@ -116,20 +115,20 @@ public class ComponentQueue
         if (PptHostCount < 0)
             throw new InvalidDataException();
 
-        PptHosts = new List<ProcessManager>();
+        PptHosts = new List<ToolboxManager>();
 
         for (var i = 0; i < PptHostCount; i++)
         {
-            var currentHost = new ProcessManager();
+            var currentHost = new ToolboxManager();
             currentHost.HostID = i;
-            currentHost.IPAddress = DialogManager.DeleteAspect(reader);
-            currentHost.HostName = DialogManager.DeleteAspect(reader);
+            currentHost.IPAddress = ToolboxScope.UpdateMemory(reader);
+            currentHost.HostName = ToolboxScope.UpdateMemory(reader);
 
             // Only files from this version onward store the extra key, so older files must not
             // read it or the following fields would shift.
-            if (PaneConverter.PublishIcon(PptHeader.FileVersion, 4.00m))
+            if (PptHeader.FileVersion >= 4.00m)
                 // unique key in trace events.
-                currentHost.UniqueID = DialogManager.DeleteAspect(reader);
+                currentHost.UniqueID = ToolboxScope.UpdateMemory(reader);
 
             currentHost.SampleCount = reader.ReadInt32();
             currentHost.StartOffset = reader.ReadInt32();
@@ -157,11 +156,11 @@ public class ComponentQueue
         if (PptCommentCount < 0)
             throw new InvalidDataException();
 
-        PptComments = new List<ConnectionTable>();
+        PptComments = new List<IconSet>();
         for (var i = 0; i < PptCommentCount; i++)
         {
-            var comment = new ConnectionTable();
-            comment.Comment = DialogManager.DeleteAspect(reader);
+            var comment = new IconSet();
+            comment.Comment = ToolboxScope.UpdateMemory(reader);
             comment.SampleNum = reader.ReadInt32();
             comment.HostNum = reader.ReadInt32();
 
@@ -181,7 +180,7 @@ public class ComponentQueue
         // must go through this field rather than a local copy.
         reader = new BinaryReader(stream, System.Text.Encoding.UTF8);
 
-        PptHeader = ActivatorToken.PublishIcon(reader, out var importHost, out var importTarget);
+        PptHeader = StreamEventArgs.ReduceMethod(reader, out var importHost, out var importTarget);
         if (PptHeader.IsCompressed)
         {
             // These two bytes sit between the header and the compressed body and must be consumed
@@ -195,13 +194,13 @@ public class ComponentQueue
             reader = new BinaryReader(
                 new DeflateStream(reader.BaseStream, CompressionMode.Decompress), System.Text.Encoding.UTF8);
 
-        if (PaneConverter.PublishIcon(PptHeader.FileVersion, 4.10m))
+        if (PptHeader.FileVersion >= 4.10m)
         {
-            PptMetadata = NetworkSite.PublishIcon(reader);
+            PptMetadata = ActionList.ReduceMethod(reader);
         }
         else
         {
-            PptMetadata = new NetworkSite();
+            PptMetadata = new ActionList();
             PptMetadata.TargetIP = importHost;
             PptMetadata.TargetName = importTarget;
         }
@@ -209,21 +208,21 @@ public class ComponentQueue
         // Set only when the file stores a checksum, which also decides below whether a missing
         // leading sample time is restored.
         var hasSafetyCode = false;
-        if (PaneConverter.PublishIcon(PptHeader.FileVersion, 4.01m))
+        if (PptHeader.FileVersion >= 4.01m)
         {
-            if (DriveList.PublishIcon(PptHeader.FileVersion, 4.10m))
+            if (PptHeader.FileVersion < 4.10m)
                 PptMetadata.TimeOffset = reader.ReadInt16();
         }
         else
         {
             // Files without a stored offset get the local machine's offset, sign flipped; for
             // example a base offset of +60 minutes gives -60.
-            if (DriveList.PublishIcon(PptHeader.FileVersion, 4.01m))
+            if (PptHeader.FileVersion < 4.01m)
                 PptMetadata.TimeOffset =
                     (int) Math.Round(TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes * -1);
         }
 
-        if (PaneConverter.PublishIcon(PptHeader.FileVersion, 4.01m))
+        if (PptHeader.FileVersion >= 4.01m)
         {
             PptCRC = reader.ReadUInt32();
 
@@ -232,7 +231,7 @@ public class ComponentQueue
 
         if (!string.IsNullOrEmpty(crcSource))
         {
-            var calculatedCrc = ProjectResolver.ResolvePlugin(
+            var calculatedCrc = EmulatorEditor.UncheckGroup(
                 System.Text.Encoding.UTF8.GetBytes(crcSource));
 
             // With a source given, a file without a stored checksum is always rejected; a stored
@@ -267,14 +266,14 @@ public class ComponentQueue
 
         // The extra leading time is kept at index 0, so sample k's time sits at index k + 1; older
         // files get a placeholder there instead.
-        if (PaneConverter.PublishIcon(PptHeader.FileVersion, 2.31m))
+        if (PptHeader.FileVersion >= 2.31m)
         {
             var firstSampleTime = reader.ReadDouble();
             // A stored zero means no leading time and becomes the placeholder that is filled in
             // below.
             if (firstSampleTime == 0) PptSampleTimes.Add(DateTime.MinValue);
             else
-                PptSampleTimes.Add(DialogManager.PublishIcon(firstSampleTime, PptMetadata.TimeOffset));
+                PptSampleTimes.Add(ToolboxScope.ReduceMethod(firstSampleTime, PptMetadata.TimeOffset));
         }
         else
         {
@@ -285,7 +284,7 @@ public class ComponentQueue
         {
             var sampleTime = reader.ReadDouble();
 
-            PptSampleTimes.Add(DialogManager.PublishIcon(sampleTime, PptMetadata.TimeOffset));
+            PptSampleTimes.Add(ToolboxScope.ReduceMethod(sampleTime, PptMetadata.TimeOffset));
         }
 
         ReadHosts();
@@ -327,7 +326,7 @@ public class ComponentQueue
     {
         // Null, empty and one marker text all map to IPAddress.None; any other text must parse or
         // IPAddress.Parse throws.
-        if (ipAddress == null || ImageAttribute.PublishIcon(ipAddress, ConfigSet.PublishIcon(12014)) || ImageAttribute.PublishIcon(ipAddress, ""))
+        if (ipAddress == null || AspectTable.ReduceMethod(ipAddress, ConfigSet.PublishIcon(12014)) || AspectTable.ReduceMethod(ipAddress, ""))
             return IPAddress.None;
 
         return IPAddress.Parse(ipAddress);
@@ -433,16 +432,16 @@ public class ComponentQueue
             var ipAdd = ParseIPAddress(ppHost.IPAddress);
             var hostNameAtLeastPartiallyValid =
                 Uri.CheckHostName(ppHost.HostName) != UriHostNameType.Unknown ||
-                ImageAttribute.PublishIcon(ppHost.HostName, "") ||
-                ImageAttribute.PublishIcon(ppHost.HostName, ConfigSet.PublishIcon(11981));
+                AspectTable.ReduceMethod(ppHost.HostName, "") ||
+                AspectTable.ReduceMethod(ppHost.HostName, ConfigSet.PublishIcon(11981));
 
-            var hostName = DeploymentEditor.nameID;
+            string hostName = null;
             if (hostNameAtLeastPartiallyValid) hostName = ppHost.HostName;
             if (hostName == null) hostName = ipAdd.ToString();
-            var manualHostName = hostNameAtLeastPartiallyValid ? DeploymentEditor.nameID : ppHost.HostName;
+            var manualHostName = hostNameAtLeastPartiallyValid ? null : ppHost.HostName;
             // File host IDs are shifted by two when registered; route building below looks hosts
             // up with the same shift.
-            var address = new TextFileContext(ppHost.HostID + 2, hostName, ipAdd, manualHostName);
+            var address = new AssistantDictionary(ppHost.HostID + 2, hostName, ipAdd, manualHostName);
 
             dataset.Hosts.AddHostWithKnownID(address);
         }
@@ -450,9 +449,9 @@ public class ComponentQueue
         // The file's target is added only when the dataset has none or its current target does not
         // match the file's address.
         if (datasetTargetHost == null ||
-            !datasetTargetHost.DeleteAspect(ipAddress))
+            !datasetTargetHost.UpdateMemory(ipAddress))
             dataset.Hosts.SetTargetHost(dataset.Hosts.GetOrAddHost(PptMetadata.TargetName,
-                ipAddress, string.Empty, ControlType.nameID));
+                ipAddress, string.Empty));
         else
             dataset.Hosts.SetTargetHost(datasetTargetHost);
         TimeSpan sampleInterval;
@@ -476,14 +475,14 @@ public class ComponentQueue
             }
         }
 
-        var routeHashes = new Dictionary<int, PluginToken>();
+        var routeHashes = new Dictionary<int, PartitionEventArgs>();
 
         for (var j = 0; j < PptRoutes.Count; j++)
         {
             var ppRoute = PptRoutes[j];
-            var routeSampleSet = new PcitureAttribute<int, DeploymentSet>();
+            var routeSampleSet = new AssistantQueue<int, MenuList>();
 
-            var route = new TextFileContext[ppRoute.HostIndexes.Length];
+            var route = new AssistantDictionary[ppRoute.HostIndexes.Length];
             var currentKnownHost = dataset.Hosts.TargetHost;
 
             {
@@ -506,11 +505,11 @@ public class ComponentQueue
                     if (currentKnownHost == null)
                         throw new Exception(string.Format(
                             ConfigSet.PublishIcon(53514),
-                            TreeNodeCollection.PublishIcon(ppHost.HostName, ConfigSet.PublishIcon(3309), ppHost.IPAddress),
+                            ConnectionConverter.ReduceMethod(ppHost.HostName, ConfigSet.PublishIcon(3309), ppHost.IPAddress),
                             j));
                 }
 
-                var currentRouteHash = new PluginToken(route);
+                var currentRouteHash = new PartitionEventArgs(route);
 
                 for (var i = 0; i < ppRoute.HostIndexes.Length; i++)
                 {
@@ -529,13 +528,13 @@ public class ComponentQueue
                             currentProgress = newProgress;
 
                             progress.UpdateProgress(newProgress * 100f,
-                                DeploymentEditor.nameID);
+                                null);
                             ct.ThrowIfCancellationRequested();
                         }
 
                         if (!routeSampleSet.TryGetValue(k, out var currentSampleSet))
                         {
-                            currentSampleSet = new DeploymentSet(currentRouteHash) {IsComplete = true};
+                            currentSampleSet = new MenuList(currentRouteHash) {IsComplete = true};
                             currentSampleSet.TraceDatime =
                                 GetSampleTime(k, out sampleInterval);
                             currentSampleSet.TraceInterval = sampleInterval;
@@ -547,11 +546,11 @@ public class ComponentQueue
                         // Each host's latencies start at its own offset; samples before it or past
                         // its list keep the default value.
                         var latencyIndex = k - ppHost.StartOffset;
-                        var latency = PaneInfo.bak;
+                        var latency = NetworkSet.userData;
                         if (latencyIndex >= 0 && ppHost.Latencies.Count > latencyIndex)
-                            latency = DialogManager.RegisterServer(ppHost.Latencies[latencyIndex]);
+                            latency = ToolboxScope.ClearTemplate(ppHost.Latencies[latencyIndex]);
 
-                        if (latency == PaneInfo.childNames)
+                        if (latency == NetworkSet.versionLength)
                         {
                             // lost sample
                             currentSampleSet.IsStartTrace = true;
@@ -560,22 +559,22 @@ public class ComponentQueue
                         {
                             // These marker values are stored as the default value rather than as
                             // latencies.
-                            if (latency == PaneInfo.fontHandle || latency == PaneInfo.reasonSet ||
-                                latency == PaneInfo.currentContainer) latency = PaneInfo.bak;
+                            if (latency == NetworkSet.pathHandle || latency == NetworkSet.nodeMap ||
+                                latency == NetworkSet.userData) latency = NetworkSet.userData;
 
                             // Hop numbers in the set start at one.
-                            currentSampleSet.HostLatencies.ResolvePlugin((ushort) (i + 1), latency);
+                            currentSampleSet.HostLatencies.AddPoint((ushort) (i + 1), latency);
                         }
                     }
                 }
 
-                PluginToken hashToUse;
+                PartitionEventArgs hashToUse;
                 var routeExists = false;
                 // A hash seen earlier in this import may still name a different route, so the
                 // dataset is asked whether it already holds an equal one.
                 if (routeHashes.ContainsKey(currentRouteHash.GetHashCode()))
                 {
-                    currentRouteHash = dataset.Entities.Routes.QuoteDomain(currentRouteHash, out routeExists);
+                    currentRouteHash = dataset.Entities.Routes.LoadBitmap(currentRouteHash, out routeExists);
 
                     if (!routeExists)
                         routeHashes.Add(currentRouteHash.GetHashCode(), currentRouteHash);
@@ -584,7 +583,7 @@ public class ComponentQueue
                 else
                 {
                     routeExists = false;
-                    dataset.Entities.Routes.DeleteBitmap(currentRouteHash);
+                    dataset.Entities.Routes.IncreaseActivity(currentRouteHash);
                     routeHashes.Add(currentRouteHash.GetHashCode(), currentRouteHash);
                     hashToUse = currentRouteHash;
                 }
@@ -593,32 +592,32 @@ public class ComponentQueue
                 // already taken is reported with its date instead of the raw error.
                 if (routeExists)
                 {
-                    foreach (var addSet in routeSampleSet.UnregisterPciture)
+                    foreach (var addSet in routeSampleSet.QuoteLine)
                     {
                         ct.ThrowIfCancellationRequested();
 
-                        addSet.PublishIcon = hashToUse;
+                        addSet.ReduceMethod = hashToUse;
 
                         try
                         {
-                            dataset.Entities.SampleSets[addSet.TraceDatime] = addSet;
+                            dataset.Entities.SampleSets.Add(addSet.TraceDatime, addSet);
                         }
                         catch (ArgumentException ex)
                         {
                             throw new Exception(
                                 string.Format(ConfigSet.PublishIcon(53635), addSet.TraceDatime.ToLocalTime().Date,
-                                    FormLoader.FindAddin(addSet.TraceDatime.ToLocalTime())), ex);
+                                    addSet.TraceDatime.ToLocalTime().TimeOfDay), ex);
                         }
                     }
                 }
                 else
                 {
-                    dataset.Entities.SampleSets.RegisterImage(routeSampleSet.UnregisterPciture);
+                    dataset.Entities.SampleSets.QuoteMenu(routeSampleSet.QuoteLine);
                     // After a bulk add the oldest sets are trimmed from the front so at most
                     // maxSampleCount remain; -1 keeps all.
                     if (maxSampleCount != -1)
                         if (maxSampleCount < dataset.Entities.SampleSets.Count)
-                            dataset.Entities.SampleSets.ExitDockingPane(0,
+                            dataset.Entities.SampleSets.Remove(0,
                                 dataset.Entities.SampleSets.Count - maxSampleCount);
                 }
             }
@@ -629,7 +628,7 @@ public class ComponentQueue
             {
                 var commentDateTime = PptSampleTimes[ppComment.SampleNum + 1];
                 var commentText = ppComment.Comment;
-                dataset.Entities.Comments.FindAddin(commentDateTime, commentText);
+                dataset.Entities.Comments.TestDirectory(commentDateTime, commentText);
             }
     }
 }

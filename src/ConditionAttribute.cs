@@ -187,6 +187,18 @@ namespace IxdaRex
         }
 
         /// <summary>
+        /// Shows the data of a session file instead of its own: the file's hosts (with its
+        /// target) and its routes, sample sets and comments, before the trace starts.
+        /// </summary>
+        public void TakeOver(SolutionInfo data)
+        {
+            Hosts.HostNameChanged -= OnHostNameChanged;
+            Hosts = data.Hosts;
+            Hosts.HostNameChanged += OnHostNameChanged;
+            Entities = data.Entities;
+        }
+
+        /// <summary>
         /// Takes over the stored session, which then keeps each complete trace; null keeps the
         /// unstored one.
         /// </summary>

@@ -67,6 +67,12 @@ namespace IxdaRex
 				return;
 			}
 			this.bgo = squad;
+			// The running squad reads session files and saves its sessions through the service.
+			if (squad is Squad runningSquad)
+			{
+				runningSquad.Storage = this.bgi.SquadStorage;
+				runningSquad.Progress = this.OrderClient;
+			}
 			List<ISquadSession> list = this.bgi.SquadStorage.ClearOutline(squad.DbID).ToList<ISquadSession>();
 			Dictionary<ISquadSession, ConditionAttribute> dictionary = new Dictionary<ISquadSession, ConditionAttribute>();
 			foreach (ISquadSession squadSession in list)

@@ -9,6 +9,11 @@ namespace IxdaRex
     /// </summary>
     public class ToolboxManager
     {
+        /// <summary>
+        /// The host's index in the file, set by the reader (ComponentQueue); the writer numbers hosts by their place in its table.
+        /// </summary>
+        public int HostID { get; set; }
+
         public string IPAddress { get; set; }
 
         public string HostName { get; set; }
