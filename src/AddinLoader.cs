@@ -1,5 +1,4 @@
 using AngleSharp.Dom;
-using Seldevel.Common.Serialization;
 using System;
 
 namespace IxdaRex

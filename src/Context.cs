@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using System.Data.SQLite;
+using SQLiteConnection = Microsoft.Data.Sqlite.SqliteConnection;
 
 namespace IxdaRex
 {

@@ -1,4 +1,4 @@
-using System.Data.SQLite;
+using SQLiteConnection = Microsoft.Data.Sqlite.SqliteConnection;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -7,9 +7,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Null passes through; a delegate of another signature throws InvalidCastException.
 		/// </summary>
-		internal static Action<global::AssistantCollection> ReduceMethod(object keywordsList)
+		internal static Action<AssistantCollection> ReduceMethod(object keywordsList)
 		{
-			return (Action<global::AssistantCollection>)keywordsList;
+			return (Action<AssistantCollection>)keywordsList;
 		}
 	}
 }

@@ -7,9 +7,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Null passes through; a delegate of another signature throws InvalidCastException.
 		/// </summary>
-		internal static Action<global::PcitureEditor> ReduceMethod(object keywordsList)
+		internal static Action<PcitureEditor> ReduceMethod(object keywordsList)
 		{
-			return (Action<global::PcitureEditor>)keywordsList;
+			return (Action<PcitureEditor>)keywordsList;
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace IxdaRex
 		/// <summary>
 		/// Returns the array length as nuint; a null array throws NullReferenceException.
 		/// </summary>
-		internal static nuint ReduceMethod(global::System.Collections.Generic.KeyValuePair<int, global::OptionsTable.DomainList>[] keywordsList)
+		internal static nuint ReduceMethod(global::System.Collections.Generic.KeyValuePair<int, OptionsTable.DomainList>[] keywordsList)
 		{
 			return (nuint)keywordsList.Length;
 		}

@@ -5,9 +5,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Yields null for both null input and objects of another type.
 		/// </summary>
-		internal static global::PageInvoker ReduceMethod(object keywordsList)
+		internal static PageInvoker ReduceMethod(object keywordsList)
 		{
-			return keywordsList as global::PageInvoker;
+			return keywordsList as PageInvoker;
 		}
 	}
 }

@@ -5,9 +5,9 @@ namespace IxdaRex
 		/// <summary>
 		/// Yields null for both null input and objects of another type.
 		/// </summary>
-		internal static global::QueueEventArgs ReduceMethod(object keywordsList)
+		internal static QueueEventArgs ReduceMethod(object keywordsList)
 		{
-			return keywordsList as global::QueueEventArgs;
+			return keywordsList as QueueEventArgs;
 		}
 	}
 }
