@@ -19,6 +19,15 @@ public class ComponentQueue
 {
     private ComponentQueue() {}
 
+    /// <summary>
+    ///   This version's hidden strings (ConfigSet.PublishIcon, the same token), kept apart from the page class ConfigSet:
+    ///   its WPF base can't be loaded in the service under Mono.
+    /// </summary>
+    private static class ConfigSet
+    {
+        internal static string PublishIcon(int id) => "c" + id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
+
     // ReSharper disable UnusedAutoPropertyAccessor.Local
     // ReSharper disable MemberCanBePrivate.Local
     private StreamEventArgs header;
