@@ -423,14 +423,6 @@ namespace IxdaRex
         }
     }
 
-    class TreeNodeProvider
-    {
-        internal static ushort[] ReduceMethod(int keywordsList)
-        {
-            return new ushort[keywordsList];
-        }
-    }
-
     class TreeNodeResolver
     {
         internal static DriveSettings ReduceMethod(object keywordsList)

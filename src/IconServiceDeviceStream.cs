@@ -1,7 +1,6 @@
 using System;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel;
-using Seldevel.ComponentModel;
 
 namespace IxdaRex
 {

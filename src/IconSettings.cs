@@ -2,12 +2,8 @@ using System.Runtime;
 using NLog;
 using SharpPcap;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
-using Seldevel.Data.Store;
-using Seldevel.Events;
 using Seldevel.ExceptionManagement;
 using Seldevel.Licensing;
-using Seldevel.Media;
 using Seldevel.Persistence;
 using Seldevel.Settings;
 

@@ -1,9 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using MagHubShared.TimeAndPrice;
 using Seldevel.Alerts;
-using Seldevel.Events;
 using Seldevel.ExceptionManagement;
 
 namespace IxdaRex

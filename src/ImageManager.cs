@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Seldevel.Common;
 using Seldevel.Controller;
 using MagHubShared.Messaging.Messages;
-using Seldevel.Events;
 using Seldevel.Settings;
 using System.Windows.Controls.Primitives;
 using Image = System.Windows.Controls.Image;

@@ -1,7 +1,6 @@
 using System.Reflection;
 using MagHubShared.Messaging;
 using Remoting;
-using Seldevel.ComponentModel;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel.Alerts;
 

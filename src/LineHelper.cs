@@ -3,7 +3,6 @@ using System.IO.Ports;
 using System.Net.Http.Headers;
 using System.Runtime;
 using System.Windows;
-using Seldevel.ComponentModel;
 using Seldevel.Model;
 
 namespace IxdaRex

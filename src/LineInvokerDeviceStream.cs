@@ -1,15 +1,10 @@
 using System.Net.WebSockets;
 using System.Runtime.CompilerServices;
 using MagHubShared.Messaging.Messages.HubMessages;
-using Seldevel.ComponentModel;
-using Seldevel.Events;
 using MessagePack;
-using Seldevel.Completions;
 using Seldevel.Controller;
-using Seldevel.Windows;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel.Alerts;
-using Seldevel.MagnetoScripting;
 
 namespace IxdaRex
 {

@@ -2,7 +2,6 @@ using System;
 using MagHubShared.Messaging.Messages;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
 using Seldevel.Persistence;
 using Seldevel.Settings;
 

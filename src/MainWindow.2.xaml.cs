@@ -5,9 +5,9 @@ namespace IxdaRex
         /// <summary>
         /// Soft cast; capture devices of other kinds give null.
         /// </summary>
-        internal static SharpPcap.WinPcap.WinPcapDevice ReduceMethod(object keywordsList)
+        internal static SharpPcap.LibPcap.LibPcapLiveDevice ReduceMethod(object keywordsList)
         {
-            return keywordsList as SharpPcap.WinPcap.WinPcapDevice;
+            return keywordsList as SharpPcap.LibPcap.LibPcapLiveDevice;
         }
     }
     internal sealed class OutlineService

@@ -2,7 +2,6 @@ using System.Windows.Threading;
 using Seldevel.Common;
 using Seldevel.Controller;
 using Seldevel.Persistence;
-using Seldevel.Serialization;
 using Seldevel.Settings;
 
 namespace IxdaRex

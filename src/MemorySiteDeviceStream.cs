@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
-using Seldevel.Network;
 
 namespace IxdaRex
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using ActiproSoftware.Windows.Media;
 using ActiproSoftware.Windows.Controls.Docking;
 using Seldevel.Controller;
-using Seldevel.Events;
 using Seldevel.ScriptedDOMPage;
 using Seldevel.PacketGenerator;
 

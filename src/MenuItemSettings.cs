@@ -1,4 +1,3 @@
-using MetaUI.Behaviors;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,6 +1,5 @@
 using System;
 using Seldevel.Common;
-using IxdaRex.WPF.ViewModels;
 
 namespace IxdaRex
 {

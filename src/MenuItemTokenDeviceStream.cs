@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Remoting;
-using Seldevel.Events;
 
 namespace IxdaRex
 {

@@ -129,7 +129,7 @@ namespace IxdaRex
                         new Point(0, 0),
                         advanceWidths,
                         null, null, null, null, null,
-                        AddinScope.keywordsList);
+                        AddinScope.Value);
 
                     return new DrawingImage(new GlyphRunDrawing(brush, glyphRun));
                 }
