@@ -52,6 +52,24 @@ namespace IxdaRex
         /// </summary>
         public readonly BroadcastBlock<bool> bbv = new BroadcastBlock<bool>(signal => signal);
 
+        /// <summary>
+        /// Ranges read into memory on request (EnsureSampleRangeLoaded); the history cleaner keeps
+        /// them in memory for two minutes from the request.
+        /// </summary>
+        public readonly List<SampleLoadRequest> ReadyForLoadTraces = new List<SampleLoadRequest>();
+
+        /// <summary>
+        /// Stored routes queued for deletion; the history cleaner does not drop them from memory.
+        /// </summary>
+        public readonly List<PartitionEventArgs> ReadyForDeleteContacts = new List<PartitionEventArgs>();
+
+        public class SampleLoadRequest
+        {
+            public DateTime DateRequested { get; set; }
+
+            public DateTime LoadedTo { get; set; }
+        }
+
         public IHost TargetHost => Hosts.TargetHost;
 
         public string OriginalTarget
@@ -199,7 +217,11 @@ namespace IxdaRex
         public void EnsureSampleRangeLoaded(DateTime startTime, DateTime endTime, int extraSamplesBefore, int maxSamplesToLoad)
         {
             if (_persisted)
+            {
                 SortActivity.SearchSelection(Entities, Hosts, startTime, endTime);
+                lock (ReadyForLoadTraces)
+                    ReadyForLoadTraces.Add(new SampleLoadRequest { DateRequested = DateTime.UtcNow, LoadedTo = startTime });
+            }
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace IxdaRex {
     /// FastPriorityQueue holds a fixed number of nodes. This wrapper grows that capacity when it is
     /// full, so callers never have to size it.
     /// </summary>
-    public class DeviceTable<T> : IPriorityQueue<T> 
+    public class DeviceTable<T> : IPriorityQueue<T, float> 
         where T : FastPriorityQueueNode
     {
         private const int InitialSize = 10;
@@ -47,7 +47,7 @@ namespace IxdaRex {
             return queue.Dequeue();
         }
 
-        public void Enqueue(T node, double priority)
+        public void Enqueue(T node, float priority)
         {
             if (queue.MaxSize == queue.Count)
             {
@@ -69,7 +69,7 @@ namespace IxdaRex {
             queue.Remove(node);
         }
 
-        public void UpdatePriority(T node, double priority)
+        public void UpdatePriority(T node, float priority)
         {
             queue.UpdatePriority(node, priority);
         }

@@ -723,7 +723,7 @@ namespace IxdaRex
                 {
                     // Subtracts the 20 byte IPv4 header and 8 byte ICMP header from the total
                     // size: PacketSize 64 gives 36 data bytes.
-                    byte[] requestData = PingTest.CreateRequestData(packet.PacketSize - 28, packet.Cargo);
+                    byte[] requestData = DockingPaneLoader.UncheckGroup(packet.PacketSize - 28, packet.Cargo);
 
                     uint packetSize = (uint)requestData.Length;
 
@@ -761,7 +761,7 @@ namespace IxdaRex
                 {
                     // Subtracts the 40 byte IPv6 header and 8 byte ICMPv6 header: PacketSize 64
                     // gives 16 data bytes.
-                    byte[] requestData = PingTest.CreateRequestData(packet.PacketSize - 48, packet.Cargo);
+                    byte[] requestData = DockingPaneLoader.UncheckGroup(packet.PacketSize - 48, packet.Cargo);
 
                     uint packetSize = (uint)requestData.Length;
 
@@ -941,8 +941,8 @@ namespace IxdaRex
             
             if (handler != null)
             {
-                // -1 marks an error that has no collector behind it.
-                handler(ex, -1);
+                // A null collector ID marks an error that has no collector behind it.
+                handler(ex, null);
             }
         }
 

@@ -1,4 +1,5 @@
 using PacketDotNet;
+using ICMPv4Packet = PacketDotNet.IcmpV4Packet;
 
 namespace IxdaRex
 {

@@ -1,6 +1,5 @@
 using System.Runtime;
 using System.Xml.Serialization;
-using MetaUI.Extensions;
 
 namespace IxdaRex
 {

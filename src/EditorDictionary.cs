@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Mime;
 using MetaUI;
-using MetaUI.Converters;
 
 namespace IxdaRex
 {

@@ -1,6 +1,5 @@
 using System;
 using Seldevel.Model;
-using Seldevel.Navigation;
 using Seldevel.Persistence;
 
 namespace IxdaRex

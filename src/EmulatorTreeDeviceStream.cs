@@ -1,9 +1,7 @@
 using System.IO.Pipes;
 using System.Runtime.CompilerServices;
 using Seldevel;
-using Seldevel.ComponentModel;
 using Seldevel.Model;
-using Seldevel.Navigation;
 using Seldevel.Persistence;
 
 namespace IxdaRex

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
-using Seldevel.Data.Store;
 using Seldevel.Licensing;
 
 namespace IxdaRex

@@ -1,7 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using Seldevel;
 using Seldevel.Common;
-using Seldevel.Events;
 using Seldevel.Model;
 
 namespace IxdaRex

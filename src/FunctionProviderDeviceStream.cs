@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Seldevel;
 using Seldevel.Common;
 using Seldevel.Controller;
-using Seldevel.Events;
 using Seldevel.ExceptionManagement;
 using Seldevel.Model;
 using Seldevel.Settings;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Seldevel.Alerts.Actions.SendEmail;
+using static Seldevel.Alerts.Actions.SendEmail;
 
 namespace IxdaRex
 {

@@ -82,7 +82,7 @@ namespace IxdaRex
                     var values = FormatCommand(PingArgumentsPath, packetRequest.TargetAddress, packetRequest.Timeout, packetRequest.Hop, packetRequest.PacketSize).Split(new[] { ' ' }, 2);
                     var file = values[0];
                     var arguments = values[1];
-                    var process = new Process
+                    var process = new System.Diagnostics.Process
                     {
                         StartInfo = new ProcessStartInfo
                         {

@@ -1,9 +1,7 @@
 using System.Runtime.CompilerServices;
 using MagHubShared.Messaging.Messages.SentinelMessages;
-using MagHubShared.Messaging.Messages.SetupAgentMessages;
 using Seldevel.Common;
 using Seldevel.Persistence;
-using Seldevel.Serialization;
 
 namespace IxdaRex
 {

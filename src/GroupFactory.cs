@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Windows;
 using Remoting;
-using Seldevel.ComponentModel;
 
 namespace IxdaRex
 {

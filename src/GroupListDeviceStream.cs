@@ -5,12 +5,9 @@ using PacketDotNet;
 using PacketDotNet.Utils;
 using Seldevel;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
 using Seldevel.Settings;
 using SharpPcap;
 using Tcp = PacketDotNet.TcpPacket;
-using TcpFlags = PacketDotNet.TcpFlags;
-using Seldevel.Events;
 
 namespace IxdaRex
 {

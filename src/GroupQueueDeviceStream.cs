@@ -3,10 +3,8 @@ using System.Threading.Tasks;
 using MagHubShared.Messaging.Messages.HubMessages;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using MessagePack;
-using Seldevel.ComponentModel;
 using Seldevel.Controller;
 using Seldevel.Persistence;
-using MagHubShared.Messaging.Messages.SetupAgentMessages;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace IxdaRex

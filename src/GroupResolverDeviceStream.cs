@@ -1,10 +1,7 @@
 using MagHubShared.Messaging.Messages.SentinelMessages;
-using MagHubShared.Messaging.Messages.SetupAgentMessages;
-using Seldevel.ComponentModel;
 using Seldevel.Controller;
 using Seldevel.Persistence;
 using System.Security.Authentication;
-using MagHubShared.Messaging.Helpers;
 using MagHubShared.Messaging.Messages;
 
 namespace IxdaRex

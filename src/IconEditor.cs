@@ -3,7 +3,6 @@ using MagHubShared.Messaging.Messages;
 using MagHubShared.Messaging.Messages.SentinelMessages;
 using Seldevel;
 using Seldevel.Common;
-using Seldevel.ComponentModel;
 using Seldevel.Controller;
 using Seldevel.Settings;
 using Remoting;

@@ -1,6 +1,4 @@
 using System.Security.Principal;
-using MagHubShared.Messaging.Messages.SetupAgentMessages;
-using Seldevel.ComponentModel;
 using Seldevel.Persistence;
 using Seldevel.Settings;
 

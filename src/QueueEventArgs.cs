@@ -12,6 +12,7 @@ namespace IxdaRex
     using Seldevel.PacketGenerator;
     using Seldevel.Persistence;
     using Seldevel.Settings;
+    using IxdaRex.Core.Infrastructure;
 
     public partial class QueueEventArgs : Remoting.RemotableService, IDisposable, IPingServer
     {
@@ -50,7 +51,7 @@ namespace IxdaRex
         private Func<License> bgv;
 
         private readonly SettingStorage bhz;
-        private readonly PageTable bia;
+        private readonly HistoryCleaner bia;
         /// <summary>
         /// This cancellation source is created with the instance and handed to the controller in
         /// the constructor.
@@ -136,6 +137,9 @@ namespace IxdaRex
             })
                 if (!DiskDictionary.aib.Exists(info => info.ID == packetType.ID))
                     DisposeDirectory(packetType);
+            // The iphlpapi ICMP generator runs on Windows only.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && !DiskDictionary.aib.Exists(info => info.ID == DiskScope.GeneratorName))
+                DisposeDirectory(new PacketGenInfo { ID = DiskScope.GeneratorName, Name = DiskScope.GeneratorName, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new DiskScope(), CreateSettings = info => new TreeNodeCollection() });
 
             // Exceptions raised by the disk dictionary are forwarded to TestProcess subscribers
             // through HideProcess. With no subscribers they are dropped silently.
@@ -147,7 +151,7 @@ namespace IxdaRex
             bgl = new List<PartitionConverter>();
 
             // Initialize our controller actions
-            bia = new PageTable(
+            bia = new HistoryCleaner(
                 bgr,
                 bgs,
                 DisableDialog,

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using IxdaRex.Core.Common;
-using IxdaRex.Core.Configurations;
-using IxdaRex.Core.Contexts.HistoryContext;
-using IxdaRex.Core.Contexts.InfrastructureContext;
-using IxdaRex.Core.Logic;
-using IxdaRex.Core.Util;
+using ProjectState = IxdaRex.ConditionAttribute;
+using HostStream = IxdaRex.PartitionEventArgs;
+using SampleSet = IxdaRex.MenuList;
 using Seldevel.Controller;
 using Seldevel.Licensing;
-using Seldevel.Util;
 
 namespace IxdaRex.Core.Infrastructure
 {
@@ -42,7 +38,7 @@ namespace IxdaRex.Core.Infrastructure
 
         private void Clean()
         {
-            ThreadHelper.SetName(StringTable.Get(75486));
+            Loc.WaitFor(ImageStream.ReduceMethod(75486));
 
             while (!_stopTokenSource.IsCancellationRequested)
             {
@@ -105,20 +101,20 @@ namespace IxdaRex.Core.Infrastructure
                                 // Counted from the end, this is the oldest of the last 1000
                                 // samples. With 1500 samples it is index 500. It is flagged
                                 // IsStartTrace so the kept range starts on a trace boundary.
-                                var sample = project.Entities.SampleSets.Items[project.Entities.SampleSets.Count() - 1000];
+                                var sample = project.Entities.SampleSets.QuoteLine[project.Entities.SampleSets.Count() - 1000];
                                 if (!sample.IsStartTrace)
                                 {
                                     sample.IsStartTrace = true;
                                 }
-                                fromTime = project.Entities.SampleSets.Times.ElementAt(project.Entities.SampleSets.Count() - 1000);
+                                fromTime = project.Entities.SampleSets.SaveStore.ElementAt(project.Entities.SampleSets.Count() - 1000);
                                 // Loads from the history context up to one second before the kept
                                 // range begins, so the first kept sample is not included.
-                                project.HistoryContext.LoadFormSampleSet(project.Entities, project.Hosts, 0, fromTime.Subtract(TimeSpan.FromSeconds(1)));
+                                project.SortActivity.SearchSelection(project.Entities, project.Hosts, PluginLoader.ClearTemplate(0), fromTime.Subtract(TimeSpan.FromSeconds(1)));
                             }
                             else if (project.Entities.SampleSets.Count() > 0)
                             {
                                 // load all from db
-                                fromTime = project.Entities.SampleSets.Items[0].TraceDatime;
+                                fromTime = project.Entities.SampleSets.QuoteLine[0].TraceDatime;
                             }
                         }
 
@@ -170,7 +166,7 @@ namespace IxdaRex.Core.Infrastructure
                             // item are removed. If none is found, idx ends at 0.
                             while (idx > 0) // skip unsaved session sets just in case
                             {
-                                var item = project.Entities.SampleSets.Items[idx];
+                                var item = project.Entities.SampleSets.QuoteLine[idx];
                                 if (item.DbID != 0 && item.IsComplete)
                                     break;
                                 idx--;
@@ -183,15 +179,15 @@ namespace IxdaRex.Core.Infrastructure
                             // A route is removed only if its DbID is nonzero, no remaining sample
                             // uses it, and it is not queued in ReadyForDeleteContacts.
                             // ReadyForDeleteContacts is locked for the whole scan.
-                            foreach (HostStream connection in Algorithms.StreamAtomicReader(project.Entities.Routes.Nums))
+                            foreach (HostStream connection in project.Entities.Routes.UpdateMemory.ToArray())
                             {                                
                                 if (connection.DbID != 0) // dont delete not yet saved liveHost
                                 {
                                     var isContained = false;
 
-                                    foreach (SampleSet sample in project.Entities.SampleSets.Items)
+                                    foreach (SampleSet sample in project.Entities.SampleSets.QuoteLine)
                                     {
-                                        if (connection == sample.HostCoinnection)
+                                        if (connection == sample.ReduceMethod)
                                         {
                                             isContained = true;
                                             break;
@@ -212,7 +208,7 @@ namespace IxdaRex.Core.Infrastructure
 
                                     if (!isContained && connection.DbID != 0)
                                     {
-                                        project.Entities.Routes.OptimizePop(connection);
+                                        project.Entities.Routes.UpdateMemory.Remove(connection);
                                     }
                                 }                               
                             }
