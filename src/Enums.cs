@@ -86,14 +86,6 @@ namespace IxdaRex
         }
     }
 
-    class SymbolScope
-    {
-        internal static RuntimeTypeHandle ReduceMethod()
-        {
-            return typeof(NetworkConverter).TypeHandle;
-        }
-    }
-
     class SymbolSerializer
     {
         /// <summary>
@@ -343,22 +335,6 @@ namespace IxdaRex
         }
     }
 
-    class ToolboxEventArgsDeviceStream
-    {
-        internal static nuint ReduceMethod(SolutionProvider.BuilderService[] keywordsList)
-        {
-            return (nuint)keywordsList.Length;
-        }
-    }
-
-    class ToolboxInvokerDeviceStream
-    {
-        internal static void ReduceMethod(ref System.Runtime.CompilerServices.TaskAwaiter<PackageSite> keywordsList)
-        {
-            keywordsList = new System.Runtime.CompilerServices.TaskAwaiter<PackageSite>();
-        }
-    }
-
     class ToolboxOptions
     {
         internal static RuntimeTypeHandle ReduceMethod()
@@ -521,16 +497,6 @@ namespace IxdaRex
         }
     }
 
-    class VectorSite
-    {
-        internal static bool ReduceMethod(StreamScope keywordsList, StreamScope pathHandle)
-        {
-            // Result depends entirely on StreamScope.ClearTemplate; this wrapper adds nothing of
-            // its own.
-            return StreamScope.ClearTemplate(keywordsList, pathHandle);
-        }
-    }
-
     class VectorStack
     {
         internal static System.Windows.Vector ReduceMethod(System.Windows.Vector keywordsList, double pathHandle)
@@ -577,14 +543,6 @@ namespace IxdaRex
         internal static Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Html.Dom.IHtmlElement, string> ReduceMethod(object keywordsList)
         {
             return (Action<Seldevel.ScriptedDOMPage.ControlHtmlElement, global::AngleSharp.Html.Dom.IHtmlElement, string>)keywordsList;
-        }
-    }
-
-    class ViewConverter
-    {
-        internal static RuntimeTypeHandle ReduceMethod()
-        {
-            return typeof(XmlFileSite).TypeHandle;
         }
     }
 
@@ -786,14 +744,6 @@ namespace IxdaRex
         internal static Func<string>[] ReduceMethod(int keywordsList)
         {
             return new Func<string>[keywordsList];
-        }
-    }
-
-    class XmlFileLayoutDeviceStream
-    {
-        internal static nuint ReduceMethod(GroupSerializer.GroupEventArgs[] keywordsList)
-        {
-            return (nuint)keywordsList.Length;
         }
     }
 

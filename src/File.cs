@@ -10,11 +10,6 @@ namespace IxdaRex
 		public int Length;
 	}
 
-	internal sealed class FileInfo
-	{
-		internal static MenuItemToken Value;
-	}
-
 	internal sealed class FileInvokerDeviceStream
 	{
 		internal static System.IO.FileInfo Value;
@@ -62,10 +57,5 @@ namespace IxdaRex
 	internal sealed class FunctionEventArgs
 	{
 		internal static BitmapQueue Value;
-	}
-
-	internal sealed class FormListDeviceStream
-	{
-		internal static TextFileInvoker Value;
 	}
 }

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class FileInfo
+	{
+		internal static MenuItemToken Value;
+	}
+}

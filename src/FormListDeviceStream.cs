@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class FormListDeviceStream
+	{
+		internal static TextFileInvoker Value;
+	}
+}
