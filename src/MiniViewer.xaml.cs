@@ -3,11 +3,10 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using IxdaRex.Controller;
-using IxdaRex.Remoting;
+using Remoting;
 using Seldevel.Controller;
 using Seldevel.Model;
-using Seldevel.Plotting.Shared;
+using HistoryViewer = IxdaRex.ProjectConverter;
 
 namespace IxdaRex
 {

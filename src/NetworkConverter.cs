@@ -20,7 +20,7 @@ namespace IxdaRex
         #region "Eventos"
 
         public event EventHandler<RoutedEventArgs> DropDownClosed;
-        public event EditorTree OnPreOpenDropDown;
+        public event ActivatorScope OnPreOpenDropDown;
 
         #endregion
 
@@ -75,10 +75,10 @@ namespace IxdaRex
         }
 
         public static DependencyProperty SelectedCommand =
-                DependencyProperty.Register("SelectedCommand", typeof(ICommand), typeof(BreakpointsConfig));
+                DependencyProperty.Register("SelectedCommand", typeof(ICommand), typeof(NetworkConverter));
         
         public static DependencyProperty ContentCommand =
-                DependencyProperty.Register("ContentCommand", typeof(object), typeof(BreakpointsConfig), _ContentCommand);
+                DependencyProperty.Register("ContentCommand", typeof(object), typeof(NetworkConverter), _ContentCommand);
 
         public object ButtonContent
         {

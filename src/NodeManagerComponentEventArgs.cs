@@ -1,5 +1,3 @@
-using IxdaRex.Weather;
-using Seldevel.Common.Weather;
 
 namespace IxdaRex
 {

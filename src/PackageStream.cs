@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Seldevel.Model;
-using Seldevel.Model.Persistence;
 
 namespace IxdaRex;
 

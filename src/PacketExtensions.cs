@@ -18,7 +18,7 @@ namespace IxdaRex
         {
             // Extract returns null when no layer of that type is found, and casting null to
             // TPacket gives null rather than throwing, so callers must check the result.
-            return (TPacket)packet.Extract(typeof(TPacket));
+            return (TPacket)packet.Extract<TPacket>();
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using IxdaRex.WPF.Extensions;
 
 namespace IxdaRex
 {

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using IxdaRex.WPF.Samplebuilders;
 
 namespace IxdaRex
 {

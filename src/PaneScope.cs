@@ -1,8 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using System.Windows.Documents;
 using System.Windows;
-using IxdaRex.WPF.Behavior;
-using IxdaRex.Weather;
 
 namespace IxdaRex
 {

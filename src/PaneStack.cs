@@ -66,7 +66,7 @@ namespace IxdaRex
 
             try
             {
-                DirectoryInfo folder = new DirectoryInfo(path);
+                System.IO.DirectoryInfo folder = new System.IO.DirectoryInfo(path);
                 // Includes both explicit and inherited rules, with identities resolved as NT
                 // accounts.
                 foreach (FileSystemAccessRule rule in folder.GetAccessControl(AccessControlSections.Access).GetAccessRules(true, true, typeof(NTAccount)))

@@ -1,5 +1,4 @@
 using Seldevel.Alerts;
-using Seldevel.Alerts.Actions.Email;
 
 namespace IxdaRex
 {

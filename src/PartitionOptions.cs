@@ -1,6 +1,5 @@
 using System.Net.NetworkInformation;
 using Seldevel;
-using Seldevel.GeographicLocation;
 
 namespace IxdaRex
 {

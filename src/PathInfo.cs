@@ -22,8 +22,8 @@ namespace IxdaRex
             using (var stream = EmbeddedHelper.GetStreamFromResource("WPF/Pages/testjoker.png", true))
             {
                 // The Bitmap is not disposed and keeps its GDI handle until finalised.
-                var bitmap = new Bitmap(stream);
-                using (var memStream = new MemoryStream())
+                var bitmap = new System.Drawing.Bitmap(stream);
+                using (var memStream = new System.IO.MemoryStream())
                 {
                     bitmap.Save(memStream, ImageFormat.Bmp);
                     // ToArray still works after Close on a MemoryStream, so the early close is

@@ -12,7 +12,7 @@ namespace IxdaRex
         /// <returns>Returns a byte array of the compressed file.</returns>
         public static byte[] ClearTextFile(string fileName, string content)
         {
-            using (var memory = new MemoryStream())
+            using (var memory = new System.IO.MemoryStream())
             {
                 // leaveOpen is true so that disposing the archive writes the zip directory without
                 // closing memory, which is still read below.
@@ -40,7 +40,7 @@ namespace IxdaRex
         /// <returns>Returns a byte array of the compressed file.</returns>
         public static byte[] CopyPciture(params string[] filesAndContents)
         {
-            using (var memory = new MemoryStream())
+            using (var memory = new System.IO.MemoryStream())
             {
                 using (var archive = new ZipArchive(memory, ZipArchiveMode.Create, true))
                 {

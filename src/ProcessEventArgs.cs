@@ -63,7 +63,7 @@ namespace IxdaRex
                 scope.EndLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(@"(</script[^>]*>)"));
 
                 // Load child language and set transition
-                lexicalState.Transition = new LexicalStateTransition(childLanguage, childLexer.DefaultLexicalState, FormServiceDeviceStream.keywordsList);
+                lexicalState.Transition = new LexicalStateTransition(childLanguage, childLexer.DefaultLexicalState, FormServiceDeviceStream.Value);
             }
         }
         #endregion

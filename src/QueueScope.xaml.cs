@@ -1,6 +1,5 @@
 using System.Windows;
 using LiteHtmlSharp.Wpf;
-using IxdaRex.Reporting;
 
 namespace IxdaRex
 {

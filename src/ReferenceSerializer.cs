@@ -39,7 +39,7 @@ namespace IxdaRex
                     RedirectStandardError = true,
                 };
 
-                using (var process = new Process())
+                using (var process = new System.Diagnostics.Process())
                 {
                     process.StartInfo = psi;
                     if (!process.Start())
