@@ -14,7 +14,7 @@ namespace IxdaRex
     {
         private NotifyIcon _notifyIcon;
 
-        private SelectionScope _dockWindow;
+        private SymbolHelper _dockWindow;
 
         public PathTable()
         {
@@ -33,7 +33,7 @@ namespace IxdaRex
             _notifyIcon.Visible = true;
 
             var contextMenu = new ContextMenu();
-            var closeMenuItem = new MenuItem("Exit");
+            var closeMenuItem = new System.Windows.Forms.MenuItem("Exit");
             closeMenuItem.Click += new System.EventHandler(this.OnCloseClick);
             contextMenu.MenuItems.AddRange(new[] { closeMenuItem });
             _notifyIcon.ContextMenu = contextMenu;
@@ -46,7 +46,7 @@ namespace IxdaRex
                 {
                     Rect workingArea = SystemParameters.WorkArea;
 
-                    _dockWindow = new SelectionScope();
+                    _dockWindow = new SymbolHelper();
                     // Uses the window's Width and Height as set before Show. If these are NaN
                     // (auto-size), the position is NaN.
                     _dockWindow.Left = workingArea.Right - _dockWindow.Width;
