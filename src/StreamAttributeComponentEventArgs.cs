@@ -2,6 +2,7 @@ using System;
 using System.Net.Http;
 using System.Windows;
 using Seldevel.Alerts;
+using TableDefinition = Seldevel.Common.TableDefinition;
 
 namespace IxdaRex
 {
