@@ -134,7 +134,8 @@ namespace IxdaRex
                 new PacketGenInfo { ID = TemplateService.keywordsList, Name = TemplateService.keywordsList, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new TemplateService(), CreateSettings = info => new TreeNodeCollection() },
                 new PacketGenInfo { ID = IconTable.GeneratorName, Name = IconTable.GeneratorName, GenericPacketType = GenericPacketType.UDP, CreateGenerator = info => new IconTable(), CreateSettings = info => new PacketGeneratorSettings() },
                 new PacketGenInfo { ID = StubEventArgs.keywordsList, Name = StubEventArgs.keywordsList, GenericPacketType = GenericPacketType.TCP, CreateGenerator = info => new StubEventArgs(), CreateSettings = info => new PartitionTable() },
-                new PacketGenInfo { ID = nameof(StreamInfo), Name = nameof(StreamInfo), GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new StreamInfo(), CreateSettings = info => new WindowToken() }
+                new PacketGenInfo { ID = nameof(StreamInfo), Name = nameof(StreamInfo), GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new StreamInfo(), CreateSettings = info => new WindowToken() },
+                new PacketGenInfo { ID = DeploymentType.keywordsList, Name = DeploymentType.keywordsList, GenericPacketType = GenericPacketType.ICMP, CreateGenerator = info => new DeploymentType(), CreateSettings = info => new DiskTable() }
             })
                 if (!DiskDictionary.aib.Exists(info => info.ID == packetType.ID))
                     DisposeDirectory(packetType);
