@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Seldevel.Controller;
 using Seldevel.Licensing;
 using Seldevel.Settings;
+using Seldevel.ViewModel;
 using Xunit;
 
 namespace IxdaRex.Tests
@@ -76,6 +78,53 @@ namespace IxdaRex.Tests
                 Assert.NotEmpty(traits.Root.Children);
                 Assert.All(traits.Root.Children, trait => Assert.NotNull(settings.GetSetting(trait.SettingPath)));
                 Assert.NotNull(traits.Root.GetBySetting(settings["WebServerSettings"].Path));
+            }
+        }
+
+        /// <summary>
+        /// The configuration window's steps on its view model, made as the window makes it, with the
+        /// running service: New, Clone of the first, Move Down of the first, the clone's packet type
+        /// set to UDP as its Sentries page sets it, Remove of the first, OK. The engine keeps the
+        /// default and its clone, and the trial's licence (Standard) shows the client only the first.
+        /// </summary>
+        [Fact]
+        public async Task TheConfigurationWindowsStepsReachTheEngine()
+        {
+            // A profile of this test's own, so that the service runs a fresh trial.
+            var profileFolder = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dataFolder, "profile"));
+            try
+            {
+                using (var service = await EngineService.Start(dataFolder))
+                {
+                    var storage = new SettingStorage(Directory.CreateDirectory(Path.Combine(dataFolder, "client")).FullName, MethodQueue.ReadResourceFile);
+                    var viewModel = new SettingsViewModel(() => service.Connection.License, service.PingServer, storage);
+                    viewModel.Load();
+                    string First() => viewModel.Settings["Configurations"].Children[0]["ID"].ValueStr;
+
+                    viewModel.CreateNewConfig();
+                    var clone = viewModel.SearchConfigForID("ServerSettings.Configurations", viewModel.CloneConfigID(First()));
+                    viewModel.MoveConfigDown(First());
+                    viewModel.Settings.GetSetting("Engine.PingTypeID", clone).SetValue(IconTable.GeneratorName);
+                    viewModel.CurrentConfigMeta = clone;
+                    viewModel.SetInitialPingType();
+                    Assert.Equal(IconTable.GeneratorName, viewModel.GetPingType());
+                    viewModel.RemoveConfigID(First());
+                    viewModel.Save();
+
+                    var engine = MetaUI.MetaSettings.Deserialize(service.PingServer.GetSettingMetaUI("settings").Settings)["Configurations"].Children;
+                    Assert.Equal(new[] { "Default", "Default (copy)" }, engine.Select(c => c["Name"].ValueStr));
+                    Assert.Equal(IconTable.GeneratorName, engine[1]["PingTypeID"].ValueStr);
+
+                    var reopened = new SettingsViewModel(() => service.Connection.License, service.PingServer, storage);
+                    reopened.Load();
+                    Assert.Equal(new[] { "Default", "Default (copy)" }, reopened.Settings["ServerSettings.Configurations"].Children.Select(c => c["Name"].ValueStr));
+                    Assert.Equal("Default", reopened.Settings["Configurations"].Children.Single()["Name"].ValueStr);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", profileFolder);
             }
         }
     }

@@ -11,7 +11,7 @@ namespace Seldevel.ViewModel
 {
     /// <summary>
     /// Builds one settings tree from the local client settings and the engine's settings. The
-    /// "Configurations" and "ConfigurationsMetaData" lists are kept in parallel, keyed by ID.
+    /// "Configurations" and "ServerSettings.Configurations" lists are kept in parallel, keyed by ID.
     /// </summary>
     public class SettingsViewModel
     {
@@ -224,9 +224,9 @@ namespace Seldevel.ViewModel
 				}
 			}
 
-			// The client list and the metadata list are moved in step, so the same ID keeps the
+			// The client list and the engine's list are moved in step, so the same ID keeps the
 			// same position in both.
-			config = SearchConfigForID("ConfigurationsMetaData", configId);
+			config = SearchConfigForID("ServerSettings.Configurations", configId);
 			if (config != null)
 			{
 				var parent = config.Parent;
@@ -255,7 +255,7 @@ namespace Seldevel.ViewModel
 				}
 			}
 
-			config = SearchConfigForID("ConfigurationsMetaData", configId);
+			config = SearchConfigForID("ServerSettings.Configurations", configId);
 			if (config != null)
 			{
 				var parent = config.Parent;
@@ -301,7 +301,7 @@ namespace Seldevel.ViewModel
 				}
 			}
 
-			configuration = Settings["ConfigurationsMetaData"];
+			configuration = Settings["ServerSettings.Configurations"];
 
 			for (int i = 0; i < configuration.Children.Count(); i++)
 			{
@@ -330,7 +330,7 @@ namespace Seldevel.ViewModel
 			// ID.
 			confID.SetValue(conf.ID);
 
-            Settings.GetSetting("ConfigurationsMetaData").AddChild(serverSettings.Root);
+            Settings.GetSetting("ServerSettings.Configurations").AddChild(serverSettings.Root);
 
 			return conf.ID;
 		}
@@ -354,7 +354,7 @@ namespace Seldevel.ViewModel
             clientSettings.Parent.AddChild(newClientSettings);
 
 			// Create config settings on server
-			var serverSettings = SearchConfigForID("ConfigurationsMetaData", cloneID);
+			var serverSettings = SearchConfigForID("ServerSettings.Configurations", cloneID);
 
 			if (serverSettings == null)
 				throw new Exception("Could not clone config " + cloneID + ": not found");
@@ -413,30 +413,30 @@ namespace Seldevel.ViewModel
 		{
 			if (_currentConfigMeta != null)
 			{
-				var pingSettings = _currentConfigMeta ["PingType"];
+				var pingSettings = _currentConfigMeta ["Engine"];
 				if (pingSettings != null)
 				{
-					var pingTypeName = pingSettings ["PingTypeName"];
+					var pingTypeName = pingSettings ["PingTypeID"];
 					return pingTypeName.ValueStr;
 				}
 			}
-			// An empty string means no configuration is selected or it has no PingType.
+			// An empty string means no configuration is selected or it has no Engine.
 			return "";
 		}
 
 		public void SetInitialPingType()
 		{
-			var ping = _currentConfigMeta["PingType"];
-			var pingTypeNameSetting = ping["PingTypeName"];
+			var ping = _currentConfigMeta["Engine"];
+			var pingTypeNameSetting = ping["PingTypeID"];
 
 			if (string.IsNullOrEmpty(pingTypeNameSetting.ValueStr) == false)
 			{
 				// Determine if we have children of the current ping type
-				var pingConfig = ping["PingConfig"];
+				var pingConfig = ping["PacketGenSettings"];
 
                 bool hasChildren = (pingConfig.Children != null && pingConfig.Children.Count > 0);
 
-				// Reset only when the stored PingConfig is empty. Otherwise the values already
+				// Reset only when the stored PacketGenSettings is empty. Otherwise the values already
 				// saved for this probe type are kept.
 				SetPingType(pingTypeNameSetting.ValueStr, !hasChildren);
 			}
@@ -455,12 +455,12 @@ namespace Seldevel.ViewModel
 
 			var pingTypeSettings = MetaSettings.Deserialize(packetTypeMeta.Settings);
 			
-			// Renamed so it lands under PingType as the PingConfig child that SetInitialPingType
+			// Renamed so it lands under Engine as the PacketGenSettings child that SetInitialPingType
 			// reads.
-			pingTypeSettings.Root.Name = "PingConfig";
+			pingTypeSettings.Root.Name = "PacketGenSettings";
 			// The trait layout for this probe type is merged above, before its settings are added,
 			// so the UI has a description for the new fields.
-			_currentConfigMeta["PingType"].AddWithChildren(pingTypeSettings.Root, reset);
+			_currentConfigMeta["Engine"].AddWithChildren(pingTypeSettings.Root, reset);
 
 			this.PingTypeTemplate = packetTypeMeta.Template;
 			PingTypeChanged?.Invoke(pingTypeName);
@@ -479,7 +479,7 @@ namespace Seldevel.ViewModel
 			if (serverSettings != null)
 			{
 				// Server settings are saved in the main config, which we don't care about here...
-				var configs = Settings["ConfigurationsMetaData"];
+				var configs = Settings["ServerSettings.Configurations"];
 
 				if(configs != null && configs.Children != null)
 				{
