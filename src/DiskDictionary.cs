@@ -391,9 +391,34 @@ namespace IxdaRex
 		}
 
 		/// <summary>
-		/// Creates and registers the batching generator once, adding its info to the shared list so
+		/// Creates and registers the test generator once, adding its info to the shared list so
 		/// lookups by id find it.
 		/// </summary>
+		public MemoryDesigner BuildQueue()
+		{
+			if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out var batcher))
+			{
+
+				var ui = new PacketGenInfo
+				{
+					ID = StoreTree.ClearTextFile(43845),
+					Name = StoreTree.ClearTextFile(43866),
+					CreateGenerator = _ => new MemoryDesigner(),
+					CreateSettings = _ => new Drive()
+				};
+
+				aib.Add(ui);
+				batcher = ui.CreateGenerator(ui);
+				batcher.OnPacketResponse += OnPacketResponse;
+				batcher.ContextException += OnContextException;
+				generators.Add(StoreTree.ClearTextFile(43845), batcher);
+			}
+
+			batcher.EnsureStarted();
+
+			return ImageContext.ReduceMethod(batcher);
+		}
+
 		private void SendLoop()
 		{
 			Thread.CurrentThread.Name = StoreTree.ClearTextFile(43889);

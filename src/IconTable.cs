@@ -187,7 +187,7 @@ namespace IxdaRex {
 			} catch (OperationCanceledException) {
 				
 			} catch (Exception ex) {
-				exceptionCallback(ex, null);
+				exceptionCallback(ex, ConditionStream.keywordsList);
 			}
 		}
 
@@ -505,7 +505,7 @@ namespace IxdaRex {
 						}
 					}
 				} catch (Exception ex) {
-					exceptionCallback(ex, null);
+					exceptionCallback(ex, ConditionStream.keywordsList);
 				}
 			}
 		}
