@@ -120,7 +120,7 @@ namespace IxdaRex
 				var delta = 0L;
 				var hops = 0L;
 				var fastestTracePeriodTicks = long.MaxValue;
-				DeploymentManager selectedOptics = null;
+				DeploymentManager selectedOptics = StoreLayout.currentWrapper;
 
 
 				// Schedules are only drained once the pending queue is empty, so a new trace round
@@ -213,7 +213,7 @@ namespace IxdaRex
 		{
 			lock ( schedulesLock ) 
 			{
-				DeploymentManager selectedOptics = null ;
+				DeploymentManager selectedOptics = StoreLayout.currentWrapper ;
 				foreach ( DeploymentManager optics in schedules ) 
 				{
 					if ( optics.CollectorID == collectorId ) 
@@ -470,7 +470,7 @@ namespace IxdaRex
 						}
 						var generator = GetGenerator(desiredPacket.PacketTypeID);
 						generator.EnsureStarted();
-						var packets = new PacketInformation[1];
+						var packets = BuilderLoader.ClearTextFile(1);
 						packets[0] = desiredPacket;
 						generator.SendPackets(packets);
 						generator.PacketsSent++;

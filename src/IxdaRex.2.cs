@@ -36,61 +36,6 @@ using IxdaRex.WPF.Alerts;
 namespace IxdaRex
 {
 	/// <summary>
-	/// XML language that hands the text inside marked data sections to the JavaScript lexer, so
-	/// those sections get script highlighting while the rest stays XML.
-	/// </summary>
-	internal class MenuSite : XmlSyntaxLanguage
-	{
-		public MenuSite() : base()
-		{
-			// Both lexers come from the same helper so the XML lexer can be edited below and the
-			// JavaScript lexer's default state can serve as the transition target.
-			var lexer = PluginListStreamSettings.ClearTextFile(this.GetLexer());
-			JavaScriptSyntaxLanguage javaScriptLanguage = new JavaScriptSyntaxLanguage();
-			var javaScriptLexer = PluginListStreamSettings.ClearTextFile(javaScriptLanguage.GetLexer());
-			// The ambient registry is a process-wide singleton, so the classification type may
-			// already exist from an earlier instance; look it up by key first.
-			IClassificationType classificationType = ((IClassificationTypeRegistry)AmbientHighlightingStyleRegistry.Instance)[StoreTree.ClearTextFile(120978)];
-			// Register only when missing, because registering the same key twice in the shared
-			// registry would clash. Every later instance reuses the first registration and its
-			// style.
-			if (classificationType == null)
-			{
-				classificationType = new ClassificationType(StoreTree.ClearTextFile(120978), StoreTree.ClearTextFile(121011));
-				// Black text on an opaque (alpha 255) yellowish background, (255, 238, 98), marks
-				// the section delimiters.
-				AmbientHighlightingStyleRegistry.Instance.Register(classificationType, new HighlightingStyle(Brushes.Black, new SolidColorBrush(Color.FromArgb(byte.MaxValue, byte.MaxValue, 238, 98))));
-			}
-			// The batch defers the lexer's rebuild until disposal, so the states, scope and
-			// transition below take effect together instead of leaving a half-built state visible.
-			using (lexer.CreateChangeBatch())
-			{
-				// Id 0 and the key come from the string table; the state's tokens default to the
-				// key set on the next line.
-				DynamicLexicalState jumpedState = new DynamicLexicalState(0, StoreTree.ClearTextFile(121048));
-				jumpedState.DefaultTokenKey = StoreTree.ClearTextFile(121073);
-				// The state must be in the lexer's collection as well as being a child of the
-				// default state, or the transition cannot resolve it.
-				lexer.LexicalStates.Add(jumpedState);
-				// Inserting at index 0 makes this state be tried before the default state's other
-				// children. Appending it would let the ordinary XML states claim the opening
-				// delimiter first.
-				lexer.DefaultLexicalState.ChildLexicalStates.Insert(0, jumpedState);
-				DynamicLexicalScope scope = new DynamicLexicalScope();
-				jumpedState.LexicalScopes.Add(scope);
-				// The start and end delimiters are explicit (literal) patterns and take the
-				// highlight classification registered above.
-				scope.StartLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, StoreTree.ClearTextFile(121106), classificationType);
-				scope.StartLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(StoreTree.ClearTextFile(16673)));
-				scope.EndLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, StoreTree.ClearTextFile(121159), classificationType);
-				scope.EndLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(StoreTree.ClearTextFile(16717)));
-				// Between the delimiters, lexing continues in the JavaScript lexer's default state
-				// and returns to XML at the end pattern.
-				jumpedState.Transition = new LexicalStateTransition(javaScriptLanguage, javaScriptLexer.DefaultLexicalState, ComponentStreamStreamSettings.currentWrapper);
-			}
-		}
-	}
-	/// <summary>
 	/// Computes a 32-bit FNV-1a hash of a string, one UTF-16 char per step rather than per byte.
 	/// </summary>
 	internal sealed class DatabaseLoader
@@ -122,17 +67,6 @@ namespace IxdaRex
 		internal static RuntimeTypeHandle ClearTextFile()
 		{
 			return typeof(DocumentWindow).TypeHandle;
-		}
-	}
-	internal sealed class ActionEventArgsStreamSettings
-	{
-		/// <summary>
-		/// Returns the array length as a native unsigned int; a null array throws
-		/// NullReferenceException.
-		/// </summary>
-		internal static nuint ClearTextFile(TreeNodeSettings.DataGridDeviceRow[] currentWrapper)
-		{
-			return (nuint)currentWrapper.Length;
 		}
 	}
 	internal sealed class ActionLayoutStreamSettings
@@ -332,20 +266,6 @@ namespace IxdaRex
 			return (ListBox)currentWrapper;
 		}
 	}
-	internal sealed class AddinEditor
-	{
-		internal static PathSite ClearTextFile(object currentWrapper)
-		{
-			return (PathSite)currentWrapper;
-		}
-	}
-	internal sealed class AddinResolver
-	{
-		internal static MemoryProvider ClearTextFile(object currentWrapper)
-		{
-			return (MemoryProvider)currentWrapper;
-		}
-	}
 	internal sealed class AddinScopeStreamSettings
 	{
 		internal static void ClearTextFile(ref TaskAwaiter<MagHubShared.Messaging.Messages.HubMessages.SessionSyncCompletedMessage> currentWrapper)
@@ -422,9 +342,9 @@ namespace IxdaRex
 	}
 	internal sealed class AspectStreamSettings
 	{
-		internal static RegistrySerializer ClearTextFile(object currentWrapper)
+		internal static Seldevel.Alerts.Actions.RegistrySerializer ClearTextFile(object currentWrapper)
 		{
-			return (RegistrySerializer)currentWrapper;
+			return (Seldevel.Alerts.Actions.RegistrySerializer)currentWrapper;
 		}
 	}
 	internal sealed class AssemblyDictionaryStreamSettings
@@ -440,13 +360,6 @@ namespace IxdaRex
 		{
 			// A default ArraySegment has a null array and a count of 0.
 			currentWrapper = default(ArraySegment<ToolboxHelper>);
-		}
-	}
-	internal sealed class AssemblyQueueStreamSettings
-	{
-		internal static nuint ClearTextFile(MethodTree.ToolboxStack[] currentWrapper)
-		{
-			return (nuint)currentWrapper.Length;
 		}
 	}
 	internal sealed class AssemblyResolver
@@ -516,13 +429,6 @@ namespace IxdaRex
 			return currentWrapper as MagHubShared.Messaging.Messages.SentinelMessages.SampleSetMessageData[];
 		}
 	}
-	internal sealed class AssistantStack
-	{
-		internal static RuntimeTypeHandle ClearTextFile()
-		{
-			return typeof(ConditionList).TypeHandle;
-		}
-	}
 	internal sealed class AssistantTree
 	{
 		internal static RadioButton ClearTextFile(object currentWrapper)
@@ -565,13 +471,6 @@ namespace IxdaRex
 			return currentWrapper as ButtonBase;
 		}
 	}
-	internal sealed class BookmarkStream
-	{
-		internal static IconHelper ClearTextFile(object currentWrapper)
-		{
-			return (IconHelper)currentWrapper;
-		}
-	}
 	internal sealed class BuilderLoader
 	{
 		internal static Seldevel.PacketGenerator.PacketInformation[] ClearTextFile(int currentWrapper)
@@ -594,13 +493,6 @@ namespace IxdaRex
 			return (Action<MagHubShared.Messaging.Messages.MagnetoMessages.LndRequestMessage>)currentWrapper;
 		}
 	}
-	internal sealed class BuilderService
-	{
-		internal static TemplateOptions ClearTextFile(SelectionAttribute currentWrapper)
-		{
-			return (TemplateOptions)currentWrapper;
-		}
-	}
 	internal sealed class BuilderTable
 	{
 		internal static nuint ClearTextFile(Seldevel.Persistence.ISessionSnapshot[] currentWrapper)
@@ -613,13 +505,6 @@ namespace IxdaRex
 		internal static nuint ClearTextFile(MagHubShared.Messaging.Messages.SentinelMessages.LndDeviceData[] currentWrapper)
 		{
 			return (nuint)currentWrapper.Length;
-		}
-	}
-	internal sealed class ClientDesignerStreamSettings
-	{
-		internal static DeviceStream[] ClearTextFile(int currentWrapper)
-		{
-			return new DeviceStream[currentWrapper];
 		}
 	}
 	internal sealed class ClientLayoutStreamSettings
@@ -661,9 +546,9 @@ namespace IxdaRex
 	}
 	internal sealed class ClientToken
 	{
-		internal static ICMPv6Packet ClearTextFile(object currentWrapper)
+		internal static IcmpV6Packet ClearTextFile(object currentWrapper)
 		{
-			return currentWrapper as ICMPv6Packet;
+			return currentWrapper as IcmpV6Packet;
 		}
 	}
 	internal sealed class ClientTree
@@ -711,13 +596,6 @@ namespace IxdaRex
 			return (Action<ConnectionConverter>)currentWrapper;
 		}
 	}
-	internal sealed class ComponentLoaderStreamSettings
-	{
-		internal static ActivatorEventArgs ClearTextFile(object currentWrapper)
-		{
-			return (ActivatorEventArgs)currentWrapper;
-		}
-	}
 	internal sealed class ComponentQueueStreamSettings
 	{
 		internal static MagHubShared.Messaging.Messages.SentinelMessages.ExceptionBundleMessageData[] ClearTextFile(int currentWrapper)
@@ -737,13 +615,6 @@ namespace IxdaRex
 		internal static RuntimeTypeHandle ClearTextFile()
 		{
 			return typeof(Remoting.AfterDeserialize).TypeHandle;
-		}
-	}
-	internal sealed class ConditionAttributeStreamSettings
-	{
-		internal static void ClearTextFile(ref TaskAwaiter<IconHelper> currentWrapper)
-		{
-			currentWrapper = default(TaskAwaiter<IconHelper>);
 		}
 	}
 }

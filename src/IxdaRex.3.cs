@@ -17,26 +17,6 @@ using Seldevel.PacketGenerator;
 namespace IxdaRex
 {
     /// <summary>
-    /// Sync status shown to the user; each member's Display name is its label, in order Not
-    /// Enabled, Connecting, Syncing Data, Connected.
-    /// </summary>
-    public enum FormResolver
-    {
-        /// <summary>
-        /// The Display attribute supplies the visible text, so renaming a member does not change
-        /// what the user sees, but reordering members changes their numeric values.
-        /// </summary>
-        [System.ComponentModel.DataAnnotations.Display(Name = "Not Enabled")]
-        currentWrapper,
-        [System.ComponentModel.DataAnnotations.Display(Name = "Connecting")]
-        handlerInitialized,
-        [System.ComponentModel.DataAnnotations.Display(Name = "Syncing Data")]
-        userDataInitialized,
-        [System.ComponentModel.DataAnnotations.Display(Name = "Connected")]
-        node
-    }
-
-    /// <summary>
     /// Each sealed class here holds one static slot that other code fills at runtime; nothing in
     /// this file assigns them, so every slot is null or default until then.
     /// </summary>
@@ -57,11 +37,6 @@ namespace IxdaRex
     public delegate void FunctionFactory();
 
 
-
-    internal sealed class FunctionSet
-    {
-        internal static PcitureSite currentWrapper;
-    }
 
     internal sealed class FunctionTable
     {
@@ -98,12 +73,7 @@ namespace IxdaRex
         /// <summary>
         /// Completed once with a result; awaiting code stays pending until some other code sets it.
         /// </summary>
-        internal static TaskCompletionSource<RegistryProvider.AspectProvider> currentWrapper;
-    }
-
-    internal sealed class ImageTreeStreamSettings
-    {
-        internal static EmulatorConverter currentWrapper;
+        internal static TaskCompletionSource<MemoryLoader.SelectionSite> currentWrapper;
     }
 
     internal sealed class LineCollection
@@ -174,11 +144,6 @@ namespace IxdaRex
         internal static Dictionary<int, FunctionDesigner> currentWrapper;
     }
 
-    internal sealed class MenuItemSettingsStreamSettings
-    {
-        internal static WPF.WpfScreenshot currentWrapper;
-    }
-
     internal sealed class MenuLoader
     {
         internal static FunctionDesigner currentWrapper;
@@ -187,11 +152,6 @@ namespace IxdaRex
     internal sealed class MenuStackStreamSettings
     {
         internal static System.Net.WebSockets.WebSocketReceiveResult currentWrapper;
-    }
-
-    internal sealed class MethodInfo
-    {
-        internal static WPF.TraceWindow currentWrapper;
     }
 
     internal sealed class MethodSerializer
@@ -244,25 +204,6 @@ namespace IxdaRex
         internal static System.Collections.Generic.IEnumerator<SolutionTree> currentWrapper;
     }
 
-    /// <summary>
-    /// Image export contract: an address, an async copy that yields a FileInfo, and two events.
-    /// </summary>
-    public interface PackageDesigner
-    {
-        Uri ClearTextFile
-        {
-            get;
-        }
-
-        /// <summary>
-        /// Async; the returned task yields the written file as a FileInfo.
-        /// </summary>
-        Task<FileInfo> CopyPciture(string value);
-        event ActivatorEventArgs PrintBitmap;
-
-        event ClientService IncreaseTextFile;
-    }
-
     internal sealed class PackageTokenStreamSettings
     {
         internal static ICollectorSessionData currentWrapper;
@@ -288,22 +229,12 @@ namespace IxdaRex
         internal static System.IO.StreamWriter currentWrapper;
     }
 
-    internal sealed class PaneScopeStreamSettings
-    {
-        internal static MenuItemCollection currentWrapper;
-    }
-
     internal sealed class PartitionInfoStreamSettings
     {
         internal static ILicense currentWrapper;
     }
 
     public delegate void PartitionQueue(INextTraceStartedEventArgs args);
-
-    internal sealed class PathList
-    {
-        internal static ActivityProvider currentWrapper;
-    }
 
     /// <summary>
     /// A shared cancellation source; once cancelled it cannot be reset, so a new one must replace
@@ -339,28 +270,11 @@ namespace IxdaRex
         internal static DirectoryQueue currentWrapper;
     }
 
-    /// <summary>
-    /// Name lookup from an address, in async and blocking forms; disposable, so the owner must
-    /// dispose it.
-    /// </summary>
-    public interface PluginManager : IDisposable
-    {
-        /// <summary>
-        /// Async reverse lookup for one address.
-        /// </summary>
-        Task<String> CopyPciture(IPAddress address);
-        /// <summary>
-        /// Blocking form of the same lookup; it holds the calling thread until done.
-        /// </summary>
-        String ClearTextFile(IPAddress address);
-
-    }
-
     public delegate void PluginOptions(IAggregationProcessState args);
 
     internal sealed class ProcessLayout
     {
-        internal static OptionsSettings currentWrapper;
+        internal static BitmapQueue currentWrapper;
     }
 
     internal sealed class ProcessManager
@@ -378,15 +292,10 @@ namespace IxdaRex
         internal static Task<System.Linq.ILookup<string, string>> currentWrapper;
     }
 
-    internal sealed class ProjectAttributeStreamSettings
-    {
-        internal static IconHelper[] currentWrapper;
-    }
-
     /// <summary>
     /// Probe sending contract; disposable, so the owner must dispose it.
     /// </summary>
-    public interface ProjectInfo : IDisposable
+    internal interface ProjectInfo : IDisposable
     {
         /// <summary>
         /// Sends count probes from source to target with the given payload; the two bytes are
@@ -415,11 +324,6 @@ namespace IxdaRex
         internal static System.Text.EncodingInfo[] currentWrapper;
     }
 
-    /// <summary>
-    /// Gets the Jint engine along with a loader and a result holder.
-    /// </summary>
-    public delegate void ReferenceManager(Engine engine, DatabaseStack loader, FunctionService result);
-
     public delegate void ReferenceTable(List<string> sessionIDs);
 
     internal sealed class ReferenceTypeStreamSettings
@@ -434,36 +338,12 @@ namespace IxdaRex
 
     public delegate void ResourceDesigner(ICollectorStatusEventArgs status);
 
-    /// <summary>
-    /// Image render contract; TImage must implement TextFileTable, so every result can be saved to
-    /// a stream.
-    /// </summary>
-    public interface ResourceInvoker<TImage> : BuilderFactory
-        where TImage : TextFileTable
-    {
-        /// <summary>
-        /// Async; the task yields one image for the request.
-        /// </summary>
-        System.Threading.Tasks.Task<TImage> CopyPciture(GroupFactory request);
-    }
-
     internal sealed class ResourceLoaderStreamSettings
     {
         internal static MemoryQueue currentWrapper;
     }
 
     public delegate void ResourceResolver(IMagnetoSentinelOnlineStatusChangedArgs args);
-
-    /// <summary>
-    /// Forward name lookup; disposable, so the owner must dispose it.
-    /// </summary>
-    public interface SelectionType : IDisposable
-    {
-        /// <summary>
-        /// Returns every address found for the host name as an array.
-        /// </summary>
-        IPAddress[] ClearTextFile(String hostName);
-    }
 
     internal sealed class ServerHelperStreamSettings
     {
@@ -504,45 +384,7 @@ namespace IxdaRex
 
     internal sealed class StoreLayout
     {
-        internal static SelectionConverter currentWrapper;
-    }
-
-    /// <summary>
-    /// Alert configuration storage: save each config kind, act on an item by its ID, rebuild the
-    /// whole set, and append or read log entries.
-    /// </summary>
-    public interface StreamAttribute
-    {
-        void ClearTextFile(AlertComponentConfigBundle bundle);
-        void CopyPciture(HostMaskAlertBinding binding);
-        void PrintBitmap(SessionHostAlertBinding binding);
-        void IncreaseTextFile(AlertConfig config);
-        void ClearBookmark(AlertConditionConfig config);
-        void BatchBuildPage(AlertActionConfig config);
-        void OpenSelection(String id);
-        void SavePlugin(String id);
-        void EditReference(String id);
-        void ViewResource(String id);
-        void CheckTextFile(String id);
-
-        /// <summary>
-        /// Returns the full set of alert configs as one collection.
-        /// </summary>
-        AlertConfigCollections RebuildMenuItem();
-
-        /// <summary>
-        /// Appends a log entry together with a count.
-        /// </summary>
-        void AddNode(AlertLogEntry entry, int count);
-        /// <summary>
-        /// Returns log entries as a lazy sequence; callers that need a snapshot should copy it.
-        /// </summary>
-        IEnumerable<AlertLogEntry> AddCondition();
-    }
-
-    internal sealed class StreamLoaderStreamSettings
-    {
-        internal static TreeNodeSettings.DataGridDeviceRow[] currentWrapper;
+        internal static DeploymentManager currentWrapper;
     }
 
     public delegate void StubConverter(ILicense license);
@@ -641,15 +483,6 @@ namespace IxdaRex
 
     public delegate void TreeNodeOptions(IProgressChangedEventArgs args);
 
-    public interface TreeNodeStack
-    {
-        IEnumerable<WPF.Alerts.AlertLogEntryModel> LogEntries { get; }
-
-        ControlSet CloseContext { get; set; }
-
-        System.Windows.Input.ICommand CancelCommand { get; }
-    }
-
     /// <summary>
     /// The timeout defaults to TimeSpan.Zero when omitted, since default for TimeSpan is zero.
     /// </summary>
@@ -692,11 +525,6 @@ namespace IxdaRex
         internal static ICollector currentWrapper;
     }
 
-    internal sealed class WindowSetStreamSettings
-    {
-        internal static IEnumerator<PackageProvider.AssemblyProvider> currentWrapper;
-    }
-
     internal sealed class WindowSettingsStreamSettings
     {
         internal static ICollectorSessionData[] currentWrapper;
@@ -707,20 +535,10 @@ namespace IxdaRex
     /// </summary>
     public delegate void WindowSettings<TItem>(NotifyCollectionChangedAction action, IList<TItem> items);
 
-    internal sealed class XmlFileInfoStreamSettings
-    {
-        internal static DatabaseStack currentWrapper;
-    }
-
     /// <summary>
     /// Reports a failure with the collector ID it came from.
     /// </summary>
     public delegate void XmlFileInvoker(Exception exception, string collectorID);
-
-    internal sealed class XmlFileList
-    {
-        internal static AssemblyOptions currentWrapper;
-    }
 
     internal sealed class XmlFileSettingsStreamSettings
     {

@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+	internal sealed class BookmarkStream
+	{
+		internal static IconHelper ClearTextFile(object currentWrapper)
+		{
+			return (IconHelper)currentWrapper;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace IxdaRex
+{
+	internal sealed class ClientDesignerStreamSettings
+	{
+		internal static DeviceStream[] ClearTextFile(int currentWrapper)
+		{
+			return new DeviceStream[currentWrapper];
+		}
+	}
+}

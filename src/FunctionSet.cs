@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class FunctionSet
+    {
+        internal static PcitureSite currentWrapper;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class ImageTreeStreamSettings
+    {
+        internal static EmulatorConverter currentWrapper;
+    }
+}

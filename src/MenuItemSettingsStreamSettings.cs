@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class MenuItemSettingsStreamSettings
+    {
+        internal static WPF.WpfScreenshot currentWrapper;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class MethodInfo
+    {
+        internal static WPF.TraceWindow currentWrapper;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class PaneScopeStreamSettings
+    {
+        internal static MenuItemCollection currentWrapper;
+    }
+}

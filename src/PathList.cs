@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class PathList
+    {
+        internal static ActivityProvider currentWrapper;
+    }
+}

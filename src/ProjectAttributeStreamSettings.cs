@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class ProjectAttributeStreamSettings
+    {
+        internal static IconHelper[] currentWrapper;
+    }
+}

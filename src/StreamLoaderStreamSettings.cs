@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class StreamLoaderStreamSettings
+    {
+        internal static TreeNodeSettings.DataGridDeviceRow[] currentWrapper;
+    }
+}

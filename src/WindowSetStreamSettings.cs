@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace IxdaRex
+{
+    internal sealed class WindowSetStreamSettings
+    {
+        internal static IEnumerator<PackageProvider.AssemblyProvider> currentWrapper;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class XmlFileInfoStreamSettings
+    {
+        internal static DatabaseStack currentWrapper;
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+    internal sealed class XmlFileList
+    {
+        internal static AssemblyOptions currentWrapper;
+    }
+}
