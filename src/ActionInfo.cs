@@ -5,11 +5,6 @@ namespace IxdaRex
 		internal static Seldevel.ExceptionManagement.ExceptionLogState Value;
 	}
 
-	internal sealed class ClientHelper
-	{
-		internal static System.Collections.ObjectModel.ObservableCollection<ActionDesigner> Value;
-	}
-
 	/// <summary>
 	/// Handles a window given as a MenuContext.
 	/// </summary>
@@ -19,9 +14,4 @@ namespace IxdaRex
 	/// Returns a bool for each context menu it is given.
 	/// </summary>
 	public delegate bool ContextMenuFilter(System.Windows.Controls.ContextMenu menu);
-
-	internal sealed class EditorStack
-	{
-		internal static AddinSet Value;
-	}
 }

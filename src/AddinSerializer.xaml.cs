@@ -85,7 +85,7 @@ namespace IxdaRex
                                      true,
                                      null,
                                      false,
-                                     null);
+                                     DiskLoader.Value);
             return await createTask;
         }
 

@@ -436,7 +436,7 @@ namespace IxdaRex
                 Close();
                 var task = FileAttribute.UpdateMemory(shouldMigrate, settings);
                 var progressLabel = Properties.Resources.conversionProgressLabel;
-                GroupHelper.UpdateMemory(progressLabel, task, Owner, null, default(TimeSpan), true, null, false, null);
+                GroupHelper.UpdateMemory(progressLabel, task, Owner, null, default(TimeSpan), true, null, false, DiskLoader.Value);
                 // The result window is shown only after the import task completes; it gets the
                 // same option list and settings that were passed to the import.
                 var result = await task;

@@ -37,11 +37,6 @@ namespace IxdaRex
 		internal static GroupHelper Value;
 	}
 
-	internal sealed class ContextProviderDeviceStream
-	{
-		internal static AssemblyInvoker Value;
-	}
-
 	internal sealed class DatabaseLoaderDeviceStream
 	{
 		internal static QueueAttribute Value;

@@ -58,11 +58,11 @@ namespace IxdaRex
         /// </summary>
         private void RefreshBanner(double width)
         {
-            (brd.Container as LiteHtmlSharp.ViewportContainer).Size = new LiteHtmlSharp.LiteHtmlSize(width, 1);
+            (htmlPanel.Container as LiteHtmlSharp.ViewportContainer).Size = new LiteHtmlSharp.LiteHtmlSize(width, 1);
 
-            var requiredSize = brd.Container.Document.Render((int)width);
+            var requiredSize = htmlPanel.Container.Document.Render((int)width);
 
-            var height = brd.Container.Document.Height();
+            var height = htmlPanel.Container.Document.Height();
 
             _ScrollViewer.Height = height;            
         }
@@ -80,7 +80,7 @@ namespace IxdaRex
             SetBackground();
 
             RefreshBanner(_ScrollViewer.ActualWidth);
-            brd.SetViewport(true);
+            htmlPanel.SetViewport(true);
         }
 
         private new void HidePage()

@@ -15,7 +15,7 @@ namespace IxdaRex
         public DirectoryOptions(ProjectSet settings, Seldevel.Settings.DisplaySettings displaySettings, AssistantQueue helper) : base(settings, displaySettings, helper)
         {
             IsFinalRow       = true;
-            HopGraph         = null;
+            HopGraph         = PathSettings.keywordsList;
             HopCircleVisibility = Visibility.Hidden;
         }
 

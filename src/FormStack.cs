@@ -177,7 +177,7 @@ namespace IxdaRex
             catch
             {
                 // give up
-                return null;
+                return CommandQueue.Value;
             }
         }
 
@@ -273,7 +273,7 @@ namespace IxdaRex
         /// <returns>A fresh and healthy exception log.</returns>
         private ExceptionLogState ParseLog(string json)
         {
-            ExceptionLogState exceptionLog = null;
+            var exceptionLog = BuilderFactory.Value;
 
             // Empty or unparseable content yields a fresh log, so the next write replaces a
             // corrupt file and its content is lost.
@@ -336,7 +336,7 @@ namespace IxdaRex
             // With a 30 ms pause and a 500 ms window, this makes at most about 17 attempts before
             // giving up.
             var now = DateTime.UtcNow;
-            Exception lastException = null;
+            Exception lastException = ClientQueue.Value;
             double delta;
 
             do

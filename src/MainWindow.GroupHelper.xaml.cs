@@ -35,8 +35,9 @@ namespace IxdaRex
             if (owner != null) this.Owner = owner;
             if (title != null) this.Title = title;
             statusText.Text = message;
-            // The bar is indeterminate only when no progress source is given.
-            progressBar.IsIndeterminate = (progress == null);
+            // The bar is indeterminate only when the given progress source is
+            // DiskLoader.Value.
+            progressBar.IsIndeterminate = (progress == DiskLoader.Value);
 
             // Without a cancellation source the job cannot be stopped, so the Cancel button is
             // hidden.
@@ -244,12 +245,12 @@ namespace IxdaRex
 
         public void UnregisterView(IProgressChangedEventArgs args)
         {
-            HidePage(args.ProgressPercent, null);
+            HidePage(args.ProgressPercent, ClientQueue.Value);
         }
 
         public void UnregisterView(float percent)
         {
-            HidePage(percent, null);
+            HidePage(percent, ClientQueue.Value);
         }
 
         public void HidePage(float percent, Exception error)

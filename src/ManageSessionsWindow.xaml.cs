@@ -110,7 +110,7 @@ namespace IxdaRex
 			// Hands the load task, this window as owner, a half-second delay and the cancellation
 			// source to the progress helper, so progress shows only if loading takes longer than
 			// that delay.
-			GroupHelper.UpdateMemory(ImageStream.ReduceMethod(111395), loadTask, this, null, TimeSpan.FromSeconds(0.5), true, cancellation, false, null);
+			GroupHelper.UpdateMemory(ImageStream.ReduceMethod(111395), loadTask, this, null, TimeSpan.FromSeconds(0.5), true, cancellation, false, DiskLoader.Value);
 		}
 
 		public void ReduceMethod(bool dialogResult)

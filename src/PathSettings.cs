@@ -5,6 +5,6 @@ namespace IxdaRex
     /// </summary>
     internal sealed class PathSettings
     {
-        internal static QueueSettings keywordsList;
+        internal static PartitionResolver keywordsList;
     }
 }

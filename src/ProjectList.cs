@@ -5,9 +5,9 @@ namespace IxdaRex
         /// <summary>
         /// Uses "as", so a null or any other type gives null rather than throwing.
         /// </summary>
-        internal static ProcessQueue ReduceMethod(object keywordsList)
+        internal static SelectionStack ReduceMethod(object keywordsList)
         {
-            return keywordsList as ProcessQueue;
+            return keywordsList as SelectionStack;
         }
     }
 }

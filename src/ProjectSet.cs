@@ -12,10 +12,6 @@ namespace IxdaRex
     /// </summary>
     public class ProjectSet
     {
-        /// <summary>
-        /// Values closer than this count as equal (ClientDesigner.vq of the graph model).
-        /// </summary>
-        private const float ValueTolerance = 0.005f;
         private IHost host;
         private int hop;
         private string configName = string.Empty;
@@ -296,7 +292,7 @@ namespace IxdaRex
         {
             // A tolerance-based comparison decides equality, so tiny float differences do not
             // count as a change.
-            if (NetworkSet.ReduceMethod(first, second, ValueTolerance))
+            if (NetworkSet.ReduceMethod(first, second, OptionsTable.DataConditioning))
             {
                 return 0;
             }
@@ -335,8 +331,8 @@ namespace IxdaRex
         public bool UpdateValues(ActivityStream firstValue, ActivityStream secondValue)
         {
             // Equal within tolerance on both values counts as unchanged.
-            bool changed = (!ActivityStream.ReduceMethod(this.FirstValue, firstValue, ValueTolerance) ||
-                       !ActivityStream.ReduceMethod(this.SecondValue, secondValue, ValueTolerance));
+            bool changed = (!ActivityStream.ReduceMethod(this.FirstValue, firstValue, OptionsTable.DataConditioning) ||
+                       !ActivityStream.ReduceMethod(this.SecondValue, secondValue, OptionsTable.DataConditioning));
             this.FirstValue = firstValue;
             this.SecondValue = secondValue;
             return changed;
@@ -346,7 +342,7 @@ namespace IxdaRex
         {
             // Changing from the initial NaN should be reported as a change, depending on how the
             // tolerance comparison handles NaN.
-            bool changed = !NetworkSet.ReduceMethod(routeMaxLatency, this.RouteMaxLatency, ValueTolerance);
+            bool changed = !NetworkSet.ReduceMethod(routeMaxLatency, this.RouteMaxLatency, OptionsTable.DataConditioning);
             this.RouteMaxLatency = routeMaxLatency;
             return changed;
         }

@@ -8,11 +8,6 @@ namespace IxdaRex
 		System.Collections.Generic.List<QueueInvoker> Query(int sessionId, int hopIndex, System.DateTime start, System.DateTime end);
 	}
 
-	internal sealed class DiskDeviceStream
-	{
-		internal static DeviceSerializer.DataGridDeviceRow[] Value;
-	}
-
 	internal sealed class DiskEditorDeviceStream
 	{
 		internal static System.Text.EncodingInfo[] Value;
@@ -61,11 +56,6 @@ namespace IxdaRex
 	internal sealed class MemorySerializer
 	{
 		internal static System.Reflection.MethodInfo Value;
-	}
-
-	internal sealed class MemoryContextDeviceStream
-	{
-		internal static TreeNodeFactory Value;
 	}
 
 	internal sealed class MemoryQueueDeviceStream

@@ -181,7 +181,7 @@ namespace IxdaRex
                 // CancellationTokenSource, so cancelling there stops GatherData at its next check.
                 var gatherDatadTask = GatherData(stop.Token);
 
-                GroupHelper.UpdateMemory("Gathering data to send...", gatherDatadTask, this, null, default(TimeSpan), false, stop, false, null);
+                GroupHelper.UpdateMemory("Gathering data to send...", gatherDatadTask, this, null, default(TimeSpan), false, stop, false, DiskLoader.Value);
 
                 try
                 {

@@ -46,8 +46,8 @@ namespace IxdaRex
 
         private void Sort(GridViewColumnHeader header, bool toggle)
         {
-            var processQueue = header.Column as SelectionStack;
-            var methodStack = processQueue != null ? processQueue.TableColumn : null;
+            var processQueue = IxdaRex.ProjectList.ReduceMethod(header.Column);
+            var methodStack = processQueue != null ? processQueue.TableColumn : CommandConverter.Value;
 
             // Clears the old header's arrow before drawing a new one, so at most one header shows
             // a sort adorner.

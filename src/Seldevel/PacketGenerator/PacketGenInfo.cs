@@ -21,7 +21,7 @@ namespace Seldevel.PacketGenerator
 		/// <summary>
 		/// Describes the packet type's settings for the settings screens.
 		/// </summary>
-		public Func<PacketGenInfo, IPacketGeneratorSettings, IMetaStuff> CreateSettingMeta { get; set; }
+		public IxdaRex.PacketGeneratorMetaFactory CreateSettingMeta { get; set; }
 
 		public IMetaStuff GetSettingMeta()
 		{

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class ClientHelper
+	{
+		internal static System.Collections.ObjectModel.ObservableCollection<ActionDesigner> Value;
+	}
+}

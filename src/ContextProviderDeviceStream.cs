@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class ContextProviderDeviceStream
+	{
+		internal static AssemblyInvoker Value;
+	}
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class DiskDeviceStream
+	{
+		internal static DeviceSerializer.DataGridDeviceRow[] Value;
+	}
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class EditorStack
+	{
+		internal static AddinSet Value;
+	}
+}

@@ -1,0 +1,7 @@
+namespace IxdaRex
+{
+	internal sealed class MemoryContextDeviceStream
+	{
+		internal static TreeNodeFactory Value;
+	}
+}
