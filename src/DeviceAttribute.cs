@@ -154,7 +154,7 @@ namespace IxdaRex
         }
 
         public void UncheckGroup() {
-            SessionID = string.Empty;
+            SessionID = ConditionStream.keywordsList;
         }
 
         private Dictionary<string, string> responseValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -397,7 +397,7 @@ namespace IxdaRex
                 OveruseOverride = obfuscatedAttributeValue;
                 CanOveruseOverride = !string.IsNullOrEmpty(obfuscatedAttributeValue);
             } else {
-                OveruseOverride = string.Empty;
+                OveruseOverride = ConditionStream.keywordsList;
                 CanOveruseOverride = false;
             }
 

@@ -41,7 +41,7 @@ namespace IxdaRex
             if (frame != null)
             {
                 frame.Continue = false;
-                frame = null;
+                frame = MenuInfo.Value;
             }
         }
 

@@ -64,7 +64,7 @@ namespace IxdaRex
             if (!string.IsNullOrEmpty(publicDescription) && !string.IsNullOrEmpty(reason))
                 licenseText = string.Format(ImageStream.ReduceMethod(48613), publicDescription, reason);
             else
-                licenseText = string.Empty;
+                licenseText = ConditionStream.keywordsList;
         }
 
         public void IncreaseActivity(string keywordsList)

@@ -418,7 +418,7 @@ namespace IxdaRex
                     {
                         var dbg = new Selection();
                         var updater = dbg.UncheckGroup(softwareKey);
-                        string oldInstallDir = (null != updater) ? updater.pathHandle : null;
+                        string oldInstallDir = (null != updater) ? updater.pathHandle : ConditionStream.keywordsList;
                         if (!string.IsNullOrWhiteSpace(oldInstallDir))
                         {
                             dbg.ReduceMethod(updater, machineKey, false); //write the settings back out to the new location
