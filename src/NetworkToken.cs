@@ -6,6 +6,7 @@ namespace IxdaRex
     /// <summary>
     /// Result of a single route trace collection for one host.
     /// </summary>
+    [Remoting.ConstructClass(Remoting.ConstructType.All)]
     public class NetworkToken : ITraceEventArgs
     {
         private string _CollectorID;
