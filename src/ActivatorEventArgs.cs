@@ -9,6 +9,7 @@ namespace IxdaRex
             public System.Windows.Threading.DispatcherTimer keywordsList;
             public bool isThrottled;
             public T0 pendingValue;
+            public bool hasPendingValue;
             public System.Action<T0> callback;
             public WindowList()
             {
@@ -19,10 +20,11 @@ namespace IxdaRex
                 // it.
                 this.keywordsList.Stop();
                 isThrottled = false;
-                if (!object.Equals(pendingValue, default(T0)))
+                if (hasPendingValue)
                 {
                     T0 pendingValue = this.pendingValue;
                     this.pendingValue = default(T0);
+                    hasPendingValue = false;
                     callback.Invoke(pendingValue);
                 }
             }
@@ -35,6 +37,7 @@ namespace IxdaRex
                 if (isThrottled)
                 {
                     pendingValue = keywordsList;
+                    hasPendingValue = true;
                 }
                 else
                 {
