@@ -48,7 +48,7 @@ namespace IxdaRex {
             IEnumerable<T> found;
             itemsLock.EnterWriteLock();
             try {
-                if ((!(found = this.items.Where(predicate)).Any())) {
+                if ((!(found = this.items.Where(predicate).ToList()).Any())) {
                     // The factory runs while the write lock is held, so it must not call into this
                     // instance.
                     IEnumerable<T> added = factory();
