@@ -515,7 +515,7 @@ namespace IxdaRex
                                 }
                                 catch (Exception ex)
                                 {
-                                    wrapperCount(ex);
+                                    wrapperCount?.Invoke(ex);
                                 }
                             }
                             // Everything persisted before this point becomes visible together.
@@ -542,11 +542,11 @@ namespace IxdaRex
                     {
                         try
                         {
-                            sessionPersisted(id);
+                            sessionPersisted?.Invoke(id);
                         }
                         catch (Exception ex)
                         {
-                            wrapperCount(ex);
+                            wrapperCount?.Invoke(ex);
                         }
                     }
 
@@ -560,7 +560,7 @@ namespace IxdaRex
                         }
                         catch (Exception ex)
                         {
-                            wrapperCount (ex);
+                            wrapperCount?.Invoke (ex);
                         }
                     }
 
@@ -582,7 +582,7 @@ namespace IxdaRex
                 }
                 catch (Exception ex)
                 {
-                    wrapperCount (ex);
+                    wrapperCount?.Invoke (ex);
                 }
             }
         }
@@ -1458,6 +1458,7 @@ ALTER TABLE Session ADD sshPublicKeyPath TEXT NULL DEFAULT NULL";
                     const string query = @"
         SELECT id,
                magnetoID,
+               sessionUniqueID,
                hubSessionID,
                hubSentinelID,
                hostSequenceNumber,
