@@ -97,7 +97,7 @@ namespace IxdaRex
         public override string ToString()
         {
             return string.Format(ImageStream.ReduceMethod(13531),
-                new DateTime(Start), new DateTime(End));
+                new DateTime(Math.Max(0L, Start)), new DateTime(Math.Max(0L, End)));
         }
 
         /// <summary>Constructs a date that's understandable to the user. It removes useless formatting like the seconds.</summary>
