@@ -868,11 +868,11 @@ namespace IxdaRex
 					{
 						try
 						{
-							SplitClientHandler(item);
+							SplitClientHandler?.Invoke(item);
 						}
 						catch (Exception obj2)
 						{
-							DockingProvider(obj2);
+							DockingProvider?.Invoke(obj2);
 						}
 					}
 					// Grouping by session calls QuoteMenu once per session, however many items
@@ -887,7 +887,7 @@ namespace IxdaRex
 						}
 						catch (Exception obj4)
 						{
-							DockingProvider(obj4);
+							DockingProvider?.Invoke(obj4);
 						}
 					}
 					controlResolver.Outer.Pending.Clear();
@@ -903,7 +903,7 @@ namespace IxdaRex
 				}
 				catch (Exception obj6)
 				{
-					DockingProvider(obj6);
+					DockingProvider?.Invoke(obj6);
 				}
 			}
 		}
