@@ -25,8 +25,8 @@ public class Builder
     EventHandler<PacketInformation> onReceive;
     QueueTable contextException;
     /// <summary>
-    /// Keyed by due tick; SortedList rejects duplicate keys, so two probes due on the same tick
-    /// make Add throw inside SendPackets.
+    /// Keyed by due tick; SortedList rejects duplicate keys, so a probe due on a tick already
+    /// taken is queued on the next free tick.
     /// </summary>
     SortedList<long, PacketInformation> timeoutOrder = new SortedList<long, PacketInformation>();
     /// <summary>
@@ -255,9 +255,8 @@ public class Builder
                 }
                 catch (Exception ex)
                 {
-                    // Invoked without a null check; with no subscriber this throws and the outer
-                    // handler ends the rest of the batch.
-                    this.contextException(ex, request.CollectorID);
+                    // Reported to subscribers, if any; the probe is then queued as a timeout.
+                    this.contextException?.Invoke(ex, request.CollectorID);
                 }
                 // Any path that set no reply address, including cancellation, is reported as a
                 // timeout.
@@ -273,6 +272,8 @@ public class Builder
                 var timeout = PartitionDictionary.SplitSymbol() + timeoutPeriod.Ticks;
                 lock (this.timeoutOrder)
                 {
+                    while (this.timeoutOrder.ContainsKey(timeout))
+                        timeout++;
                     this.timeoutOrder.Add(timeout, request);
                 }
             }
