@@ -395,8 +395,10 @@ namespace IxdaRex
 			var control = new ComboBox();
 			AttachControl(control, element);
 
+			var updatingOptions = false;
 			Action updateOptions = delegate
 			{
+				updatingOptions = true;
 				control.Items.Clear();
 				foreach(var option in element.GetOptions())
 				{
@@ -411,6 +413,7 @@ namespace IxdaRex
 
 				control.SelectedIndex = element.SelectedOptionIndex;
 				control.IsEditable = element.IsEditable;
+				updatingOptions = false;
 			};
 
 			element.OptionsChanged += (_) =>
@@ -428,7 +431,13 @@ namespace IxdaRex
 
 			// Subscribed after the initial fill. Otherwise clearing and refilling Items would push
 			// intermediate indices back to the element.
-			control.SelectionChanged += (_, __) => element.SelectedOptionIndex = control.SelectedIndex;
+			control.SelectionChanged += (_, __) =>
+			{
+				if(!updatingOptions)
+				{
+					element.SelectedOptionIndex = control.SelectedIndex;
+				}
+			};
 
 			control.AddHandler(System.Windows.Controls.Primitives.TextBoxBase.TextChangedEvent, new System.Windows.Controls.TextChangedEventHandler((_, __) => element.Text = control.Text));
 
