@@ -654,7 +654,10 @@ namespace IxdaRex {
                     return;
                 }
                 catch (Exception e) {
-                    updateFailed(e);
+                    Action<Exception> handler = updateFailed;
+                    if (handler != null) {
+                        handler(e);
+                    }
                 }
             }
         }
