@@ -81,7 +81,7 @@ namespace IxdaRex
 		/// </summary>
 		public string ClearOutline(int lineNumber)
 		{
-			string[] lines = this.script.ToString().Replace("\\r", "").Split(Environment.NewLine.ToCharArray());
+			string[] lines = this.script.ToString().Replace("\r", "").Split(Environment.NewLine.ToCharArray());
 			if (lineNumber < lines.Length && lineNumber > 0)
 			{
 				return lines[lineNumber - 1];
