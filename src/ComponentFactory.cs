@@ -85,7 +85,7 @@ namespace IxdaRex
                 byte[] data = LoadPackage(packageName);
                 if (data == null)
                 {
-                    return ade[packageName];
+                    throw new AspectEventArgs("Failed to load package " + packageName);
                 }
                 options = new SymbolOptions(packageName, data, symbolFlag);
                 ade.Add(packageName, options);
