@@ -142,7 +142,7 @@ namespace IxdaRex
 				foreach (MenuItemOptions graphToAdd in summaryResult.LegacySummary.TimeGraphs)
 				{
 					string targetId = results.ImportSummaryResults.SelectMany(s => s.LegacySummary.Targets)
-						.FirstOrDefault(t => t.HostID == graphToAdd.HostID).TargetID;
+						.FirstOrDefault(t => t.HostID == graphToAdd.HostID)?.TargetID;
 
 					if (targetId != null)
 					{
