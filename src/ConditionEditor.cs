@@ -24,7 +24,7 @@ namespace IxdaRex {
         /// </summary>
         private ConcurrentDictionary<ushort, PacketInformation> pendingPackets = new ConcurrentDictionary<ushort, PacketInformation>();
         private BlockingCollection<PacketInformation> sendQueue = new BlockingCollection<PacketInformation>();
-        private readonly CancellationTokenSource cancellationSource = new CancellationTokenSource();
+        private CancellationTokenSource cancellationSource = new CancellationTokenSource();
 
         private ushort sequenceNumber;
 
@@ -61,6 +61,10 @@ namespace IxdaRex {
 
         public void Start() {
             isStarted         = true;
+            if (cancellationSource.IsCancellationRequested) {
+                cancellationSource = new CancellationTokenSource();
+                sendQueue          = new BlockingCollection<PacketInformation>();
+            }
             cancellationToken = cancellationSource.Token;
             // The process id is cut to 16 bits to fit the ICMP identifier field; replies carrying
             // any other identifier are ignored.
@@ -121,8 +125,9 @@ namespace IxdaRex {
             Trace.WriteLine(string.Format("Thread started:  {0}", nameof(CheckTimeouts)));
 
             var mreChecker = new ManualResetEventSlim();
+            var token = cancellationToken;
 
-            while (!cancellationToken.IsCancellationRequested) {
+            while (!token.IsCancellationRequested) {
                 var      srcsToRemove = new List<ushort>();
                 var now           = DateTime.UtcNow.Ticks;
                 var nextTimeStamp = long.MaxValue;
@@ -258,8 +263,9 @@ namespace IxdaRex {
             EndPoint ep = new IPEndPoint(IPAddress.None, 0);
             // Replies longer than 1024 bytes are cut off at 1024 bytes.
             var valueReadBuffer = ToolbarProvider.ReduceMethod(1024);
+            var token = cancellationToken;
 
-            while (!cancellationToken.IsCancellationRequested) {
+            while (!token.IsCancellationRequested) {
                 // ReceiveFrom blocks, so cancellation is only noticed after the next packet
                 // arrives.
                 var received = socket.ReceiveFrom(valueReadBuffer, ref ep);
@@ -274,8 +280,9 @@ namespace IxdaRex {
 
             EndPoint     ep              = new IPEndPoint(IPAddress.IPv6Any, 0);
             var valueReadBuffer = ToolbarProvider.ReduceMethod(1024);
+            var token = cancellationToken;
 
-            while (!cancellationToken.IsCancellationRequested) {
+            while (!token.IsCancellationRequested) {
                 var received = socket.ReceiveFrom(valueReadBuffer, ref ep);
                 HandleReply(valueReadBuffer, received, ((IPEndPoint) ep).Address);
             }
