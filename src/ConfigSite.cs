@@ -106,6 +106,7 @@ internal class ConfigSite
 	{
 		string text = null;
 		float num = 0f;
+		ProgressInfo total = null;
 		lock (ProgressInfos)
 		{
 			if (TotalProgressInfo == null)
@@ -131,13 +132,14 @@ internal class ConfigSite
 					bey = num2;
 					bew = num;
 					text = $"{TotalProgressInfo.CompletedOperations} / {TotalProgressInfo.TotalOperations}";
+					total = TotalProgressInfo;
 				}
 			}
 		}
 		if (text != null)
 		{
 			// Runs outside the lock. It reports a percentage, for example 25 with "30 / 120".
-			TotalProgressInfo.UpdateProgress(num * 100f, text);
+			total.UpdateProgress(num * 100f, text);
 		}
 	}
 }
