@@ -36,8 +36,8 @@ namespace IxdaRex
 			var items = new Dictionary<string, int> {
 				{ "Download Now", DownloadNow },
 				{ "Install Now", NotifyNextRun },
-				{ "Ask Tomorrow", -1 },
-				{ "After Next Update", 1 },
+				{ "Ask Tomorrow", 1 },
+				{ "After Next Update", -1 },
 				{ "In 2 Days", 2 },
 				{ "In 1 Week", 7},
 				{ "In 2 Weeks", 2 * 7},
