@@ -175,8 +175,11 @@ namespace IxdaRex
 			}
 			this.Execute(this.designer);
 			// Writes the script's final "output" back into the caller's dictionary as "VALUE";
-			// values must not be null here.
-			this.variables["VALUE"] = this.keywordsList.JintEngine.GetValue("output");
+			// skipped when no dictionary was given.
+			if (this.variables != null)
+			{
+				this.variables["VALUE"] = this.keywordsList.JintEngine.GetValue("output");
+			}
 			return this.designer.ClearTemplate();
 		}
 	}
