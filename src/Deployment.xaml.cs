@@ -479,8 +479,22 @@ namespace IxdaRex
         {
             // The edited file replaces the bytes held by the exception, so the preview and any
             // later Send use the edited image.
-            _reportableException.Screenshot = File.ReadAllBytes(e.FullPath);
-            this.LoadConnection();
+            byte[] screenshot;
+            try
+            {
+                screenshot = File.ReadAllBytes(e.FullPath);
+            }
+            catch (IOException)
+            {
+                // The editor may still hold the file; a later change event brings the saved image.
+                return;
+            }
+
+            this.Dispatcher.Invoke(() =>
+            {
+                _reportableException.Screenshot = screenshot;
+                this.LoadConnection();
+            });
         }
 
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
