@@ -80,8 +80,8 @@ namespace IxdaRex
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56036), string.Format(StoreTree.ClearTextFile(56053), this.activeQuery, this.urlAvailable)));
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56096), this.optionsInitialized));
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56123), this.activeUserData));
-      // activeUserData is emitted under two different labels.
-      list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56170), this.activeUserData));
+      // captionDisposed is emitted directly after activeUserData.
+      list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56170), this.captionDisposed));
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56223), this.captionHandle));
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56260), this.keywordsCount));
       list.Add(new KeyValuePair<string, string>(StoreTree.ClearTextFile(56305), this.firstCategory));
