@@ -116,23 +116,26 @@ namespace IxdaRex
             // Remove deleted targets and hosts from HomeModel
             var newTargets = ReduceMethod.GetAllSummaryDetails();
             var deletedTargetIds = new List<string>();
-            // Deletions are collected first and removed afterwards, since removing from pu while
-            // enumerating its values would throw.
-            foreach (var deletedTarget in pu.Values)
+            lock (pu)
             {
-                // A summary is kept only if some new target has a matching UniqueID; an empty
-                // target list removes every summary.
-                if (newTargets.FirstOrDefault(d => AspectTable.ReduceMethod(d.UniqueID, deletedTarget.UniqueID)) == null)
+                // Deletions are collected first and removed afterwards, since removing from pu while
+                // enumerating its values would throw.
+                foreach (var deletedTarget in pu.Values)
                 {
-                    deletedTargetIds.Add(deletedTarget.UniqueID);
+                    // A summary is kept only if some new target has a matching UniqueID; an empty
+                    // target list removes every summary.
+                    if (newTargets.FirstOrDefault(d => AspectTable.ReduceMethod(d.UniqueID, deletedTarget.UniqueID)) == null)
+                    {
+                        deletedTargetIds.Add(deletedTarget.UniqueID);
+                    }
                 }
-            }
 
-            // This removal is not under the lock on pu that UnregisterView takes while reading and
-            // adding.
-            foreach (string deletedTargetId in deletedTargetIds)
-            {
-                pu.Remove(deletedTargetId);
+                // This removal is under the same lock on pu that UnregisterView takes while reading and
+                // adding.
+                foreach (string deletedTargetId in deletedTargetIds)
+                {
+                    pu.Remove(deletedTargetId);
+                }
             }
         }
 
@@ -153,10 +156,15 @@ namespace IxdaRex
                 prevSessionId = sessionId;
             }
 
-            MenuItemToken sess;
+            MenuItemToken sess = null;
+            bool cached;
+            lock (this.keywordsList)
+            {
+                cached = prevSessionId != null && this.keywordsList.TryGetValue(prevSessionId, out sess);
+            }
             // A session is created only when no cached one exists for the key; a null key always
             // falls through to creation.
-            if (prevSessionId == null || !this.keywordsList.TryGetValue(prevSessionId, out sess))
+            if (!cached)
             {
                 // Create session
                 string collectorId = ReduceMethod.GetCollectorIDBySessionID(prevSessionId);
@@ -185,9 +193,16 @@ namespace IxdaRex
                     // Persist sessions from disappearing when they cache.
                     lock (this.keywordsList)
                     {
-                        // Add throws on a duplicate key, so two callers racing past the
-                        // TryGetValue check for the same id can make the second one fail.
-                        this.keywordsList.Add(prevSessionId, sess);
+                        // A caller that raced past the lookup for the same id reuses the session
+                        // stored first.
+                        if (this.keywordsList.TryGetValue(prevSessionId, out MenuItemToken stored))
+                        {
+                            sess = stored;
+                        }
+                        else
+                        {
+                            this.keywordsList.Add(prevSessionId, sess);
+                        }
                     }
                 }
             }
