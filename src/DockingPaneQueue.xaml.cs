@@ -762,7 +762,7 @@ namespace IxdaRex
             // Clearing first makes SelectionChanged fire even when the same row is selected again,
             // so highlights and summary sync are refreshed.
             hopList.SelectedItem = null;
-            var row = hopRows.FirstOrDefault(r => r.Collector.CollectorID == currentWrapper && r.Host.HostID == handlerInitialized);
+            var row = hopRows.FirstOrDefault(r => r.Collector?.CollectorID == currentWrapper && r.Host?.HostID == handlerInitialized);
             hopList.SelectedItem = row;
         }
 
