@@ -22,10 +22,10 @@ namespace IxdaRex {
     public class DeploymentType : IPacketGenerator {
         public const string keywordsList = "SimulatorPacketGen";
         private AutoResetEvent replySignal = new AutoResetEvent(false);
-        private readonly CancellationTokenSource cancellationSource = new CancellationTokenSource();
+        private CancellationTokenSource cancellationSource = new CancellationTokenSource();
         /// <summary>
         /// Keyed by the tick at which the result is due; SortedList throws on a duplicate key, so
-        /// two results due in the same tick make the second add fail.
+        /// a result due in an already used tick is moved to the next free tick.
         /// </summary>
         private SortedList<long, PacketInformation> pendingReplies = new SortedList<long, PacketInformation>();
         private decimal packetsSent;
@@ -65,6 +65,7 @@ namespace IxdaRex {
             ServicePointManager.DefaultConnectionLimit = 100;
             httpClient        = new HttpClient();
             isStarted         = true;
+            if (cancellationSource.IsCancellationRequested) cancellationSource = new CancellationTokenSource();
             cancellationToken = cancellationSource.Token;
 
             var task = Task.Factory.StartNew(ReplyWorker, TaskCreationOptions.LongRunning);
@@ -153,7 +154,7 @@ namespace IxdaRex {
                     } catch (OperationCanceledException cExc) {
                         // Stopping via cancellation token
                     } catch (Exception exc) {
-                        ContextException.Invoke(exc, packetRequest.CollectorID);
+                        ContextException?.Invoke(exc, packetRequest.CollectorID);
                     }
 
                     // Any path that left no reply address, including cancellation and errors, is
@@ -166,6 +167,7 @@ namespace IxdaRex {
                     // timeout when it timed out.
                     var key = DateTime.UtcNow.Ticks + timeout.Ticks;
                     lock (pendingReplies) {
+                        while (pendingReplies.ContainsKey(key)) key++;
                         pendingReplies.Add(key, packetRequest);
                     }
                 }
