@@ -82,9 +82,9 @@ namespace IxdaRex
             }
 
             var address = IPAddress.Parse(parts[1]);
-            // float.Parse uses the current culture, so the decimal separator printed by the tool
-            // has to match it.
-            var timing = float.Parse(parts[2]);
+            // float.Parse uses the invariant culture, matching the dotted decimal separator
+            // printed by the tool.
+            var timing = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
             packet.SetLatency(timing);
             packet.SetReplyAddress(address);
         }
@@ -133,7 +133,7 @@ namespace IxdaRex
                     }
 
                 }
-                catch (Exception e) { ContextException(e, packetRequest.CollectorID); }
+                catch (Exception e) { ContextException?.Invoke(e, packetRequest.CollectorID); }
             }
         }
     }
