@@ -22,9 +22,9 @@ namespace IxdaRex
         /// </summary>
         public static string UncheckGroup(this string input, string pattern, string replacement)
         {
-            // A backslash in the replacement is turned into backslash-ampersand before
-            // Regex.Replace sees it.
-            return Regex.Replace(input, Regex.Escape(pattern), replacement.Replace(@"\", @"\&"), RegexOptions.IgnoreCase);
+            // A dollar sign in the replacement is doubled before Regex.Replace sees it, so it
+            // stays literal.
+            return Regex.Replace(input, Regex.Escape(pattern), replacement.Replace("$", "$$"), RegexOptions.IgnoreCase);
         }
     }
 }
