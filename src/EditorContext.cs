@@ -120,12 +120,12 @@ namespace IxdaRex
             {
                 // Maps a value to a row with zero at the bottom edge, e.g. target 20 with max 80
                 // on a 100 px tall control gives row 75. If maxJitter is 0 (auto-scale with no
-                // jitter) this divides by zero.
-                int jitterTargetLineY = (int)(ActualHeight - Math.Round(settings.JitterGraphTargetLine / maxJitter * ActualHeight));
+                // jitter) the target line is not drawn.
+                int jitterTargetLineY = maxJitter > 0 ? (int)(ActualHeight - Math.Round(settings.JitterGraphTargetLine / maxJitter * ActualHeight)) : 0;
                 int width = (int)this.ActualWidth;
                 // The dash step is 3 but x is multiplied by 3 again, so each 3 px dash starts 9 px
                 // after the previous one and the loop runs further than needed to span the width.
-                for (int ii = 0; ii < width; ii += 3)
+                for (int ii = 0; maxJitter > 0 && ii < width; ii += 3)
                 {
                     bitmap.DrawLineAa(ii * 3, jitterTargetLineY, ii * 3 + 3, jitterTargetLineY, TARGET_LINE_COLOR, 1);
                 }
