@@ -715,6 +715,8 @@ namespace IxdaRex
             // nothing, because each run sends everything not yet sent.
             var avgBuffer = new ActionBlock<bool>( async signal =>
             {
+                try
+                {
                 if( _Magneto?.IncreaseActivity == true )
                 {
                     var sentinelUpdateMessages = CleanGroup( config );
@@ -732,6 +734,11 @@ namespace IxdaRex
                         // completed task stands in.
                         await ( _Magneto?.CleanGroup( sentinelUpdateMessage ) ?? Task.FromResult( false ) );
                     }
+                }
+                }
+                catch( Exception ex )
+                {
+                    AttachCondition( ex );
                 }
             }, new ExecutionDataflowBlockOptions
             {
