@@ -185,7 +185,7 @@ namespace IxdaRex
 			}
 			// Trailing text after the last marker is kept as a literal; an empty script first gets
 			// a mapping at 0,0.
-			if (this.state == EmulatorContext.ParseState.Text && this.start < this.position)
+			if (this.state == EmulatorContext.ParseState.Text && this.start <= this.position)
 			{
 				string rest = this.GetSegment(0);
 				if (!string.IsNullOrEmpty(rest))
