@@ -562,7 +562,7 @@ namespace IxdaRex
                     else if (cd.Index < 0 && this.cck.Columns.Contains(processQueue))
                         this.cck.Columns.Remove(processQueue);
 
-                    if (cd.Index > 0 && cd.Index < this.cck.Columns.Count)
+                    if (cd.Index >= 0 && cd.Index < this.cck.Columns.Count)
                         this.cck.Columns.Move(this.cck.Columns.IndexOf(processQueue), cd.Index);
 
                     processQueue.Width = cd.Width;
