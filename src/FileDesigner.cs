@@ -37,7 +37,7 @@ namespace IxdaRex
 
         public long ResolvePlugin => lastRouteId;
 
-        public ReadOnlyCollection<PluginToken> DeleteAspect => tokens.AsReadOnly();
+        public ReadOnlyCollection<PluginToken> DeleteAspect { get { lock (tokens) return tokens.ToList().AsReadOnly(); } }
 
         public void TestDialog(long routeId) =>
             lastRouteId = routeId;
