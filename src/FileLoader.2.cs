@@ -702,9 +702,12 @@ namespace IxdaRex
                             catch
                             {
                             }
-                            // A new resolve starts for every domain but shares the same buffer.
-                            // The first one to finish completes the buffer, and later Posts to a
-                            // completed block are ignored.
+                            // A new resolve starts for every domain with its own buffer, which
+                            // is completed when that resolve finishes.
+                            hosts = new MdnsHostBuffer
+                            {
+                                buffer = new BufferBlock<IZeroconfHost>()
+                            };
                             PageInfo.PrintBitmap(PageInfo.PrintBitmap(ZeroconfResolver.ResolveAsync(serviceNames, TimeSpan.FromSeconds(2.0), 1, 2000, new Action<IZeroconfHost>(hosts.Post), cancellationToken), exception => { }).ContinueWith(new Action<Task<IReadOnlyList<IZeroconfHost>>>(hosts.Complete)), new Action<Exception>(ReportException));
                             while (!cancellationToken.IsCancellationRequested)
                             {
