@@ -99,14 +99,20 @@ namespace IxdaRex
             lock (PublishIcon)
             {
                 Configurations = PublishIcon.GetConfigurations();
-                foreach (AssistantInvoker invoker in pt.Select((KeyValuePair<string, AssistantInvoker> pair) => pair.Value))
+                lock (pt)
                 {
-                    invoker.su = GetDisplaySettings(invoker.PublishIcon());
+                    foreach (AssistantInvoker invoker in pt.Select((KeyValuePair<string, AssistantInvoker> pair) => pair.Value))
+                    {
+                        invoker.su = GetDisplaySettings(invoker.PublishIcon());
+                    }
                 }
 
-                foreach (StoreTable storeTable in nameID.Select((KeyValuePair<string, StoreTable> pair) => pair.Value))
+                lock (nameID)
                 {
-                    storeTable.su = GetDisplaySettings(storeTable.PublishIcon());
+                    foreach (StoreTable storeTable in nameID.Select((KeyValuePair<string, StoreTable> pair) => pair.Value))
+                    {
+                        storeTable.su = GetDisplaySettings(storeTable.PublishIcon());
+                    }
                 }
             }
         }
@@ -120,17 +126,20 @@ namespace IxdaRex
         {
             List<ISummaryDetails> summaryDetails = PublishIcon.GetAllSummaryDetails();
             List<string> removedIds = new List<string>();
-            foreach (AssistantInvoker invoker in pt.Values)
+            lock (pt)
             {
-                if (summaryDetails.FirstOrDefault((ISummaryDetails d) => d.UniqueID == invoker.UniqueID) == null)
+                foreach (AssistantInvoker invoker in pt.Values)
                 {
-                    removedIds.Add(invoker.UniqueID);
+                    if (summaryDetails.FirstOrDefault((ISummaryDetails d) => d.UniqueID == invoker.UniqueID) == null)
+                    {
+                        removedIds.Add(invoker.UniqueID);
+                    }
                 }
-            }
 
-            foreach (string uniqueId in removedIds)
-            {
-                pt.Remove(uniqueId);
+                foreach (string uniqueId in removedIds)
+                {
+                    pt.Remove(uniqueId);
+                }
             }
         }
 
@@ -155,7 +164,14 @@ namespace IxdaRex
             }
 
             // A null session id skips the lookup, because a Dictionary throws on a null key.
-            if (sessionId == null || !nameID.TryGetValue(sessionId, out var storeTable))
+            StoreTable storeTable = null;
+            bool found;
+            lock (nameID)
+            {
+                found = sessionId != null && nameID.TryGetValue(sessionId, out storeTable);
+            }
+
+            if (!found)
             {
                 string collectorId = PublishIcon.GetCollectorIDBySessionID(sessionId);
                 ICollector collector = PublishIcon.GetCollectorByID(collectorId);
@@ -178,7 +194,14 @@ namespace IxdaRex
                     storeTable.sx.IsLiveScrolling = true;
                     lock (nameID)
                     {
-                        nameID.Add(sessionId, storeTable);
+                        if (nameID.TryGetValue(sessionId, out var existing))
+                        {
+                            storeTable = existing;
+                        }
+                        else
+                        {
+                            nameID.Add(sessionId, storeTable);
+                        }
                     }
                 }
             }
