@@ -38,14 +38,14 @@ namespace IxdaRex
             {
                 // Pairs become bare values, so listeners see the same item type that value
                 // enumeration produces.
-                var added = e.NewItems as IEnumerable<KeyValuePair<TKey, TValue>>;
+                var added = e.NewItems?.Cast<KeyValuePair<TKey, TValue>>();
                 if (added != null)
                     args = new NotifyCollectionChangedEventArgs(e.Action,
                         added.Select(pair => pair.Value).ToList());
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                var removed = e.OldItems as IEnumerable<KeyValuePair<TKey, TValue>>;
+                var removed = e.OldItems?.Cast<KeyValuePair<TKey, TValue>>();
                 if (removed != null)
                     args = new NotifyCollectionChangedEventArgs(e.Action,
                         removed.Select(pair => pair.Value).ToList());
