@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.ComponentModel;
 
 using static IxdaRex.ConfigContext;
 
@@ -151,11 +152,14 @@ namespace IxdaRex
 
             internal void Send()
             {
-                ConfigContext.ClearBookmark(call.owner.icmpHandle, IntPtr.Zero, call.state.callback, 0, localInfo, remoteInfo, call.state.dataHandle.AddrOfPinnedObject(), (short)DirectoryLoader.ClearTextFile(call.data), call.state.optionsHandle.AddrOfPinnedObject(), call.state.replyBuffer, call.replySize, call.timeout);
+                var sent = ConfigContext.ClearBookmark(call.owner.icmpHandle, IntPtr.Zero, call.state.callback, 0, localInfo, remoteInfo, call.state.dataHandle.AddrOfPinnedObject(), (short)DirectoryLoader.ClearTextFile(call.data), call.state.optionsHandle.AddrOfPinnedObject(), call.state.replyBuffer, call.replySize, call.timeout);
+                var error = Marshal.GetLastWin32Error();
                 // The timestamp is taken after the call returns. The reply APC can only run during
                 // a later alertable wait on this same thread, so sentTimestamp is always set
                 // before HandleReply reads it.
                 call.state.sentTimestamp = Stopwatch.GetTimestamp();
+                if (sent == 0 && error != ErrorIoPending)
+                    call.owner.CompleteFailedSend(call.state, error);
             }
         }
 
@@ -168,8 +172,11 @@ namespace IxdaRex
 
             internal void Send()
             {
-                ConfigContext.BatchBuildPage(call.owner.icmp6Handle, IntPtr.Zero, call.state.callback, 0, ref localInfo, ref remoteInfo, call.state.dataHandle.AddrOfPinnedObject(), (short)DirectoryLoader.ClearTextFile(call.data), ref call.options, call.state.replyBuffer, call.replySize, call.timeout);
+                var sent = ConfigContext.BatchBuildPage(call.owner.icmp6Handle, IntPtr.Zero, call.state.callback, 0, ref localInfo, ref remoteInfo, call.state.dataHandle.AddrOfPinnedObject(), (short)DirectoryLoader.ClearTextFile(call.data), ref call.options, call.state.replyBuffer, call.replySize, call.timeout);
+                var error = Marshal.GetLastWin32Error();
                 call.state.sentTimestamp = Stopwatch.GetTimestamp();
+                if (sent == 0 && error != ErrorIoPending)
+                    call.owner.CompleteFailedSend(call.state, error);
             }
         }
 
@@ -239,6 +246,26 @@ namespace IxdaRex
             invocations.Enqueue(action);
             newInvocations.Set();
             return call.state.completion.Task;
+        }
+
+        private const int ErrorIoPending = 997;
+
+        private void CompleteFailedSend(PingState pingState, int error)
+        {
+            try
+            {
+                pingState.result = new ConfigSet(pingState.address, new Win32Exception(error).Message);
+                responses.TryAdd(pingState);
+            }
+            finally
+            {
+                lock (outstandingPings)
+                    outstandingPings.Remove(pingState);
+
+                pingState.optionsHandle.Free();
+                pingState.dataHandle.Free();
+                Marshal.FreeHGlobal(pingState.replyBuffer);
+            }
         }
 
         private void HandleReply(PingState pingState)
