@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using IniParser.Model;
 
@@ -56,11 +57,11 @@ namespace IxdaRex
         public static bool CopyPciture<T>(this SectionData section, string key, out T value)
         {
             // On success the key is already gone from the section; a failed conversion then throws
-            // with the key lost. Conversion uses the current culture, so "1.5" for a double
-            // depends on the machine locale.
+            // with the key lost. Conversion uses the invariant culture, so "1.5" for a double
+            // reads the same on every machine.
             if (CopyPciture(section, key, out string text))
             {
-                value = (T) Convert.ChangeType(text, typeof(T));
+                value = (T) Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
 
                 return true;
             }
