@@ -92,10 +92,10 @@ namespace IxdaRex
 			BitArray bits = new BitArray(bytes);
 			for (int i = 1; i <= bitCount; i++)
 			{
-				// BitArray numbers the bits of each byte from the least significant bit, so
-				// clearing the last bitCount entries clears the high bits of the last bytes, not
-				// the low host bits.
-				bits[bits.Length - i] = false;
+				// BitArray numbers the bits of each byte from the least significant bit, so the
+				// index is mirrored within its byte to clear the low host bits.
+				int bit = bits.Length - i;
+				bits[bit / 8 * 8 + 7 - bit % 8] = false;
 			}
 			double count = Math.Pow(2, bitCount);
 			byte[] bytesWithPadding = new byte[bytes.Length];
@@ -103,15 +103,15 @@ namespace IxdaRex
 			bytesWithPadding = Enumerable.Reverse(bytesWithPadding).Concat(new byte[] {0x00}).ToArray();
 
 			BigInteger value = new BigInteger(bytesWithPadding);
-			// Each step lowers the value by one, so addresses are listed downward, and 2^bitCount
-			// of them are returned.
+			// Each step raises the value by one, so addresses are listed upward from the base, and
+			// 2^bitCount of them are returned.
 			for (int i = 0; i < count; i++)
 			{
 				// Stripping leading zero bytes changes the array length when the first octet is
 				// zero, and IPAddress then rejects the array or reads it as another family.
 				byte[] addrBytes = Enumerable.Reverse(value.ToByteArray()).SkipWhile(b => b == 0x00).ToArray();
 				IPAddress newAddress = new IPAddress(addrBytes);
-				value = value - 1;
+				value = value + 1;
 				yield return newAddress;
 			}
 		}
@@ -143,6 +143,10 @@ namespace IxdaRex
 		/// <param name="ipAddress">IP Address of the same architecture as the mask.</param>
 		public void LoadPackage(IPAddress ipAddress)
 		{
+			if (this.matchesAll)
+			{
+				return;
+			}
 			byte[] bytes = ipAddress.GetAddressBytes();
 			if (bytes.Length != this.address.Length)
 			{
@@ -173,9 +177,8 @@ namespace IxdaRex
 
 		public override int GetHashCode()
 		{
-			// The hash comes from the object's identity while Equals compares text, so two equal
-			// masks can give different hashes in a dictionary or set.
-			return base.GetHashCode();
+			// The hash comes from the text, ignoring case, as Equals compares it.
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(ToString());
 		}
 
 		public override bool Equals(object obj)
