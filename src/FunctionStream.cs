@@ -13,9 +13,9 @@ namespace IxdaRex
 
             // The protocol key name is the prog ID followed by the app type string.
             var point = $"{progId}{appType}";
-            // The command line is the quoted base directory followed by the quoted link passed by
+            // The command line is the quoted executable path followed by the quoted link passed by
             // the shell as %1.
-            var args = $"\"{System.AppDomain.CurrentDomain.BaseDirectory}\"\"%1\"";
+            var args = $"\"{System.Reflection.Assembly.GetEntryAssembly().Location}\" \"%1\"";
             Microsoft.Win32.Registry.SetValue(
                 $@"HKEY_CURRENT_USER\Software\Classes\{point}",
                 string.Empty, appName, RegistryValueKind.String);
