@@ -51,17 +51,17 @@ namespace IxdaRex
             // hop's address rather than the target's.
             if (output.Contains("From"))
             {
-                // Element 1 is the text between "From" and the next colon, which is the address of
+                // The first word after "From", up to a colon or whitespace, is the address of
                 // the host that answered.
-                var address = IPAddress.Parse(output.Split(new[] { "From", ":" }, 3, StringSplitOptions.RemoveEmptyEntries)[1]);
+                var address = IPAddress.Parse(output.Substring(output.IndexOf("From") + 4).Split(new[] { ':', ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)[0]);
                 packet.SetDidReplyNow();
                 packet.SetReplyAddress(address);
             }
             else if (output.Contains("time="))
             {
-                // Element 1 is the text after "time=" up to the next space, so "time=12.3 ms"
+                // The text after "time=" up to the next space is the latency, so "time=12.3 ms"
                 // gives 12.3.
-                var roundtripTime = float.Parse(output.Split(new[] { "time=", " " }, 3, StringSplitOptions.RemoveEmptyEntries)[1]);
+                var roundtripTime = float.Parse(output.Substring(output.IndexOf("time=") + 5).Split(new[] { ' ', '\r', '\n' }, 2)[0]);
                 packet.SetLatency(roundtripTime);
                 // A timed reply counts as coming from the target itself.
                 packet.SetReplyAddress(packet.TargetAddress);
@@ -105,7 +105,7 @@ namespace IxdaRex
                 {
                     // Each request has its own catch, so one failure does not stop the rest being
                     // sent.
-                    ContextException(generatorException, null);
+                    ContextException?.Invoke(generatorException, null);
                 }
         }
     }
