@@ -61,7 +61,7 @@ namespace IxdaRex
 			get
 			{
 				if (host == null) return def;
-				return host.GetValue(this, default(T0));
+				return host.GetValue(this, def);
 			}
 			set
 			{
