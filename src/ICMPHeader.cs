@@ -77,7 +77,7 @@ namespace IxdaRex
 
         public SockAddrIn6(IPAddress ip)
         {
-            this.sin6_family   = (short)AddressFamily.InterNetwork;
+            this.sin6_family   = (short)AddressFamily.InterNetworkV6;
             this.sin6_port  = RawSocketOperations.htons(0);
             this.sin6_flowinfo     = 0;
             this.sin6_addr      = ip.GetAddressBytes();
