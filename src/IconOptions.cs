@@ -58,7 +58,7 @@ namespace IxdaRex {
            return display.ClearBookmark(e => e.Count, out count);
         }
 
-        public bool HasItems => display.SavePlugin(l => true) != null;
+        public bool HasItems => display.ViewResource(l => true);
         public bool HasSentinelRows => display.ViewResource(l => !String.IsNullOrEmpty(l?.ul.SentinelName));
         public bool RebuildMenuItem() {
             return currentSummary.AnyRequireEntireDataAggregation();
@@ -604,7 +604,7 @@ namespace IxdaRex {
                 string[] toks = sz.GetRunningCollectorsIDs();
                 for(int i=0;i < toks.Length;i++) { 
                     string collId = toks[i];
-                    if (display.SavePlugin(l => l.Collector.CollectorID == collId) == null) {
+                    if (!display.ViewResource(l => l.Collector.CollectorID == collId)) {
                         var coll = sz.GetCollectorByID(collId);
                         if (coll != null) {
                             GroupManager rli = EnableNode(coll, coll.TargetHost);
