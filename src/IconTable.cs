@@ -335,6 +335,7 @@ namespace IxdaRex {
 		/// </summary>
 		private void TimeoutWorker() {
 			Thread.CurrentThread.Name = String.Format(StoreTree.ClearTextFile(44350), StoreTree.ClearTextFile(47885));
+			CancellationTokenSource cancel = this.cancel;
 
 			// 500,000 ticks of 100 ns each, which is 50 ms; deadlines closer than this are not
 			// waited for exactly.
@@ -400,6 +401,7 @@ namespace IxdaRex {
 		/// </summary>
 		private void ReceiveWorker() {
 			Thread.CurrentThread.Name = String.Format(StoreTree.ClearTextFile(47906), StoreTree.ClearTextFile(47885));
+			CancellationTokenSource cancel = this.cancel;
 			receiveWsaEvent = UdpErrorSockets.OpenSelection();
 			List<ActionTable> tempPortSocketEntries = new List<ActionTable>();
 			IntPtr[] waitHandles = VectorService.currentWrapper;
