@@ -72,9 +72,9 @@ namespace IxdaRex
         {
             Func<IObservable<T>> createHot = () =>
             {
-                // Only OnNext is forwarded from source. Connecting at once makes this hot, so
+                // Only OnNext and OnError are forwarded from source. Connecting at once makes this hot, so
                 // values emitted before anyone subscribes are lost.
-                var published = Observable.Create<T>(observer => source.Subscribe(observer.OnNext)).Publish();
+                var published = Observable.Create<T>(observer => source.Subscribe(observer.OnNext, observer.OnError)).Publish();
                 var connection = published.Connect();
                 return published;
             };
@@ -114,29 +114,36 @@ namespace IxdaRex
         {
             var busy = false;
             var pending = default(T);
+            var gate = new object();
 
             return source.Subscribe((T value) =>
             {
-                if (busy)
+                lock (gate)
                 {
-                    pending = value;
-                    return;
+                    if (busy)
+                    {
+                        pending = value;
+                        return;
+                    }
+                    busy = true;
+                    onNext(value);
                 }
-                busy = true;
-                onNext(value);
 
                 Task.Delay(delay).ContinueWith(_ =>
                 {
-                    busy = false;
-                    // A pending value equal to default(T), such as 0 or null, counts as nothing
-                    // pending and is dropped.
-                    if (!object.Equals(pending, default(T)))
+                    lock (gate)
                     {
-                        var next = pending;
-                        pending = default(T);
-                        // Runs on the continuation's thread. busy is already false, so no new
-                        // delay follows this call.
-                        onNext(next);
+                        busy = false;
+                        // A pending value equal to default(T), such as 0 or null, counts as nothing
+                        // pending and is dropped.
+                        if (!object.Equals(pending, default(T)))
+                        {
+                            var next = pending;
+                            pending = default(T);
+                            // Runs on the continuation's thread. busy is already false, so no new
+                            // delay follows this call.
+                            onNext(next);
+                        }
                     }
                 });
             });
