@@ -359,7 +359,7 @@ namespace IxdaRex
             if (blnExpectCrcProvided == true)
             {
                 // Such a file may hold one sample time fewer than the hosts' samples need:
-                if (this.PptHosts.Max(h => h.SampleCount + h.StartOffset) == this.PptSampleTimes.Count)
+                if (this.PptHosts.Count > 0 && this.PptHosts.Max(h => h.SampleCount + h.StartOffset) == this.PptSampleTimes.Count)
                 {
                     this.PptSampleTimes.Insert(0, DateTime.MinValue);
                 }            
