@@ -39,16 +39,15 @@ namespace IxdaRex
 
 		public string GetHost()
 		{
-			// Both offsets shift by four characters from the tag positions, and the second value
-			// is passed to Substring as a length.
-			int start = CollapseResults.IndexOf("<NodeID>") + 4;
-			int end = CollapseResults.IndexOf("</NodeID>") - 4;
-			return CollapseResults.Substring(start, end).Replace("\r\n", "");
+			// The start skips the opening tag, and the length runs up to the closing tag.
+			int start = CollapseResults.IndexOf("<NodeID>") + "<NodeID>".Length;
+			int end = CollapseResults.IndexOf("</NodeID>");
+			return CollapseResults.Substring(start, end - start).Replace("\r\n", "");
 		}
 
 		public string GetResults()
 		{
-			int start = CollapseResults.IndexOf("</NodeID>") + 4;
+			int start = CollapseResults.IndexOf("</NodeID>") + "</NodeID>".Length;
 			return CollapseResults.Substring(start).Replace("\r\n", "");
 		}
 
