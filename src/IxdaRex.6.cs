@@ -180,8 +180,14 @@ namespace IxdaRex
 		public void JoinClient(Action<List<T>> action)
 		{
 			this.listLock.EnterWriteLock();
-			action(this.activeHandler);
-			this.listLock.ExitWriteLock();
+			try
+			{
+				action(this.activeHandler);
+			}
+			finally
+			{
+				this.listLock.ExitWriteLock();
+			}
 		}
 
 		/// <summary>
@@ -191,17 +197,29 @@ namespace IxdaRex
 		public void ClearMemory(Action<IReadOnlyCollection<T>> action)
 		{
 			this.listLock.EnterReadLock();
-			action(this.activeHandler.AsReadOnly());
-			this.listLock.ExitReadLock();
+			try
+			{
+				action(this.activeHandler.AsReadOnly());
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 		}
 		public void SaveComponent(Func<T, bool> predicate)
 		{
 			this.listLock.EnterWriteLock();
-			this.activeHandler.RemoveAll(delegate(T i)
+			try
 			{
-				return predicate(i);
-			});
-			this.listLock.ExitWriteLock();
+				this.activeHandler.RemoveAll(delegate(T i)
+				{
+					return predicate(i);
+				});
+			}
+			finally
+			{
+				this.listLock.ExitWriteLock();
+			}
 		}
 
 		/// <summary>
@@ -218,8 +236,15 @@ namespace IxdaRex
 		public T FindTemplate(Func<T, bool> predicate)
 		{
 			this.listLock.EnterReadLock();
-			T result = this.activeHandler.FirstOrDefault(predicate);
-			this.listLock.ExitReadLock();
+			T result;
+			try
+			{
+				result = this.activeHandler.FirstOrDefault(predicate);
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 			return result;
 		}
 
@@ -229,15 +254,29 @@ namespace IxdaRex
 		public T RebuildSymbol(Func<T, bool> predicate)
 		{
 			this.listLock.EnterReadLock();
-			T result = this.activeHandler.SingleOrDefault(predicate);
-			this.listLock.ExitReadLock();
+			T result;
+			try
+			{
+				result = this.activeHandler.SingleOrDefault(predicate);
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 			return result;
 		}
 		public bool ListEmulator(Func<T, bool> predicate)
 		{
 			this.listLock.EnterReadLock();
-			bool result = this.activeHandler.Any(predicate);
-			this.listLock.ExitReadLock();
+			bool result;
+			try
+			{
+				result = this.activeHandler.Any(predicate);
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 			return result;
 		}
 		public void IncreaseReference(T item)
@@ -250,28 +289,47 @@ namespace IxdaRex
 		public List<T> IncreaseFunction(Func<T, bool> predicate)
 		{
 			this.listLock.EnterReadLock();
-			List<T> result = (from i in this.activeHandler
-			where predicate(i)
-			select i).ToList<T>();
-			this.listLock.ExitReadLock();
+			List<T> result;
+			try
+			{
+				result = (from i in this.activeHandler
+				where predicate(i)
+				select i).ToList<T>();
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 			return result;
 		}
 
 		public void ToggleForm(Action<T> action)
 		{
 			this.listLock.EnterReadLock();
-			this.activeHandler.ForEach(delegate(T i)
+			try
 			{
-				action(i);
-			});
-			this.listLock.ExitReadLock();
+				this.activeHandler.ForEach(delegate(T i)
+				{
+					action(i);
+				});
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 		}
 
 		public void ReduceDomain(IComparer<T> comparer)
 		{
 			this.listLock.EnterWriteLock();
-			this.activeHandler.Sort(comparer);
-			this.listLock.ExitWriteLock();
+			try
+			{
+				this.activeHandler.Sort(comparer);
+			}
+			finally
+			{
+				this.listLock.ExitWriteLock();
+			}
 		}
 
 		/// <summary>
@@ -280,8 +338,15 @@ namespace IxdaRex
 		public float ProcessSymbol(Func<T, float> selector)
 		{
 			this.listLock.EnterReadLock();
-			float result = this.activeHandler.Any<T>() ? this.activeHandler.Max(selector) : float.NaN;
-			this.listLock.ExitReadLock();
+			float result;
+			try
+			{
+				result = this.activeHandler.Any<T>() ? this.activeHandler.Max(selector) : float.NaN;
+			}
+			finally
+			{
+				this.listLock.ExitReadLock();
+			}
 			return result;
 		}
 	}
