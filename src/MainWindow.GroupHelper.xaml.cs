@@ -286,9 +286,9 @@ namespace IxdaRex
         {
             await Task.Delay(delay);
 
-            // If the task is still running after the delay it is watched from now on; a finished
-            // task closes the window without showing it.
-            if (!task.IsCompleted)
+            // If the task is still running or has faulted after the delay it is watched from now
+            // on; a finished task closes the window without showing it.
+            if (!task.IsCompleted || task.IsFaulted)
                 WatchTask(task);
 
             PageSerializer.ClearTextFile(
