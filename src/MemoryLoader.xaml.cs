@@ -72,6 +72,7 @@ namespace IxdaRex
             this.Dispatcher.UnhandledException += delegate (object sender, DispatcherUnhandledExceptionEventArgs args)
             {
                 MessageBoxResult res = MessageBox.Show(args.Exception.Message);
+                args.Handled = true;
             };
         }
 
@@ -347,6 +348,7 @@ namespace IxdaRex
 
                 this.Show();
                 this.Loader = null;
+                this.CurrentTemplateResult = null;
                 this.JSEngine = engine;
                 if (this.cbBreakEnabled.IsChecked.Value)
                     this.cjl = SelectionSite.userData;
@@ -417,7 +419,7 @@ namespace IxdaRex
         /// </summary>
         public void Loader_OnGotResource(object sender, ActionResolver e)
         {
-            var path = this.ResolvePath(e.keywordsList);
+            var path = string.IsNullOrEmpty(e.keywordsList) ? "" : this.ResolvePath(e.keywordsList);
             VectorContext item = null;
             foreach (var d in this.cjg)
             {
@@ -773,6 +775,7 @@ namespace IxdaRex
                 }
                 catch (Exception ex)
                 {
+                    shown.Set();
                     if (errorHandler != null)
                         errorHandler(ex);
                     else
@@ -852,13 +855,12 @@ namespace IxdaRex
         private void NewTab_OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (((ResourceOptions)sender).Content as VectorContext != null)
+            {
                 if (((VectorContext)((ResourceOptions)sender).Content).cja.Document.IsModified)
-                {
                     e.Cancel = this.LoadPackage(((VectorContext)((ResourceOptions)sender).Content)) == MessageBoxResult.Cancel;
-                    if (!e.Cancel)
-                        cjg.Remove(((VectorContext)((ResourceOptions)sender).Content));
-
-                }
+                if (!e.Cancel)
+                    cjg.Remove(((VectorContext)((ResourceOptions)sender).Content));
+            }
         }
 
         private void Editor_ViewSelectionChanged(object sender, EditorViewSelectionEventArgs e)
