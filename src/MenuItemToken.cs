@@ -96,7 +96,7 @@ namespace IxdaRex
         public PaneToken UIThreadRunner { get; private set; }
 
         public IHost TargetHost => Collector?.TargetHost;
-        public IPAddress TargetIP => Collector?.TargetHost.IPAddress;
+        public IPAddress TargetIP => Collector?.TargetHost?.IPAddress;
 
         public string OriginalTarget => Collector?.OriginalTarget;
 
