@@ -290,10 +290,12 @@ namespace IxdaRex {
 				if (sequenceNumber == ushort.MaxValue)
 					sequenceNumber = 0;
 
-				// If a packet still waiting holds this sequence after a wrap, the exception is not
-				// caught inside the loop and ends the send loop.
+				// If a packet still waiting holds this sequence after a wrap, the new packet is
+				// reported as timed out and the send loop goes on.
 				if (!pendingPackets.TryAdd(sequence, packet)) {
-					throw new Exception("Another packet with the same identifier is waiting for a reply.");
+					packet.SetDidTimeout("Another packet with the same identifier is waiting for a reply.");
+					OnPacketResponse?.Invoke(this, packet);
+					continue;
 				}
 
 				if (packet.TargetAddress.AddressFamily == AddressFamily.InterNetwork) {
@@ -395,7 +397,7 @@ namespace IxdaRex {
 		bool SetIPv4TimeToLive(ushort hop, ref int errorCode) {
 			// The hop count becomes the option value passed through a 4-byte int.
 			int timeToLive = (int) hop;
-			if (ResourceType.UncheckGroup(socketV4, System.Net.Sockets.SocketOptionLevel.IP, System.Net.Sockets.SocketOptionName.ReuseAddress, ref timeToLive, 4) == -1) {
+			if (ResourceType.UncheckGroup(socketV4, System.Net.Sockets.SocketOptionLevel.IP, System.Net.Sockets.SocketOptionName.IpTimeToLive, ref timeToLive, 4) == -1) {
 				errorCode = Marshal.GetLastWin32Error();
 				return false;
 			}
@@ -404,7 +406,8 @@ namespace IxdaRex {
 		}
 		bool SetIPv6HopLimit(ushort hop, ref int errorCode) {
 			int hopLimit = (int) hop;
-			if (ResourceType.UncheckGroup(socketV6, System.Net.Sockets.SocketOptionLevel.IPv6, System.Net.Sockets.SocketOptionName.ReuseAddress, ref hopLimit, 4) == -1) {
+			// Option number 4 (IpTimeToLive) at the IPv6 level is the unicast hop limit; HopLimit is 21, another option.
+			if (ResourceType.UncheckGroup(socketV6, System.Net.Sockets.SocketOptionLevel.IPv6, System.Net.Sockets.SocketOptionName.IpTimeToLive, ref hopLimit, 4) == -1) {
 				errorCode = Marshal.GetLastWin32Error();
 				return false;
 			}
