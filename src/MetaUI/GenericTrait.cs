@@ -261,9 +261,9 @@ namespace MetaUI
       // Depth-first search, this node before its children; the first match wins.
       if (SettingPath != null)
       {
-        // The suffix test is plain text. "A.B.Interval" matches "Interval", "B.Interval" and also
-        // "val". A null path throws at EndsWith once any node has a SettingPath.
-        if (SettingPath == path || SettingName == path || SettingPath.EndsWith(path))
+        // The suffix test is tied to a '.' boundary. "A.B.Interval" matches "Interval" and
+        // "B.Interval" but not "val". A null path throws at EndsWith once any node has a SettingPath.
+        if (SettingPath == path || SettingName == path || SettingPath.EndsWith("." + path))
         {
           return (MemberType)this;
         }
@@ -443,9 +443,9 @@ namespace MetaUI
     /// </summary>
     public virtual void SetAttribute(string name, object value)
     {
-      // The name is stored as given, but lookups are upper-cased, so only upper-case names are
-      // found. Map entries take precedence over JAttributes.
-      _attrMap[name] = value;
+      // The name is stored upper-cased, matching the upper-cased lookups. Map entries take
+      // precedence over JAttributes.
+      _attrMap[name.ToUpper()] = value;
     }
 
     /// <summary>
