@@ -51,7 +51,7 @@ namespace MetaUI
         [XmlAttribute("Validation")]
         public string Validation;
 
-        [XmlAttribute("Attributes")]
+        [XmlIgnore]
         [DefaultValue(null)]
         public ExpandoObject Attributes;
 
@@ -222,7 +222,7 @@ namespace MetaUI
 
         public virtual void SetAttribute(string name, object value)
         {
-            _attrMap[name] = value;
+            _attrMap[name.ToUpper()] = value;
         }
 
         public virtual object GetAttribute(string name)
