@@ -163,7 +163,7 @@ namespace MetaUI
                 {
                     if (path.StartsWith(kv.Key, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        path = kv.Value + path.Replace(kv.Key, "");
+                        path = kv.Value + path.Substring(kv.Key.Length);
                         break;
                     }
                 }
