@@ -86,9 +86,20 @@ namespace IxdaRex
 
 		public override TValue this[TKey key]
 		{
-			get => this.ReduceConfig(() => this.DeleteConfig(key));
+			get => this.ReduceConfig(() => this.GetEntry(key));
 
-			set => this.ListSelection(() => this.bwg[key] = value);
+			set => this.ListSelection(() =>
+			{
+				if (this.bwg.ContainsKey(key))
+				{
+					this.bwg[key] = value;
+					this.RefreshExpiry(key);
+				}
+				else
+				{
+					this.AddEntry(key, value);
+				}
+			});
 		}
 
 		public override void Add(KeyValuePair<TKey, TValue> item)
@@ -107,9 +118,17 @@ namespace IxdaRex
 			{
 				TValue existing;
 
-				return this.bwg.TryGetValue(key, out existing)
-					? updateValueFactory(key, existing)
-					: addValueFactory(key);
+				if (this.bwg.TryGetValue(key, out existing))
+				{
+					var updated = updateValueFactory(key, existing);
+					this.bwg[key] = updated;
+					this.RefreshExpiry(key);
+					return updated;
+				}
+
+				var added = addValueFactory(key);
+				this.AddEntry(key, added);
+				return added;
 			});
 		}
 
