@@ -49,7 +49,7 @@ namespace IxdaRex
 		private ushort sequenceNumber = 0;
 		private ushort identifier;
 
-		private readonly BlockingCollection<PacketInformation> pendingPackets = new BlockingCollection<PacketInformation>();
+		private BlockingCollection<PacketInformation> pendingPackets = new BlockingCollection<PacketInformation>();
 		private readonly ConcurrentDictionary<ushort, PacketInformation> outstandingPackets = new ConcurrentDictionary<ushort, PacketInformation>();
 
 		private EditorFactory contextException;
@@ -156,7 +156,7 @@ namespace IxdaRex
 		}
 
 		private CancellationToken cancellationToken;
-		private readonly CancellationTokenSource cancellationSource = new CancellationTokenSource();
+		private CancellationTokenSource cancellationSource = new CancellationTokenSource();
 		private readonly AutoResetEvent timeoutSignal = new AutoResetEvent(false);
 
 		private AutoResetEvent replySignal = new AutoResetEvent(false);
@@ -171,6 +171,11 @@ namespace IxdaRex
 		public void Start()
 		{
 			started = true;
+
+			if (pendingPackets.IsAddingCompleted)
+				pendingPackets = new BlockingCollection<PacketInformation>();
+			if (cancellationSource.IsCancellationRequested)
+				cancellationSource = new CancellationTokenSource();
 
 			cancellationToken = cancellationSource.Token;
 
@@ -242,7 +247,9 @@ namespace IxdaRex
 
 			ManualResetEventSlim shuttingDown = new ManualResetEventSlim();
 
-			while (!cancellationToken.IsCancellationRequested)
+			CancellationToken token = cancellationToken;
+
+			while (!token.IsCancellationRequested)
 			{
 				List<ushort> expired = new List<ushort>();
 
@@ -403,7 +410,9 @@ namespace IxdaRex
 
 			byte[] buffer = BitmapQueue.PublishIcon(1024);
 
-			while (!cancellationToken.IsCancellationRequested)
+			CancellationToken token = cancellationToken;
+
+			while (!token.IsCancellationRequested)
 			{
 				int length = socket.ReceiveFrom(buffer, ref remoteEP);
 
@@ -421,7 +430,9 @@ namespace IxdaRex
 
 			byte[] buffer = BitmapQueue.PublishIcon(1024);
 
-			while (!cancellationToken.IsCancellationRequested)
+			CancellationToken token = cancellationToken;
+
+			while (!token.IsCancellationRequested)
 			{
 				int length = socket.ReceiveFrom(buffer, ref remoteEP);
 
@@ -497,7 +508,10 @@ namespace IxdaRex
 
 			// The probe is registered before sending so a fast reply can already find it.
 			if (!outstandingPackets.TryAdd(sequence, packet))
-				throw new Exception(ConfigSet.PublishIcon(43703));
+			{
+				contextException?.Invoke(new Exception(ConfigSet.PublishIcon(43703)), packet.CollectorID);
+				return;
+			}
 
 			// Wakes the watcher so it takes the new probe's deadline into account.
 			_ = timeoutSignal.Set();
