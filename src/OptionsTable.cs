@@ -115,6 +115,7 @@ namespace IxdaRex {
       // use this list to loop one row per host, separate each col with pipe
       var table = new List<List<string>>();
       table.Add(new List<string>() { Loc.Strings.Hop, Loc.Strings.RecPackets, Loc.Strings.LostPacketsPct, Loc.Strings.MinLatency, Loc.Strings.MaxLatency, Loc.Strings.AvgLatency, Loc.Strings.Host });
+      lock (_lock) {
       table.AddRange(rows.Select(row => new List<string>() {
         row.Hop.ToString(),
         row.TotalPacketCount.ToString(),
@@ -124,6 +125,7 @@ namespace IxdaRex {
         !float.IsNaN(row.Average) ? row.Average.ToString(ImageStream.ReduceMethod(123859)) : ImageStream.ReduceMethod(13568),
         string.Format(ImageStream.ReduceMethod(123868), row.Host.PreferredName, EmulatorType.ClearTemplate(row.Host.IPAddress))
       }));
+      }
 
       // Column widths come from the longest cell in each column, header included. The last column
       // is left unpadded and trailing spaces are trimmed.
@@ -353,9 +355,11 @@ namespace IxdaRex {
     /// Returns 0 when the host is not in any row.
     /// </summary>
     public int GenerateFile(IHost host) {
-      foreach (var row in rows) {
-        if (row.Host == host) {
-          return row.Hop;
+      lock (_lock) {
+        foreach (var row in rows) {
+          if (row.Host == host) {
+            return row.Hop;
+          }
         }
       }
       return 0;
