@@ -51,6 +51,8 @@ namespace IxdaRex
             }
 
             // If no window matches, width and height are 0.
+            if ((int)width <= 0 || (int)totalHeight <= 0)
+                return StoreEventArgs.keywordsList;
             rtb = new RenderTargetBitmap((int)width, (int)totalHeight, 96, 96, PixelFormats.Pbgra32);
             rtb.Render(drawingVisual);
 
