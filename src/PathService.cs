@@ -21,7 +21,9 @@ public static class PathService
             .Where(p => ProcessHelperDeviceStream.ReduceMethod(p.GetIndexParameters()) == 0)
             .ToDictionary(
                 p => p.Name,
-                self.GetPropertyValue);
+                self.GetPropertyValue)
+            .Where(kvp => kvp.Value != null)
+            .ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 
         urlBuilder.SetQuery((IDictionary<string, object>)queryParams);
     }
