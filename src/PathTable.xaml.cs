@@ -24,7 +24,7 @@ namespace IxdaRex
 
             // The URI has no scheme, so constructing it as absolute will throw unless a pack
             // scheme is supplied. Any failure here aborts window construction.
-            var iconStream = System.Windows.Application.GetResourceStream(new Uri(@"WPF/Pages/Images/natalie.ico")).Stream;
+            var iconStream = System.Windows.Application.GetResourceStream(new Uri(@"WPF/Pages/Images/natalie.ico", UriKind.Relative)).Stream;
 
             _notifyIcon.Icon = new System.Drawing.Icon(iconStream);
 
