@@ -69,7 +69,7 @@ namespace IxdaRex
 				VertUnitsPerMs = canvas.ActualHeight / VertTotalMs;
 				
 				this.wrapperCount = new Rect(0, 0,
-					canvas.ActualWidth, canvas.ActualHeight);
+					canvas.ActualWidth, 0);
 				this.addressAvailable = new Rect(0, 0,
 					canvas.ActualWidth, 0);
 				lockDisposed = new Rect(0, 0,
