@@ -49,6 +49,8 @@ namespace IxdaRex
 			// Run
 			Task.Run(async () =>
 			{
+				try
+				{
 				// Pings start while this loop walks the lazy address sequence; the resolver is
 				// disposed only after every queued task has finished.
 				using (var resolver = createResolver())
@@ -64,9 +66,12 @@ namespace IxdaRex
 					// Wait until all pings have returned
 					await Task.WhenAll(pending);
 				}
-
+				}
+				finally
+				{
 				// Inidicate completion
 				buffer.Complete();
+				}
 			});
 
 			// Return
