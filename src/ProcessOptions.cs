@@ -91,11 +91,18 @@ namespace IxdaRex
                             try
                             {
                                 // Deferred truncation, handed back to the caller so the file is
-                                // only cleared once the zip is actually used.
+                                // only cleared once the zip is actually used, and only if it
+                                // still holds exactly what was archived.
+                                string archivedContents = null;
                                 void MakeDirty()
                                 {
                                     using (var databaseStream = OpenFile(fileToArchive.FilePath, true))
                                     {
+                                        using (var currentReader = new StreamReader(databaseStream, Encoding.UTF8, true, 1024, true))
+                                        {
+                                            if (currentReader.ReadToEnd() != archivedContents)
+                                                return;
+                                        }
                                         databaseStream.SetLength(0);
                                         databaseStream.Flush();
                                     }
@@ -107,6 +114,7 @@ namespace IxdaRex
                                 using (var reader = new StreamReader(writeStream, Encoding.UTF8))
                                 {
                                     var databaseFileContents = reader.ReadToEnd();
+                                    archivedContents = databaseFileContents;
                                     using (var writer = new StreamWriter(zip.CreateEntry(fileName, CompressionLevel.Fastest).Open()))
                                     {
                                         writer.Write(databaseFileContents);
