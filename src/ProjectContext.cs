@@ -276,7 +276,7 @@ namespace IxdaRex
 				}
 				protocols = value;
 				// A null array is accepted here and joins to an empty string.
-				DiscoveryProtocolsString = string.Join(ImageStream.ReduceMethod(8771), protocols);
+				DiscoveryProtocolsString = string.Join(ImageStream.ReduceMethod(8771), protocols ?? new string[0]);
 				Action action = protocolsChanged;
 				action?.Invoke();
 			}
@@ -431,7 +431,7 @@ namespace IxdaRex
 			args[4] = SplitClient;
 			args[5] = ClearTemplate;
 			args[6] = DescriptionsString;
-			return string.Format(string.Format(ImageStream.ReduceMethod(8781), args), MemoryTable.ReduceMethod(0));
+			return string.Format(ImageStream.ReduceMethod(8781), args);
 		}
 
 		/// <summary>
