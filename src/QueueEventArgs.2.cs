@@ -466,18 +466,18 @@ namespace IxdaRex
     /// </summary>
     public void DeleteAllSummaries()
     {
+      List<PartitionConverter> copyToEnumerate = null;
       lock (bgl)
       {
-        List<PartitionConverter> copyToEnumerate = null;
         copyToEnumerate = bgl.ToList();
       }
 
       // Works on a snapshot so removing from bgl inside the loop does not invalidate the
       // enumeration; each summary's stored record is deleted before the summary leaves the list.
-      foreach (var summaryToDelete in bgl.ToList())
+      foreach (var summaryToDelete in copyToEnumerate)
       {
         bgi.SquadStorage.TestDirectory(summaryToDelete.DbID);
-        bgl.Remove(summaryToDelete);
+        lock (bgl) { bgl.Remove(summaryToDelete); }
       }
 
       if (bhk != null) { bhk(); }
