@@ -225,7 +225,7 @@ namespace IxdaRex
         /// <returns>The collector ID of the new trace.</returns>
         public async Task<string> CreateNewTraceOnSentinel(string targetDescription, string configID, TimeSpan traceInterval, long sentinelID, bool waitForFirstTrace)
         {
-            var thisCollector = TestTextFile(targetDescription:targetDescription, targetIP:null, targetHostname:null, configID:configID, traceInterval:traceInterval, sessionID:string.Empty, hubSessionID:sentinelID, collectorMode:CollectorMode.Sentinel, magnetoID:null, sentinelID:null, hubSentinelID:0L, autoStart:waitForFirstTrace);
+            var thisCollector = TestTextFile(targetDescription:targetDescription, targetIP:null, targetHostname:null, configID:configID, traceInterval:traceInterval, sessionID:string.Empty, hubSessionID:0L, collectorMode:CollectorMode.Sentinel, magnetoID:null, sentinelID:sentinelID.ToString(), hubSentinelID:sentinelID, autoStart:waitForFirstTrace);
             if (waitForFirstTrace)
             {
                 // Waits at most one minute for the first trace cycle. The cancellation token
