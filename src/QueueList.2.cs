@@ -58,7 +58,7 @@ namespace IxdaRex {
             itemsLock.EnterWriteLock();
             try
             {
-                var matches = this.firstId.Where(predicate);
+                var matches = this.firstId.Where(predicate).ToList();
                 // The factory runs only when nothing matches, and it runs under the write lock, so
                 // two callers cannot both add the same results.
                 if (!matches.Any())
