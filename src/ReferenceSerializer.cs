@@ -47,10 +47,11 @@ namespace IxdaRex
 
                     // Reading the redirected output keeps the tool from blocking on a full pipe
                     // buffer.
-                    await Task.WhenAny(
+                    await Task.WhenAll(
                         process.StandardError.ReadToEndAsync(),
                         process.StandardOutput.ReadToEndAsync()
                     );
+                    process.WaitForExit();
                 }
 
                 return new FileStream(outputFile, FileMode.Open);
