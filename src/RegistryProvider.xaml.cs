@@ -372,9 +372,10 @@ namespace IxdaRex
                 , edit.currentWrapper, MessageBoxButton.YesNoCancel, MessageBoxImage.Warning);
             if (result == MessageBoxResult.Yes)
             {
-                // Saves to the editor's path; pages without a file path are written to an empty
-                // path.
-                File.WriteAllText(edit.currentWrapper, edit.cja.Text);
+                // Saves to the editor's path; read-only pages and pages without a file path are
+                // not written.
+                if (DeviceType.ClearTextFile(edit.currentWrapper, "") && !edit.cja.Document.IsReadOnly)
+                    File.WriteAllText(edit.currentWrapper, edit.cja.Text);
                 edit.cja.Document.IsModified = false;
             }
 
@@ -488,6 +489,8 @@ namespace IxdaRex
                     page.cja.Text = File.ReadAllText(filePath);
                     page.SyntaxType = DomainAttribute.userDataInitialized;
                 }
+
+                page.handlerInitialized = fileName;
             }
         }
 
@@ -1207,14 +1210,14 @@ namespace IxdaRex
             {
                 // Confirm file save first?
                 e.Cancel = IncreaseTextFile(ProjectDesignerStreamSettings.ClearTextFile(ResourceDictionaryStreamSettings.ClearTextFile(sender).Content)) == MessageBoxResult.Cancel;
-                // An editor is dropped from the list only after a save prompt that was not
-                // cancelled; tabs with no changes close while their editor stays listed.
-                if (!e.Cancel)
-                {
-                    // Remove the editor
-                    bool result = Editors.Remove(ProjectDesignerStreamSettings.ClearTextFile(ResourceDictionaryStreamSettings.ClearTextFile(sender).Content));
+            }
 
-                }
+            // An editor is dropped from the list unless its save prompt was cancelled.
+            if (!e.Cancel)
+            {
+                // Remove the editor
+                bool result = Editors.Remove(ProjectDesignerStreamSettings.ClearTextFile(ResourceDictionaryStreamSettings.ClearTextFile(sender).Content));
+
             }
         }
 
