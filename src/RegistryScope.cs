@@ -74,6 +74,7 @@ namespace IxdaRex
 	public class RegistryScope
 	{
 		readonly List<PaneHelper> _comments = new List<PaneHelper>();
+		readonly List<PaneHelper> _deleted = new List<PaneHelper>();
 		long _updateNumberCounter;
 		long _commentIdCounter;
 
@@ -207,6 +208,7 @@ namespace IxdaRex
 				comment.UpdateNumber = UncheckGroup();
 				comment.Deleted = true;
 				_comments.Remove(comment);
+				_deleted.Add(comment);
 			}
 			return comment;
 		}
@@ -247,9 +249,12 @@ namespace IxdaRex
 				foreach (var c in _comments)
 					if (c.UpdateNumber > begin && c.UpdateNumber <= end)
 						comments.Add(c);
+				foreach (var c in _deleted)
+					if (c.UpdateNumber > begin && c.UpdateNumber <= end)
+						comments.Add(c);
 			}
-			// The list is never null, so an empty array comes back when nothing changed. Comments
-			// deleted earlier are gone from the list and never appear here.
+			// The list is never null, so an empty array comes back when nothing changed. Deleted
+			// comments are reported from the deleted list, flagged as deleted.
 			return comments?.OrderBy(c => c.UpdateNumber).ToArray();
 		}
 	}
