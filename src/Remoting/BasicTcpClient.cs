@@ -88,8 +88,12 @@ namespace Remoting
             // The send and receive loops run on their own long-running threads and block on their
             // queues, so they start before the socket exists; packets queued earlier wait until
             // _stream is set.
-            DiscardContinuationContext(SendLoop); // note this is NOT awaited
-            DiscardContinuationContext(ReceiveLoop);
+            if (Interlocked.CompareExchange(ref _loopsStarted, 1, 0) == 0)
+            {
+                DiscardContinuationContext(SendLoop); // note this is NOT awaited
+                DiscardContinuationContext(ReceiveLoop);
+            }
+            _handshakePromise = new TaskCompletionSource<HandshakeResponse>();
             if (!onlyForConnectionVerification)
                 StartHeartbeat();
             _client = new TcpClient();
@@ -101,8 +105,8 @@ namespace Remoting
                 
                 ClientSendHandshakeRequest(); // start handshake
 
-                // The 30-second timeout only stops waiting; the promise stays pending and a late
-                // response is still applied by the transport loop.
+                // On the 30-second timeout the connection is closed, so a late response is not
+                // applied.
                 var handshaketimeout = Task.Delay(TimeSpan.FromSeconds(30));
                 if (await Task.WhenAny(handshaketimeout, _handshakePromise.Task) == handshaketimeout)
                     throw new Exception("Handshake response timeout");
@@ -113,9 +117,11 @@ namespace Remoting
                 return resp;
 
             }
-            catch (SocketException)
+            catch (Exception)
             {
                 HandleDisconnect(true);
+                _stream?.Dispose();
+                _client.Close();
                 throw;
             }
         }
@@ -474,6 +480,7 @@ namespace Remoting
         TcpClient _client;
         string _address;
         private bool _forceDisconnect;
+        private int _loopsStarted;
         NetworkStream _stream;
         private CancellationTokenSource _cancellationToken = new CancellationTokenSource();
         private TaskCompletionSource<HandshakeResponse> _handshakePromise = new TaskCompletionSource<HandshakeResponse>();
