@@ -96,9 +96,9 @@ namespace Remoting
                     }
                     catch (Exception e)
                     {
-                        // Raised without a null check, so a service exception while nothing is
-                        // subscribed throws NullReferenceException and ends this worker.
-                        ContextExceptionEvent(this, e);
+                        // Service exceptions are reported to subscribers, if any, and the worker
+                        // carries on with the next queued call.
+                        ContextExceptionEvent?.Invoke(this, e);
                     }
                 }
             }
