@@ -18,9 +18,14 @@ namespace Remoting
         {
             ResultGetter resultGetter;
 
-            // The dictionary is not synchronized, so concurrent first calls for a new task type
-            // can race on this cache.
-            if (generatedDelegates.TryGetValue(task.GetType(), out resultGetter))
+            // The dictionary is guarded by a lock on itself, so concurrent first calls for a new
+            // task type at worst build the same getter twice.
+            bool found;
+            lock (generatedDelegates)
+            {
+                found = generatedDelegates.TryGetValue(task.GetType(), out resultGetter);
+            }
+            if (found)
             {
                 return resultGetter(task);
             }
@@ -32,7 +37,10 @@ namespace Remoting
 
                 resultGetter = resultProp.GetValue;
 
-                generatedDelegates[task.GetType()] = resultGetter;
+                lock (generatedDelegates)
+                {
+                    generatedDelegates[task.GetType()] = resultGetter;
+                }
 
                 return resultGetter(task);
             }
