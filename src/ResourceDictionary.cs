@@ -87,6 +87,7 @@ namespace IxdaRex
 			//connect
 			var connectToken = cancellationSource.Token;
 			var ws = await connectWebSocket(connectUri, connectToken);
+			webSocket = ws;
 
 			//receive the response
 
