@@ -519,9 +519,19 @@ namespace IxdaRex
         {
             // FileSystemWatcher raises Changed on a thread-pool thread, and UpdateScreenshot
             // marshals the preview update back through the Dispatcher. An editor may raise several
-            // LastWrite events for one save, and reading while it still holds the file open can
-            // throw here.
-            _exceptionBundle.Screenshot = File.ReadAllBytes(e.FullPath);
+            // LastWrite events for one save, and an event whose read fails while the editor still
+            // holds the file open is skipped.
+            byte[] bytes;
+            try
+            {
+                bytes = File.ReadAllBytes(e.FullPath);
+            }
+            catch (IOException)
+            {
+                return;
+            }
+
+            _exceptionBundle.Screenshot = bytes;
             UpdateScreenshot();
         }
 
