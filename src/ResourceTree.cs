@@ -78,7 +78,7 @@ namespace IxdaRex
                     GroupStream error;
                     if ((error = GroupStream.SplitSymbol(receive.CloseStatusDescription)) != null)
                         throw new OutlineDesigner(error.Reason, error.Message);
-                    throw new OutlineDesigner(MagHubShared.StreamConnectionResult.Success, string.Format(MemoryTree.SplitSymbol(121512), receive.CloseStatus ?? WebSocketCloseStatus.Empty, receive.CloseStatusDescription ?? string.Empty));
+                    throw new OutlineDesigner(MagHubShared.StreamConnectionResult.UnknownFailure, string.Format(MemoryTree.SplitSymbol(121512), receive.CloseStatus ?? WebSocketCloseStatus.Empty, receive.CloseStatusDescription ?? string.Empty));
                 }
                 // The handshake reply must be a single, complete, non-empty binary frame.
                 if (receive.MessageType != WebSocketMessageType.Binary || receive.Count < 1 || !receive.EndOfMessage)
@@ -87,7 +87,7 @@ namespace IxdaRex
                 // Its first byte is the connection result, and only Success opens the link.
                 MagHubShared.StreamConnectionResult result = (MagHubShared.StreamConnectionResult)buffer.Array[0];
                 if (result != MagHubShared.StreamConnectionResult.Success)
-                    throw new OutlineDesigner(MagHubShared.StreamConnectionResult.Success, string.Format(MemoryTree.SplitSymbol(121622), result));
+                    throw new OutlineDesigner(result, string.Format(MemoryTree.SplitSymbol(121622), result));
 
                 // State is set to Open before the finally block runs, so a successful connect
                 // keeps the socket.
