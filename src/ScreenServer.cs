@@ -107,7 +107,7 @@ namespace ScreenService
             result.WorkingStateData = request.WorkingStateData;
 
             //if the result page is empty, go to the default page
-            if (string.IsNullOrEmpty(result.HTML) || result.HTML.Length <= 1)
+            if ((string.IsNullOrEmpty(result.HTML) || result.HTML.Length <= 1) && request.Page != "default.html")
             {
                 request.Page = "default.html";
                 return GetPage(request);
@@ -190,6 +190,7 @@ namespace ScreenService
             {
                 if (this.Traits == null)
                 {
+                    traitStr = traitStr.Trim(new char[] { '\uFEFF', '\u200B' });
                     this.Traits = Newtonsoft.Json.JsonConvert.DeserializeObject<TraitTree>(traitStr);
                     this.Traits.Settings = Result.EditableSettings;
                 }
