@@ -133,13 +133,13 @@ namespace Seldevel.Alerts.Actions
 
             if (isHtml)
             {
-                // In HTML only the data tag is replaced with an img element that points at the
-                // attachment's filename. The graph tags render empty, so the template's own src
-                // attribute around them stays blank.
-                foreach (var tag in tags.Where(a => a.TagName == AttachDataToken))
+                // In HTML the graph tags are replaced with a reference to the attachment's
+                // filename, so the template's own src attribute around them points at the image.
+                // The data tag renders empty.
+                foreach (var tag in tags.Where(a => a.TagName != AttachDataToken))
                 {
                     string filename = GetAttachmentFilename(Collector, tag.TagName);
-                    tag.ReplacementString = string.Format(@"<img src=""{0}"" />", ActivityConverter.UpdateMemory(filename));
+                    tag.ReplacementString = ActivityConverter.UpdateMemory(filename);
                 }
             }
 
