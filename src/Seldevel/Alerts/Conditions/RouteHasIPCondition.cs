@@ -51,7 +51,7 @@ namespace Seldevel.Alerts.Conditions
 		{
 			// Parsed on every sample; an invalid address throws FormatException before any lock is
 			// taken.
-			var ipForAlert = IPAddress.Parse(UserEnteredIP);
+			IPAddress ipForAlert = string.IsNullOrEmpty(UserEnteredIP) ? null : IPAddress.Parse(UserEnteredIP);
 
 			WCMatcher mask = null;
 			if(!string.IsNullOrEmpty(AlertIPMask))
