@@ -341,7 +341,7 @@ namespace Seldevel.Common
 						collisions++;
 					}
 				}
-				while (exists || collisions >= 100);
+				while (exists && collisions < 100);
 			}
 		}
 
@@ -842,6 +842,14 @@ namespace Seldevel.Common
 			if (traces == null)
 			{
 				throw new Exception("Instance of SimHost returned as null after deserialization");
+			}
+			foreach (SimTrace trace in traces.Traces)
+			{
+				trace.Parent = traces;
+				foreach (SimPing hop in trace.Hops)
+				{
+					hop.Parent = trace;
+				}
 			}
 			return traces;
 		}
