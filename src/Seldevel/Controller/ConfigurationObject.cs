@@ -48,8 +48,8 @@ namespace Seldevel.Controller
         /// Both target strings are required. The base constructor gets the default code, which is
         /// then replaced by pStoreManager.
         /// </summary>
-        public CollectorStartCommand(StoreManager pStoreManager, string pTargetIP,
-            string pTargetName)
+        public CollectorStartCommand(StoreManager pStoreManager, [JsonProperty("TargetIP")] string pTargetIP,
+            [JsonProperty("TargetName")] string pTargetName)
             : base(StoreManager.fontSet)
         {
             if (string.IsNullOrWhiteSpace(pTargetIP) || string.IsNullOrWhiteSpace(pTargetName)) {
