@@ -272,10 +272,11 @@ namespace Seldevel.Model
 
         /// <summary>
         /// RouteId and IsComplete are set on pRoute even when an existing route is returned. The
-        /// first equal route in key order wins. The search runs outside the lock AddRoute takes.
+        /// first equal route in key order wins. The search runs under the lock AddRoute takes.
         /// </summary>
         public Route FindOrAdd(Route pRoute, out bool pFound)
         {
+            lock (this) {
             pRoute.RouteId = this.Count;
             pRoute.IsComplete = true;
             Route pRoute1 =
@@ -289,6 +290,7 @@ namespace Seldevel.Model
             AddRoute(pRoute);
             pFound = false;
             return pRoute;
+            }
         }
 
         /// <summary>
