@@ -551,6 +551,8 @@ namespace IxdaRex
 			// treat them as the same session.
 			var sessionId = Guid.NewGuid().ToString();
 
+			var scanToken = cancellation.Token;
+
 			// If the initial start fails, the device subscription is dropped, local state is
 			// reset, and the exception is passed on to the caller.
 			try { await server.StartLndOnSentinel(sentinelId, sessionId, versionLength.ReduceMethod, userData.ReduceMethod, keywordsList.ReduceMethod, pathHandle.ReduceMethod); }
@@ -597,7 +599,7 @@ namespace IxdaRex
 
 			// Runs once when LoadBitmap cancels the token. A failure of the remote stop call is
 			// reported and not thrown.
-			cancellation.Token.Register(async () =>
+			scanToken.Register(async () =>
 
 			{
 
