@@ -27,7 +27,7 @@ namespace Seldevel.ScriptedDOMPage
             get { return float.Parse(HtmlElement.GetAttribute("min"), NumberStyles.Float, CultureInfo.InvariantCulture); }
             set
             {
-                if (Min != value)
+                if (HtmlElement.GetAttribute("min") != value.ToString(CultureInfo.InvariantCulture))
                 {
                     // Written with the invariant culture so the attribute always uses '.' as the
                     // decimal separator, e.g. 2.5f becomes "2.5".
@@ -41,7 +41,7 @@ namespace Seldevel.ScriptedDOMPage
             get { return float.Parse(HtmlElement.GetAttribute("max"), NumberStyles.Float, CultureInfo.InvariantCulture); }
             set
             {
-                if (Max != value)
+                if (HtmlElement.GetAttribute("max") != value.ToString(CultureInfo.InvariantCulture))
                 {
                     HtmlElement.SetAttribute("max", value.ToString(CultureInfo.InvariantCulture));
                 }
@@ -53,7 +53,7 @@ namespace Seldevel.ScriptedDOMPage
             get { return float.Parse(HtmlElement.GetAttribute("step"), NumberStyles.Float, CultureInfo.InvariantCulture); }
             set
             {
-                if (Step != value)
+                if (HtmlElement.GetAttribute("step") != value.ToString(CultureInfo.InvariantCulture))
                 {
                     HtmlElement.SetAttribute("step", value.ToString(CultureInfo.InvariantCulture));
                 }
@@ -65,7 +65,7 @@ namespace Seldevel.ScriptedDOMPage
             get { return float.Parse(HtmlElement.GetAttribute("value"), NumberStyles.Float, CultureInfo.InvariantCulture); }
             set
             {
-                if (Value != value)
+                if (HtmlElement.GetAttribute("value") != value.ToString(CultureInfo.InvariantCulture))
                 {
                     HtmlElement.SetAttribute("value", value.ToString(CultureInfo.InvariantCulture));
                 }
