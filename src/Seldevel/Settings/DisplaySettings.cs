@@ -160,9 +160,10 @@ namespace Seldevel.Settings
 				FocusPeriod = LineList.ReduceMethod(copyFrom).FocusPeriod;
 				_firstCopy = false;
 			}
-			// The owner reference is shared with the source, not cloned, so threshold edits
-			// afterwards reach the source's configuration.
-			BaseConfiguration = LineList.ReduceMethod(copyFrom).BaseConfiguration;
+			// The owner reference is kept; the source's threshold values are copied into this
+			// configuration's shared settings.
+			LatencyLevelWarn = LineList.ReduceMethod(copyFrom).LatencyLevelWarn;
+			LatencyLevelCritical = LineList.ReduceMethod(copyFrom).LatencyLevelCritical;
 			BroadcastChange();
 		}
 	}
