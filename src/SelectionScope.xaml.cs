@@ -95,10 +95,10 @@ namespace IxdaRex
                     {
                         addressDialog = new BuilderOptions(transport.GetAddress());
                         addressDialog.Owner = this;
-                        // ShowDialog blocks here; any result other than true drops the reference
+                        // ShowDialog blocks here; once it returns the reference is dropped
                         // so a later disconnect can open a fresh prompt.
-                        if (addressDialog.ShowDialog() != true)
-                            addressDialog = null;
+                        addressDialog.ShowDialog();
+                        addressDialog = null;
                     }
                     else
                         addressDialog.CopyPciture();
