@@ -51,7 +51,7 @@ namespace IxdaRex
             IEnumerable<T> result;
             try
             {
-                IEnumerable<T> matches = this.queryPosition.Where(predicate);
+                IEnumerable<T> matches = this.queryPosition.Where(predicate).ToList<T>();
                 if (!matches.Any<T>())
                 {
                     // The factory runs while the write lock is held, so it must not call back into
@@ -62,9 +62,8 @@ namespace IxdaRex
                 }
                 else
                 {
-                    // The matches query is lazy and stays bound to the live list, so it is
-                    // enumerated by the caller after the write lock is released and can see later
-                    // changes or fail if the list is modified meanwhile.
+                    // The matches are copied while the write lock is held, so the caller can
+                    // enumerate them after release without seeing later changes to the list.
                     result = matches;
                 }
             }
