@@ -89,9 +89,9 @@ namespace IxdaRex
 		[IndexerName("LoadPackage")]
 		public T0 this[IRouteHostStat hostStat, T0 fallback = default(T0)]
 		{
-			// The fallback is used only when hostStat is null. When a host stat is present,
-			// default(T0) is what GetValue receives.
-			get => hostStat == null ? fallback : hostStat.GetValue(this, default(T0));
+			// The fallback is returned when hostStat is null. When a host stat is present,
+			// the fallback is what GetValue receives.
+			get => hostStat == null ? fallback : hostStat.GetValue(this, fallback);
 			// The setter requires a non-null hostStat.
 			set => hostStat.SetValue(this, value);
 		}
