@@ -123,7 +123,7 @@ namespace IxdaRex
             {
                 if (showDialog)
                 {
-                    owner.Dispatcher.Invoke((Func<bool?>)(promptForm.ShowDialog));//Displays child window on UI thread, while the owner is frozen
+                    (owner?.Dispatcher ?? promptForm.Dispatcher).Invoke((Func<bool?>)(promptForm.ShowDialog));//Displays child window on UI thread, while the owner is frozen
                 }
                 else
                 {
@@ -143,7 +143,7 @@ namespace IxdaRex
             if (!this.iscanceledSet && this.cancelToken != null)
             {
                 e.Cancel = true;
-                Dispatcher.Invoke(CancelActivity, DispatcherPriority.Normal);
+                Dispatcher.BeginInvoke(new Action(CancelActivity), DispatcherPriority.Normal);
             }
             else if (!this.iscanceledSet)//nothing to cancel, wait for the task
             {
