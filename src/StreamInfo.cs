@@ -101,7 +101,7 @@ namespace IxdaRex
                 {
                     // Any failure for one request is reported with its CollectorID, and the loop
                     // moves on to the next request.
-                    ContextException(e, packetInformation.CollectorID);
+                    ContextException?.Invoke(e, packetInformation.CollectorID);
                 }
             }
         }
