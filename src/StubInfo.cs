@@ -171,12 +171,12 @@ namespace IxdaRex
             var itemIndices =
                 new Dictionary<ProjectSet, WPF.HopRow>(rows.Count);
             // Walks backwards so that when two rows share a TraceGraphRow, the earliest one is
-            // added first and a later duplicate throws from Dictionary.Add.
+            // written last and is the one kept.
             for (int i = rows.Count - 1; i >= 0; i--)
             {
                 var target = rows[i];
-                if (target?.TraceGraphRow != null) itemIndices.Add(target.TraceGraphRow,
-                    target);
+                if (target?.TraceGraphRow != null) itemIndices[target.TraceGraphRow] =
+                    target;
             }
 
             for (var i = 0; i < docks.Count; i++)
