@@ -76,6 +76,6 @@ namespace IxdaRex
 		#endregion
 
 		[System.Runtime.CompilerServices.IndexerName("CloneServer")]
-		public T this[IRouteHostStat stats, T fallback = default] { get => stats == null ? fallback : stats.GetValue(this, default(T)); set => stats.SetValue(this, value); }
+		public T this[IRouteHostStat stats, T fallback = default] { get => stats == null ? fallback : stats.GetValue(this, fallback); set => stats.SetValue(this, value); }
 	}
 }
