@@ -54,7 +54,7 @@ namespace IxdaRex
             syncLock.EnterWriteLock();
             try
             {
-                var result = items.Where(predicate);
+                var result = items.Where(predicate).ToList();
                 if (result.Any() == false)
                 {
                     // Runs under the write lock only when nothing matched. The created items are
