@@ -29,8 +29,8 @@ namespace IxdaRex
       }
 
       /// <summary>
-      /// Blocking waits on the host lifetime signals. WaitOne has no timeout, so each returns only
-      /// once its signal fires.
+      /// Blocking waits on the host lifetime signals. The waits have no timeout, so each returns only
+      /// once a signal it watches fires.
       /// </summary>
       private sealed class TextFileAttribute
       {
@@ -38,7 +38,7 @@ namespace IxdaRex
 
          internal bool ReduceMethod()
          {
-            return keywordsList.ApplicationStarted.WaitHandle.WaitOne();
+            return WaitHandle.WaitAny(new[] { keywordsList.ApplicationStarted.WaitHandle, keywordsList.ApplicationStopping.WaitHandle }) == 0;
          }
 
          internal bool UncheckGroup()
@@ -99,6 +99,9 @@ namespace IxdaRex
             }
             finally {
                // Disposing in finally releases the port even when a wait throws.
+               if (userData != null) {
+                  userData.keywordsList.StopApplication();
+               }
                if (databaseState != null) {
                   ((IDisposable)databaseState).Dispose();
                }
