@@ -49,18 +49,18 @@ namespace IxdaRex
 
             switch (e.Action) {
                 case NotifyCollectionChangedAction.Add: {
-                    var newItems = e.NewItems as IEnumerable<KeyValuePair<TKey, TValue>>;
+                    var newItems = e.NewItems?.OfType<KeyValuePair<TKey, TValue>>().ToList();
 
-                    if (newItems != null)
+                    if (newItems != null && newItems.Count == e.NewItems.Count)
                         ea = new NotifyCollectionChangedEventArgs(e.Action, (System.Collections.IList)newItems.Select(w => w.Value).ToList());
 
                     break;
                 }
 
                 case NotifyCollectionChangedAction.Remove: {
-                    var oldItems = e.OldItems as IEnumerable<KeyValuePair<TKey, TValue>>;
+                    var oldItems = e.OldItems?.OfType<KeyValuePair<TKey, TValue>>().ToList();
 
-                    if (oldItems != null)
+                    if (oldItems != null && oldItems.Count == e.OldItems.Count)
                         ea = new NotifyCollectionChangedEventArgs(e.Action, (System.Collections.IList)oldItems.Select(w => w.Value).ToList());
 
                     break;
