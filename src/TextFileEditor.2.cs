@@ -100,6 +100,6 @@ namespace IxdaRex
             };
 
         [IndexerName("TestDialog")]
-        public T this[IRouteHostStat hostStat, T fallback = default] { get => hostStat is null ? fallback : hostStat.GetValue<T>(this, default); set => hostStat.SetValue(this, value); }
+        public T this[IRouteHostStat hostStat, T fallback = default] { get => hostStat is null ? fallback : hostStat.GetValue<T>(this, fallback); set => hostStat.SetValue(this, value); }
     }
 }
