@@ -41,8 +41,11 @@ namespace IxdaRex {
     /// </summary>
     public void Write(Action<List<T>> action) {
       rwLock.EnterWriteLock();
-      action(this.list);
-      rwLock.ExitWriteLock();
+      try {
+        action(this.list);
+      } finally {
+        rwLock.ExitWriteLock();
+      }
     }
 
     /// <summary>
@@ -50,10 +53,13 @@ namespace IxdaRex {
     /// </summary>
     public void Read(Action<IReadOnlyCollection<T>> action) {
       rwLock.EnterReadLock();
-      // AsReadOnly wraps the list rather than copying it, so the view is only guarded while the
-      // callback runs.
-      action(this.list.AsReadOnly());
-      rwLock.ExitReadLock();
+      try {
+        // AsReadOnly wraps the list rather than copying it, so the view is only guarded while the
+        // callback runs.
+        action(this.list.AsReadOnly());
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
@@ -90,10 +96,12 @@ namespace IxdaRex {
     /// </summary>
     public T SingleOrDefault(Func<T, bool> predicate) {
       rwLock.EnterReadLock();
-      // SingleOrDefault throws when more than one item matches.
-      var result = this.list.SingleOrDefault(predicate);
-      rwLock.ExitReadLock();
-      return result;
+      try {
+        // SingleOrDefault throws when more than one item matches.
+        return this.list.SingleOrDefault(predicate);
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
@@ -130,10 +138,13 @@ namespace IxdaRex {
     /// </summary>
     public void ForEach(Action<T> action) {
       rwLock.EnterReadLock();
-      // The action runs under the read lock, so other readers can run at the same time while
-      // writers wait.
-      this.list.ForEach(new Action<T>(action));
-      rwLock.ExitReadLock();
+      try {
+        // The action runs under the read lock, so other readers can run at the same time while
+        // writers wait.
+        this.list.ForEach(new Action<T>(action));
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
