@@ -35,7 +35,7 @@ namespace IxdaRex
             {
                 sample.TraceDatime = sample.TraceDatime.AddTicks(1);
                 var added = DeleteDevice(sample);
-                if (added) hasAlreadyBeenAdded = false;
+                hasAlreadyBeenAdded = false;
             });
             return hasAlreadyBeenAdded;
         }
