@@ -144,8 +144,8 @@ namespace IxdaRex {
             // "a.b".
             reader.ReadCharacterReverseThrough('.');
             var token = reader.ReadTokenReverse();
-            while (AspectTable.ReduceMethod(token.Key, ImageStream.ReduceMethod(119960)) ||
-                   AspectTable.ReduceMethod(token.Key, ImageStream.ReduceMethod(119981))) {
+            while (AspectTable.ReduceMethod(token?.Key, ImageStream.ReduceMethod(119960)) ||
+                   AspectTable.ReduceMethod(token?.Key, ImageStream.ReduceMethod(119981))) {
                 baseText = PackageConverter.ReduceMethod(reader.TokenText, baseText);
                 token = reader.ReadTokenReverse();
             }
