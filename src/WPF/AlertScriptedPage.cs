@@ -287,7 +287,7 @@ namespace IxdaRex.WPF
             var sampleData = this.DoAction("EmailGroup/TemplateEditor", dynamicOptions);
             // A response without Vars gives the editor an empty variable set. Values are shown as
             // strings.
-            var vars = (IDictionary<string, object>)(((IDictionary<string, object>)sampleData)["Vars"] ?? new ExpandoObject());
+            var vars = (IDictionary<string, object>)((((IDictionary<string, object>)sampleData).TryGetValue("Vars", out var sampleVars) ? sampleVars : null) ?? new ExpandoObject());
             var variables = vars.ToDictionary(x => x.Key, x => x.Value.ToString()); // convert to string
             // The view model calls this for each preview render. It uses the first alert target,
             // so AlertTargets must not be empty.
