@@ -53,7 +53,7 @@ namespace IxdaRex.WPF
 					{
 						AsButtonElement.TextContent = value;
 					}
-					ValueChanged.Invoke( this, value );
+					ValueChanged?.Invoke( this, value );
 				}
 			}
 		}
@@ -73,7 +73,7 @@ namespace IxdaRex.WPF
 			{
 				if( record.AttributeName == "value" )
 				{
-					ValueChanged.Invoke( this, Value );
+					ValueChanged?.Invoke( this, Value );
 					return;
 				}
 			}
@@ -81,7 +81,7 @@ namespace IxdaRex.WPF
 			// value attribute.
 			if (record.Type == "childList")
 			{
-				ValueChanged.Invoke( this, Value );
+				ValueChanged?.Invoke( this, Value );
 			}
 		}
 	}
