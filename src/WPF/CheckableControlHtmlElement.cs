@@ -35,7 +35,7 @@ namespace IxdaRex.WPF
 					{
 						HtmlElement.RemoveAttribute( "checked" );
 					}
-					IsCheckedStateChanged.Invoke( this );
+					IsCheckedStateChanged?.Invoke( this );
 					RaiseChanged();
 				}
 			}
@@ -51,7 +51,7 @@ namespace IxdaRex.WPF
 			{
 				if( record.AttributeName == "checked" )
 				{
-					IsCheckedStateChanged.Invoke( this );
+					IsCheckedStateChanged?.Invoke( this );
 					RaiseChanged();
 				}
 			}
