@@ -161,7 +161,7 @@ namespace Seldevel.ScriptedDOMPage
                 {
                     _renderedPosition = value;
 
-                    RenderedPositionChanged(this, value);
+                    RenderedPositionChanged?.Invoke(this, value);
                 }
             }
         }
@@ -178,7 +178,7 @@ namespace Seldevel.ScriptedDOMPage
                 {
                     _size = value;
 
-                    SizeChanged(this, _size);
+                    SizeChanged?.Invoke(this, _size);
                 }
             }
         }
@@ -194,7 +194,7 @@ namespace Seldevel.ScriptedDOMPage
 
         public void TriggerRemovedFromDom()
         {
-            RemovedFromDom(this);
+            RemovedFromDom?.Invoke(this);
         }
 
         #endregion
@@ -277,7 +277,7 @@ namespace Seldevel.ScriptedDOMPage
                 var attrName = record.AttributeName;
                 if (attrName == "disabled")
                 {
-                    IsDisabledStateChanged(this);
+                    IsDisabledStateChanged?.Invoke(this);
                 }
             }
         }
