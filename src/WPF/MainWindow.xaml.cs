@@ -124,10 +124,10 @@ namespace IxdaRex.WPF
                         {
                             foreach (ClientSentinelInfo savedInfo in savedInfos)
                             {
-                                // The clone goes into the view list while the flag is cleared on
-                                // the saved object itself.
+                                // The clone goes into the view list with its flag cleared, so the
+                                // saved object is left as it was.
                                 ClientSentinelInfo copy = savedInfo.Clone();
-                                savedInfo.IsOnline = false;
+                                copy.IsOnline = false;
                                 sentinelInfos.Add(copy);
                             }
                         }
@@ -146,6 +146,10 @@ namespace IxdaRex.WPF
                     {
                         // Clear and AddRange run under the same lock as the save, so the saved
                         // list is replaced as a whole.
+                        if (settings.SentinelInfos == null)
+                        {
+                            settings.SentinelInfos = new List<ClientSentinelInfo>();
+                        }
                         settings.SentinelInfos.Clear();
                         settings.SentinelInfos.AddRange(sentinels);
                         _settings.SaveMagHubClientSettings(settings);
