@@ -87,7 +87,7 @@ namespace IxdaRex.WPF
 			if( changed )
 			{
 				_lastOptions = ops;
-				OptionsChanged.Invoke( this );
+				OptionsChanged?.Invoke( this );
 			}
 
 			// Checked even when the options are unchanged, so a selection move alone still raises
@@ -96,7 +96,7 @@ namespace IxdaRex.WPF
 			if( _lastSelectedIndexChange != selectedIndex )
 			{
 				_lastSelectedIndexChange = selectedIndex;
-				SelectedIndexChanged.Invoke( this );
+				SelectedIndexChanged?.Invoke( this );
 				changed = true;
 			}
 			if( changed )
@@ -144,7 +144,7 @@ namespace IxdaRex.WPF
 							HtmlElement.Options.ElementAt( i ).RemoveAttribute("selected");
 						}
 					}
-					SelectedIndexChanged.Invoke(this);
+					SelectedIndexChanged?.Invoke(this);
 					RaiseChanged();
 				}
 			}
@@ -155,9 +155,10 @@ namespace IxdaRex.WPF
 		protected override void ProcessMutation( IMutationRecord record )
 		{
 			base.ProcessMutation( record );
-			// A mutation of the selected attribute stops here, before the options check below.
+			// A mutation of the selected attribute runs the options check here and stops.
 			if( record.AttributeName?.ToLower() == "selected" )
 			{
+				CheckOptionsChanged();
 				return;
 			}
 			if (record.Type == "childList"
