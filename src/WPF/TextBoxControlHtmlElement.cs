@@ -44,7 +44,7 @@ namespace IxdaRex.WPF
 					{
 						HtmlElement.AsMultilineInputElement().TextContent = value;
 					}
-					TextChanged.Invoke( this, value );
+					TextChanged?.Invoke( this, value );
 					RaiseChanged();
 				}
 			}
@@ -57,7 +57,7 @@ namespace IxdaRex.WPF
 				if( Placeholder != value )
 				{
 					HtmlElement.SetAttribute( "placeholder", value );
-					PlaceHolderChanged.Invoke( this, value );
+					PlaceHolderChanged?.Invoke( this, value );
 				}
 			}
 		}
@@ -81,11 +81,11 @@ namespace IxdaRex.WPF
 			// Text, not the record's old value.
 			if( record.AttributeName == "value" || record.Type == "childList")
 			{
-				TextChanged.Invoke( this, Text );
+				TextChanged?.Invoke( this, Text );
 				RaiseChanged();
 			} else if( record.AttributeName == "placeholder")
 			{
-				PlaceHolderChanged.Invoke( this, Placeholder );
+				PlaceHolderChanged?.Invoke( this, Placeholder );
 			}
 		}
 	}
