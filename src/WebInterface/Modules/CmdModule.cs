@@ -213,7 +213,7 @@ namespace WebInterface.Modules
                         }
                         if (!string.IsNullOrEmpty(Request.Query["Interval"]))
                         {
-                            manager.SetTraceInterval( Request.Query["TraceInterval"]);
+                            manager.SetTraceInterval( Request.Query["Interval"]);
                         }
                         if (!string.IsNullOrEmpty(Request.Query["FocusPeriod"]))
                         {
