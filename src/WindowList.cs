@@ -38,13 +38,13 @@ namespace IxdaRex
                     var collectorIDBySessionId = pingServer.GetCollectorIDBySessionID(entry.SessionID);
                     collector = pingServer.GetCollectorByID(collectorIDBySessionId) ??
                                 pingServer.GetCollectorByID(pingServer.LoadSession(entry.SessionID));
-                    // The result is cached even when it is null, and then the next line throws for
-                    // every entry of that session.
+                    // The result is cached even when it is null, so that session is not looked up
+                    // again.
                     collectors.Add(entry.SessionID, collector);
                 }
 
                 // Entries keep the order GetAlertLogEntries returned them in.
-                var alertLogEntryModel = new AlertLogEntryModel(entry, collector.TargetHost.FullDisplayName);
+                var alertLogEntryModel = new AlertLogEntryModel(entry, collector?.TargetHost.FullDisplayName ?? string.Empty);
                 logEntries.Add(alertLogEntryModel);
             }
         }
