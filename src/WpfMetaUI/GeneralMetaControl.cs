@@ -59,6 +59,7 @@ namespace WpfMetaUI
                 if (!string.IsNullOrEmpty(Label)) {
                     LabelCtrl = new Label();
                     LabelCtrl.Padding = new Thickness(0);
+                    LabelCtrl.Content = Label;
                     elements.Insert(0, LabelCtrl);
                 }
 
