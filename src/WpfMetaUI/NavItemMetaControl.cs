@@ -92,7 +92,7 @@ namespace WpfMetaUI
             {
                 var boolValue = value as bool?;
                 if (boolValue != null)
-                    IsSelected = true;
+                    IsSelected = boolValue.Value;
             }
         }
 
