@@ -117,7 +117,7 @@ namespace WpfMetaUI
             var item = (tree.SelectedItem as NavItemMetaControl);
             int index = Items.IndexOf(item);
             int newIndex = index + direction;
-            if (newIndex < low || newIndex > high) {
+            if (index < 0 || newIndex < low || newIndex > high) {
                 return;
             }
 
