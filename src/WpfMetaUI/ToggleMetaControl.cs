@@ -49,11 +49,15 @@ namespace WpfMetaUI {
 			if(_toggle == null) {
 				return;
 			}
-			// Checked is detached around the assignment so setting the value from code does not
+			// Checked and Unchecked are detached around the assignment so setting the value from code does not
 			// run checkbox_checked or the change script.
 			_toggle.Checked -= checkbox_checked;
+			_toggle.Unchecked -= checkbox_checked;
 			_toggle.IsChecked = Convert.ToBoolean(newValue);
 			_toggle.Checked += checkbox_checked;
+			if(this.Type == MetaUI.ControlType.Checkbox) {
+				_toggle.Unchecked += checkbox_checked;
+			}
 		}
 
 		public override void Sync () {
