@@ -221,7 +221,10 @@ namespace WpfMetaUI {
 					element.Visibility = vis;
 					// A visibility change rebuilds the enclosing navigation branch so the
 					// positions below it are recomputed.
-					GetNavigationParent().GenerateBranch();
+					var navParent = GetNavigationParent();
+					if(navParent != null) {
+						navParent.GenerateBranch();
+					}
 				}
 			}
 			if(element is Button) {
