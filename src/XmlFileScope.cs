@@ -64,11 +64,10 @@ namespace IxdaRex {
         #region Queries
 
         /// <summary>
-        /// Invalidation runs before the delete, so a concurrent read may refill the cache with rows
-        /// about to be removed.
+        /// Invalidation runs after the delete, so a concurrent read cannot leave removed rows in
+        /// the cache.
         /// </summary>
         public void ClearOutline(int sessionDbID) {
-            InvalidateSession(sessionDbID);
             connectionProvider.UncheckGroup(con => {
                 // The three statements share one transaction, so either all of them take effect or
                 // none do.
@@ -84,11 +83,13 @@ namespace IxdaRex {
                             command.ExecuteNonQuery();
                             transaction?.Commit();
                         }
-                    } catch {
+                    } catch (Exception ex) {
                         transaction?.Rollback();
+                        errorHandler?.Invoke(ex);
                     }
                 }
             });
+            InvalidateSession(sessionDbID);
         }
 
         private List<QueueInvoker> ReadDataPoints(DbDataReader reader) {
@@ -172,7 +173,6 @@ namespace IxdaRex {
         }
 
         public void UpdateMemory(int sessionDbID, DateTime timestamp, TimeSpan interval, IEnumerable<QueueInvoker> dataPoints, IEnumerable<int> hostDbIDs) {
-            InvalidateSession(sessionDbID);
             connectionProvider.UncheckGroup(con => {
                 using(SqliteTransaction transaction = con.BeginTransaction()) {
                     using(SqliteCommand command = con.CreateCommand()) {
@@ -193,12 +193,14 @@ namespace IxdaRex {
                             command.ExecuteNonQuery();
                             command.Parameters.Clear();
                             transaction?.Commit();
-                        } catch {
+                        } catch (Exception ex) {
                             transaction?.Rollback();
+                            errorHandler?.Invoke(ex);
                         }
                     }
                 }
             });
+            InvalidateSession(sessionDbID);
         }
 
         public WindowManager UncheckGroup(int sessionDbID) {
