@@ -1682,7 +1682,7 @@ namespace IxdaRex
 					}
 					catch (Exception obj)
 					{
-						Outer.Owner.DockingProvider(obj);
+						Outer.Owner.DockingProvider?.Invoke(obj);
 					}
 				}
 				((DbTransaction)sqliteTransaction)?.Commit();
