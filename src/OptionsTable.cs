@@ -491,9 +491,8 @@ namespace IxdaRex {
           break;
         }
         catch (Exception ex) {
-          // Other errors go to UpdateMemory and the loop keeps running. With no subscriber, this
-          // call throws and ends the loop.
-          UpdateMemory(ex);
+          // Other errors go to UpdateMemory, if subscribed, and the loop keeps running.
+          UpdateMemory?.Invoke(ex);
         }
       }
     }
