@@ -59,8 +59,8 @@ namespace IxdaRex
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.admin_url_with_port, string.Format(PluginStringConstants.url_with_port, nodeDisposed, wrapperHeader)));
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.local_ip, lastId));
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.ssdp_device_name, propStoreToken));
-			// propStoreToken is listed under both the SSDP device name and the mDNS name.
-			l.Add(new KeyValuePair<string, string>(PluginStringConstants.mdns_name, propStoreToken));
+			// fontCollection is listed directly after propStoreToken.
+			l.Add(new KeyValuePair<string, string>(PluginStringConstants.mdns_name, fontCollection));
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.ui_path, queryCache));
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.ssdp_local_url, keywordsLength));
 			l.Add(new KeyValuePair<string, string>(PluginStringConstants.cmp_url, cancelHeader));
