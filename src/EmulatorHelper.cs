@@ -818,7 +818,7 @@ namespace IxdaRex
             }
 
             this.ccj.SelectedItem = null;
-            HopRow hr = this.hopRows.FirstOrDefault(hopRow => hopRow.Collector.CollectorID == lastSentinel && hopRow.Host.HostID == hostId);
+            HopRow hr = this.hopRows.FirstOrDefault(hopRow => hopRow.Collector?.CollectorID == lastSentinel && hopRow.Host?.HostID == hostId);
             this.ccj.SelectedItem = hr;
         }
 
