@@ -559,9 +559,9 @@ namespace IxdaRex
                 {
                     hopGridView.Columns.Remove(column);
                 }
-                // Index 0 needs no move because Add and earlier moves already leave the first
-                // column in front. An index past the end leaves the column where Add put it.
-                if (state.Index > 0 && state.Index < hopGridView.Columns.Count)
+                // Index 0 is moved too, as a column shown elsewhere or just added is not in front.
+                // An index past the end leaves the column where Add put it.
+                if (state.Index >= 0 && state.Index < hopGridView.Columns.Count)
                 {
                     hopGridView.Columns.Move(hopGridView.Columns.IndexOf(column), state.Index);
                 }
