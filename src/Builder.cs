@@ -37,7 +37,7 @@ public class Builder
     HttpClient client;
     bool isStarted;
 
-    readonly CancellationTokenSource tokenSource = new CancellationTokenSource();
+    CancellationTokenSource tokenSource = new CancellationTokenSource();
     CancellationToken token;
     /// <summary>
     /// Sentinel latency the service returns when a hop gave no reply; compared exactly, so the
@@ -144,6 +144,8 @@ public class Builder
         ServicePointManager.DefaultConnectionLimit = 100;
         this.client = new HttpClient();
         this.isStarted = true;
+        if (this.tokenSource.IsCancellationRequested)
+            this.tokenSource = new CancellationTokenSource();
         this.token = this.tokenSource.Token;
         Task.Factory.StartNew(ProcessTimeouts, TaskCreationOptions.LongRunning);
     }
@@ -153,8 +155,7 @@ public class Builder
             Start();
     }
     /// <summary>
-    /// The token source is never recreated, so once stopped, a later Start gets an
-    /// already-cancelled token and its timeout loop exits at once.
+    /// A later Start replaces the cancelled token source, so its timeout loop runs again.
     /// </summary>
     public void Stop()
     {
