@@ -658,6 +658,8 @@ namespace IxdaRex {
             // triggers posted while a pass is running are declined, not queued.
             var queue = new ActionBlock<bool>(async delegate (bool b)
             {
+                try
+                {
                 // Nothing is sent unless the sentinel client exists and its OpenSelection flag is
                 // set. The pass returns quietly and waits for the next trigger.
                 if (!(sentinelClient?.OpenSelection ?? false))
@@ -673,6 +675,11 @@ namespace IxdaRex {
                     // If the sentinel client disappears mid-pass, a completed task is awaited
                     // instead, and the remaining messages are dropped without being sent.
                     await (sentinelClient?.EnableNode(message) ?? Task.FromResult(false));
+                }
+                }
+                catch (Exception ex)
+                {
+                    HandleError(ex);
                 }
             }, new ExecutionDataflowBlockOptions { BoundedCapacity = 1, MaxDegreeOfParallelism = 1 });
             var queueDispose = start.bbv.LinkTo(queue);
