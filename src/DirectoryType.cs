@@ -99,15 +99,17 @@ namespace IxdaRex
             lock (ReduceMethod)
             {
                 Configurations = ReduceMethod.GetConfigurations();
-                foreach (var summary in pu.Select(pair => pair.Value))
-                {
-                    summary.sv = GetDisplaySettings(summary.ReduceMethod());
-                }
+                lock (pu)
+                    foreach (var summary in pu.Select(pair => pair.Value))
+                    {
+                        summary.sv = GetDisplaySettings(summary.ReduceMethod());
+                    }
 
-                foreach (var session in this.keywordsList.Select(pair => pair.Value))
-                {
-                    session.sv = GetDisplaySettings(session.ReduceMethod());
-                }
+                lock (this.keywordsList)
+                    foreach (var session in this.keywordsList.Select(pair => pair.Value))
+                    {
+                        session.sv = GetDisplaySettings(session.ReduceMethod());
+                    }
             }
         }
 
