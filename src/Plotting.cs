@@ -50,14 +50,14 @@ namespace IxdaRex.WPF.WpfUtilities
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
-					if (e.NewItems is IEnumerable<KeyValuePair<TTag, TValue>> newItems)
+					if (e.NewItems?.Cast<KeyValuePair<TTag, TValue>>() is IEnumerable<KeyValuePair<TTag, TValue>> newItems)
 					{
 						newArgs = new NotifyCollectionChangedEventArgs(
 							e.Action, newItems.Select(x => x.Value).ToList());
 					}
 					break;
 				case NotifyCollectionChangedAction.Remove:
-					if (e.OldItems is IEnumerable<KeyValuePair<TTag, TValue>> oldItem)
+					if (e.OldItems?.Cast<KeyValuePair<TTag, TValue>>() is IEnumerable<KeyValuePair<TTag, TValue>> oldItem)
 					{
 						newArgs = new NotifyCollectionChangedEventArgs(
 							e.Action, oldItem.Select(x => x.Value).ToList());
