@@ -46,7 +46,7 @@ namespace IxdaRex {
       /// </summary>
       public static bool UncheckGroup<T>(this IniParser.Model.SectionData section, string keyName, out T value) {
           if (section.UncheckGroup(keyName, out string text)) {
-              value = (T) Convert.ChangeType(text, typeof(T));
+              value = (T) Convert.ChangeType(text, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
               return true;
           }
