@@ -61,7 +61,7 @@ namespace IxdaRex
             {
                 // The text after "time=" up to the next space is the latency, so "time=12.3 ms"
                 // gives 12.3.
-                var roundtripTime = float.Parse(output.Substring(output.IndexOf("time=") + 5).Split(new[] { ' ', '\r', '\n' }, 2)[0]);
+                var roundtripTime = float.Parse(output.Substring(output.IndexOf("time=") + 5).Split(new[] { ' ', '\r', '\n' }, 2)[0], System.Globalization.CultureInfo.InvariantCulture);
                 packet.SetLatency(roundtripTime);
                 // A timed reply counts as coming from the target itself.
                 packet.SetReplyAddress(packet.TargetAddress);
