@@ -81,6 +81,37 @@ namespace IxdaRex.Tests
             }
         }
 
+        /// <summary>
+        /// -regserver registers the link protocol with a command that starts the program itself with the link,
+        /// in Mono's registry (XML files under ~/.mono/registry).
+        /// </summary>
+        [Fact]
+        public void RegServerRegistersAProtocolCommandThatStartsTheProgram()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "ixdarex-regserver-" + Guid.NewGuid().ToString("N"));
+            var program = new Uri(typeof(AppArguments).Assembly.CodeBase).LocalPath;
+            var start = new ProcessStartInfo("mono", $"\"{program}\" -regserver") { UseShellExecute = false };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["IXDAREX_DATA"] = Path.Combine(home, "data");
+            try
+            {
+                using (var job = System.Diagnostics.Process.Start(start))
+                {
+                    Assert.True(job.WaitForExit(60000));
+                    Assert.Equal(0, job.ExitCode);
+                }
+                var command = Directory.GetFiles(Path.Combine(home, ".mono", "registry"), "values.xml", SearchOption.AllDirectories)
+                    .Single(file => file.EndsWith(Path.Combine("shell", "open", "command", "values.xml")));
+                var value = System.Xml.Linq.XDocument.Load(command).Root.Elements("value").Single(v => (string)v.Attribute("name") == "");
+                Assert.Equal($"\"{program}\" \"%1\"", value.Value);
+            }
+            finally
+            {
+                if (Directory.Exists(home))
+                    Directory.Delete(home, true);
+            }
+        }
+
         [Fact]
         public void ExceptionLogKeepsOneBundleATraceAndATimeAnOccurrence()
         {
