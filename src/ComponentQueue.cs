@@ -310,7 +310,7 @@ public class ComponentQueue
         // When the hosts cover exactly as many samples as there are times, the leading slot is
         // missing and a placeholder is inserted so the k + 1 offset holds.
         if (hasSafetyCode)
-            if (PptHosts.Max(host => host.SampleCount + host.StartOffset) ==
+            if (PptHosts.Count > 0 && PptHosts.Max(host => host.SampleCount + host.StartOffset) ==
                 PptSampleTimes.Count)
                 PptSampleTimes.Insert(0, DateTime.MinValue);
 
