@@ -133,12 +133,12 @@ namespace MetaUI
 
         /// <summary>
         /// Depth-first search where the first match wins. A node matches on the full path, on its
-        /// last segment, or on any plain string suffix of SettingPath. For example, "Box.Width" is
-        /// matched by "Width", "x.Width" and "dth".
+        /// last segment, or on a suffix of SettingPath that starts after a '.'. For example, "A.Box.Width"
+        /// is matched by "Width" and "Box.Width", not by "dth".
         /// </summary>
         public Trait GetBySetting(string path)
         {
-            if (SettingPath != null && ((SettingPath == path) || (SettingName == path) || SettingPath.EndsWith(path)))
+            if (SettingPath != null && ((SettingPath == path) || (SettingName == path) || SettingPath.EndsWith("." + path)))
             {
                 return this;
             }
