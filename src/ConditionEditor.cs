@@ -349,8 +349,10 @@ namespace IxdaRex {
 
             // The entry is registered before sending so that a fast reply always finds it; setting
             // the signal lets the timeout loop pick up the new deadline.
-            if (!pendingPackets.TryAdd(sequence, packet))
-                throw new Exception($"An entry already existed for #{sequence}");
+            if (!pendingPackets.TryAdd(sequence, packet)) {
+                ContextException?.Invoke(new Exception($"An entry already existed for #{sequence}"), packet.CollectorID);
+                return;
+            }
 
 
             try {
