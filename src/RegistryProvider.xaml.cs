@@ -65,7 +65,7 @@ namespace IxdaRex
             Closed += (sender, e) => Dispatcher.InvokeShutdown();
 
             // Unhandled exceptions
-            Dispatcher.UnhandledException += (sender, e) => MessageBox.Show(e.Exception.Message);
+            Dispatcher.UnhandledException += (sender, e) => { MessageBox.Show(e.Exception.Message); e.Handled = true; };
         }
 
         #endregion
@@ -119,6 +119,7 @@ namespace IxdaRex
                 }
                 catch (Exception ex)
                 {
+                    created.Set();
                     // Check if we have an error handler registered
                     if (onError != null)
                     {
@@ -580,6 +581,7 @@ namespace IxdaRex
                 // Present to the user
                 owner.Show();
                 owner.Loader = null;
+                owner.CurrentTemplateResult = null;
                 owner.JSEngine = engine;
                 if (owner.cbBreakEnabled.IsChecked == true)
                 {
@@ -675,7 +677,7 @@ namespace IxdaRex
         {
             var context = new ConditionEditor();
             context.args = e;
-            string path = ResolvePath(context.args.currentWrapper);
+            string path = DeviceType.ClearTextFile(context.args.currentWrapper, "") ? ResolvePath(context.args.currentWrapper) : "";
             context.page = null;
             // Only editors bound to a file are compared, by full path, with the resolved resource
             // path.
