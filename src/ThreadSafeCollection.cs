@@ -68,8 +68,11 @@ namespace IxdaRex {
     /// </summary>
     public void RemoveAll(Func<T, bool> match) {
       rwLock.EnterWriteLock();
-      this.list.RemoveAll(new Predicate<T>(match));
-      rwLock.ExitWriteLock();
+      try {
+        this.list.RemoveAll(new Predicate<T>(match));
+      } finally {
+        rwLock.ExitWriteLock();
+      }
     }
 
     /// <summary>
@@ -86,9 +89,11 @@ namespace IxdaRex {
     /// </summary>
     public T FirstOrDefault(Func<T, bool> predicate) {
       rwLock.EnterReadLock();
-      var result = this.list.FirstOrDefault(predicate);
-      rwLock.ExitReadLock();
-      return result;
+      try {
+        return this.list.FirstOrDefault(predicate);
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
@@ -109,9 +114,11 @@ namespace IxdaRex {
     /// </summary>
     public bool Any(Func<T, bool> predicate) {
       rwLock.EnterReadLock();
-      var result = this.list.Any(predicate);
-      rwLock.ExitReadLock();
-      return result;
+      try {
+        return this.list.Any(predicate);
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
@@ -128,9 +135,11 @@ namespace IxdaRex {
     /// </summary>
     public List<T> Where(Func<T, bool> predicate) {
       rwLock.EnterReadLock();
-      var result = this.list.Where(predicate).ToList();
-      rwLock.ExitReadLock();
-      return result;
+      try {
+        return this.list.Where(predicate).ToList();
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     /// <summary>
@@ -152,8 +161,11 @@ namespace IxdaRex {
     /// </summary>
     public void Sort(IComparer<T> comparer) {
       rwLock.EnterWriteLock();
-      this.list.Sort(comparer);
-      rwLock.ExitWriteLock();
+      try {
+        this.list.Sort(comparer);
+      } finally {
+        rwLock.ExitWriteLock();
+      }
     }
 
     /// <summary>
@@ -161,10 +173,12 @@ namespace IxdaRex {
     /// </summary>
     public float Max(Func<T, float> selector) {
       rwLock.EnterReadLock();
-      // An empty list gives NaN instead of the exception that Max throws on an empty sequence.
-      var result = this.list.Any() ? this.list.Max(selector) : Single.NaN;
-      rwLock.ExitReadLock();
-      return result;
+      try {
+        // An empty list gives NaN instead of the exception that Max throws on an empty sequence.
+        return this.list.Any() ? this.list.Max(selector) : Single.NaN;
+      } finally {
+        rwLock.ExitReadLock();
+      }
     }
 
     #endregion
