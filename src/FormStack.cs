@@ -125,11 +125,13 @@ namespace IxdaRex
                             {
                                 var fullName = log.FileName;
                                 var filePath = log.FilePath;
+                                string archivedContents = null;
                                 using (var sourceFile = this.OpenFile(filePath))
                                 {
                                     using (var sr = new StreamReader(sourceFile, Encoding.UTF8))
                                     {
                                         var logEntryContents = sr.ReadToEnd();
+                                        archivedContents = logEntryContents;
                                         using (var newExceptionLog = actualArchive.CreateEntry(fullName, CompressionLevel.Fastest).Open())
                                         {
                                             using (var sw = new StreamWriter(newExceptionLog))
@@ -152,6 +154,12 @@ namespace IxdaRex
                                             var workingLog = this.OpenFile(filePath, true);
                                             try
                                             {
+                                                // Emptied only if it still holds exactly what was archived.
+                                                using (var currentReader = new StreamReader(workingLog, Encoding.UTF8, true, 1024, true))
+                                                {
+                                                    if (currentReader.ReadToEnd() != archivedContents)
+                                                        return;
+                                                }
                                                 workingLog.SetLength(0);
                                                 workingLog.Flush();
                                             }
