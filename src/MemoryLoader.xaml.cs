@@ -235,7 +235,9 @@ namespace IxdaRex
             MessageBoxResult ExitRe = MessageBox.Show(ConnectionConverter.ReduceMethod(ImageStream.ReduceMethod(65281), editor.keywordsList, ImageStream.ReduceMethod(120186)), editor.keywordsList, MessageBoxButton.YesNoCancel, MessageBoxImage.Exclamation);
             if (ExitRe == MessageBoxResult.Yes)
             {
-                File.WriteAllText(editor.keywordsList, editor.cja.Text);
+                // Read-only pages and pages without a file path are not written.
+                if (!string.IsNullOrEmpty(editor.keywordsList) && !editor.cja.Document.IsReadOnly)
+                    File.WriteAllText(editor.keywordsList, editor.cja.Text);
                 editor.cja.Document.IsModified = false;
             }
             return ExitRe;
@@ -298,6 +300,8 @@ namespace IxdaRex
                     lab.cja.Text = System.IO.File.ReadAllText(path);
                     lab.SyntaxType = ActivatorSerializer.userData;
                 }
+
+                lab.pathHandle = sourceName;
             }));
             // This is set after the Invoke returns. MapPosition reads it when there is no template
             // result.
