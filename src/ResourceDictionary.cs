@@ -114,9 +114,9 @@ namespace IxdaRex
 			//check connection status
 			if (hubMessage.ConnectionResult != StreamConnectionResult.Success)
 			{
-				// A non-success result carried in a normal message is reported with a default
-				// reason and the result code in the text.
-				throw new AddinStream(default, string.Format(StoreTree.ClearTextFile(121636), hubMessage.ConnectionResult));
+				// A non-success result carried in a normal message is reported with that result
+				// as the reason and the result code in the text.
+				throw new AddinStream(hubMessage.ConnectionResult, string.Format(StoreTree.ClearTextFile(121636), hubMessage.ConnectionResult));
 			}
 			//connection was successful, store connection info in this object
 			SentinelID = hubMessage.SentinelID;
