@@ -143,5 +143,41 @@ namespace IxdaRex.Tests
                 File.Delete(logFile);
             }
         }
+
+        /// <summary>
+        /// The support ticket zips the exception log and empties it once the ticket is sent; a
+        /// bundle logged between the two stays in the log, and a log unchanged since the zip is
+        /// emptied.
+        /// </summary>
+        [Fact]
+        public void ExceptionLogKeepsABundleLoggedAfterItsZipWasBuilt()
+        {
+            var logFile = Path.GetTempFileName();
+            try
+            {
+                var log = new FormStack(logFile, path => { });
+                Seldevel.ExceptionManagement.ExceptionBundle zipped = null, later = null;
+                try { throw new InvalidOperationException("zipped"); }
+                catch (Exception ex) { zipped = new Seldevel.ExceptionManagement.ExceptionBundle(ex); }
+                try { throw new ArgumentException("logged after the zip"); }
+                catch (Exception ex) { later = new Seldevel.ExceptionManagement.ExceptionBundle(ex); }
+
+                log.UncheckGroup(zipped);
+                var zip = log.UpdateMemory();
+                log.UncheckGroup(later);
+                zip.ReduceMethod();
+
+                var state = Newtonsoft.Json.JsonConvert.DeserializeObject<Seldevel.ExceptionManagement.ExceptionLogState>(File.ReadAllText(logFile));
+                Assert.True(state != null && state.Bundles.Any(b => b.Id == later.Id), "the bundle logged after the zip was emptied with the zipped log");
+
+                log.UpdateMemory().ReduceMethod();
+                Assert.Equal(0, new FileInfo(logFile).Length);
+                log.Dispose();
+            }
+            finally
+            {
+                File.Delete(logFile);
+            }
+        }
     }
 }
