@@ -156,6 +156,23 @@ namespace IxdaRex.Tests
             }
         }
 
+        /// <summary>
+        /// A client whose interface versions the server can't serve gets the refusal from Connect,
+        /// and its connection is closed: the server sees it go.
+        /// </summary>
+        [Fact]
+        public void RefusedHandshakeClosesTheClientsConnection()
+        {
+            var gone = new ManualResetEventSlim();
+            server.ClientDisconnectedEvent += c => gone.Set();
+            using (var refused = new BasicTcpClient(new APIInfo("test", 2, 2)))
+            {
+                var connect = refused.Connect("127.0.0.1", port);
+                Assert.ThrowsAny<Exception>(() => connect.Wait(TimeSpan.FromSeconds(10)));
+                Assert.True(gone.Wait(TimeSpan.FromSeconds(10)), "the refused client's connection stays open");
+            }
+        }
+
         [Fact]
         public void CallTheServiceCannotServeComesBackAsErrorAndLinkStays()
         {
