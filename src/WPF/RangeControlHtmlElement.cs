@@ -33,7 +33,7 @@ namespace IxdaRex.WPF
 			}
 			set
 			{
-				if( Min != value )
+				if( HtmlElement.GetAttribute( "min" ) != value.ToString( CultureInfo.InvariantCulture ) )
 				{
 					// Written with the invariant culture so it parses back in the getter. For
 					// example, 0.5f is written as "0.5", never "0,5".
@@ -49,7 +49,7 @@ namespace IxdaRex.WPF
 			}
 			set
 			{
-				if( Max != value )
+				if( HtmlElement.GetAttribute( "max" ) != value.ToString( CultureInfo.InvariantCulture ) )
 				{
 					HtmlElement.SetAttribute( "max", value.ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 				}
@@ -63,7 +63,7 @@ namespace IxdaRex.WPF
 			}
 			set
 			{
-				if( Step != value )
+				if( HtmlElement.GetAttribute( "step" ) != value.ToString( CultureInfo.InvariantCulture ) )
 				{
 					HtmlElement.SetAttribute( "step", value.ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 				}
@@ -78,7 +78,7 @@ namespace IxdaRex.WPF
 			set
 			{
 				// The setter raises nothing itself. Handlers fire only from ProcessMutation.
-				if( Value != value)
+				if( HtmlElement.GetAttribute( "value" ) != value.ToString( CultureInfo.InvariantCulture ) )
 				{
 					HtmlElement.SetAttribute( "value", value.ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 				}
