@@ -101,12 +101,12 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// A null route yields defVal, but a route that lacks a value yields default(T), not
-        /// defVal; the setter does not check route for null.
+        /// A null route, or a route that lacks a value, yields defVal; the setter does not check
+        /// route for null.
         /// </summary>
         public T this[IRouteHostStat route, T defVal = default]
         {
-            get => route == null ? defVal : route.GetValue<T>(this, default(T));
+            get => route == null ? defVal : route.GetValue<T>(this, defVal);
             set => route.SetValue<T>(this, value);
         }
     }
