@@ -118,7 +118,7 @@ namespace IxdaRex
         /// Gets the value of the specified host statistic defined by this definition on the specified host
         /// </summary>
         /// <param name="host">Host whose host statistic value should be retrieved</param>
-        /// <param name="defaultValue">Value that will be returned if host is null</param>
+        /// <param name="defaultValue">Value that will be returned if host is null or holds no value</param>
         /// <returns>The value of the specified host statistic</returns>
         /// <exception cref="InvalidCastException">The type of the host statistic (host[this.Name]) cannot
         /// be converted to type T</exception>
@@ -133,7 +133,7 @@ namespace IxdaRex
                 }
                 else
                 {
-                    return host.GetValue<T>(this, default(T));
+                    return host.GetValue<T>(this, defaultValue);
                 }
             }
             set
