@@ -124,8 +124,8 @@ namespace IxdaRex
             {
                 if (modal)
                 {
-                    // Uses the owner's dispatcher, so a modal call needs a non-null owner.
-                    var x = owner.Dispatcher.Invoke(() => window.ShowDialog());
+                    // Uses the owner's dispatcher, or the window's own when there is no owner.
+                    var x = (owner?.Dispatcher ?? window.Dispatcher).Invoke(() => window.ShowDialog());
                 }
                 else
                 {
