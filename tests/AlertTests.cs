@@ -56,6 +56,24 @@ namespace IxdaRex.Tests
             Directory.Delete(folder, true);
         }
 
+        // The default HTML body shows the time graph attachment as its image; the data export is no image.
+        [Fact]
+        public void DefaultHtmlBodyShowsTheTimeGraphAttachment()
+        {
+            SQLitePCL.raw.SetProvider(new SQLitePCL.SQLite3Provider_e_sqlite3());
+            var folder = Path.Combine(Path.GetTempPath(), "ixdarex-mail-" + Guid.NewGuid().ToString("N"));
+            using (var connection = new DockingPaneConverter(new SqliteConnectionStringBuilder { DataSource = ":memory:" }.ToString()))
+            using (var receiver = new SmtpReceiver.SmtpReceiver("127.0.0.1", 0, folder))
+            {
+                connection.Open();
+                Assert.Null(Email(Mail(receiver.Port), connection).PerformTestAlert());
+                var html = MimeKit.MimeMessage.Load(Path.Combine(folder, "1.eml")).HtmlBody;
+                Assert.Contains("<img src=\"cid:timegraph.png\" />", html);
+                Assert.DoesNotContain("cid:data.pp2", html);
+            }
+            Directory.Delete(folder, true);
+        }
+
         // A fired e-mail the mail server did not take is sent again after its RetrySeconds.
         [Fact]
         public void AFiredEmailIsSentAgainUntilTheMailServerTakesIt()
