@@ -75,6 +75,17 @@ namespace IxdaRex.Tests
             Assert.Equal(new[] { ConditionState.Fail, ConditionState.Pass, ConditionState.Fail }, new[] { Feed(changed, t1), Feed(masked, t1), Feed(hasIP, t1) });
         }
 
+        // With the address cleared, the mask alone decides: a route through a matching host fails.
+        [Fact]
+        public void RouteHasIPWithOnlyAMaskFailsOnAMatchingHost()
+        {
+            var collector = Collector();
+            var hasIP = new RouteHasIPCondition { Collector = collector, Host = Far, UserEnteredIP = "", AlertIPMask = "198.51.100.70-79" };
+            var t0 = Trace(collector, DateTime.UtcNow.AddSeconds(-2), 10, Near, Far);
+            Assert.Equal(ConditionState.Pass, Feed(hasIP, t0));
+            Assert.Equal(ConditionState.Fail, Feed(hasIP, Trace(collector, t0.AddSeconds(1), 10, Other, Far)));
+        }
+
         // Each trigger against the sequence pass, fail, fail, pass, pass: which samples fire it, and as what.
         [Fact]
         public void EachTriggerFiresOnItsStates()
