@@ -11,8 +11,8 @@ namespace IxdaRex.WPF
 	public class RangeControlHtmlElement : ControlHtmlElement
 	{
 		/// <summary>
-		/// These are plain delegate fields. ProcessMutation invokes them unchecked, so each must be
-		/// assigned before a matching attribute changes.
+		/// These are plain delegate fields. ProcessMutation skips any that is not assigned when a
+		/// matching attribute changes.
 		/// </summary>
 		public Action<RangeControlHtmlElement, float> MinChanged;
 		public Action<RangeControlHtmlElement, float> MaxChanged;
@@ -94,16 +94,16 @@ namespace IxdaRex.WPF
 			{
 				if( record.AttributeName == "min")
 				{
-					MinChanged.Invoke( this, Min );
+					MinChanged?.Invoke( this, Min );
 				}else if ( record.AttributeName == "max" )
 				{
-					MaxChanged.Invoke( this, Max );
+					MaxChanged?.Invoke( this, Max );
 				}else if( record.AttributeName == "step" )
 				{
-					StepChanged.Invoke( this, Step );
+					StepChanged?.Invoke( this, Step );
 				}else if( record.AttributeName == "value")
 				{
-					ValueChanged.Invoke( this, Value );
+					ValueChanged?.Invoke( this, Value );
 				}
 			}
 		}
