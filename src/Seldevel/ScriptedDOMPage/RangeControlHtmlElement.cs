@@ -73,8 +73,8 @@ namespace Seldevel.ScriptedDOMPage
         }
 
         /// <summary>
-        /// Plain public delegate fields, not events; ProcessMutation calls them without a null
-        /// check, so each must be assigned before its attribute changes.
+        /// Plain public delegate fields, not events; ProcessMutation skips any that is not
+        /// assigned when its attribute changes.
         /// </summary>
         public Action<RangeControlHtmlElement, float> MinChanged;
         public Action<RangeControlHtmlElement, float> MaxChanged;
@@ -97,19 +97,19 @@ namespace Seldevel.ScriptedDOMPage
                 {
                     // The value is parsed again after the mutation, so handlers get the new
                     // number, e.g. "10" gives 10f.
-                    MinChanged(this, Min);
+                    MinChanged?.Invoke(this, Min);
                 }
                 else if (attr == "max")
                 {
-                    MaxChanged(this, Max);
+                    MaxChanged?.Invoke(this, Max);
                 }
                 else if (attr == "step")
                 {
-                    StepChanged(this, Step);
+                    StepChanged?.Invoke(this, Step);
                 }
                 else if (attr == "value")
                 {
-                    ValueChanged(this, Value);
+                    ValueChanged?.Invoke(this, Value);
                 }
             }
         }
