@@ -47,7 +47,7 @@ namespace IxdaRex
             }
 
             // Entries keep the order in which the alert system returned them.
-            var logEntry = new AlertLogEntryModel(item, collector.TargetHost.FullDisplayName);
+            var logEntry = new AlertLogEntryModel(item, collector?.TargetHost.FullDisplayName ?? string.Empty);
 
             _logEntries.Add(logEntry);
          }
