@@ -295,10 +295,11 @@ namespace Seldevel.ScriptedDOMPage
         {
             base.ProcessMutation(record);
 
-            // Returns early on "selected" attribute changes, so the "selected" test in the
-            // condition below is never reached.
+            // A "selected" attribute change runs the options check here and stops, so the
+            // "selected" test in the condition below is never reached.
             if (record.AttributeName?.ToLower() == "selected")
             {
+                CheckOptionsChanged();
                 return;
             }
 
