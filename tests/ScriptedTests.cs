@@ -27,5 +27,27 @@ namespace IxdaRex.Tests
 
             Assert.Equal("12", boxes["total"].Text);
         }
+
+        // A page script that selects another option of a select runs the select's own onChange
+        // script, as a pick in the list does.
+        [Fact]
+        public void APageScriptThatSelectsAnOptionRunsTheSelectsScript()
+        {
+            var page = new WindowSerializer(new LiteHtmlSharp.Container(), action => action());
+            var controls = new List<ControlHtmlElement>();
+            page.UpdateMemory += controls.Add;
+            page.JSEngine = new ProcessProvider(null, new[] { typeof(string) }, false);
+            page.ReduceMethod("<html><body><form>" +
+                "<select id='size' onChange=\"GetControlById('shown').Text = GetControlById('size').SelectionOptionValue\">" +
+                "<option value='s'>S</option><option value='m'>M</option></select>" +
+                "<textarea id='pick' onChange=\"QuerySelectorAll('option')[1].SetAttribute('selected', 'selected')\"></textarea>" +
+                "<textarea id='shown'></textarea>" +
+                "</form></body></html>");
+
+            var boxes = controls.OfType<TextBoxControlHtmlElement>().ToDictionary(c => c.ID);
+            boxes["pick"].Text = "m";
+
+            Assert.Equal("m", boxes["shown"].Text);
+        }
     }
 }
