@@ -49,5 +49,27 @@ namespace IxdaRex.Tests
 
             Assert.Equal("m", boxes["shown"].Text);
         }
+
+        // A second page applied to the same host takes the place of the first: its controls are
+        // the ones its scripts reach.
+        [Fact]
+        public void ApplyingASecondPageReplacesTheFirstPagesControls()
+        {
+            var page = new WindowSerializer(new LiteHtmlSharp.Container(), action => action());
+            var controls = new List<ControlHtmlElement>();
+            page.UpdateMemory += controls.Add;
+            page.JSEngine = new ProcessProvider(null, new[] { typeof(string) }, false);
+            page.ReduceMethod("<html><body><form><textarea id='old'></textarea></form></body></html>");
+            controls.Clear();
+            page.ReduceMethod("<html><body><form>" +
+                "<textarea id='name' onChange=\"GetControlById('greeting').Text = 'Hello ' + GetControlById('name').Text\"></textarea>" +
+                "<textarea id='greeting'></textarea>" +
+                "</form></body></html>");
+
+            var boxes = controls.OfType<TextBoxControlHtmlElement>().ToDictionary(c => c.ID);
+            boxes["name"].Text = "Ann";
+
+            Assert.Equal("Hello Ann", boxes["greeting"].Text);
+        }
     }
 }
