@@ -1718,17 +1718,17 @@ ALTER TABLE Session ADD sshPublicKeyPath TEXT NULL DEFAULT NULL";
 
         private void DeployCondition(Exception wrapperCount)
         {
-            this.wrapperCount(wrapperCount);
+            this.wrapperCount?.Invoke(wrapperCount);
         }
 
         private void ExitStore(Exception wrapperCount)
         {
-            this.wrapperCount(wrapperCount);
+            this.wrapperCount?.Invoke(wrapperCount);
         }
 
         private void RemoveProcess(Exception wrapperCount)
         {
-            this.wrapperCount(wrapperCount);
+            this.wrapperCount?.Invoke(wrapperCount);
         }
 
         /// <summary>

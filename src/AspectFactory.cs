@@ -1212,17 +1212,17 @@ namespace IxdaRex
 
 		private void BatchBuildPane(Exception settingCoordinator)
 		{
-			DockingProvider(settingCoordinator);
+			DockingProvider?.Invoke(settingCoordinator);
 		}
 
 		private void CheckActivator(Exception settingCoordinator)
 		{
-			DockingProvider(settingCoordinator);
+			DockingProvider?.Invoke(settingCoordinator);
 		}
 
 		private void GenerateConfig(Exception settingCoordinator)
 		{
-			DockingProvider(settingCoordinator);
+			DockingProvider?.Invoke(settingCoordinator);
 		}
 
 		/// <summary>
