@@ -106,8 +106,8 @@ namespace IxdaRex
         {
             // Start and End are read as UTC ticks and shown in local time, so a range crossing
             // local midnight takes the two-date format.
-            DateTime from = DateTime.SpecifyKind(new DateTime(Start), DateTimeKind.Utc).ToLocalTime(),
-                to = DateTime.SpecifyKind(new DateTime(End), DateTimeKind.Utc).ToLocalTime();
+            DateTime from = DateTime.SpecifyKind(new DateTime(Math.Max(0L, Start)), DateTimeKind.Utc).ToLocalTime(),
+                to = DateTime.SpecifyKind(new DateTime(Math.Max(0L, End)), DateTimeKind.Utc).ToLocalTime();
             System.Globalization.CultureInfo cI = System.Globalization.CultureInfo.CurrentUICulture;
 
             // A zero-length range prints one date and time.
