@@ -25,13 +25,13 @@ namespace Seldevel.Alerts.Conditions
 
 		#region index
 
-		[Setting((int)600, ProductOS.NotSpecified, true)]
+		[Setting(600, ProductOS.NotSpecified, true)]
 		public double SecondsToExamine { get; set; }
 
-		[Setting((int)250, ProductOS.NotSpecified, true)]
+		[Setting(250, ProductOS.NotSpecified, true)]
 		public float OverMS { get; set; }
 
-		[Setting((int)5, ProductOS.NotSpecified, true)]
+		[Setting(5, ProductOS.NotSpecified, true)]
 		public float PercentOver { get; set; }
 		#endregion index
 

@@ -27,10 +27,10 @@ namespace Seldevel.Alerts.Conditions
 
 		#region index
 
-		[Setting((int)10, ProductOS.NotSpecified, true)]
+		[Setting(10, ProductOS.NotSpecified, true)]
 		public int SamplesToExamine { get; set; }
 
-		[Setting((int)5, ProductOS.NotSpecified, true)]
+		[Setting(5, ProductOS.NotSpecified, true)]
 		public int SamplesOver { get; set; }
 
 		[Setting((float)100, ProductOS.NotSpecified, true)]
