@@ -1,4 +1,4 @@
-// Stand-in for Topshelf (not served by any registry here): what a configure callback sets.
+// Stand-in for Topshelf (the served 3.1.4 does not run the service here: see the README): what a configure callback sets.
 using System;
 
 namespace Topshelf.HostConfigurators

@@ -1,4 +1,4 @@
-// Stand-in for Topshelf (not served by any registry here). HostFactory.Run configures a service and
+// Stand-in for Topshelf (the served 3.1.4 does not run the service here: see the README). HostFactory.Run configures a service and
 // runs it in the console: it calls Start, waits for Ctrl-C or SIGTERM, then calls Stop. The verbs that
 // need the Windows service manager (install, uninstall, start, stop) report that it is not available.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Topshelf (not served by any registry here): the service contract the host drives.
+// Stand-in for Topshelf (the served 3.1.4 does not run the service here: see the README): the service contract the host drives.
 namespace Topshelf
 {
     /// <summary>A service the host starts and stops.</summary>
