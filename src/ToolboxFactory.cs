@@ -30,9 +30,9 @@ namespace IxdaRex
 
         private readonly List<PartitionEventArgs> _recentRoutes;
 
-        private readonly Func<CollectorSettings> BuildPane;
-        private readonly Func<TimeSpan> _settingsTick;
-        private readonly TreeNodeStream _dialogCallback;
+        private readonly Func<CollectorSettings> _getSettings;
+        private readonly Func<TimeSpan> _traceInterval;
+        private readonly TreeNodeStream _entities;
         private DateTime _lastRepeatCheck = DateTime.UtcNow;
         private readonly Func<CollectorStatus> _collectorStatus;
         private readonly DiskDictionary _traceMgr;
@@ -45,15 +45,15 @@ namespace IxdaRex
         // Apply IP fencing to this trace
         private bool _apply_ip_fence = true;
 
-        public ToolboxFactory(TreeNodeStream dialogCallback, Hosts hostsMgr, List<PartitionEventArgs> recentRoutes, DiskDictionary traceMgr, string collectorID, Func<TimeSpan> settingsTick, Func<CollectorStatus> FetchDuration, Func<CollectorSettings> BuildPane, CancellationToken StatusValue)
+        public ToolboxFactory(TreeNodeStream entities, Hosts hostsMgr, List<PartitionEventArgs> recentRoutes, DiskDictionary traceMgr, string collectorID, Func<TimeSpan> traceInterval, Func<CollectorStatus> collectorStatus, Func<CollectorSettings> getSettings, CancellationToken cancellationToken)
         {
-            this._collectorStatus = FetchDuration;
-            this._settingsTick = settingsTick;
+            this._collectorStatus = collectorStatus;
+            this._traceInterval = traceInterval;
             this._recentRoutes = recentRoutes;
-            this._dialogCallback = dialogCallback;
+            this._entities = entities;
             this._traceMgr = traceMgr;
             this._collectorID = collectorID;
-            this.BuildPane = BuildPane;
+            this._getSettings = getSettings;
             this._hostsMgr = hostsMgr;
         }
 
@@ -73,30 +73,30 @@ namespace IxdaRex
             // Fencing is applied to the first trace built by this factory, and afterwards only
             // when forceFence is set; the field is cleared right after use, so every later call
             // without forceFence goes unfenced.
-            var timeText = new MenuList(_apply_ip_fence | forceFence, traceTime, traceInterval, route);
+            var trace = new MenuList(_apply_ip_fence | forceFence, traceTime, traceInterval, route);
             _apply_ip_fence = false;
-            return timeText;
+            return trace;
         }
 
-        public void ClearTemplate(TimeSpan EC, bool StartingKeys, DateTime StopTrace)
+        public void ClearTemplate(TimeSpan interHopDelay, bool isStartTrace, DateTime forcePausedThreshold)
         {
             try
             {
-                var settings = BuildPane();
-                bool needsTargetResolve = false;
+                var settings = _getSettings();
+                bool forceFence = false;
                 // A gap of ten seconds or more since the last trace stop forces fencing for this
                 // trace.
-                if (SolutionHelper.ReduceMethod(DateTime.UtcNow - StopTrace, TimeSpan.FromSeconds(10.0)))
-                    needsTargetResolve = true;
+                if (SolutionHelper.ReduceMethod(DateTime.UtcNow - forcePausedThreshold, TimeSpan.FromSeconds(10.0)))
+                    forceFence = true;
                 PacketInformation[] packetInformations;
                 DateTime traceTime = DateTime.UtcNow;
                 MenuList mtp;
                 PartitionEventArgs matchingRoute = null;
                 PartitionEventArgs routeInfo = null;
                 int hopCount = 0;
-                bool reachedTarget = false;
+                bool doingRouteDiscovery = false;
 
-                lock (this._dialogCallback)
+                lock (this._entities)
                 {
                     routeInfo = null;
 
@@ -117,13 +117,13 @@ namespace IxdaRex
                     {
                         // Without a leading trace, the newest completed recorded route sets the
                         // hop count, scanning from the newest sample set backwards.
-                        for (int iSet = this._dialogCallback.SampleSets.Count - 1; iSet >= 0; iSet--)
+                        for (int iSet = this._entities.SampleSets.Count - 1; iSet >= 0; iSet--)
                         {
                             if (hopCount == 0)
                             {
-                                if (this._dialogCallback.SampleSets.QuoteLine[iSet].ReduceMethod.IsComplete)
+                                if (this._entities.SampleSets.QuoteLine[iSet].ReduceMethod.IsComplete)
                                 {
-                                    routeInfo = this._dialogCallback.SampleSets.QuoteLine[iSet].ReduceMethod;
+                                    routeInfo = this._entities.SampleSets.QuoteLine[iSet].ReduceMethod;
                                     hopCount = routeInfo.Hosts.LastHopNumber + 1;
                                     break;
                                 }
@@ -141,14 +141,14 @@ namespace IxdaRex
 
                     // True only when probing the full range, meaning no earlier trace bounded the
                     // route.
-                    reachedTarget = hopCount == ClientTable.keywordsList + 1;
+                    doingRouteDiscovery = hopCount == ClientTable.keywordsList + 1;
 
 
                     // No completed route found. Use a recent route
                     if (routeInfo == null)
                     {
-                        if (this._dialogCallback.SampleSets.Count > 0)
-                            routeInfo = this._dialogCallback.SampleSets.QuoteLine[this._dialogCallback.SampleSets.Count - 1].ReduceMethod;
+                        if (this._entities.SampleSets.Count > 0)
+                            routeInfo = this._entities.SampleSets.QuoteLine[this._entities.SampleSets.Count - 1].ReduceMethod;
                     }
 
                     if (routeInfo != null)
@@ -165,7 +165,7 @@ namespace IxdaRex
 
                     packetInformations = BitmapContext.ReduceMethod(hopCount);
                     // Get a trace packet
-                    mtp = this.ClearOutline(routeInfo, traceTime, _settingsTick(), StartingKeys || needsTargetResolve);
+                    mtp = this.ClearOutline(routeInfo, traceTime, _traceInterval(), isStartTrace || forceFence);
                 }
 
                 // Notify app that a new trace is starting
@@ -173,11 +173,11 @@ namespace IxdaRex
                     SendInvoker.Invoke(new MethodToken { TraceDatime = mtp.TraceDatime, TraceInterval = mtp.TraceInterval });
 
                 // Create a new trace
-                bool setResult = this._concurrentTraces.TryAdd(mtp.TraceDatime, new ClientTable(mtp, matchingRoute, (ushort)(int)MenuItemList.ReduceMethod(packetInformations), reachedTarget));
+                bool setResult = this._concurrentTraces.TryAdd(mtp.TraceDatime, new ClientTable(mtp, matchingRoute, (ushort)(int)MenuItemList.ReduceMethod(packetInformations), doingRouteDiscovery));
 
                 // A zero inter-hop delay in settings falls back to the interval passed in by the
                 // caller.
-                var requestInterval = DockingPaneCollection.ReduceMethod(settings.InterHopDelay, TimeSpan.Zero) ? EC : settings.InterHopDelay;
+                var requestInterval = DockingPaneCollection.ReduceMethod(settings.InterHopDelay, TimeSpan.Zero) ? interHopDelay : settings.InterHopDelay;
 
                 // Launch the ping packets
                 for (ushort i = 0; i < (int)MenuItemList.ReduceMethod(packetInformations); i++)
@@ -187,14 +187,14 @@ namespace IxdaRex
 
                     packetInformations[i] = pi;               
                 }
-                this._settingsTick();
+                this._traceInterval();
                 // Slot 0 becomes the target probe; the loop above filled it as hop 0.
                 packetInformations[0].MakeTargetProbe(); // Turn on the target TTL packet
                 this._traceMgr.TestDirectory(packetInformations);
-                bool mock = this._collectorStatus() == CollectorStatus.Paused;
+                bool isPaused = this._collectorStatus() == CollectorStatus.Paused;
                 // While paused no follow-up trace is scheduled; a pending restart also stops the
                 // chain.
-                if (mock == false)
+                if (isPaused == false)
                 {
                     // If we are not paused then launch another trace
                     if (!this._isRestartPending)
@@ -203,7 +203,7 @@ namespace IxdaRex
                         ds.MostRecentHopCount = hopCount; // Tells us the HOP count that this trace packet goes to
                         // Each scheduled start is pushed one trace interval later, so repeated
                         // traces spread out instead of firing together.
-                        ds.When += this._settingsTick().Ticks; // Spread the starts over time
+                        ds.When += this._traceInterval().Ticks; // Spread the starts over time
                         this._traceMgr.LoadPackage(ds);
                     }
                 }
@@ -222,15 +222,15 @@ namespace IxdaRex
                 IsStartTrace = isStartTrace,
                 Callback = this.ClearTemplate,
                 CollectorID = this._collectorID,
-                TraceInterval = _settingsTick(),
+                TraceInterval = _traceInterval(),
                 MostRecentHopCount = ClientTable.keywordsList,
                 When = MethodSet.ReduceMethod(),
-                ForcePausedTreshold = PathCollection.ReduceMethod(DateTime.UtcNow, TimeSpan.FromMilliseconds(this._settingsTick().TotalMilliseconds * 3.0))
+                ForcePausedTreshold = PathCollection.ReduceMethod(DateTime.UtcNow, TimeSpan.FromMilliseconds(this._traceInterval().TotalMilliseconds * 3.0))
             };
         }
 
         // MUST BE CALLED FROM IN OUR LOCK
-        private void UnregisterView(ClientTable trace, ushort endHop, ref List<ServerManager> errors)
+        private void UnregisterView(ClientTable trace, ushort endHop, ref List<ServerManager> hopReports)
         {
             ushort hop = 1;
 
@@ -256,12 +256,12 @@ namespace IxdaRex
                             }
 
                             trace.IncreaseActivity[hop] = trace.Results[hop].edx;
-                            if (errors == null)
-                                errors = new List<ServerManager>();
+                            if (hopReports == null)
+                                hopReports = new List<ServerManager>();
 
                             // Reports are collected and sent after the lock is released, since
                             // delivering them calls out to the control.
-                            errors.Add(new ServerManager { Hop = hop, Trace = trace });
+                            hopReports.Add(new ServerManager { Hop = hop, Trace = trace });
                         }
                     }
                 }
@@ -275,13 +275,13 @@ namespace IxdaRex
         {
             try
             {
-                List<ServerManager> errors = null;
+                List<ServerManager> hopReports = null;
                 ushort completedHop = packetInformation.Hop;
                 bool needMoreResults = true;
                 MenuList trace = null;
                 ClientTable activeTrace = null;
 
-                lock (this._dialogCallback)
+                lock (this._entities)
                 {
                     // This trace may have already finished
                     if (this._concurrentTraces.TryGetValue(packetInformation.TraceDateTime, out activeTrace) == false)
@@ -298,7 +298,7 @@ namespace IxdaRex
                     // The trace joins the sample sets on its first reply and only once.
                     if (!activeTrace.AddedToEntities)
                     {
-                        bool added = this._dialogCallback.SampleSets.DeleteDevice(activeTrace.Trace);
+                        bool added = this._entities.SampleSets.DeleteDevice(activeTrace.Trace);
                         activeTrace.AddedToEntities = true;
                     }
 
@@ -371,7 +371,7 @@ namespace IxdaRex
                         // Reaching the limit hop first fills in every earlier hop that already has
                         // a result.
                         if (packetInformation.Hop == activeTrace.ReduceMethod)
-                            UnregisterView(activeTrace, activeTrace.ReduceMethod, ref errors);
+                            UnregisterView(activeTrace, activeTrace.ReduceMethod, ref hopReports);
 
 
                         if (packetInformation.IsTargetIP)
@@ -528,10 +528,10 @@ namespace IxdaRex
 
                                 if (!traceNextNode)
                                 {
-                                    TimeSpan DD = activeTrace.Trace.TraceDatime - this._lastRepeatCheck;
+                                    TimeSpan sinceRepeatCheck = activeTrace.Trace.TraceDatime - this._lastRepeatCheck;
                                     // A repeat check runs at most once every 15 seconds of trace
                                     // time.
-                                    if (DD.TotalSeconds >= 15.0) // Check to stop if repeated
+                                    if (sinceRepeatCheck.TotalSeconds >= 15.0) // Check to stop if repeated
                                     {
                                         var recentMatches = this.ReducePlugin(activeTrace.Trace.TraceDatime, 4);
                                         // Four recent traces with the same hosts that all stopped
@@ -565,7 +565,7 @@ namespace IxdaRex
                             // How many hops should we trace? (5 is a reasonable max).
                             int goHowFar = Math.Min(5, ClientTable.keywordsList - (int)DeploymentTable.ReduceMethod(activeTrace.Results) + 1);
                             PacketInformation[] mtps = BitmapContext.ReduceMethod(goHowFar);
-                            CollectorSettings settings = this.BuildPane();
+                            CollectorSettings settings = this._getSettings();
 
                             for (ushort i = 0; i < goHowFar; i++)
                             {
@@ -609,7 +609,7 @@ namespace IxdaRex
 
                             // All results up to the target hop are reported before the trace is
                             // closed.
-                            UnregisterView(activeTrace, activeTrace.TargetPositioningHop, ref errors);
+                            UnregisterView(activeTrace, activeTrace.TargetPositioningHop, ref hopReports);
 
                             // We may have a better route
                             var bestRoute = LoadBitmap(activeTrace.UnregisterView.Hosts); // Found one
@@ -623,13 +623,13 @@ namespace IxdaRex
                             bool alreadyExisted;
                             // Routes are shared; CreatedNewRoute is true only when this route was
                             // not yet known.
-                            PartitionEventArgs routeInfo = this._dialogCallback.Routes.LoadBitmap(activeTrace.UnregisterView, out alreadyExisted);
+                            PartitionEventArgs routeInfo = this._entities.Routes.LoadBitmap(activeTrace.UnregisterView, out alreadyExisted);
                             activeTrace.CreatedNewRoute = !alreadyExisted;
                             activeTrace.Trace.ReduceMethod = routeInfo;
                             activeTrace.Trace.IsComplete = true;
 
-                            ClientTable Rem;
-                            bool removed = this._concurrentTraces.TryRemove(packetInformation.TraceDateTime, out Rem);
+                            ClientTable removedTrace;
+                            bool removed = this._concurrentTraces.TryRemove(packetInformation.TraceDateTime, out removedTrace);
 
                             trace = activeTrace.Trace;
 
@@ -638,7 +638,7 @@ namespace IxdaRex
                 }
 
                 // Reports run outside the lock because they call into the control.
-                errors?.ForEach(this.CleanFile); // Let the GUI know about hosts that replied a second time
+                hopReports?.ForEach(this.CleanFile); // Let the GUI know about hosts that replied a second time
 
                 // *** Return the results
                 if (trace != null)
@@ -742,12 +742,12 @@ namespace IxdaRex
                 .OrderByDescending(a => a.Value.Trace.TraceDatime).Take(nr).Select(a => a.Value.Trace).ToList();
 
             // Also scan the recorded traces until the required nr is found
-            for (int i = this._dialogCallback.SampleSets.QuoteLine.Count - 1; i >= 0; i--)
+            for (int i = this._entities.SampleSets.QuoteLine.Count - 1; i >= 0; i--)
             {
                 if (output.Count >= nr)
                     break;
 
-                var trace = this._dialogCallback.SampleSets.QuoteLine[i];
+                var trace = this._entities.SampleSets.QuoteLine[i];
                 if (DiskSerializer.ReduceMethod(trace.TraceDatime, when))
                 {
                     var lastInOutput = output.LastOrDefault();
