@@ -13,25 +13,25 @@ public class ClientTable
 {
 	public static int keywordsList = 63;
 
-	private bool bek;
+	private bool packetsWereRefused;
 
-	private bool pathHandle;
+	private bool createdNewRoute;
 
-	private ToolboxSettings[] bel;
+	private ToolboxSettings[] results;
 
-	private ushort bem;
+	private ushort targetPositioningHop;
 
-	private float ben;
+	private float targetProbeResult;
 
-	private bool userData;
+	private bool reportedFinalDestination;
 
-	private PartitionEventArgs beo;
+	private PartitionEventArgs matchingRoute;
 
-	private MenuList bep;
+	private MenuList trace;
 
-	private bool versionLength;
+	private bool addedToEntities;
 
-	private bool nodeMap;
+	private bool doingRouteDiscovery;
 
 	public ushort ReduceMethod
 	{
@@ -54,11 +54,11 @@ public class ClientTable
 	{
 		get
 		{
-			return bek;
+			return packetsWereRefused;
 		}
 		set
 		{
-			bek = value;
+			packetsWereRefused = value;
 		}
 	}
 
@@ -82,24 +82,24 @@ public class ClientTable
 				}
 				return true;
 			}
-			return Results.All((ToolboxSettings ening) => ening != null);
+			return Results.All((ToolboxSettings result) => result != null);
 		}
 	}
 
-	public int LoadPackage(IPAddress keywordsList)
+	public int LoadPackage(IPAddress address)
 	{
-		return Results.Count((ToolboxSettings ening) => ening != null && ening.keywordsList.Equals(keywordsList));
+		return Results.Count((ToolboxSettings result) => result != null && result.keywordsList.Equals(address));
 	}
 
 	public bool CreatedNewRoute
 	{
 		get
 		{
-			return pathHandle;
+			return createdNewRoute;
 		}
 		set
 		{
-			pathHandle = value;
+			createdNewRoute = value;
 		}
 	}
 
@@ -117,11 +117,11 @@ public class ClientTable
 	{
 		get
 		{
-			return bel;
+			return results;
 		}
 		private set
 		{
-			bel = value;
+			results = value;
 		}
 	}
 
@@ -131,11 +131,11 @@ public class ClientTable
 	{
 		get
 		{
-			return bem;
+			return targetPositioningHop;
 		}
 		set
 		{
-			bem = value;
+			targetPositioningHop = value;
 		}
 	}
 
@@ -143,11 +143,11 @@ public class ClientTable
 	{
 		get
 		{
-			return ben;
+			return targetProbeResult;
 		}
 		set
 		{
-			ben = value;
+			targetProbeResult = value;
 		}
 	}
 
@@ -155,11 +155,11 @@ public class ClientTable
 	{
 		get
 		{
-			return userData;
+			return reportedFinalDestination;
 		}
 		set
 		{
-			userData = value;
+			reportedFinalDestination = value;
 		}
 	}
 
@@ -169,11 +169,11 @@ public class ClientTable
 	{
 		get
 		{
-			return beo;
+			return matchingRoute;
 		}
 		set
 		{
-			beo = value;
+			matchingRoute = value;
 		}
 	}
 
@@ -181,11 +181,11 @@ public class ClientTable
 	{
 		get
 		{
-			return bep;
+			return trace;
 		}
 		private set
 		{
-			bep = value;
+			trace = value;
 		}
 	}
 
@@ -193,11 +193,11 @@ public class ClientTable
 	{
 		get
 		{
-			return versionLength;
+			return addedToEntities;
 		}
 		set
 		{
-			versionLength = value;
+			addedToEntities = value;
 		}
 	}
 
@@ -205,38 +205,38 @@ public class ClientTable
 	{
 		get
 		{
-			return nodeMap;
+			return doingRouteDiscovery;
 		}
 		private set
 		{
-			nodeMap = value;
+			doingRouteDiscovery = value;
 		}
 	}
 
-	public ClientTable(MenuList keywordsList, PartitionEventArgs pathHandle, ushort userData, bool versionLength)
+	public ClientTable(MenuList trace, PartitionEventArgs matchingRoute, ushort hopCount, bool doingRouteDiscovery)
 	{
-		// The array length is taken from userData, and every slot starts as null.
-		Results = new ToolboxSettings[userData];
-		Trace = keywordsList;
+		// The array length is taken from hopCount, and every slot starts as null.
+		Results = new ToolboxSettings[hopCount];
+		Trace = trace;
 		TargetProbeResult = float.NaN;
-		MatchingRoute = pathHandle;
+		MatchingRoute = matchingRoute;
 		TargetPositioningHop = ushort.MaxValue;
-		DoingRouteDiscovery = versionLength;
+		DoingRouteDiscovery = doingRouteDiscovery;
 	}
 
-	public void HidePage(int keywordsList)
+	public void HidePage(int extraHops)
 	{
 		ToolboxSettings[] array = Results;
-		Array.Resize(ref array, (int)DeploymentTable.ReduceMethod(Results) + keywordsList);
+		Array.Resize(ref array, (int)DeploymentTable.ReduceMethod(Results) + extraHops);
 		Results = array;
 	}
 
-	public void TestDirectory(int keywordsList)
+	public void TestDirectory(int targetHop)
 	{
 		ToolboxSettings[] array = Results;
-		// The new length is the index plus one, so index keywordsList can be addressed. If the
+		// The new length is the index plus one, so index targetHop can be addressed. If the
 		// array shrinks, the higher hops are dropped.
-		Array.Resize(ref array, keywordsList + 1);
+		Array.Resize(ref array, targetHop + 1);
 		Results = array;
 	}
 
@@ -245,13 +245,13 @@ public class ClientTable
 		IncreaseActivity.LoadPackage(UnregisterView.Hosts);
 	}
 
-	public List<AssistantDictionary> SplitClient(IPAddress keywordsList)
+	public List<AssistantDictionary> SplitClient(IPAddress address)
 	{
 		List<AssistantDictionary> list = new List<AssistantDictionary>();
 		// Starts at 1, so slot 0 is never returned.
 		for (ushort num = 1; num < DeploymentTable.ReduceMethod(Results); num++)
 		{
-			if (Results[num] != null && Results[num].keywordsList.Equals(keywordsList) && UnregisterView.Hosts.HasHostAtHop(num))
+			if (Results[num] != null && Results[num].keywordsList.Equals(address) && UnregisterView.Hosts.HasHostAtHop(num))
 			{
 				list.Add(UnregisterView.Hosts[num]);
 			}
