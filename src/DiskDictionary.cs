@@ -396,10 +396,10 @@ namespace IxdaRex
 		/// </summary>
 		public MemoryDesigner BuildQueue()
 		{
-			if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out var batcher))
+			if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out var testGenerator))
 			{
 
-				var ui = new PacketGenInfo
+				var info = new PacketGenInfo
 				{
 					ID = StoreTree.ClearTextFile(43845),
 					Name = StoreTree.ClearTextFile(43866),
@@ -407,16 +407,16 @@ namespace IxdaRex
 					CreateSettings = _ => new Drive()
 				};
 
-				aib.Add(ui);
-				batcher = ui.CreateGenerator(ui);
-				batcher.OnPacketResponse += OnPacketResponse;
-				batcher.ContextException += OnContextException;
-				generators.Add(StoreTree.ClearTextFile(43845), batcher);
+				aib.Add(info);
+				testGenerator = info.CreateGenerator(info);
+				testGenerator.OnPacketResponse += OnPacketResponse;
+				testGenerator.ContextException += OnContextException;
+				generators.Add(StoreTree.ClearTextFile(43845), testGenerator);
 			}
 
-			batcher.EnsureStarted();
+			testGenerator.EnsureStarted();
 
-			return ImageContext.ReduceMethod(batcher);
+			return ImageContext.ReduceMethod(testGenerator);
 		}
 
 		private void SendLoop()
@@ -552,11 +552,11 @@ namespace IxdaRex
 			pendingSignal.Set ( ) ;
 			var ign2 = scheduleSignal.Set ( ) ;
 
-			foreach ( KeyValuePair<string , IPacketGenerator> batcher in generators ) 
+			foreach ( KeyValuePair<string , IPacketGenerator> generator in generators ) 
 			{
 				try 
 				{
-					batcher.Value.Stop ( ) ;
+					generator.Value.Stop ( ) ;
 				}
 				catch 
 				{
