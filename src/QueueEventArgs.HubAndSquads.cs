@@ -35,7 +35,7 @@ namespace IxdaRex
 			{
 				guid = Guid.Parse(serverSettings.SentinelSquadGuid);
 			}
-			ISquad squad = this.bgi.SquadStorage.LoadPackage(serverSettings.SentinelSquadGuid);
+			ISquad squad = this.sessionDatabase.SquadStorage.LoadPackage(serverSettings.SentinelSquadGuid);
 			if (squad == null)
 			{
 				squad = new Squad
@@ -44,7 +44,7 @@ namespace IxdaRex
 					Guid = guid,
 					CreatedTimestamp = DateTime.UtcNow
 				};
-				this.bgi.SquadStorage.UpdateMemory(squad);
+				this.sessionDatabase.SquadStorage.UpdateMemory(squad);
 			}
 			// A named system semaphore with a count of one makes this squad GUID single-instance
 			// across processes: the first process to take it holds it, and a second gets the
@@ -66,14 +66,14 @@ namespace IxdaRex
 				}
 				return;
 			}
-			this.bgo = squad;
+			this.sentinelSquad = squad;
 			// The running squad reads session files and saves its sessions through the service.
 			if (squad is Squad runningSquad)
 			{
-				runningSquad.Storage = this.bgi.SquadStorage;
+				runningSquad.Storage = this.sessionDatabase.SquadStorage;
 				runningSquad.Progress = this.OrderClient;
 			}
-			List<ISquadSession> list = this.bgi.SquadStorage.ClearOutline(squad.DbID).ToList<ISquadSession>();
+			List<ISquadSession> list = this.sessionDatabase.SquadStorage.ClearOutline(squad.DbID).ToList<ISquadSession>();
 			Dictionary<ISquadSession, ConditionAttribute> dictionary = new Dictionary<ISquadSession, ConditionAttribute>();
 			foreach (ISquadSession squadSession in list)
 			{
@@ -134,7 +134,7 @@ namespace IxdaRex
 		{
 			// Stored sync states can lag the live collector, so each counter is raised to the
 			// in-memory high-water mark and never lowered.
-			MagnetoSessionSyncState[] array = (from c in this.bgi.ClearTemplate(key)
+			MagnetoSessionSyncState[] array = (from c in this.sessionDatabase.ClearTemplate(key)
 			select c.IncreaseAddin()).ToArray<MagnetoSessionSyncState>();
 			for (int i = 0; i < array.Length; i++)
 			{
@@ -343,7 +343,7 @@ namespace IxdaRex
 			{
 				return;
 			}
-			foreach (ConditionAttribute collector in this.bhx.Values.Where((ConditionAttribute c) => c.bda == CollectorMode.Sentinel && c.HubSentinelID == editor.SentinelID).ToArray<ConditionAttribute>())
+			foreach (ConditionAttribute collector in this.sentinelCollectors.Values.Where((ConditionAttribute c) => c.bda == CollectorMode.Sentinel && c.HubSentinelID == editor.SentinelID).ToArray<ConditionAttribute>())
 			{
 				this.DisconnectCollector(collector, false);
 			}
@@ -360,7 +360,7 @@ namespace IxdaRex
 
 		private void ReduceComponent(SentinelSessionSyncState[] states)
 		{
-			foreach (ConditionAttribute conditionAttribute in this.bhx.Values)
+			foreach (ConditionAttribute conditionAttribute in this.sentinelCollectors.Values)
 			{
 				// Any live collector that has no entry in the hub's state list is treated as
 				// deleted on the hub: it is disconnected and its stored session is removed.
@@ -413,7 +413,7 @@ namespace IxdaRex
 				{
 					string sessionID = conditionAttribute.SessionID;
 					this.DisconnectCollector(conditionAttribute, false);
-					this.bgi.LoadBitmap(sessionID);
+					this.sessionDatabase.LoadBitmap(sessionID);
 				}
 			}
 		}
@@ -425,7 +425,7 @@ namespace IxdaRex
 			// then by name alone across all sentinels.
 			if (string.IsNullOrEmpty(sessionID))
 			{
-				IEnumerable<DatabaseFactory> source = from c in this.bgi.LoadPackage().OfType<DatabaseFactory>()
+				IEnumerable<DatabaseFactory> source = from c in this.sessionDatabase.LoadPackage().OfType<DatabaseFactory>()
 				select c;
 				DatabaseFactory match = source.FirstOrDefault((DatabaseFactory s) => s.HubSentinelID == message.SentinelID && s.DisplayName == message.SessionName);
 				sessionID = ((match != null) ? match.SessionID : null);
@@ -446,12 +446,12 @@ namespace IxdaRex
 				// Normalises to exactly one "IxdaRex" prefix whether or not the hub sent one,
 				// so the collector lookup and stored-session delete use the local prefixed form.
 				sessionID = "IxdaRex" + sessionID.Replace("IxdaRex", "");
-				ConditionAttribute conditionAttribute = this.bhx.Values.FirstOrDefault((ConditionAttribute c) => c.SessionID == sessionID);
+				ConditionAttribute conditionAttribute = this.sentinelCollectors.Values.FirstOrDefault((ConditionAttribute c) => c.SessionID == sessionID);
 				if (conditionAttribute != null)
 				{
 					this.DisconnectCollector(conditionAttribute, false);
 				}
-				this.bgi.LoadBitmap(sessionID);
+				this.sessionDatabase.LoadBitmap(sessionID);
 			}
 			catch
 			{
@@ -466,7 +466,7 @@ namespace IxdaRex
 				{
 					this.DisconnectCollector(conditionAttribute2, false);
 				}
-				string ip = this.bgi.LoadBitmap(sessionID);
+				string ip = this.sessionDatabase.LoadBitmap(sessionID);
 			}
 			catch
 			{
@@ -501,17 +501,17 @@ namespace IxdaRex
 				if (!string.IsNullOrEmpty(serverSettings.LastSquadGuid))
 				{
 					bool flag = false;
-					ISquad squad = this.bgi.SquadStorage.LoadPackage(serverSettings.LastSquadGuid);
+					ISquad squad = this.sessionDatabase.SquadStorage.LoadPackage(serverSettings.LastSquadGuid);
 					// An empty default-described squad (no sessions, no summaries with
 					// GenerateFile set) is deleted instead of reopened, so blank squads do not
 					// pile up.
 					if (squad != null && squad.HasDefaultDescription)
 					{
-						ISquadSession[] array = this.bgi.SquadStorage.ClearOutline(squad.DbID);
-						ISquadSummary[] array2 = this.bgi.SquadStorage.SplitClient(squad.DbID);
+						ISquadSession[] array = this.sessionDatabase.SquadStorage.ClearOutline(squad.DbID);
+						ISquadSummary[] array2 = this.sessionDatabase.SquadStorage.SplitClient(squad.DbID);
 						if (array.Length == 0 && !array2.Any((ISquadSummary s) => s.GenerateFile))
 						{
-							this.bgi.SquadStorage.UncheckGroup(squad.DbID);
+							this.sessionDatabase.SquadStorage.UncheckGroup(squad.DbID);
 							serverSettings.LastSquadGuid = null;
 							flag = true;
 						}
@@ -537,7 +537,7 @@ namespace IxdaRex
 			{
 				// Whatever happened above, including exceptions, a squad is always open when this
 				// returns.
-				if (this.bgn == null)
+				if (this.currentSquad == null)
 				{
 					ISquad squad2 = this.StartNewSquad(null);
 				}
@@ -559,7 +559,7 @@ namespace IxdaRex
 				Guid = Guid.NewGuid(),
 				IsNewlyCreated = true
 			};
-			this.bgi.SquadStorage.UpdateMemory(squad);
+			this.sessionDatabase.SquadStorage.UpdateMemory(squad);
 			// Every new squad gets an "(All Targets)" summary.
 			SquadSummary summary = new SquadSummary
 			{
@@ -568,7 +568,7 @@ namespace IxdaRex
 				SquadDbID = squad.DbID,
 				IsAllTargets = true
 			};
-			this.bgi.SquadStorage.UnregisterView(summary);
+			this.sessionDatabase.SquadStorage.UnregisterView(summary);
 			this.DeleteBitmap(squad.Guid.ToString(), true);
 			ServerConverter action = this.bhi;
 			if (action != null)
@@ -584,25 +584,25 @@ namespace IxdaRex
 			// in between.
 			add
 			{
-				ProjectDesigner aggregationProcessStateChanged = this.bif;
+				ProjectDesigner aggregationProcessStateChanged = this.aggregationStateChangedHandlers;
 				ProjectDesigner projectDesigner;
 				do
 				{
 					projectDesigner = aggregationProcessStateChanged;
 					ProjectDesigner value2 = (ProjectDesigner)Delegate.Combine(projectDesigner, value);
-					aggregationProcessStateChanged = Interlocked.CompareExchange<ProjectDesigner>(ref this.bif, value2, projectDesigner);
+					aggregationProcessStateChanged = Interlocked.CompareExchange<ProjectDesigner>(ref this.aggregationStateChangedHandlers, value2, projectDesigner);
 				}
 				while (aggregationProcessStateChanged != projectDesigner);
 			}
 			remove
 			{
-				ProjectDesigner aggregationProcessStateChanged = this.bif;
+				ProjectDesigner aggregationProcessStateChanged = this.aggregationStateChangedHandlers;
 				ProjectDesigner projectDesigner;
 				do
 				{
 					projectDesigner = aggregationProcessStateChanged;
 					ProjectDesigner value2 = (ProjectDesigner)Delegate.Remove(projectDesigner, value);
-					aggregationProcessStateChanged = Interlocked.CompareExchange<ProjectDesigner>(ref this.bif, value2, projectDesigner);
+					aggregationProcessStateChanged = Interlocked.CompareExchange<ProjectDesigner>(ref this.aggregationStateChangedHandlers, value2, projectDesigner);
 				}
 				while (aggregationProcessStateChanged != projectDesigner);
 			}
@@ -638,15 +638,15 @@ namespace IxdaRex
 
 		public void DeleteCommand(ConditionAttribute collector)
 		{
-			List<ConditionAttribute> obj = this.big;
+			List<ConditionAttribute> obj = this.pendingCollectors;
 			lock (obj)
 			{
 				// Collectors are queued at most once, keyed by ReduceMethod(); the event is
 				// signalled only when something new was added.
-				if (!this.big.Any((ConditionAttribute c) => c.ReduceMethod() == collector.ReduceMethod()))
+				if (!this.pendingCollectors.Any((ConditionAttribute c) => c.ReduceMethod() == collector.ReduceMethod()))
 				{
-					this.big.Add(collector);
-					this.bih.Set();
+					this.pendingCollectors.Add(collector);
+					this.pendingCollectorsSignal.Set();
 				}
 			}
 		}
@@ -688,7 +688,7 @@ namespace IxdaRex
 						this.bie.Reset();
 					}
 				}
-				ProjectDesigner aggregationProcessStateChanged = this.bif;
+				ProjectDesigner aggregationProcessStateChanged = this.aggregationStateChangedHandlers;
 				if (aggregationProcessStateChanged == null)
 				{
 					return;
@@ -698,7 +698,7 @@ namespace IxdaRex
 			this.bie.UpdateMemory(progressInfo2);
 			if (flag)
 			{
-				ProjectDesigner aggregationProcessStateChanged = this.bif;
+				ProjectDesigner aggregationProcessStateChanged = this.aggregationStateChangedHandlers;
 				if (aggregationProcessStateChanged != null)
 				{
 					aggregationProcessStateChanged(new AggregationProcessState

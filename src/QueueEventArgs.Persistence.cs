@@ -7,7 +7,7 @@ namespace IxdaRex
         /// </summary>
         public bool IsPersistenceInitialized()
         {
-            return bgi != null && bgi.ExtractAssembly;
+            return sessionDatabase != null && sessionDatabase.ExtractAssembly;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace IxdaRex
       {
         ConnectionState = bgj?.SearchSelection?.ConnectionState ?? PathScope.keywordsList,
         LastConnectionErrorMessage = bgj?.SearchSelection?.LastConnectionErrorMessage,
-        OpenSentinelSessions = bhx.Count,
+        OpenSentinelSessions = sentinelCollectors.Count,
       };
 
       return Task.FromResult<Seldevel.Model.ISentinelConnectionInfo>(result);
@@ -82,7 +82,7 @@ namespace IxdaRex
       // Only stored sessions for this configuration are returned, and any whose public ID appears
       // in the GlobalHook set is left out.
       return Task.FromResult(
-          bgi.IncreaseActivity(configToken)
+          sessionDatabase.IncreaseActivity(configToken)
           .Where(session => !GlobalHook()
               .Contains(session.HubSessionID))
           .ToArray()
@@ -310,23 +310,23 @@ namespace IxdaRex
     public void DeleteSummary(string summaryUniqueID)
     {
       // Single throws when the ID is unknown or matches more than once, so a bad ID fails before
-      // anything is disposed. The all-targets summary lives in bgm, not bgl, and cannot be found
+      // anything is disposed. The all-targets summary lives in allTargetsSummary, not summaryInfos, and cannot be found
       // here.
       PartitionConverter summaryToRemove;
-      lock (bgl)
+      lock (summaryInfos)
       {
-        summaryToRemove = bgl.Single(s => s.UniqueID == summaryUniqueID);
+        summaryToRemove = summaryInfos.Single(s => s.UniqueID == summaryUniqueID);
         if (summaryToRemove.IsAllTargets)
         {
           throw new Exception("Requested removal of 'all targets' summary. That cannot be removed.");
         }
 
         summaryToRemove.Dispose();
-        bgl.Remove(summaryToRemove);
+        summaryInfos.Remove(summaryToRemove);
       }
 
       // The storage delete runs outside the lock, after the summary has already left the list.
-      bgi.SquadStorage.TestDirectory(summaryToRemove.DbID);
+      sessionDatabase.SquadStorage.TestDirectory(summaryToRemove.DbID);
 
       bhk?.Invoke();
     }
@@ -334,9 +334,9 @@ namespace IxdaRex
     public ISummary GetAllTargetsSummary()
     {
       // Created lazily on first use with a new GUID; later calls return the same instance until
-      // bgm is cleared.
+      // allTargetsSummary is cleared.
       PartitionConverter retval =
-          bgm ?? (bgm = new PartitionConverter(
+          allTargetsSummary ?? (allTargetsSummary = new PartitionConverter(
               this, true, Transport, "All targets", Guid.NewGuid().ToString()));
 
       return retval;
@@ -354,12 +354,12 @@ namespace IxdaRex
       {
         Description = description,
         Guid = Guid.NewGuid(),
-        SquadDbID = bgn.DbID
+        SquadDbID = currentSquad.DbID
       };
 
       // The summary is written to storage first so that its DbID is set before the in-memory
       // object is built from it.
-      bgi.SquadStorage.UnregisterView(summaryData);
+      sessionDatabase.SquadStorage.UnregisterView(summaryData);
 
       var newInfo = new PartitionConverter(
               this, false, Transport, description, summaryData.Guid.ToString())
@@ -367,12 +367,12 @@ namespace IxdaRex
         DbID = summaryData.DbID,
       };
 
-      lock (bgl)
+      lock (summaryInfos)
       {
-        bgl.Add(newInfo);
+        summaryInfos.Add(newInfo);
       }
 
-      // Handlers are attached after the summary is in bgl, because both handlers look the summary
+      // Handlers are attached after the summary is in summaryInfos, because both handlers look the summary
       // up in that list.
       newInfo.SummaryChanged += OnSummaryChanged;
       newInfo.SummaryRenamed += OnSummaryRenamed;
@@ -385,15 +385,15 @@ namespace IxdaRex
     private void OnSummaryRenamed(string keyValue, string description)
     {
       PartitionConverter infoCopy;
-      // A rename of the all-targets summary is matched against bgm, because bgl never holds it;
-      // any other key must exist in bgl or First throws.
-      if (AspectTable.ReduceMethod(keyValue, bgm.UniqueID))
+      // A rename of the all-targets summary is matched against allTargetsSummary, because summaryInfos never holds it;
+      // any other key must exist in summaryInfos or First throws.
+      if (AspectTable.ReduceMethod(keyValue, allTargetsSummary.UniqueID))
       {
-        infoCopy = bgm;
+        infoCopy = allTargetsSummary;
       }
       else
       {
-        lock (bgl) { infoCopy = bgl.First(c => string.Compare(c.UniqueID, keyValue) == 0); }
+        lock (summaryInfos) { infoCopy = summaryInfos.First(c => string.Compare(c.UniqueID, keyValue) == 0); }
       }
 
       // The record is rebuilt from the summary's current state and keeps its DbID, so the storage
@@ -403,11 +403,11 @@ namespace IxdaRex
         DbID = infoCopy.DbID,
         Description = infoCopy.Name,
         Guid = Guid.Parse(infoCopy.UniqueID),
-        SquadDbID = bgn.DbID,
+        SquadDbID = currentSquad.DbID,
         IsAllTargets = infoCopy.IsAllTargets,
       };
 
-      bgi.SquadStorage.UnregisterView(squadSummaryData);
+      sessionDatabase.SquadStorage.UnregisterView(squadSummaryData);
     }
 
     private void OnSummaryChanged(ISummaryChangedEventArgs keyValue)
@@ -418,23 +418,23 @@ namespace IxdaRex
         if (collector != null)
         {
           PartitionConverter summary;
-          lock (bgl) { summary = bgl.First(s => string.Compare(s.UniqueID, keyValue.SummaryGuid) == 0); }
+          lock (summaryInfos) { summary = summaryInfos.First(s => string.Compare(s.UniqueID, keyValue.SummaryGuid) == 0); }
 
           var leafData = new SquadSummaryEntry
           {
             HostID = keyValue.HostID,
             SessionID = collector.SessionID,
-            SquadDbID = bgn.DbID,
+            SquadDbID = currentSquad.DbID,
             SummaryDbID = summary.DbID,
             DbID = summary.ListNode(keyValue.CollectorID, keyValue.HostID)?.DbID ?? 0,
           };
-          bgi.SquadStorage.HidePage(leafData);
+          sessionDatabase.SquadStorage.HidePage(leafData);
         }
       }
       else if (keyValue.ChangeType == SummaryChangeType.HostRemoved)
       {
         PartitionConverter summary;
-        lock (bgl) { summary = bgl.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryGuid) == 0); }
+        lock (summaryInfos) { summary = summaryInfos.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryGuid) == 0); }
 
         if (summary != null)
         {
@@ -444,7 +444,7 @@ namespace IxdaRex
           if (!string.IsNullOrEmpty(sessionID))
           {
             int hostID = keyValue.HostID;
-            bgi.SquadStorage.LoadBitmap(summary.DbID, sessionID, hostID);
+            sessionDatabase.SquadStorage.LoadBitmap(summary.DbID, sessionID, hostID);
           }
         }
       }
@@ -455,29 +455,29 @@ namespace IxdaRex
       get
       {
         ISummary[] retval;
-        lock (bgl) { retval = bgl.ToArray(); }
+        lock (summaryInfos) { retval = summaryInfos.ToArray(); }
         return retval;
       }
     }
 
     /// <summary>
-    /// Deletes every summary in bgl from storage and from the list, then raises bhk once at the
-    /// end. The all-targets summary in bgm is not part of bgl and stays.
+    /// Deletes every summary in summaryInfos from storage and from the list, then raises bhk once at the
+    /// end. The all-targets summary in allTargetsSummary is not part of summaryInfos and stays.
     /// </summary>
     public void DeleteAllSummaries()
     {
       List<PartitionConverter> copyToEnumerate = null;
-      lock (bgl)
+      lock (summaryInfos)
       {
-        copyToEnumerate = bgl.ToList();
+        copyToEnumerate = summaryInfos.ToList();
       }
 
-      // Works on a snapshot so removing from bgl inside the loop does not invalidate the
+      // Works on a snapshot so removing from summaryInfos inside the loop does not invalidate the
       // enumeration; each summary's stored record is deleted before the summary leaves the list.
       foreach (var summaryToDelete in copyToEnumerate)
       {
-        bgi.SquadStorage.TestDirectory(summaryToDelete.DbID);
-        lock (bgl) { bgl.Remove(summaryToDelete); }
+        sessionDatabase.SquadStorage.TestDirectory(summaryToDelete.DbID);
+        lock (summaryInfos) { summaryInfos.Remove(summaryToDelete); }
       }
 
       if (bhk != null) { bhk(); }
@@ -486,12 +486,12 @@ namespace IxdaRex
     public List<ISummaryDetails> GetAllSummaryDetails()
     {
       var result = new List<ISummaryDetails>();
-      // The all-targets summary always comes first, ahead of the summaries in bgl.
+      // The all-targets summary always comes first, ahead of the summaries in summaryInfos.
       result.Add(SummaryDetails.FromSummary(GetAllTargetsSummary()));
 
-      lock (bgl)
+      lock (summaryInfos)
       {
-        foreach (var summary in bgl)
+        foreach (var summary in summaryInfos)
         {
           result.Add(SummaryDetails.FromSummary(summary));
         }
@@ -519,14 +519,14 @@ namespace IxdaRex
 
     public ISummary FindSummaryByUniqueID(string summaryUniqueID)
     {
-      if ((AspectTable.ReduceMethod(bgm?.UniqueID, summaryUniqueID)))
+      if ((AspectTable.ReduceMethod(allTargetsSummary?.UniqueID, summaryUniqueID)))
       {
-        return bgm;
+        return allTargetsSummary;
       }
 
       PartitionConverter retval;
 
-      lock (bgl) { retval = bgl.FirstOrDefault(s => s.UniqueID == summaryUniqueID); }
+      lock (summaryInfos) { retval = summaryInfos.FirstOrDefault(s => s.UniqueID == summaryUniqueID); }
 
       return retval;
     }
@@ -571,16 +571,16 @@ namespace IxdaRex
     public override void Dispose()
     {
       // The stop signal and cancellation come first so background work winds down before the squad
-      // and the storage object bgi are torn down.
-      bool success = bgs.Set();
-      bgr.Cancel();
+      // and the storage object sessionDatabase are torn down.
+      bool success = stopEvent.Set();
+      stopTokenSource.Cancel();
 
       CloseDownSquad();
       CleanAssistant();
 
-      if (bgi != null)
+      if (sessionDatabase != null)
       {
-        bgi.Dispose();
+        sessionDatabase.Dispose();
       }
     }
 
@@ -594,12 +594,12 @@ namespace IxdaRex
     public ISquad[] GetAllStoredSquads()
     {
       // Returns null rather than an empty array when no storage object is present.
-      if (bgi == null)
+      if (sessionDatabase == null)
       {
         return null;
       }
 
-      var squads = bgi.SquadStorage.ReduceMethod();
+      var squads = sessionDatabase.SquadStorage.ReduceMethod();
 
       // At most one stored squad is marked as running: the first that ToggleCommand accepts.
       var runningSquad = squads.FirstOrDefault(sq => ToggleCommand(sq));
@@ -613,7 +613,7 @@ namespace IxdaRex
 
     public ISquad GetRunningSquad()
     {
-      return bgn;
+      return currentSquad;
     }
 
     public void CloseAdHocsSessions()
@@ -638,27 +638,27 @@ namespace IxdaRex
       CloseAdHocsSessions();
       string initialDescription = "";
 
-      if (bgn != null)
+      if (currentSquad != null)
       {
         // The squad's Guid is kept for deletion only when no collectors remain and the description
         // is still the default, so an unnamed squad that ended up empty is removed afterwards.
         if (Collectors?.Count == 0)
         {
-          if (bgn.HasDefaultDescription)
+          if (currentSquad.HasDefaultDescription)
           {
-            initialDescription = bgn.Guid.ToString();
+            initialDescription = currentSquad.Guid.ToString();
           }
         }
 
       }
 
-      bgn = null;
+      currentSquad = null;
 
-      bgm?.Dispose();
+      allTargetsSummary?.Dispose();
 
-      lock (bgl)
+      lock (summaryInfos)
       {
-        foreach (var cs in bgl)
+        foreach (var cs in summaryInfos)
         {
           // Handlers are detached before Dispose so a disposed summary cannot write rename or stat
           // changes back to storage.
@@ -666,7 +666,7 @@ namespace IxdaRex
           cs.SummaryChanged -= OnSummaryChanged;
           cs.Dispose();
         }
-        bgl.Clear();
+        summaryInfos.Clear();
       }
 
       CloseCollectors();
@@ -684,21 +684,21 @@ namespace IxdaRex
 
     public void RenameSquad(string description)
     {
-      // Throws if no squad is running, because bgn is not checked for null.
-      bgn.Description = description;
-      bgi.SquadStorage.UpdateMemory(bgn);
+      // Throws if no squad is running, because currentSquad is not checked for null.
+      currentSquad.Description = description;
+      sessionDatabase.SquadStorage.UpdateMemory(currentSquad);
 
       bhi?.Invoke();
     }
 
     public void RenameOtherSquad(string squadGuid, string description)
     {
-      var squad = bgi.SquadStorage.LoadPackage(squadGuid);
+      var squad = sessionDatabase.SquadStorage.LoadPackage(squadGuid);
       // An unknown GUID is ignored without error.
       if (squad != null)
       {
         squad.Description = description;
-        bgi.SquadStorage.UpdateMemory(squad);
+        sessionDatabase.SquadStorage.UpdateMemory(squad);
       }
     }
   }

@@ -22,7 +22,7 @@ namespace IxdaRex
         /// </summary>
         private HashSet<long> GlobalHook()
         {
-            return new HashSet<long>(Collectors.Values.Concat(bhx.Values).Select(c => c.HubSessionID).Where(id => id != 0));
+            return new HashSet<long>(Collectors.Values.Concat(sentinelCollectors.Values).Select(c => c.HubSessionID).Where(id => id != 0));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace IxdaRex
         {
             // Reopening the workspace that is already current returns early, before
             // CloseDownSquad, so its running sessions are not torn down.
-            if (bgn?.Guid.ToString() == keywordsList)
+            if (currentSquad?.Guid.ToString() == keywordsList)
                 return new OpenSquadResult { Status = OpenSquadResultStatus.AlreadyOpen };
 
             ISquad squad;
@@ -29,18 +29,18 @@ namespace IxdaRex
                 // no workspace open.
                 CloseDownSquad();
 
-                squad = bgi.SquadStorage.LoadPackage(keywordsList);
+                squad = sessionDatabase.SquadStorage.LoadPackage(keywordsList);
                 if (squad == null)
                     {return new OpenSquadResult { Status = OpenSquadResultStatus.SquadNotFound };}
 
                 // The workspace is made current and its guid saved as the last one before the lock
                 // is taken, so a lock failure still runs the catch filter and clears it again.
-                bgn = squad;
-                bgn.IsCurrentlyRunning = true;
-                bgn.IsNewlyCreated = pathHandle;
+                currentSquad = squad;
+                currentSquad.IsCurrentlyRunning = true;
+                currentSquad.IsNewlyCreated = pathHandle;
 
                 var bi = SettingStorage.GetServerSettings();
-                bi.LastSquadGuid = bgn.Guid.ToString();
+                bi.LastSquadGuid = currentSquad.Guid.ToString();
                 SettingStorage.SaveServerSettings(bi);
 
                 // A named semaphore is visible to every process on the machine, so opening an
@@ -60,7 +60,7 @@ namespace IxdaRex
 
                 // The sessions are copied to a list so the storage query finishes before
                 // collectors are created.
-                var dbSessions = bgi.SquadStorage.ClearOutline(squad.DbID).ToList();
+                var dbSessions = sessionDatabase.SquadStorage.ClearOutline(squad.DbID).ToList();
 
                 var collectors = new Dictionary<ISquadSession, ConditionAttribute>();
                 foreach (var ps in dbSessions)
@@ -108,14 +108,14 @@ namespace IxdaRex
                     }
                 }
 
-                foreach (var ss in bgi.SquadStorage.SplitClient(squad.DbID))
+                foreach (var ss in sessionDatabase.SquadStorage.SplitClient(squad.DbID))
                 {
                     var summary = new PartitionConverter(this, ss.IsAllTargets, Transport, ss.Description, ss.Guid.ToString()) { DbID = ss.DbID };
                     // The all-targets summary is kept apart: it is not added to the summary list
                     // and its SummaryChanged is not subscribed.
                     if (ss.IsAllTargets)
                     {
-                        bgm = summary;
+                        allTargetsSummary = summary;
                     }
                     else
                     {
@@ -128,8 +128,8 @@ namespace IxdaRex
 
                         // The summary list is shared with other threads, so additions are made
                         // under its lock.
-                        lock(bgl)
-                            bgl.Add(summary);
+                        lock(summaryInfos)
+                            summaryInfos.Add(summary);
 
                         summary.SummaryChanged += OnSummaryChanged;
                     }
@@ -138,7 +138,7 @@ namespace IxdaRex
                 }
 
                 // Listeners are notified only after every session and summary is restored.
-                bhj?.Invoke(bgn);
+                bhj?.Invoke(currentSquad);
                 bhk?.Invoke();
                 return new OpenSquadResult { Status = OpenSquadResultStatus.Success };
             }
@@ -150,7 +150,7 @@ namespace IxdaRex
 
         private bool ChangeToolbar()
         {
-            bgn = null;
+            currentSquad = null;
             CloseDownSquad();
             return false;
         }
@@ -160,9 +160,9 @@ namespace IxdaRex
         /// </summary>
         public void DeleteSquad(string squadGuid)
         {
-            var squad = bgi.SquadStorage.LoadPackage(squadGuid);
+            var squad = sessionDatabase.SquadStorage.LoadPackage(squadGuid);
             if (squad != null)
-                bgi.SquadStorage.UncheckGroup(squad.DbID);
+                sessionDatabase.SquadStorage.UncheckGroup(squad.DbID);
 
             bhi?.Invoke();
         }
@@ -197,19 +197,19 @@ namespace IxdaRex
 
         public string[] GetDatabaseIntegrity()
         {
-            return bgi.DisconnectLine();
+            return sessionDatabase.DisconnectLine();
         }
 
         private void DisableDialog(Exception keywordsList) { HideProcess(keywordsList); }
         private LicenseStatusMode PublishMemory() { return EffectiveMode(); }
-        private ConditionAttribute[] BuildQueue() { return Collectors.Values.Concat(bhx.Values).ToArray(); }
+        private ConditionAttribute[] BuildQueue() { return Collectors.Values.Concat(sentinelCollectors.Values).ToArray(); }
         private bool CheckPartition(ISessionSnapshot keywordsList)
         {
             return !Collectors.Values.Any(c => c.SessionID == keywordsList.SessionID);
         }
         private bool ToggleCommand(ISquad keywordsList)
         {
-            return keywordsList.Guid == bgn?.Guid;
+            return keywordsList.Guid == currentSquad?.Guid;
         }
 
         private void InsertDirectory(Exception keywordsList) { bhb?.Invoke(keywordsList); }
@@ -225,7 +225,7 @@ namespace IxdaRex
         }
         private void CloseFile(IMagnetoClientConnectionChangedArgs keywordsList) { bhp?.Invoke(keywordsList); }
 
-        private void ListPciture() { bif?.Invoke(new AggregationProcessState {Started = false}); }
+        private void ListPciture() { aggregationStateChangedHandlers?.Invoke(new AggregationProcessState {Started = false}); }
         /// <summary>
         /// Background worker loop: each signal drains the whole queue, so several signals arriving
         /// before a drain still process every queued collector.
@@ -234,20 +234,20 @@ namespace IxdaRex
         {
             while (true)
             {
-                bih.WaitOne();
+                pendingCollectorsSignal.WaitOne();
 
                 ConditionAttribute collector = null;
                 while (true)
                 {
                     // The item is removed under the lock but processed outside it, so producers
                     // are not blocked while SortDockingPane runs.
-                    lock (big)
+                    lock (pendingCollectors)
                     {
-                        if (big.Count == 0)
+                        if (pendingCollectors.Count == 0)
                             break;
 
-                        collector = big[0];
-                        big.RemoveAt(0);
+                        collector = pendingCollectors[0];
+                        pendingCollectors.RemoveAt(0);
                     }
 
                     collector?.SortDockingPane(null);

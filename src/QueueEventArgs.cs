@@ -24,15 +24,15 @@ namespace IxdaRex
         public const int Compile = 1000;
         public const int Build = 500000;
 
-        private string bgg;
-        private TimeSpan bgh;
-        private readonly DatabaseDictionary bgi;
+        private string defaultConfigurationID;
+        private TimeSpan defaultTraceInterval;
+        private readonly DatabaseDictionary sessionDatabase;
         private EditorInvoker bgj;
-        private DiskDictionary bgk;
-        private List<PartitionConverter> bgl;
-        private PartitionConverter bgm;
-        private ISquad bgn;
-        private ISquad bgo;
+        private DiskDictionary traceMgr;
+        private List<PartitionConverter> summaryInfos;
+        private PartitionConverter allTargetsSummary;
+        private ISquad currentSquad;
+        private ISquad sentinelSquad;
         /// <summary>
         /// Public semaphores that other code may wait on or release directly. Nothing in the code
         /// shown here creates them.
@@ -51,53 +51,53 @@ namespace IxdaRex
         private Func<License> bgv;
 
         private readonly SettingStorage bhz;
-        private readonly HistoryCleaner bia;
+        private readonly HistoryCleaner historyCleaner;
         /// <summary>
         /// This cancellation source is created with the instance and handed to the controller in
         /// the constructor.
         /// </summary>
-        private CancellationTokenSource bgr = new CancellationTokenSource();
+        private CancellationTokenSource stopTokenSource = new CancellationTokenSource();
         /// <summary>
         /// Starts unsignaled, so the first wait on it blocks until something calls Set.
         /// </summary>
-        private AutoResetEvent bgs = new AutoResetEvent(false);
+        private AutoResetEvent stopEvent = new AutoResetEvent(false);
         /// <summary>
-        /// Unlike bhx, this field is not readonly and starts out null.
+        /// Unlike sentinelCollectors, this field is not readonly and starts out null.
         /// </summary>
-        private ConcurrentDictionary<string, ConditionAttribute> bhw;
+        private ConcurrentDictionary<string, ConditionAttribute> collectorsById;
         /// <summary>
         /// This dictionary is readonly and created together with the instance, so it is never null.
         /// Its contents can still change.
         /// </summary>
-        private readonly ConcurrentDictionary<string, ConditionAttribute> bhx = new ConcurrentDictionary<string, ConditionAttribute>();
-        private readonly ActivityDictionary bhy = new ActivityDictionary(true);
+        private readonly ConcurrentDictionary<string, ConditionAttribute> sentinelCollectors = new ConcurrentDictionary<string, ConditionAttribute>();
+        private readonly ActivityDictionary statDefs = new ActivityDictionary(true);
         private Func<ToolbarTable> bib;
         /// <summary>
         /// These plain dictionaries are not thread-safe. Any access from more than one thread needs
         /// outside locking.
         /// </summary>
-        private Dictionary<string, Seldevel.Model.ProgressInfo> bic = new Dictionary<string, Seldevel.Model.ProgressInfo>();
+        private Dictionary<string, Seldevel.Model.ProgressInfo> loaderProgress = new Dictionary<string, Seldevel.Model.ProgressInfo>();
         private Dictionary<string, PcitureSettings> bid = new Dictionary<string, PcitureSettings>();
         private ConfigSite bie = new ConfigSite();
-        private List<ConditionAttribute> big = new List<ConditionAttribute>();
-        private ProjectDesigner bif;
+        private List<ConditionAttribute> pendingCollectors = new List<ConditionAttribute>();
+        private ProjectDesigner aggregationStateChangedHandlers;
         /// <summary>
         /// Starts signaled, so the first wait on it passes straight through. After that, each Set
         /// lets exactly one waiter through.
         /// </summary>
-        private AutoResetEvent bih = new AutoResetEvent(true);
+        private AutoResetEvent pendingCollectorsSignal = new AutoResetEvent(true);
         /// <summary>
         /// Initializes a new instance of the <see cref="QueueEventArgs"/> class.
         /// </summary>
-        public QueueEventArgs(StubFactory keywordsList, IServerTransport pathHandle, SettingStorage userData, DatabaseDictionary versionLength, Action nodeMap, Action variableList = null)
-            : base(pathHandle, ImageStream.ReduceMethod(78042), true)
+        public QueueEventArgs(StubFactory productInfo, IServerTransport transport, SettingStorage settingStorage, DatabaseDictionary database, Action threadPrioritySetter, Action sendThreadStarted = null)
+            : base(transport, ImageStream.ReduceMethod(78042), true)
         {
             // The caller supplies this factory and it is kept for the lifetime of the service. The
             // field is readonly, so it cannot be swapped later.
-            bgt = keywordsList;
+            bgt = productInfo;
             // The storage must be assigned before the next two calls, because both go through the
             // SettingStorage property.
-            SettingStorage = userData;
+            SettingStorage = settingStorage;
             // Server settings are loaded first, so the configuration lookup below reads from
             // loaded settings rather than an empty store.
             SettingStorage.GetServerSettings();
@@ -125,7 +125,7 @@ namespace IxdaRex
 
             // Both callbacks go straight to the disk dictionary. The second one is optional and
             // may be null.
-            bgk = new DiskDictionary(nodeMap, variableList);
+            traceMgr = new DiskDictionary(threadPrioritySetter, sendThreadStarted);
 
             // The packet types this engine sends; the disk dictionary finds each probe's generator
             // among them by the configuration's PingTypeID.
@@ -145,35 +145,35 @@ namespace IxdaRex
 
             // Exceptions raised by the disk dictionary are forwarded to TestProcess subscribers
             // through HideProcess. With no subscribers they are dropped silently.
-            bgk.ReduceMethod += HideProcess;
+            traceMgr.ReduceMethod += HideProcess;
             // Collectors starts empty on every construction. Anything registered before this line
             // would be lost.
             Collectors = new ConcurrentDictionary<string, ConditionAttribute>();
 
-            bgl = new List<PartitionConverter>();
+            summaryInfos = new List<PartitionConverter>();
 
             // Initialize our controller actions
-            bia = new HistoryCleaner(
-                bgr,
-                bgs,
+            historyCleaner = new HistoryCleaner(
+                stopTokenSource,
+                stopEvent,
                 DisableDialog,
                 PublishMemory,
                 BuildQueue);
 
-            // This runs before bgi is assigned on the next line, so during this call bgi still
-            // holds its default null value.
+            // This runs before sessionDatabase is assigned on the next line, so during this call
+            // sessionDatabase still holds its default null value.
             DisposeDeployment();
 
             // The database dictionary comes from the caller. Its three handlers are attached only
             // after the controller and disk storage are set up, so callbacks cannot arrive before
             // those exist.
-            bgi = versionLength;
+            sessionDatabase = database;
 
-            bgi.SplitClient += BatchBuildDomain;
+            sessionDatabase.SplitClient += BatchBuildDomain;
 
-            bgi.ReducePlugin += LoadPlugin;
+            sessionDatabase.ReducePlugin += LoadPlugin;
 
-            bgi.IncreaseAddin += LoadEditor;
+            sessionDatabase.IncreaseAddin += LoadEditor;
         }
 
         /// <summary>
@@ -183,8 +183,8 @@ namespace IxdaRex
         public string DefaultConfigurationID
         {
             // This is set only inside the class, from the configuration loaded in the constructor.
-            get { return bgg; }
-            private set { bgg = value; }
+            get { return defaultConfigurationID; }
+            private set { defaultConfigurationID = value; }
         }
 
         /// <summary>
@@ -194,8 +194,8 @@ namespace IxdaRex
         public TimeSpan DefaultTraceInterval
         {
             // Holds the trace interval of the configuration that was active at construction time.
-            get { return bgh; }
-            private set { bgh = value; }
+            get { return defaultTraceInterval; }
+            private set { defaultTraceInterval = value; }
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace IxdaRex
         /// </summary>
         public DiskDictionary LoadResource
         {
-            get { return bgk; }
+            get { return traceMgr; }
         }
 
         /// <summary>
@@ -904,7 +904,7 @@ namespace IxdaRex
         /// the last handler between the check and the call, the local copy still holds the old
         /// list, so no null call can happen.
         /// </summary>
-        private void HideProcess(Exception keywordsList)
+        private void HideProcess(Exception exception)
         {
             var ev = bhb;
             if (ev != null)
@@ -912,19 +912,19 @@ namespace IxdaRex
                 // Handlers run on the caller's thread, in order. If one handler throws, the
                 // remaining handlers are skipped and the exception reaches the disk dictionary's
                 // raising code.
-                ev(keywordsList);
+                ev(exception);
             }
         }
 
         /// <summary>
         /// FreePage follows the same snapshot pattern as HideProcess, but it raises CheckBitmap.
         /// </summary>
-        private void FreePage(Exception keywordsList)
+        private void FreePage(Exception exception)
         {
             var ev = bhd;
             if (ev != null)
             {
-                ev(keywordsList);
+                ev(exception);
             }
         }
 
@@ -936,24 +936,24 @@ namespace IxdaRex
         /// means the final update reaches general listeners before completion listeners react to
         /// it.
         /// </summary>
-        protected virtual void UpdateMemory(ITraceEventArgs keywordsList)
+        protected virtual void UpdateMemory(ITraceEventArgs args)
         {
             var ev = bgw;
             if (ev != null)
             {
-                ev(keywordsList);
+                ev(args);
             }
 
-            // This branch requires a non-null argument. A null keywordsList throws here, after the
+            // This branch requires a non-null argument. A null args throws here, after the
             // first event has already fired.
-            if (keywordsList.TraceComplete)
+            if (args.TraceComplete)
             {
                 // Each event gets its own snapshot, taken at the moment it is raised, so a
                 // subscription that changes between the two events is seen by the second one.
                 var e2 = bgx;
                 if (e2 != null)
                 {
-                    e2(keywordsList);
+                    e2(args);
                 }
             }
         }
@@ -963,12 +963,12 @@ namespace IxdaRex
         /// pattern, so the virtual method can be overridden without repeating the thread-safety
         /// concerns.
         /// </summary>
-        protected virtual void LoadPackage(INextTraceStartedEventArgs keywordsList)
+        protected virtual void LoadPackage(INextTraceStartedEventArgs args)
         {
             var ev = bgy;
             if (ev != null)
             {
-                ev(keywordsList);
+                ev(args);
             }
         }
     }

@@ -32,8 +32,8 @@ namespace IxdaRex
 
         protected ConcurrentDictionary<string, ConditionAttribute> Collectors
         {
-            get { return bhw; }
-            private set { bhw = value; }
+            get { return collectorsById; }
+            private set { collectorsById = value; }
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace IxdaRex
         /// </summary>
         public ActivityDictionary StatDefs
         {
-            get { return bhy; }
+            get { return statDefs; }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace IxdaRex
         /// </summary>
         public ICollection<ConditionAttribute> SortSymbol()
         {
-            return bhx.Values;
+            return sentinelCollectors.Values;
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace IxdaRex
             // If a model is set, make sure our session is running and our config for the session is stored
             if (IsPersistenceInitialized())
             {
-                sessionSnapshot = bgi.UpdateMemory(thisCollector.SessionID, targetDescription, magnetoID, sentinelID, hubSentinelID, hubSessionID, collectorMode);
+                sessionSnapshot = sessionDatabase.UpdateMemory(thisCollector.SessionID, targetDescription, magnetoID, sentinelID, hubSentinelID, hubSessionID, collectorMode);
                 sessionSnapshot.OriginalTarget = targetDescription;
 
                 // Sentinel and Magneto sessions are always persisted locally. Local sessions
@@ -347,7 +347,7 @@ namespace IxdaRex
                 var enumValue = (DynamicDnsMode)SettingStorage.GetServerSettings().DynamicDnsSettings.UpdateMode;
                 sessionSnapshot.ClearTemplate(enumValue);
 
-                thisCollector.AggregateRequests = bgi.AggregateSampleRequests;
+                thisCollector.AggregateRequests = sessionDatabase.AggregateSampleRequests;
             }
 
             thisCollector.FormatAspect(sessionSnapshot);
@@ -376,13 +376,13 @@ namespace IxdaRex
             // autoStart actually started the collector.
             OrderNetwork(thisCollector);
 
-            // Sentinel collectors are not handed to bgm. The same rule is applied in
+            // Sentinel collectors are not handed to allTargetsSummary. The same rule is applied in
             // InsertRegistry.
             if (collectorMode != CollectorMode.Sentinel)
             {
-                if (bgm != null)
+                if (allTargetsSummary != null)
                 {
-                    bgm.SaveBuilder(thisCollector, thisCollector.UnregisterDomain, 0);
+                    allTargetsSummary.SaveBuilder(thisCollector, thisCollector.UnregisterDomain, 0);
                 }
             }
 
@@ -396,7 +396,7 @@ namespace IxdaRex
         {
             // A new collector always begins with the default interval and configuration. Callers
             // override these afterwards.
-            var thisCollector = new ConditionAttribute(this, bgk, Transport, collectorMode, sessionID, hubSessionID);
+            var thisCollector = new ConditionAttribute(this, traceMgr, Transport, collectorMode, sessionID, hubSessionID);
             thisCollector.TraceInterval = DefaultTraceInterval;
             thisCollector.SetConfiguration(DefaultConfigurationID);
             // These handlers are attached before the collector is added to either dictionary.
@@ -411,12 +411,12 @@ namespace IxdaRex
             thisCollector.TraceIntervalChanged += UncheckServer;
             thisCollector.RouteChanged += args => bhe?.Invoke(args);
 
-            // Sentinel collectors go into bhx and all others into Collectors. SortPartition and
+            // Sentinel collectors go into sentinelCollectors and all others into Collectors. SortPartition and
             // UnregisterNode search both, but the count and "running" methods only look at
             // Collectors.
             if (collectorMode == CollectorMode.Sentinel)
             {
-                bhx.TryAdd(thisCollector.CollectorID, thisCollector);
+                sentinelCollectors.TryAdd(thisCollector.CollectorID, thisCollector);
             }
             else
             {
@@ -516,15 +516,15 @@ namespace IxdaRex
 
         private void OrderNetwork(ConditionAttribute data)
         {
-            // Non-Sentinel collectors need bgn for their squad DbID. Without it nothing is stored.
-            // Sentinel collectors always use bgo.
+            // Non-Sentinel collectors need currentSquad for their squad DbID. Without it nothing is stored.
+            // Sentinel collectors always use sentinelSquad.
             if (data.bda != CollectorMode.Sentinel)
             {
-                if (this.bgn == null)
+                if (this.currentSquad == null)
                     return;
             }
 
-            var squadDbID = data.bda == CollectorMode.Sentinel? this.bgo.DbID : this.bgn.DbID;
+            var squadDbID = data.bda == CollectorMode.Sentinel? this.sentinelSquad.DbID : this.currentSquad.DbID;
 
             // A null configuration is stored as the all-zero GUID string. The interval is
             // truncated to whole milliseconds, so an interval of 2.5 seconds becomes 2500.
@@ -540,7 +540,7 @@ namespace IxdaRex
             if (data.Status == CollectorStatus.AdminPaused)
                 squadSession.RunningState = CollectorRunningState.AdminPaused;
 
-            this.bgi.SquadStorage.ClearTemplate(squadSession);
+            this.sessionDatabase.SquadStorage.ClearTemplate(squadSession);
         }
 
         #endregion Control-initiates-action methods
@@ -575,13 +575,13 @@ namespace IxdaRex
 
             // Both local and Sentinel collectors are searched, so loading a session that is
             // already open returns its existing collector instead of creating a second one.
-            foreach (var collectorInfo in Collectors.Concat(bhx))
+            foreach (var collectorInfo in Collectors.Concat(sentinelCollectors))
             {
                 if (collectorInfo.Value.SessionID == sessionID)
                     return collectorInfo.Value;
             }
 
-            session = this.bgi.UncheckGroup(sessionID, false);
+            session = this.sessionDatabase.UncheckGroup(sessionID, false);
             if (session != null)
             {
                 if (session.CollectorMode == CollectorMode.Sentinel)
@@ -601,7 +601,7 @@ namespace IxdaRex
                 }
 
                 var thisCollector = ReduceForm(session.CollectorMode, session.SessionID, session.HubSessionID, session.MagnetoID, session.SentinelID, session.HubSentinelID);
-                thisCollector.AggregateRequests = this.bgi.AggregateSampleRequests;
+                thisCollector.AggregateRequests = this.sessionDatabase.AggregateSampleRequests;
                 thisCollector.ExtractDirectory(session);
 
                 // Squad storage is updated only when autoStart is set. LoadSession always passes
@@ -611,7 +611,7 @@ namespace IxdaRex
 
                 // With stored request options the collector is restored from them. Otherwise
                 // ExitServer handles the collector.
-                var options = this.bgi.AggregateSampleRequests.LoadPackage(thisCollector.SortActivity.DbID);
+                var options = this.sessionDatabase.AggregateSampleRequests.LoadPackage(thisCollector.SortActivity.DbID);
                 if (options != null)
                     thisCollector.DisposeComponent(options);
                 else
@@ -619,9 +619,9 @@ namespace IxdaRex
 
                 if (session.CollectorMode != CollectorMode.Sentinel)
                 {
-                    if (this.bgm != null)
+                    if (this.allTargetsSummary != null)
                     {
-                        this.bgm.SaveBuilder(thisCollector, thisCollector.UnregisterDomain, 0);
+                        this.allTargetsSummary.SaveBuilder(thisCollector, thisCollector.UnregisterDomain, 0);
                     }
                 }
                 return thisCollector;
@@ -647,15 +647,15 @@ namespace IxdaRex
                     // For non-Sentinel collectors the squad storage is touched only if this call
                     // actually removed the entry. A repeated Closed event therefore updates it
                     // once.
-                    if (this.Collectors.TryRemove(statusArgs.CollectorID, out throwaway) && this.bgn != null)
+                    if (this.Collectors.TryRemove(statusArgs.CollectorID, out throwaway) && this.currentSquad != null)
                     {
-                        this.bgi.SquadStorage.IncreaseActivity(thisCollector.SessionID, this.bgn.DbID);
+                        this.sessionDatabase.SquadStorage.IncreaseActivity(thisCollector.SessionID, this.currentSquad.DbID);
                     }
                 }
                 else
                 {
-                    var result = this.bhx.TryRemove(statusArgs.CollectorID, out throwaway);
-                    this.bgi.SquadStorage.IncreaseActivity(thisCollector.SessionID, this.bgo.DbID);
+                    var result = this.sentinelCollectors.TryRemove(statusArgs.CollectorID, out throwaway);
+                    this.sessionDatabase.SquadStorage.IncreaseActivity(thisCollector.SessionID, this.sentinelSquad.DbID);
                 }
             }
             else
@@ -692,7 +692,7 @@ namespace IxdaRex
 
             if (cacheResult == null)
             {
-                if (bgi is SessionExportReader dbInvoker)
+                if (sessionDatabase is SessionExportReader dbInvoker)
                 {
                     // Not in memcache, get from database. This could consume a lot of memory if we're not limited by the user's subscription.
                     var searchOptions = new SearchOptions{Start = startTime, End = endTime, MaximumResults = maxSampleCount};
@@ -731,12 +731,12 @@ namespace IxdaRex
                     string targetHostname;
                     // OrderVector decodes the file and returns the session ID to use: the embedded
                     // one, or newSessionID.
-                    var sessionID = bgo.OrderVector(fileBytes, loaderID, importToDB, numOfSamples, newSessionID, out targetIP, out targetHostname);
+                    var sessionID = sentinelSquad.OrderVector(fileBytes, loaderID, importToDB, numOfSamples, newSessionID, out targetIP, out targetHostname);
                     // autoStart is false. The trace is started later by OnStart once the progress
                     // info reports its first operation.
                     var collector = this.TestTextFile(targetDescription:targetDescription, targetIP:targetIP, targetHostname:targetHostname, configID:null, traceInterval:TimeSpan.Zero, sessionID:sessionID, hubSessionID:0L, collectorMode:CollectorMode.Local, magnetoID:null, sentinelID:null, hubSentinelID:0L, autoStart:false);
-                    this.bgo.SaveBuilder(collector, false);
-                    this.bgi.UncheckLine(collector);
+                    this.sentinelSquad.SaveBuilder(collector, false);
+                    this.sessionDatabase.UncheckLine(collector);
 
                     // The trace isn't started automatically at creation, so the UI can populate the collector's data before the trace is started.
                     // However, we need a way to time the start of the trace so that the collector has 1 pending sample before it starts. The way we
@@ -794,8 +794,8 @@ namespace IxdaRex
         {
             var progressInfo = new ProgressInfo(Transport);
 
-            // bic.Add throws if the LoaderID is already present.
-            bic.Add(progressInfo.LoaderID, progressInfo);
+            // loaderProgress.Add throws if the LoaderID is already present.
+            loaderProgress.Add(progressInfo.LoaderID, progressInfo);
 
             // The entry is dropped once progress completes or is cancelled, so OrderClient then
             // returns null for that key.
@@ -803,13 +803,13 @@ namespace IxdaRex
             {
                 if (progressInfo.IsCompleted)
                 {
-                    bic.Remove(progressInfo.LoaderID);
+                    loaderProgress.Remove(progressInfo.LoaderID);
                 }
             };
 
             progressInfo.CancelTokenRegistration = progressInfo.CancelTokenSource.Token.Register(delegate
             {
-                bic.Remove(progressInfo.LoaderID);
+                loaderProgress.Remove(progressInfo.LoaderID);
             });
 
             return progressInfo;
@@ -821,7 +821,7 @@ namespace IxdaRex
         public ProgressInfo OrderClient(string key)
         {
             ProgressInfo progressInfo;
-            bic.TryGetValue(key, out progressInfo);
+            loaderProgress.TryGetValue(key, out progressInfo);
 
             return progressInfo;
         }
@@ -846,7 +846,7 @@ namespace IxdaRex
         {
             foreach (var current in Collectors)
             {
-                // Only local collectors are searched. Sentinel collectors in bhx are not found by
+                // Only local collectors are searched. Sentinel collectors in sentinelCollectors are not found by
                 // session ID.
                 if (current.Value.CopyPlugin() == sessionID)
                 {
@@ -865,11 +865,11 @@ namespace IxdaRex
             ConditionAttribute thisCollector;
             var success = Collectors.TryGetValue(collectorID, out thisCollector);
 
-            // Local collectors take precedence. bhx is searched only when the ID is not in
+            // Local collectors take precedence. sentinelCollectors is searched only when the ID is not in
             // Collectors. A null collectorID throws from TryGetValue.
             if (thisCollector == null)
             { 
-                success = bhx.TryGetValue(collectorID, out thisCollector);
+                success = sentinelCollectors.TryGetValue(collectorID, out thisCollector);
             }
 
             return thisCollector;
@@ -895,9 +895,9 @@ namespace IxdaRex
                 // is discarded and not awaited.
                 _ = Collectors[collectorID].Close(false);
             }
-            else if (bhx.ContainsKey(collectorID))
+            else if (sentinelCollectors.ContainsKey(collectorID))
             {
-                _ = bhx[collectorID].Close(false);
+                _ = sentinelCollectors[collectorID].Close(false);
             }
             else if (throwException)
             {
@@ -910,7 +910,7 @@ namespace IxdaRex
         /// </summary>
         public long GetSampleCountForSession(string sessionID)
         {
-            return bgi.ClearOutline(sessionID);
+            return sessionDatabase.ClearOutline(sessionID);
         }
 
         /// <summary>
@@ -940,10 +940,10 @@ namespace IxdaRex
             if (!IsPersistenceInitialized())
                 throw new Exception(ImageStream.ReduceMethod(76973));
 
-            var sessions = bgi.LoadPackage();
+            var sessions = sessionDatabase.LoadPackage();
             // ToDictionary throws on duplicate session IDs, for example if a local and a Sentinel
             // collector share one.
-            var collectors = Collectors.Values.Concat(bhx.Values).ToDictionary(s => s.SessionID, s=>s);
+            var collectors = Collectors.Values.Concat(sentinelCollectors.Values).ToDictionary(s => s.SessionID, s=>s);
 
             foreach (var session in sessions)
             {
@@ -983,7 +983,7 @@ namespace IxdaRex
         /// <returns><c>true</c> if there are stored sessions; otherwise, <c>false</c>.</returns>
         public bool HasStoredSessions()
         {
-            return bgi.UnregisterView();
+            return sessionDatabase.UnregisterView();
         }
 
         /// <summary>
@@ -996,12 +996,12 @@ namespace IxdaRex
             if (!IsPersistenceInitialized())
                 throw new Exception(ImageStream.ReduceMethod(76973));
 
-            bgi.TestDirectory(deleteThreshold);
+            sessionDatabase.TestDirectory(deleteThreshold);
         }
 
         public void CleanAssistant()
         {
-            bgk.CleanFile();
+            traceMgr.CleanFile();
         }
         #endregion Local-only method
 
@@ -1078,7 +1078,7 @@ namespace IxdaRex
                 UnregisterNode(existingCollector.CollectorID);
             }
 
-            return this.bgi.LoadBitmap(sessionID);
+            return this.sessionDatabase.LoadBitmap(sessionID);
         }
         #region Settings
 
