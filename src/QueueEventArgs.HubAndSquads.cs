@@ -174,9 +174,9 @@ namespace IxdaRex
 		{
 			foreach (LndDeviceData deviceData in message.LndDevices)
 			{
-				if (this.bhr != null)
+				if (this.sentinelLndDeviceDataReceived != null)
 				{
-					this.bhr(new SentinelLndDeviceDataArgs
+					this.sentinelLndDeviceDataReceived(new SentinelLndDeviceDataArgs
 					{
 						SentinelID = message.SentinelID,
 						IP = deviceData.IP,
@@ -324,7 +324,7 @@ namespace IxdaRex
 				editor.OrderWindow();
 				this.IncreaseToolbox(editor.SentinelID);
 			}
-			DriveSettings driveSettings = this.bhn;
+			DriveSettings driveSettings = this.sentinelConnectionChanged;
 			if (driveSettings == null)
 			{
 				return;
@@ -347,7 +347,7 @@ namespace IxdaRex
 			{
 				this.DisconnectCollector(collector, false);
 			}
-			DriveSettings driveSettings = this.bhn;
+			DriveSettings driveSettings = this.sentinelConnectionChanged;
 			if (driveSettings == null)
 			{
 				return;
@@ -475,7 +475,7 @@ namespace IxdaRex
 
 		private void ProcessToolbar(IMagnetoSentinelOnlineStatusChangedArgs args)
 		{
-			DirectoryConverter directoryConverter = this.bho;
+			DirectoryConverter directoryConverter = this.magnetoSentinelOnlineStatusChanged;
 			if (directoryConverter == null)
 			{
 				return;
@@ -485,7 +485,7 @@ namespace IxdaRex
 
 		private void QuoteSymbol(ISentinelOfflineNotificationArgs args)
 		{
-			FunctionTree functionTree = this.bhq;
+			FunctionTree functionTree = this.sentinelOfflineNotification;
 			if (functionTree == null)
 			{
 				return;
@@ -570,7 +570,7 @@ namespace IxdaRex
 			};
 			this.sessionDatabase.SquadStorage.UnregisterView(summary);
 			this.DeleteBitmap(squad.Guid.ToString(), true);
-			ServerConverter action = this.bhi;
+			ServerConverter action = this.squadListUpdated;
 			if (action != null)
 			{
 				action();

@@ -290,15 +290,15 @@ namespace IxdaRex
     }
 
     // settings / metadata:
-    public ServerConfiguration ShowVector(string keyValue)
+    public ServerConfiguration ShowVector(string configID)
     {
-      ServerConfiguration retval = SettingStorage.GetServerConfiguration(keyValue);
+      ServerConfiguration retval = SettingStorage.GetServerConfiguration(configID);
       return retval;
     }
 
-    public void DisposeDirectory(params PacketGenInfo[] keyValues)
+    public void DisposeDirectory(params PacketGenInfo[] packetTypes)
     {
-      DiskDictionary.aib.AddRange(keyValues);
+      DiskDictionary.aib.AddRange(packetTypes);
     }
 
     public IMetaStuff GetPacketTypeMeta(string id)
@@ -310,8 +310,8 @@ namespace IxdaRex
     public void DeleteSummary(string summaryUniqueID)
     {
       // Single throws when the ID is unknown or matches more than once, so a bad ID fails before
-      // anything is disposed. The all-targets summary lives in allTargetsSummary, not summaryInfos, and cannot be found
-      // here.
+      // anything is disposed. The all-targets summary lives in allTargetsSummary, not summaryInfos, and
+      // cannot be found here.
       PartitionConverter summaryToRemove;
       lock (summaryInfos)
       {
@@ -328,7 +328,7 @@ namespace IxdaRex
       // The storage delete runs outside the lock, after the summary has already left the list.
       sessionDatabase.SquadStorage.TestDirectory(summaryToRemove.DbID);
 
-      bhk?.Invoke();
+      summaryListUpdated?.Invoke();
     }
 
     public ISummary GetAllTargetsSummary()
@@ -377,23 +377,23 @@ namespace IxdaRex
       newInfo.SummaryChanged += OnSummaryChanged;
       newInfo.SummaryRenamed += OnSummaryRenamed;
 
-      bhk?.Invoke();
+      summaryListUpdated?.Invoke();
 
       return newInfo;
     }
 
-    private void OnSummaryRenamed(string keyValue, string description)
+    private void OnSummaryRenamed(string summaryUniqueID, string description)
     {
       PartitionConverter infoCopy;
-      // A rename of the all-targets summary is matched against allTargetsSummary, because summaryInfos never holds it;
-      // any other key must exist in summaryInfos or First throws.
-      if (AspectTable.ReduceMethod(keyValue, allTargetsSummary.UniqueID))
+      // A rename of the all-targets summary is matched against allTargetsSummary, because summaryInfos never
+      // holds it; any other key must exist in summaryInfos or First throws.
+      if (AspectTable.ReduceMethod(summaryUniqueID, allTargetsSummary.UniqueID))
       {
         infoCopy = allTargetsSummary;
       }
       else
       {
-        lock (summaryInfos) { infoCopy = summaryInfos.First(c => string.Compare(c.UniqueID, keyValue) == 0); }
+        lock (summaryInfos) { infoCopy = summaryInfos.First(c => string.Compare(c.UniqueID, summaryUniqueID) == 0); }
       }
 
       // The record is rebuilt from the summary's current state and keeps its DbID, so the storage
@@ -410,40 +410,40 @@ namespace IxdaRex
       sessionDatabase.SquadStorage.UnregisterView(squadSummaryData);
     }
 
-    private void OnSummaryChanged(ISummaryChangedEventArgs keyValue)
+    private void OnSummaryChanged(ISummaryChangedEventArgs args)
     {
-      if (keyValue.ChangeType == SummaryChangeType.StatAdded)
+      if (args.ChangeType == SummaryChangeType.StatAdded)
       {
-        var collector = GetCollectorByID(keyValue.CollectorID);
+        var collector = GetCollectorByID(args.CollectorID);
         if (collector != null)
         {
           PartitionConverter summary;
-          lock (summaryInfos) { summary = summaryInfos.First(s => string.Compare(s.UniqueID, keyValue.SummaryGuid) == 0); }
+          lock (summaryInfos) { summary = summaryInfos.First(s => string.Compare(s.UniqueID, args.SummaryGuid) == 0); }
 
           var leafData = new SquadSummaryEntry
           {
-            HostID = keyValue.HostID,
+            HostID = args.HostID,
             SessionID = collector.SessionID,
             SquadDbID = currentSquad.DbID,
             SummaryDbID = summary.DbID,
-            DbID = summary.ListNode(keyValue.CollectorID, keyValue.HostID)?.DbID ?? 0,
+            DbID = summary.ListNode(args.CollectorID, args.HostID)?.DbID ?? 0,
           };
           sessionDatabase.SquadStorage.HidePage(leafData);
         }
       }
-      else if (keyValue.ChangeType == SummaryChangeType.HostRemoved)
+      else if (args.ChangeType == SummaryChangeType.HostRemoved)
       {
         PartitionConverter summary;
-        lock (summaryInfos) { summary = summaryInfos.FirstOrDefault(c => string.Compare(c.UniqueID, keyValue.SummaryGuid) == 0); }
+        lock (summaryInfos) { summary = summaryInfos.FirstOrDefault(c => string.Compare(c.UniqueID, args.SummaryGuid) == 0); }
 
         if (summary != null)
         {
           // A host is removed from storage only when the summary still exists and the collector
           // gives a non-empty session ID; otherwise the event is ignored.
-          var sessionID = GetCollectorByID(keyValue.CollectorID)?.SessionID ?? "";
+          var sessionID = GetCollectorByID(args.CollectorID)?.SessionID ?? "";
           if (!string.IsNullOrEmpty(sessionID))
           {
-            int hostID = keyValue.HostID;
+            int hostID = args.HostID;
             sessionDatabase.SquadStorage.LoadBitmap(summary.DbID, sessionID, hostID);
           }
         }
@@ -461,8 +461,8 @@ namespace IxdaRex
     }
 
     /// <summary>
-    /// Deletes every summary in summaryInfos from storage and from the list, then raises bhk once at the
-    /// end. The all-targets summary in allTargetsSummary is not part of summaryInfos and stays.
+    /// Deletes every summary in summaryInfos from storage and from the list, then raises summaryListUpdated once
+    /// at the end. The all-targets summary in allTargetsSummary is not part of summaryInfos and stays.
     /// </summary>
     public void DeleteAllSummaries()
     {
@@ -480,7 +480,7 @@ namespace IxdaRex
         lock (summaryInfos) { summaryInfos.Remove(summaryToDelete); }
       }
 
-      if (bhk != null) { bhk(); }
+      if (summaryListUpdated != null) { summaryListUpdated(); }
     }
 
     public List<ISummaryDetails> GetAllSummaryDetails()
@@ -551,18 +551,18 @@ namespace IxdaRex
       }
     }
 
-    private void DisconnectCollector(ConditionAttribute keyValue, bool closeCompletely)
+    private void DisconnectCollector(ConditionAttribute collector, bool closeCompletely)
     {
       // Every event handler is detached after Close so a closed collector raises nothing further
       // into this server.
-      CollectorStatus status = keyValue.Close(closeCompletely);
-      keyValue.CheckLine -= ViewTextFile;
-      keyValue.TraceHopEvent -= UpdateMemory;
-      keyValue.FormatPartition -= LoadPackage;
-      keyValue.EditEditor -= ClearOutline;
-      keyValue.TestProcess -= HideProcess;
-      keyValue.CheckBitmap -= FreePage;
-      keyValue.ConfigurationChanged -= EditGroup;
+      CollectorStatus status = collector.Close(closeCompletely);
+      collector.CheckLine -= ViewTextFile;
+      collector.TraceHopEvent -= UpdateMemory;
+      collector.FormatPartition -= LoadPackage;
+      collector.EditEditor -= ClearOutline;
+      collector.TestProcess -= HideProcess;
+      collector.CheckBitmap -= FreePage;
+      collector.ConfigurationChanged -= EditGroup;
     }
     #endregion
 
@@ -688,7 +688,7 @@ namespace IxdaRex
       currentSquad.Description = description;
       sessionDatabase.SquadStorage.UpdateMemory(currentSquad);
 
-      bhi?.Invoke();
+      squadListUpdated?.Invoke();
     }
 
     public void RenameOtherSquad(string squadGuid, string description)

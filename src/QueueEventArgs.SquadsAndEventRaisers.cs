@@ -15,11 +15,11 @@ namespace IxdaRex
 {
     public partial class QueueEventArgs : RemotableService, IDisposable, IPingServer
     {
-        private Seldevel.Controller.OpenSquadResult DeleteBitmap(string keywordsList, bool pathHandle)
+        private Seldevel.Controller.OpenSquadResult DeleteBitmap(string squadGuid, bool isNewlyCreated)
         {
             // Reopening the workspace that is already current returns early, before
             // CloseDownSquad, so its running sessions are not torn down.
-            if (currentSquad?.Guid.ToString() == keywordsList)
+            if (currentSquad?.Guid.ToString() == squadGuid)
                 return new OpenSquadResult { Status = OpenSquadResultStatus.AlreadyOpen };
 
             ISquad squad;
@@ -29,7 +29,7 @@ namespace IxdaRex
                 // no workspace open.
                 CloseDownSquad();
 
-                squad = sessionDatabase.SquadStorage.LoadPackage(keywordsList);
+                squad = sessionDatabase.SquadStorage.LoadPackage(squadGuid);
                 if (squad == null)
                     {return new OpenSquadResult { Status = OpenSquadResultStatus.SquadNotFound };}
 
@@ -37,17 +37,17 @@ namespace IxdaRex
                 // is taken, so a lock failure still runs the catch filter and clears it again.
                 currentSquad = squad;
                 currentSquad.IsCurrentlyRunning = true;
-                currentSquad.IsNewlyCreated = pathHandle;
+                currentSquad.IsNewlyCreated = isNewlyCreated;
 
-                var bi = SettingStorage.GetServerSettings();
-                bi.LastSquadGuid = currentSquad.Guid.ToString();
-                SettingStorage.SaveServerSettings(bi);
+                var serverSettings = SettingStorage.GetServerSettings();
+                serverSettings.LastSquadGuid = currentSquad.Guid.ToString();
+                SettingStorage.SaveServerSettings(serverSettings);
 
                 // A named semaphore is visible to every process on the machine, so opening an
                 // existing one first lets a second process find the lock another process already
                 // created for this workspace guid.
-                if (!Semaphore.TryOpenExisting("TempSemaphore_" + keywordsList, out bgp))
-                    {bgp = new Semaphore(1, 1, "TempSemaphore_" + keywordsList);}
+                if (!Semaphore.TryOpenExisting("TempSemaphore_" + squadGuid, out bgp))
+                    {bgp = new Semaphore(1, 1, "TempSemaphore_" + squadGuid);}
 
                 // If the semaphore cannot be taken within 200 ms, another holder is assumed; the
                 // field is cleared before throwing so the failed open is not treated as holding
@@ -138,8 +138,8 @@ namespace IxdaRex
                 }
 
                 // Listeners are notified only after every session and summary is restored.
-                bhj?.Invoke(currentSquad);
-                bhk?.Invoke();
+                squadStartedRunning?.Invoke(currentSquad);
+                summaryListUpdated?.Invoke();
                 return new OpenSquadResult { Status = OpenSquadResultStatus.Success };
             }
             catch when (ChangeToolbar())
@@ -164,7 +164,7 @@ namespace IxdaRex
             if (squad != null)
                 sessionDatabase.SquadStorage.UncheckGroup(squad.DbID);
 
-            bhi?.Invoke();
+            squadListUpdated?.Invoke();
         }
 
         public void CloseCollector(string collectorID)
@@ -200,30 +200,30 @@ namespace IxdaRex
             return sessionDatabase.DisconnectLine();
         }
 
-        private void DisableDialog(Exception keywordsList) { HideProcess(keywordsList); }
+        private void DisableDialog(Exception exception) { HideProcess(exception); }
         private LicenseStatusMode PublishMemory() { return EffectiveMode(); }
         private ConditionAttribute[] BuildQueue() { return Collectors.Values.Concat(sentinelCollectors.Values).ToArray(); }
-        private bool CheckPartition(ISessionSnapshot keywordsList)
+        private bool CheckPartition(ISessionSnapshot snapshot)
         {
-            return !Collectors.Values.Any(c => c.SessionID == keywordsList.SessionID);
+            return !Collectors.Values.Any(c => c.SessionID == snapshot.SessionID);
         }
-        private bool ToggleCommand(ISquad keywordsList)
+        private bool ToggleCommand(ISquad squad)
         {
-            return keywordsList.Guid == currentSquad?.Guid;
+            return squad.Guid == currentSquad?.Guid;
         }
 
-        private void InsertDirectory(Exception keywordsList) { bhb?.Invoke(keywordsList); }
-        private void ChangeServer(Exception keywordsList) { bhc?.Invoke(keywordsList); }
-        private void EnableEditor() { bhl?.Invoke(); }
+        private void InsertDirectory(Exception exception) { bhb?.Invoke(exception); }
+        private void ChangeServer(Exception exception) { bhc?.Invoke(exception); }
+        private void EnableEditor() { magnetoClientChanged?.Invoke(); }
         private void FreePlugin()
         {
-            bhm?.Invoke(new MagnetoConnectionChangedArgs { Connected = true });
+            magnetoConnectionChanged?.Invoke(new MagnetoConnectionChangedArgs { Connected = true });
         }
-        private void CopyBuilder(StreamConnectionResult keywordsList)
+        private void CopyBuilder(StreamConnectionResult result)
         {
-            bhm?.Invoke(new MagnetoConnectionChangedArgs { Connected = false });
+            magnetoConnectionChanged?.Invoke(new MagnetoConnectionChangedArgs { Connected = false });
         }
-        private void CloseFile(IMagnetoClientConnectionChangedArgs keywordsList) { bhp?.Invoke(keywordsList); }
+        private void CloseFile(IMagnetoClientConnectionChangedArgs args) { magnetoClientConnectionChanged?.Invoke(args); }
 
         private void ListPciture() { aggregationStateChangedHandlers?.Invoke(new AggregationProcessState {Started = false}); }
         /// <summary>

@@ -254,11 +254,11 @@ namespace IxdaRex
                 ControlSite desiredValue;
                 do
                 {
-                    originalValue = bgw;
+                    originalValue = traceHopEvent;
                     // Combine with a null original returns just the new handler, so the first
                     // subscription needs no special case.
                     desiredValue = (ControlSite)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgw, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref traceHopEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -266,12 +266,12 @@ namespace IxdaRex
                 ControlSite desiredValue;
                 do
                 {
-                    originalValue = bgw;
+                    originalValue = traceHopEvent;
                     // Remove returns null once the last handler is gone, which is how the invokers
                     // detect that there are no subscribers. Removing a handler that was never
                     // added leaves the list unchanged.
                     desiredValue = (ControlSite)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgw, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref traceHopEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
@@ -279,7 +279,7 @@ namespace IxdaRex
         /// Every backing field is written only through CompareExchange in the accessors. Assigning
         /// one directly would skip the retry and could discard subscriptions made concurrently.
         /// </summary>
-        private ControlSite bgw;
+        private ControlSite traceHopEvent;
 
         public event TemplateAttribute EditEditor
         {
@@ -289,9 +289,9 @@ namespace IxdaRex
                 TemplateAttribute desiredValue;
                 do
                 {
-                    originalValue = bgx;
+                    originalValue = traceCompleteEvent;
                     desiredValue = (TemplateAttribute)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgx, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref traceCompleteEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -299,13 +299,13 @@ namespace IxdaRex
                 TemplateAttribute desiredValue;
                 do
                 {
-                    originalValue = bgx;
+                    originalValue = traceCompleteEvent;
                     desiredValue = (TemplateAttribute)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgx, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref traceCompleteEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private TemplateAttribute bgx;
+        private TemplateAttribute traceCompleteEvent;
 
         public event CommandFactory FormatPartition
         {
@@ -315,9 +315,9 @@ namespace IxdaRex
                 CommandFactory desiredValue;
                 do
                 {
-                    originalValue = bgy;
+                    originalValue = nextTraceStartedEvent;
                     desiredValue = (CommandFactory)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgy, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref nextTraceStartedEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -325,13 +325,13 @@ namespace IxdaRex
                 CommandFactory desiredValue;
                 do
                 {
-                    originalValue = bgy;
+                    originalValue = nextTraceStartedEvent;
                     desiredValue = (CommandFactory)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgy, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref nextTraceStartedEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private CommandFactory bgy;
+        private CommandFactory nextTraceStartedEvent;
 
         public event ClientStream CollectionStatusEvent
         {
@@ -341,9 +341,9 @@ namespace IxdaRex
                 ClientStream desiredValue;
                 do
                 {
-                    originalValue = bgz;
+                    originalValue = collectionStatusEvent;
                     desiredValue = (ClientStream)Delegate.Combine(originalValue, value);
-                }while (Interlocked.CompareExchange(ref bgz, desiredValue, originalValue) != originalValue);
+                }while (Interlocked.CompareExchange(ref collectionStatusEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -351,13 +351,13 @@ namespace IxdaRex
                 ClientStream desiredValue;
                 do
                 {
-                    originalValue = bgz;
+                    originalValue = collectionStatusEvent;
                     desiredValue = (ClientStream)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bgz, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref collectionStatusEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private ClientStream bgz;
+        private ClientStream collectionStatusEvent;
 
         public event OutlineDictionary SettingsChangedEvent
         {
@@ -367,9 +367,9 @@ namespace IxdaRex
                 OutlineDictionary desiredValue;
                 do
                 {
-                    originalValue = bha;
+                    originalValue = settingsChangedEvent;
                     desiredValue = (OutlineDictionary)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bha, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref settingsChangedEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -377,13 +377,13 @@ namespace IxdaRex
                 OutlineDictionary desiredValue;
                 do
                 {
-                    originalValue = bha;
+                    originalValue = settingsChangedEvent;
                     desiredValue = (OutlineDictionary)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bha, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref settingsChangedEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private OutlineDictionary bha;
+        private OutlineDictionary settingsChangedEvent;
 
         public event OutlineLayout TestProcess
         {
@@ -475,9 +475,9 @@ namespace IxdaRex
                 AspectType desiredValue;
                 do
                 {
-                    originalValue = bhe;
+                    originalValue = routeChangedEvent;
                     desiredValue = (AspectType)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhe, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref routeChangedEvent, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -485,13 +485,13 @@ namespace IxdaRex
                 AspectType desiredValue;
                 do
                 {
-                    originalValue = bhe;
+                    originalValue = routeChangedEvent;
                     desiredValue = (AspectType)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhe, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref routeChangedEvent, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private AspectType bhe;
+        private AspectType routeChangedEvent;
 
         public event TextFileStack CloseActivator
         {
@@ -553,9 +553,9 @@ namespace IxdaRex
                 ServerOptions desiredValue;
                 do
                 {
-                    originalValue = bhh;
+                    originalValue = sessionPersistenceUpdated;
                     desiredValue = (ServerOptions)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhh, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sessionPersistenceUpdated, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -563,13 +563,13 @@ namespace IxdaRex
                 ServerOptions desiredValue;
                 do
                 {
-                    originalValue = bhh;
+                    originalValue = sessionPersistenceUpdated;
                     desiredValue = (ServerOptions)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhh, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sessionPersistenceUpdated, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private ServerOptions bhh;
+        private ServerOptions sessionPersistenceUpdated;
 
         public event ServerConverter SquadListUpdated
         {
@@ -579,9 +579,9 @@ namespace IxdaRex
                 ServerConverter desiredValue;
                 do
                 {
-                    originalValue = bhi;
+                    originalValue = squadListUpdated;
                     desiredValue = (ServerConverter)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhi, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref squadListUpdated, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -589,13 +589,13 @@ namespace IxdaRex
                 ServerConverter desiredValue;
                 do
                 {
-                    originalValue = bhi;
+                    originalValue = squadListUpdated;
                     desiredValue = (ServerConverter)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhi, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref squadListUpdated, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private ServerConverter bhi;
+        private ServerConverter squadListUpdated;
 
         public event SymbolCollection SquadStartedRunning
         {
@@ -605,9 +605,9 @@ namespace IxdaRex
                 SymbolCollection desiredValue;
                 do
                 {
-                    originalValue = bhj;
+                    originalValue = squadStartedRunning;
                     desiredValue = (SymbolCollection)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhj, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref squadStartedRunning, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -615,13 +615,13 @@ namespace IxdaRex
                 SymbolCollection desiredValue;
                 do
                 {
-                    originalValue = bhj;
+                    originalValue = squadStartedRunning;
                     desiredValue = (SymbolCollection)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhj, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref squadStartedRunning, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private SymbolCollection bhj;
+        private SymbolCollection squadStartedRunning;
 
         public event PageManager SummaryListUpdated
         {
@@ -631,9 +631,9 @@ namespace IxdaRex
                 PageManager desiredValue;
                 do
                 {
-                    originalValue = bhk;
+                    originalValue = summaryListUpdated;
                     desiredValue = (PageManager)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhk, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref summaryListUpdated, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -641,13 +641,13 @@ namespace IxdaRex
                 PageManager desiredValue;
                 do
                 {
-                    originalValue = bhk;
+                    originalValue = summaryListUpdated;
                     desiredValue = (PageManager)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhk, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref summaryListUpdated, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private PageManager bhk;
+        private PageManager summaryListUpdated;
 
         public event DeviceOptions MagnetoClientChanged
         {
@@ -657,9 +657,9 @@ namespace IxdaRex
                 DeviceOptions desiredValue;
                 do
                 {
-                    originalValue = bhl;
+                    originalValue = magnetoClientChanged;
                     desiredValue = (DeviceOptions)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhl, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoClientChanged, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -667,13 +667,13 @@ namespace IxdaRex
                 DeviceOptions desiredValue;
                 do
                 {
-                    originalValue = bhl;
+                    originalValue = magnetoClientChanged;
                     desiredValue = (DeviceOptions)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhl, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoClientChanged, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private DeviceOptions bhl;
+        private DeviceOptions magnetoClientChanged;
 
         public event StreamToken MagnetoConnectionChanged
         {
@@ -683,9 +683,9 @@ namespace IxdaRex
                 StreamToken desiredValue;
                 do
                 {
-                    originalValue = bhm;
+                    originalValue = magnetoConnectionChanged;
                     desiredValue = (StreamToken)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhm, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoConnectionChanged, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -693,13 +693,13 @@ namespace IxdaRex
                 StreamToken desiredValue;
                 do
                 {
-                    originalValue = bhm;
+                    originalValue = magnetoConnectionChanged;
                     desiredValue = (StreamToken)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhm, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoConnectionChanged, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private StreamToken bhm;
+        private StreamToken magnetoConnectionChanged;
 
         public event DriveSettings SentinelConnectionChanged
         {
@@ -709,9 +709,9 @@ namespace IxdaRex
                 DriveSettings desiredValue;
                 do
                 {
-                    originalValue = bhn;
+                    originalValue = sentinelConnectionChanged;
                     desiredValue = (DriveSettings)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhn, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelConnectionChanged, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -719,13 +719,13 @@ namespace IxdaRex
                 DriveSettings desiredValue;
                 do
                 {
-                    originalValue = bhn;
+                    originalValue = sentinelConnectionChanged;
                     desiredValue = (DriveSettings)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhn, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelConnectionChanged, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private DriveSettings bhn;
+        private DriveSettings sentinelConnectionChanged;
 
         public event DirectoryConverter MagnetoSentinelOnlineStatusChanged
         {
@@ -735,9 +735,9 @@ namespace IxdaRex
                 DirectoryConverter desiredValue;
                 do
                 {
-                    originalValue = bho;
+                    originalValue = magnetoSentinelOnlineStatusChanged;
                     desiredValue = (DirectoryConverter)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bho, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoSentinelOnlineStatusChanged, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -745,13 +745,13 @@ namespace IxdaRex
                 DirectoryConverter desiredValue;
                 do
                 {
-                    originalValue = bho;
+                    originalValue = magnetoSentinelOnlineStatusChanged;
                     desiredValue = (DirectoryConverter)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bho, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoSentinelOnlineStatusChanged, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private DirectoryConverter bho;
+        private DirectoryConverter magnetoSentinelOnlineStatusChanged;
 
         public event ActionHelper MagnetoClientConnectionChanged
         {
@@ -761,9 +761,9 @@ namespace IxdaRex
                 ActionHelper desiredValue;
                 do
                 {
-                    originalValue = bhp;
+                    originalValue = magnetoClientConnectionChanged;
                     desiredValue = (ActionHelper)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhp, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoClientConnectionChanged, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -771,13 +771,13 @@ namespace IxdaRex
                 ActionHelper desiredValue;
                 do
                 {
-                    originalValue = bhp;
+                    originalValue = magnetoClientConnectionChanged;
                     desiredValue = (ActionHelper)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhp, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref magnetoClientConnectionChanged, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private ActionHelper bhp;
+        private ActionHelper magnetoClientConnectionChanged;
 
         public event FunctionTree SentinelOfflineNotification
         {
@@ -787,9 +787,9 @@ namespace IxdaRex
                 FunctionTree desiredValue;
                 do
                 {
-                    originalValue = bhq;
+                    originalValue = sentinelOfflineNotification;
                     desiredValue = (FunctionTree)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhq, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelOfflineNotification, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -797,13 +797,13 @@ namespace IxdaRex
                 FunctionTree desiredValue;
                 do
                 {
-                    originalValue = bhq;
+                    originalValue = sentinelOfflineNotification;
                     desiredValue = (FunctionTree)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhq, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelOfflineNotification, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private FunctionTree bhq;
+        private FunctionTree sentinelOfflineNotification;
 
         public event ActivatorCollection SentinelLndDeviceDataReceived
         {
@@ -813,9 +813,9 @@ namespace IxdaRex
                 ActivatorCollection desiredValue;
                 do
                 {
-                    originalValue = bhr;
+                    originalValue = sentinelLndDeviceDataReceived;
                     desiredValue = (ActivatorCollection)Delegate.Combine(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhr, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelLndDeviceDataReceived, desiredValue, originalValue) != originalValue);
             }
             remove
             {
@@ -823,13 +823,13 @@ namespace IxdaRex
                 ActivatorCollection desiredValue;
                 do
                 {
-                    originalValue = bhr;
+                    originalValue = sentinelLndDeviceDataReceived;
                     desiredValue = (ActivatorCollection)Delegate.Remove(originalValue, value);
-                } while (Interlocked.CompareExchange(ref bhr, desiredValue, originalValue) != originalValue);
+                } while (Interlocked.CompareExchange(ref sentinelLndDeviceDataReceived, desiredValue, originalValue) != originalValue);
             }
         }
 
-        private ActivatorCollection bhr;
+        private ActivatorCollection sentinelLndDeviceDataReceived;
 
         public event ActivityService MagHubProtocolConfigured
         {
@@ -865,11 +865,11 @@ namespace IxdaRex
         {
             // Backed by a field with a private setter. The constructor assigns it once, before
             // anything reads it.
-            get { return bht; }
-            private set { bht = value; }
+            get { return settingStorage; }
+            private set { settingStorage = value; }
         }
 
-        private SettingStorage bht;
+        private SettingStorage settingStorage;
 
         /// <summary>
         /// Gets or sets the DNS resolver.
@@ -878,11 +878,11 @@ namespace IxdaRex
         public ProjectCollection DnsResolver
         {
             // There is no default value, so this is null until a caller assigns a resolver.
-            get { return bhu; }
-            set { bhu = value; }
+            get { return dnsResolver; }
+            set { dnsResolver = value; }
         }
 
-        private ProjectCollection bhu;
+        private ProjectCollection dnsResolver;
 
         /// <summary>
         /// Gets or sets the set exception bundle system states.
@@ -891,11 +891,11 @@ namespace IxdaRex
         public PcitureConverter SetExceptionBundleSystemStates
         {
             // Settable by callers and never initialised here, so it stays null until assigned.
-            get { return bhv; }
-            set { bhv = value; }
+            get { return setExceptionBundleSystemStates; }
+            set { setExceptionBundleSystemStates = value; }
         }
 
-        private PcitureConverter bhv;
+        private PcitureConverter setExceptionBundleSystemStates;
 
         #region Event Invoking Methods
 
@@ -938,7 +938,7 @@ namespace IxdaRex
         /// </summary>
         protected virtual void UpdateMemory(ITraceEventArgs args)
         {
-            var ev = bgw;
+            var ev = traceHopEvent;
             if (ev != null)
             {
                 ev(args);
@@ -950,7 +950,7 @@ namespace IxdaRex
             {
                 // Each event gets its own snapshot, taken at the moment it is raised, so a
                 // subscription that changes between the two events is seen by the second one.
-                var e2 = bgx;
+                var e2 = traceCompleteEvent;
                 if (e2 != null)
                 {
                     e2(args);
@@ -965,7 +965,7 @@ namespace IxdaRex
         /// </summary>
         protected virtual void LoadPackage(INextTraceStartedEventArgs args)
         {
-            var ev = bgy;
+            var ev = nextTraceStartedEvent;
             if (ev != null)
             {
                 ev(args);

@@ -22,7 +22,7 @@ namespace IxdaRex
 
         protected virtual void ClearOutline(ITraceEventArgs traceArgs)
         {
-            var handler = bgx;
+            var handler = traceCompleteEvent;
             if (handler != null) handler(traceArgs);
         }
 
@@ -140,7 +140,7 @@ namespace IxdaRex
 
         private void ShowDomain(string sessionID, SessionPersistenceUpdateType updateType)
         {
-            bhh?.Invoke(new SessionPersistenceUpdateArgs { UpdateType = updateType, SessionID = sessionID });
+            sessionPersistenceUpdated?.Invoke(new SessionPersistenceUpdateArgs { UpdateType = updateType, SessionID = sessionID });
         }
 
         public string GetCustomDataFolder()
@@ -409,7 +409,7 @@ namespace IxdaRex
             thisCollector.CheckBitmap += FreePage;
             thisCollector.ConfigurationChanged += EditGroup;
             thisCollector.TraceIntervalChanged += UncheckServer;
-            thisCollector.RouteChanged += args => bhe?.Invoke(args);
+            thisCollector.RouteChanged += args => routeChangedEvent?.Invoke(args);
 
             // Sentinel collectors go into sentinelCollectors and all others into Collectors. SortPartition and
             // UnregisterNode search both, but the count and "running" methods only look at
@@ -663,10 +663,10 @@ namespace IxdaRex
                 this.OrderNetwork(thisCollector);
             }
 
-            // Status changes are forwarded to bgz only for non-Sentinel collectors.
+            // Status changes are forwarded to collectionStatusEvent only for non-Sentinel collectors.
             if (thisCollector.bda != CollectorMode.Sentinel)
             {
-                this.bgz?.Invoke(statusArgs);
+                this.collectionStatusEvent?.Invoke(statusArgs);
             }
         }
         #endregion
@@ -846,8 +846,8 @@ namespace IxdaRex
         {
             foreach (var current in Collectors)
             {
-                // Only local collectors are searched. Sentinel collectors in sentinelCollectors are not found by
-                // session ID.
+                // Only local collectors are searched. Sentinel collectors in sentinelCollectors are not
+                // found by session ID.
                 if (current.Value.CopyPlugin() == sessionID)
                 {
                     return current.Value;
@@ -1119,10 +1119,10 @@ namespace IxdaRex
                 collector.Value.SetConfiguration(collector.Value.ConfigurationID);
             }
 
-            if (bha != null)
+            if (settingsChangedEvent != null)
             {
                 SettingsChangedEventArgs settingsChangedEventArgs = new();
-                bha(settingsChangedEventArgs);
+                settingsChangedEvent(settingsChangedEventArgs);
             }
 
             // bgj is notified after the local defaults and collectors are refreshed.
