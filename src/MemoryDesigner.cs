@@ -57,10 +57,10 @@ namespace IxdaRex {
 		/// <summary>
 		/// Raises OnPacketResponse after 1 ms; throws if no handler is attached.
 		/// </summary>
-		public void BuildSolution(PacketInformation keywordsList) {
+		public void BuildSolution(PacketInformation packet) {
 			Thread.Sleep(1);
 
-			OnPacketResponse(this, keywordsList);
+			OnPacketResponse(this, packet);
 		}
 
 		public AutoResetEvent akx = new AutoResetEvent(false);
