@@ -23,35 +23,35 @@ namespace IxdaRex
 		/// </summary>
 		private class SelectionSet
 		{
-			private string ReduceMethod;
+			private string TableName;
 
-			private bool UncheckGroup;
+			private bool IsUnique;
 
-			private readonly List<string> PairedList = new();
+			private readonly List<string> ColumnList = new();
 
 			public string Table
 			{
 				get
 				{
-					return ReduceMethod;
+					return TableName;
 				}
 				set
 				{
-					ReduceMethod = value;
+					TableName = value;
 				}
 			}
 
-			public List<string> Columns => PairedList;
+			public List<string> Columns => ColumnList;
 
 			public bool Unique
 			{
 				get
 				{
-					return UncheckGroup;
+					return IsUnique;
 				}
 				set
 				{
-					UncheckGroup = value;
+					IsUnique = value;
 				}
 			}
 		}
@@ -109,45 +109,45 @@ namespace IxdaRex
 			}
 		}
 
-		private CancellationTokenSource TemplateObserver = new();
+		private CancellationTokenSource Cancellation = new();
 
-		private Action<Exception> DockingProvider;
+		private Action<Exception> ErrorHandler;
 
 		private StoreProvider SplitClientHandler;
 
-		private StoreProvider RecorderResolver;
+		private StoreProvider ReducePluginHandler;
 
-		private OutlineInvoker ResourceStorage;
+		private OutlineInvoker IncreaseAddinHandler;
 
-		private ConcurrentQueue<MemoryDictionary> SerializerService = new();
+		private ConcurrentQueue<MemoryDictionary> PendingWork = new();
 
-		private ManualResetEventSlim SelectionCoordinator = new(initialState: false);
+		private ManualResetEventSlim WorkQueued = new(initialState: false);
 
-		private static readonly List<SelectionSet> DispatcherInstance;
+		private static readonly List<SelectionSet> Indexes;
 
-		private static readonly List<SelectionSet> ProcessComponent;
+		private static readonly List<SelectionSet> LaterIndexes;
 
-		private static readonly Dictionary<string, string[]> ContextStorage;
+		private static readonly Dictionary<string, string[]> Tables;
 
-		private static readonly Dictionary<string, string[]> EmulatorContainer;
+		private static readonly Dictionary<string, string[]> LaterTables;
 
-		private Action TreeSerializer;
+		private Action OnWriterStarted;
 
-		private bool AspectManager;
+		private bool ManualWalCheckpoints;
 
-		private GroupAttribute<SqliteConnection> SettingCoordinator;
+		private GroupAttribute<SqliteConnection> Database;
 
-		private ContextAttribute SessionStorage;
+		private ContextAttribute AlertConfigStore;
 
-		private ImageSerializer PackageStorage;
+		private ImageSerializer SquadStore;
 
-		private ResourceSerializer SnapshotOwner;
+		private ResourceSerializer AggregateSampleRequestStore;
 
 		/// <summary>
 		/// Schema version this code writes and understands. LineConverter refuses a database
 		/// stamped higher and upgrades anything lower, one step at a time, up to this number.
 		/// </summary>
-		private const int TreeLoader = 16;
+		private const int SchemaVersion = 16;
 
 		[DllImport("sqlite3", EntryPoint = "sqlite3_libversion")]
 		private static extern nint CleanFile();
@@ -158,7 +158,7 @@ namespace IxdaRex
 		/// </summary>
 		static AspectFactory()
 		{
-			DispatcherInstance = new List<SelectionSet>
+			Indexes = new List<SelectionSet>
 			{
 				new SelectionSet
 				{
@@ -190,9 +190,9 @@ namespace IxdaRex
 				}
 			};
 			// Indexes introduced by a later schema step. They are also appended to
-			// DispatcherInstance below, so a fresh database gets them from QuoteMenu while an
+			// Indexes below, so a fresh database gets them from QuoteMenu while an
 			// upgraded one gets them in step 11.
-			ProcessComponent = new List<SelectionSet>
+			LaterIndexes = new List<SelectionSet>
 			{
 				new SelectionSet
 				{
@@ -427,9 +427,9 @@ namespace IxdaRex
 			};
 			array = obj16;
 			dictionary17.Add(string16, array);
-			ContextStorage = dictionary;
+			Tables = dictionary;
 			// Tables introduced by a later schema step. Upgrade step 9 creates them from this
-			// dictionary, and they are also merged into ContextStorage so fresh creation builds
+			// dictionary, and they are also merged into Tables so fresh creation builds
 			// them too.
 			dictionary = new Dictionary<string, string[]>();
 			Dictionary<string, string[]> dictionary31 = dictionary;
@@ -470,28 +470,28 @@ namespace IxdaRex
 			};
 			array = obj32;
 			dictionary33.Add(string32, array);
-			EmulatorContainer = dictionary;
+			LaterTables = dictionary;
 			// Dictionary.Add throws on a duplicate key, so no table name may appear in both
 			// dictionaries. A clash would fail the type initializer and make AspectFactory
 			// unusable.
-			foreach (KeyValuePair<string, string[]> item in EmulatorContainer)
+			foreach (KeyValuePair<string, string[]> item in LaterTables)
 			{
 				KeyValuePair<string, string[]> element = item;
-				ContextStorage.Add(element.Key, element.Value);
+				Tables.Add(element.Key, element.Value);
 			}
 			// Appending here means QuoteMenu on a new database builds the same index set that
 			// upgrade steps 11 and 12 leave on an old one.
-			foreach (SelectionSet item2 in ProcessComponent)
+			foreach (SelectionSet item2 in LaterIndexes)
 			{
 				SelectionSet item3 = item2;
-				DispatcherInstance.Add(item3);
+				Indexes.Add(item3);
 			}
 		}
 
-		public AspectFactory(GroupAttribute<SqliteConnection> settingCoordinator, Action treeSerializer = null)
+		public AspectFactory(GroupAttribute<SqliteConnection> database, Action onWriterStarted = null)
 		{
-			SettingCoordinator = settingCoordinator;
-			TreeSerializer = treeSerializer;
+			Database = database;
+			OnWriterStarted = onWriterStarted;
 		}
 
 		private AspectFactory()
@@ -511,25 +511,25 @@ namespace IxdaRex
 		{
 			add
 			{
-				Action<Exception> action = DockingProvider;
+				Action<Exception> action = ErrorHandler;
 				Action<Exception> action2;
 				do
 				{
 					action2 = action;
 					Action<Exception> value2 = (Action<Exception>)Delegate.Combine(action2, value);
-					action = Interlocked.CompareExchange(ref DockingProvider, value2, action2);
+					action = Interlocked.CompareExchange(ref ErrorHandler, value2, action2);
 				}
 				while ((object)action != action2);
 			}
 			remove
 			{
-				Action<Exception> action = DockingProvider;
+				Action<Exception> action = ErrorHandler;
 				Action<Exception> action2;
 				do
 				{
 					action2 = action;
 					Action<Exception> value2 = (Action<Exception>)Delegate.Remove(action2, value);
-					action = Interlocked.CompareExchange(ref DockingProvider, value2, action2);
+					action = Interlocked.CompareExchange(ref ErrorHandler, value2, action2);
 				}
 				while ((object)action != action2);
 			}
@@ -567,25 +567,25 @@ namespace IxdaRex
 		{
 			add
 			{
-				StoreProvider storeProvider = RecorderResolver;
+				StoreProvider storeProvider = ReducePluginHandler;
 				StoreProvider storeProvider2;
 				do
 				{
 					storeProvider2 = storeProvider;
 					StoreProvider value2 = (StoreProvider)Delegate.Combine(storeProvider2, value);
-					storeProvider = Interlocked.CompareExchange(ref RecorderResolver, value2, storeProvider2);
+					storeProvider = Interlocked.CompareExchange(ref ReducePluginHandler, value2, storeProvider2);
 				}
 				while ((object)storeProvider != storeProvider2);
 			}
 			remove
 			{
-				StoreProvider storeProvider = RecorderResolver;
+				StoreProvider storeProvider = ReducePluginHandler;
 				StoreProvider storeProvider2;
 				do
 				{
 					storeProvider2 = storeProvider;
 					StoreProvider value2 = (StoreProvider)Delegate.Remove(storeProvider2, value);
-					storeProvider = Interlocked.CompareExchange(ref RecorderResolver, value2, storeProvider2);
+					storeProvider = Interlocked.CompareExchange(ref ReducePluginHandler, value2, storeProvider2);
 				}
 				while ((object)storeProvider != storeProvider2);
 			}
@@ -595,25 +595,25 @@ namespace IxdaRex
 		{
 			add
 			{
-				OutlineInvoker outlineInvoker = ResourceStorage;
+				OutlineInvoker outlineInvoker = IncreaseAddinHandler;
 				OutlineInvoker outlineInvoker2;
 				do
 				{
 					outlineInvoker2 = outlineInvoker;
 					OutlineInvoker value2 = (OutlineInvoker)Delegate.Combine(outlineInvoker2, value);
-					outlineInvoker = Interlocked.CompareExchange(ref ResourceStorage, value2, outlineInvoker2);
+					outlineInvoker = Interlocked.CompareExchange(ref IncreaseAddinHandler, value2, outlineInvoker2);
 				}
 				while ((object)outlineInvoker != outlineInvoker2);
 			}
 			remove
 			{
-				OutlineInvoker outlineInvoker = ResourceStorage;
+				OutlineInvoker outlineInvoker = IncreaseAddinHandler;
 				OutlineInvoker outlineInvoker2;
 				do
 				{
 					outlineInvoker2 = outlineInvoker;
 					OutlineInvoker value2 = (OutlineInvoker)Delegate.Remove(outlineInvoker2, value);
-					outlineInvoker = Interlocked.CompareExchange(ref ResourceStorage, value2, outlineInvoker2);
+					outlineInvoker = Interlocked.CompareExchange(ref IncreaseAddinHandler, value2, outlineInvoker2);
 				}
 				while ((object)outlineInvoker != outlineInvoker2);
 			}
@@ -627,24 +627,24 @@ namespace IxdaRex
 		{
 			get
 			{
-				return AspectManager;
+				return ManualWalCheckpoints;
 			}
 			set
 			{
-				AspectManager = value;
+				ManualWalCheckpoints = value;
 			}
 		}
 
-		private void SearchSelection(SqliteConnection settingCoordinator)
+		private void SearchSelection(SqliteConnection connection)
 		{
-			using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+			using SqliteCommand sqliteCommand = connection.CreateCommand();
 			sqliteCommand.CommandText = ImageStream.ReduceMethod(33598);
 			int num = sqliteCommand.ExecuteNonQuery();
 		}
 
-		private void OrderIcon(SqliteConnection settingCoordinator)
+		private void OrderIcon(SqliteConnection connection)
 		{
-			SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+			SqliteCommand sqliteCommand = connection.CreateCommand();
 			try
 			{
 				sqliteCommand.CommandText = ImageStream.ReduceMethod(33649);
@@ -664,7 +664,7 @@ namespace IxdaRex
 		/// background writer is already running. When the flag is true, the creation steps in
 		/// ToolbarScope.UncheckGroup run before the upgrade check.
 		/// </summary>
-		public static AspectFactory BatchBuildDirectory(string settingCoordinator, bool treeSerializer, Action emulatorResolver = null)
+		public static AspectFactory BatchBuildDirectory(string path, bool create, Action onWriterStarted = null)
 		{
 			// SQL text is put together with string.Format using numbers such as version and row
 			// ids. Forcing the invariant culture keeps those numbers free of culture-specific
@@ -678,7 +678,7 @@ namespace IxdaRex
 			{
 				ToolbarScope toolbarScope = new ToolbarScope();
 				SqliteConnectionStringBuilder sqliteConnectionStringBuilder = new SqliteConnectionStringBuilder();
-				sqliteConnectionStringBuilder.DataSource = settingCoordinator;
+				sqliteConnectionStringBuilder.DataSource = path;
 				string connectionString = sqliteConnectionStringBuilder.ToString();
 				toolbarScope.SettingCoordinator = PageLoader.keywordsList;
 				toolbarScope.Instance = TemplateHelper.keywordsList;
@@ -689,11 +689,11 @@ namespace IxdaRex
 					toolbarScope.SettingCoordinator = new DockingPaneConverter(connectionString);
 					toolbarScope.SettingCoordinator.Open();
 					GroupAttribute<SqliteConnection> groupAttribute = new ToolboxAttribute(toolbarScope.ReduceMethod);
-					toolbarScope.Instance = new AspectFactory(groupAttribute, emulatorResolver);
-					if (treeSerializer)
+					toolbarScope.Instance = new AspectFactory(groupAttribute, onWriterStarted);
+					if (create)
 					{
 						// Runs before AttachCondition. Because the creation steps stamp
-						// TreeLoader, the upgrade pass that follows finds a current database and
+						// SchemaVersion, the upgrade pass that follows finds a current database and
 						// changes nothing.
 						groupAttribute.UncheckGroup(toolbarScope.UncheckGroup);
 					}
@@ -718,11 +718,11 @@ namespace IxdaRex
 		{
 			get
 			{
-				return SessionStorage;
+				return AlertConfigStore;
 			}
 			private set
 			{
-				SessionStorage = value;
+				AlertConfigStore = value;
 			}
 		}
 
@@ -730,11 +730,11 @@ namespace IxdaRex
 		{
 			get
 			{
-				return PackageStorage;
+				return SquadStore;
 			}
 			private set
 			{
-				PackageStorage = value;
+				SquadStore = value;
 			}
 		}
 
@@ -742,11 +742,11 @@ namespace IxdaRex
 		{
 			get
 			{
-				return SnapshotOwner;
+				return AggregateSampleRequestStore;
 			}
 			private set
 			{
-				SnapshotOwner = value;
+				AggregateSampleRequestStore = value;
 			}
 		}
 
@@ -762,11 +762,11 @@ namespace IxdaRex
 		public void AttachCondition()
 		{
 			DetachCommand();
-			_ = SettingCoordinator;
+			_ = Database;
 			ResourceService.UncheckGroup.ReduceMethod += Order;
-			AlertConfigStorage = new PartitionStream(SettingCoordinator, BatchBuildPane);
-			SquadStorage = new OutlineManager(SettingCoordinator, CheckActivator);
-			AggregateSampleRequests = new XmlFileScope(SettingCoordinator, GenerateConfig);
+			AlertConfigStorage = new PartitionStream(Database, BatchBuildPane);
+			SquadStorage = new OutlineManager(Database, CheckActivator);
+			AggregateSampleRequests = new XmlFileScope(Database, GenerateConfig);
 			// LongRunning gives the endless writer loop its own thread instead of holding a pool
 			// thread.
 			Task.Factory.StartNew(UncheckForm, TaskCreationOptions.LongRunning);
@@ -779,30 +779,30 @@ namespace IxdaRex
 			lineConverter.Upgraded = false;
 			// When the upgrade moved the version forward, a checkpoint follows at once. It only
 			// has an effect when manual checkpoints are enabled.
-			SettingCoordinator.UncheckGroup(lineConverter.ReduceMethod);
+			Database.UncheckGroup(lineConverter.ReduceMethod);
 			if (lineConverter.Upgraded)
 			{
 				QuoteLine();
 			}
 		}
 
-		private void JoinSymbol(SqliteConnection settingCoordinator)
+		private void JoinSymbol(SqliteConnection connection)
 		{
-			using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
-			// Stamps the schema version as TreeLoader, currently 16.
-			sqliteCommand.CommandText = ReferenceLoader.ReduceMethod(ImageStream.ReduceMethod(33779), TreeLoader);
+			using SqliteCommand sqliteCommand = connection.CreateCommand();
+			// Stamps the schema version as SchemaVersion, currently 16.
+			sqliteCommand.CommandText = ReferenceLoader.ReduceMethod(ImageStream.ReduceMethod(33779), SchemaVersion);
 			sqliteCommand.ExecuteNonQuery();
 		}
 
 		/// <summary>
-		/// Creates every table in ContextStorage within one transaction, so a failure leaves no
+		/// Creates every table in Tables within one transaction, so a failure leaves no
 		/// half-built schema behind.
 		/// </summary>
-		private void TestActivity(SqliteConnection settingCoordinator)
+		private void TestActivity(SqliteConnection connection)
 		{
-			using SqliteTransaction sqliteTransaction = settingCoordinator.BeginTransaction();
-			using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
-			foreach (KeyValuePair<string, string[]> item in ContextStorage)
+			using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
+			using SqliteCommand sqliteCommand = connection.CreateCommand();
+			foreach (KeyValuePair<string, string[]> item in Tables)
 			{
 				KeyValuePair<string, string[]> keyValuePair = item;
 				sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(33824), keyValuePair.Key, string.Join(ImageStream.ReduceMethod(3370), keyValuePair.Value));
@@ -812,14 +812,14 @@ namespace IxdaRex
 		}
 
 		/// <summary>
-		/// Creates every index in DispatcherInstance within one transaction. The list already
-		/// includes the ProcessComponent indexes.
+		/// Creates every index in Indexes within one transaction. The list already
+		/// includes LaterIndexes.
 		/// </summary>
-		private void QuoteMenu(SqliteConnection settingCoordinator)
+		private void QuoteMenu(SqliteConnection connection)
 		{
-			using SqliteTransaction sqliteTransaction = settingCoordinator.BeginTransaction();
-			using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
-			foreach (SelectionSet item in DispatcherInstance)
+			using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
+			using SqliteCommand sqliteCommand = connection.CreateCommand();
+			foreach (SelectionSet item in Indexes)
 			{
 				SelectionSet selectionSet = item;
 				string arg = string.Join(ImageStream.ReduceMethod(4276), selectionSet.Columns);
@@ -841,7 +841,7 @@ namespace IxdaRex
 			DriveInvoker driveInvoker = new DriveInvoker();
 			driveInvoker.Owner = this;
 			ImageConverter.ReduceMethod(ImageStream.ReduceMethod(34020));
-			TreeSerializer?.Invoke();
+			OnWriterStarted?.Invoke();
 			driveInvoker.Pending = new List<MemoryDictionary>();
 			AutoResetEvent @object = new AutoResetEvent(initialState: false);
 			while (true)
@@ -853,14 +853,14 @@ namespace IxdaRex
 					// Wait comes before Reset, and the queue is drained after Reset. An item
 					// enqueued during the drain sets the event again, so it is picked up on the
 					// next pass instead of being missed.
-					SelectionCoordinator.Wait();
-					SelectionCoordinator.Reset();
-					while (SerializerService.TryDequeue(out var result))
+					WorkQueued.Wait();
+					WorkQueued.Reset();
+					while (PendingWork.TryDequeue(out var result))
 					{
 						controlResolver.Outer.Pending.Add(result);
 					}
 					controlResolver.NewSessionIds = new List<string>();
-					SettingCoordinator.UncheckGroup(controlResolver.ReduceMethod);
+					Database.UncheckGroup(controlResolver.ReduceMethod);
 					// New sessions are announced only after the batch transaction has committed,
 					// so a listener that reads a session back will find it. A failing listener is
 					// reported and does not stop the rest.
@@ -872,7 +872,7 @@ namespace IxdaRex
 						}
 						catch (Exception obj2)
 						{
-							DockingProvider?.Invoke(obj2);
+							ErrorHandler?.Invoke(obj2);
 						}
 					}
 					// Grouping by session calls QuoteMenu once per session, however many items
@@ -887,14 +887,14 @@ namespace IxdaRex
 						}
 						catch (Exception obj4)
 						{
-							DockingProvider?.Invoke(obj4);
+							ErrorHandler?.Invoke(obj4);
 						}
 					}
 					controlResolver.Outer.Pending.Clear();
 					// Cancellation is checked only after the drained batch has been written.
 					// Anything queued before Dispose is therefore still persisted before the loop
 					// ends.
-					if (TemplateObserver.IsCancellationRequested)
+					if (Cancellation.IsCancellationRequested)
 					{
 						break;
 					}
@@ -903,7 +903,7 @@ namespace IxdaRex
 				}
 				catch (Exception obj6)
 				{
-					DockingProvider?.Invoke(obj6);
+					ErrorHandler?.Invoke(obj6);
 				}
 			}
 		}
@@ -911,35 +911,35 @@ namespace IxdaRex
 		/// <summary>
 		/// Enqueue happens before Set. The writer thread then always finds the item once it wakes.
 		/// </summary>
-		public void GenerateFile(EmulatorResolver settingCoordinator, ProcessStack treeSerializer, bool emulatorResolver)
+		public void GenerateFile(EmulatorResolver persistAction, ProcessStack session, bool newlyPersisted)
 		{
-			SerializerService.Enqueue(new MemoryDictionary
+			PendingWork.Enqueue(new MemoryDictionary
 			{
-				PersistTraceAction = settingCoordinator,
-				SessionStorage = treeSerializer,
-				NewlyPersisted = emulatorResolver
+				PersistTraceAction = persistAction,
+				SessionStorage = session,
+				NewlyPersisted = newlyPersisted
 			});
-			SelectionCoordinator.Set();
+			WorkQueued.Set();
 		}
 
 		/// <summary>
 		/// Builds one session snapshot from the current reader row. Null counts become 0, and null
 		/// times keep the value PaneInvoker gives them.
 		/// </summary>
-		private DatabaseFactory BuildSolution(DbDataReader settingCoordinator)
+		private DatabaseFactory BuildSolution(DbDataReader reader)
 		{
-			long @int = settingCoordinator.GetInt64(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34117)));
-			string @string = settingCoordinator.GetString(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34122)));
-			string string2 = settingCoordinator.GetString(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(7158)));
-			string string3 = settingCoordinator.GetString(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(7549)));
-			Seldevel.Controller.CollectorMode collectorMode = (Seldevel.Controller.CollectorMode)(byte)settingCoordinator.GetInt32(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34141)));
-			string text = AssistantProvider.ReduceMethod(settingCoordinator.GetValue(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34168))));
-			long int2 = settingCoordinator.GetInt64(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34189)));
-			long int3 = settingCoordinator.GetInt64(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34216)));
-			string text2 = AssistantProvider.ReduceMethod(settingCoordinator.GetValue(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34241))));
-			string string4 = settingCoordinator.GetString(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34260)));
-			string text3 = AssistantProvider.ReduceMethod(settingCoordinator.GetValue(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34267))));
-			Seldevel.Controller.DynamicDnsMode dynamicDnsMode = (Seldevel.Controller.DynamicDnsMode)settingCoordinator.GetInt32(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34284)));
+			long @int = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34117)));
+			string @string = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(34122)));
+			string string2 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7158)));
+			string string3 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7549)));
+			Seldevel.Controller.CollectorMode collectorMode = (Seldevel.Controller.CollectorMode)(byte)reader.GetInt32(reader.GetOrdinal(ImageStream.ReduceMethod(34141)));
+			string text = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34168))));
+			long int2 = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34189)));
+			long int3 = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34216)));
+			string text2 = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34241))));
+			string string4 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(34260)));
+			string text3 = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34267))));
+			Seldevel.Controller.DynamicDnsMode dynamicDnsMode = (Seldevel.Controller.DynamicDnsMode)reader.GetInt32(reader.GetOrdinal(ImageStream.ReduceMethod(34284)));
 			// The address column is kept as the target. If the 34267 column is non-empty it is
 			// combined in; otherwise a non-empty 34260 column is used. The 34267 column wins when
 			// both are present.
@@ -952,13 +952,13 @@ namespace IxdaRex
 			{
 				text4 = ConnectionConverter.ReduceMethod(text4, ImageStream.ReduceMethod(10203), string4);
 			}
-			long? num = (long?)OptionsEditor.ReduceMethod(settingCoordinator.GetValue(settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34313))));
+			long? num = (long?)OptionsEditor.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34313))));
 			long value = num ?? 0;
-			int ordinal = settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34344));
+			int ordinal = reader.GetOrdinal(ImageStream.ReduceMethod(34344));
 			long value2;
-			if (!settingCoordinator.IsDBNull(ordinal))
+			if (!reader.IsDBNull(ordinal))
 			{
-				num = (long?)OptionsEditor.ReduceMethod(settingCoordinator.GetValue(ordinal));
+				num = (long?)OptionsEditor.ReduceMethod(reader.GetValue(ordinal));
 				value2 = num ?? 0;
 			}
 			else
@@ -966,25 +966,25 @@ namespace IxdaRex
 				value2 = 0L;
 			}
 			long value3 = value2;
-			int ordinal2 = settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34375));
-			int ordinal3 = settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34408));
-			int ordinal4 = settingCoordinator.GetOrdinal(ImageStream.ReduceMethod(34437));
+			int ordinal2 = reader.GetOrdinal(ImageStream.ReduceMethod(34375));
+			int ordinal3 = reader.GetOrdinal(ImageStream.ReduceMethod(34408));
+			int ordinal4 = reader.GetOrdinal(ImageStream.ReduceMethod(34437));
 			DateTime time = default(DateTime);
 			PaneInvoker.ReduceMethod(ref time);
 			DateTime time2 = default(DateTime);
 			PaneInvoker.ReduceMethod(ref time2);
 			long num2 = 0L;
-			if (!settingCoordinator.IsDBNull(ordinal4))
+			if (!reader.IsDBNull(ordinal4))
 			{
-				num2 = settingCoordinator.GetInt64(ordinal4);
+				num2 = reader.GetInt64(ordinal4);
 			}
-			if (!settingCoordinator.IsDBNull(ordinal2))
+			if (!reader.IsDBNull(ordinal2))
 			{
-				time = PluginLoader.ClearTemplate(settingCoordinator.GetInt64(ordinal2));
+				time = PluginLoader.ClearTemplate(reader.GetInt64(ordinal2));
 			}
-			if (!settingCoordinator.IsDBNull(ordinal3))
+			if (!reader.IsDBNull(ordinal3))
 			{
-				time2 = PluginLoader.ClearTemplate(settingCoordinator.GetInt64(ordinal3));
+				time2 = PluginLoader.ClearTemplate(reader.GetInt64(ordinal3));
 			}
 			bool hasSamples;
 			// A session is marked as having samples only if its sample count is positive. The
@@ -1008,23 +1008,23 @@ namespace IxdaRex
 			};
 		}
 
-		public DatabaseFactory HidePage(string settingCoordinator)
+		public DatabaseFactory HidePage(string sessionId)
 		{
 			FunctionLoader functionLoader = new FunctionLoader();
 			functionLoader.Owner = this;
-			functionLoader.SessionId = settingCoordinator;
+			functionLoader.SessionId = sessionId;
 			// Every read entry point that checks ExtractAssembly first calls DeleteDevice when it
 			// is false, and DeleteDevice always throws.
 			if (!ExtractAssembly)
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(functionLoader.ReduceMethod);
+			return Database.UpdateMemory(functionLoader.ReduceMethod);
 		}
 
 		public string[] DisconnectLine()
 		{
-			GroupAttribute<SqliteConnection> sessionStorage = SettingCoordinator;
+			GroupAttribute<SqliteConnection> sessionStorage = Database;
 			// The delegate is cached in a static field, so later calls do not allocate a new one.
 			Func<SqliteConnection, List<string>> selector = Queries.ListSessions;
 			if (selector == null)
@@ -1040,7 +1040,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(Queries.HasSessions ?? (Queries.HasSessions = Queries.Instance.LoadPackage));
+			return Database.UpdateMemory(Queries.HasSessions ?? (Queries.HasSessions = Queries.Instance.LoadPackage));
 		}
 
 		public string[] EnablePlugin()
@@ -1049,7 +1049,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(CloneNetwork);
+			return Database.UpdateMemory(CloneNetwork);
 		}
 
 		public Seldevel.Persistence.ISessionSnapshot[] LoadPackage()
@@ -1058,49 +1058,49 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(CleanGroup);
+			return Database.UpdateMemory(CleanGroup);
 		}
 
-		public long ClearOutline(string settingCoordinator)
+		public long ClearOutline(string sessionId)
 		{
 			DomainSerializer domainSerializer = new DomainSerializer();
-			domainSerializer.SessionId = settingCoordinator;
+			domainSerializer.SessionId = sessionId;
 			if (!ExtractAssembly)
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(domainSerializer.ReduceMethod);
+			return Database.UpdateMemory(domainSerializer.ReduceMethod);
 		}
 
-		public Seldevel.Persistence.ISessionSnapshot[] IncreaseActivity(string settingCoordinator)
+		public Seldevel.Persistence.ISessionSnapshot[] IncreaseActivity(string sessionId)
 		{
 			PartitionQueue partitionQueue = new PartitionQueue();
 			partitionQueue.Owner = this;
-			partitionQueue.SessionId = settingCoordinator;
+			partitionQueue.SessionId = sessionId;
 			if (!ExtractAssembly)
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(partitionQueue.ReduceMethod);
+			return Database.UpdateMemory(partitionQueue.ReduceMethod);
 		}
 
-		public Seldevel.Persistence.ISessionSyncState[] ClearTemplate(string settingCoordinator)
+		public Seldevel.Persistence.ISessionSyncState[] ClearTemplate(string sessionId)
 		{
 			AssemblyEditor assemblyEditor = new AssemblyEditor();
 			assemblyEditor.Owner = this;
-			assemblyEditor.SessionId = settingCoordinator;
+			assemblyEditor.SessionId = sessionId;
 			if (!ExtractAssembly)
 			{
 				DeleteDevice();
 			}
-			return SettingCoordinator.UpdateMemory(assemblyEditor.ReduceMethod);
+			return Database.UpdateMemory(assemblyEditor.ReduceMethod);
 		}
 
-		public void SaveStore(int settingCoordinator)
+		public void SaveStore(int dbId)
 		{
 			MethodTable methodTable = new MethodTable();
-			methodTable.Id = settingCoordinator;
-			SettingCoordinator.UncheckGroup(methodTable.ReduceMethod);
+			methodTable.Id = dbId;
+			Database.UncheckGroup(methodTable.ReduceMethod);
 		}
 
 		/// <summary>
@@ -1117,7 +1117,7 @@ namespace IxdaRex
 			viewScope.Busy = 0;
 			viewScope.LogFrames = 0;
 			viewScope.CheckpointedFrames = 0;
-			SettingCoordinator.UncheckGroup(viewScope.ReduceMethod);
+			Database.UncheckGroup(viewScope.ReduceMethod);
 			if (viewScope.LogFrames == -1)
 			{
 				throw new Exception(ImageStream.ReduceMethod(34460));
@@ -1128,50 +1128,50 @@ namespace IxdaRex
 		/// Deletes a session by id and returns that id. It returns null, without deleting anything
 		/// or raising ReducePlugin, when no row matches.
 		/// </summary>
-		public string LoadBitmap(string settingCoordinator)
+		public string LoadBitmap(string sessionId)
 		{
 			QueueContext queueContext = new QueueContext();
-			queueContext.SessionId = settingCoordinator;
-			int num = SettingCoordinator.UpdateMemory(queueContext.ReduceMethod);
+			queueContext.SessionId = sessionId;
+			int num = Database.UpdateMemory(queueContext.ReduceMethod);
 			if (num == -1)
 			{
 				return null;
 			}
 			SaveStore(num);
-			RecorderResolver?.Invoke(queueContext.SessionId);
+			ReducePluginHandler?.Invoke(queueContext.SessionId);
 			return queueContext.SessionId;
 		}
 
-		public EmulatorLoader UpdateMemory(string settingCoordinator, string treeSerializer, string emulatorResolver = "", string packageDeserializer = "", long resourceSerializer = 0L, long aspectManager = 0L, Seldevel.Controller.CollectorMode aspectFactory = Seldevel.Controller.CollectorMode.Local)
+		public EmulatorLoader UpdateMemory(string sessionId, string originalTarget, string magnetoId = "", string sentinelId = "", long hubSentinelId = 0L, long hubSessionId = 0L, Seldevel.Controller.CollectorMode mode = Seldevel.Controller.CollectorMode.Local)
 		{
-			return new ProcessStack(this, SettingCoordinator, 0, DockingProvider)
+			return new ProcessStack(this, Database, 0, ErrorHandler)
 			{
-				SessionID = settingCoordinator,
-				OriginalTarget = treeSerializer,
-				SentinelID = packageDeserializer,
-				HubSentinelID = resourceSerializer,
-				MagnetoID = emulatorResolver,
-				CollectorMode = aspectFactory,
-				HubSessionID = aspectManager
+				SessionID = sessionId,
+				OriginalTarget = originalTarget,
+				SentinelID = sentinelId,
+				HubSentinelID = hubSentinelId,
+				MagnetoID = magnetoId,
+				CollectorMode = mode,
+				HubSessionID = hubSessionId
 			};
 		}
 
-		public EmulatorLoader UncheckGroup(string settingCoordinator, bool treeSerializer)
+		public EmulatorLoader UncheckGroup(string sessionId, bool readOnly)
 		{
 			TreeNodeToken treeNodeToken = new TreeNodeToken();
 			treeNodeToken.Owner = this;
-			treeNodeToken.SessionId = settingCoordinator;
-			treeNodeToken.Flag = treeSerializer;
-			return SettingCoordinator.UpdateMemory(treeNodeToken.ReduceMethod);
+			treeNodeToken.SessionId = sessionId;
+			treeNodeToken.Flag = readOnly;
+			return Database.UpdateMemory(treeNodeToken.ReduceMethod);
 		}
 
 		/// <summary>
 		/// Returns null when the session cannot be loaded. The flag is passed on inverted.
 		/// </summary>
-		public EmulatorLoader UncheckGroup(string settingCoordinator, SqliteConnection treeSerializer, bool emulatorResolver)
+		public EmulatorLoader UncheckGroup(string sessionId, SqliteConnection connection, bool readOnly)
 		{
-			ProcessStack processStack = new ProcessStack(this, SettingCoordinator, 0, DockingProvider);
-			if (processStack.EnablePlugin(settingCoordinator, treeSerializer, !emulatorResolver))
+			ProcessStack processStack = new ProcessStack(this, Database, 0, ErrorHandler);
+			if (processStack.EnablePlugin(sessionId, connection, !readOnly))
 			{
 				return processStack;
 			}
@@ -1184,20 +1184,20 @@ namespace IxdaRex
 		/// </summary>
 		public void Dispose()
 		{
-			TemplateObserver.Cancel();
-			SelectionCoordinator.Set();
+			Cancellation.Cancel();
+			WorkQueued.Set();
 		}
 
 		/// <summary>
 		/// Listeners get the full id list before any deletion starts. Each id is then deleted
 		/// through LoadBitmap, so ReducePlugin fires once per deleted session.
 		/// </summary>
-		public void TestDirectory(int settingCoordinator)
+		public void TestDirectory(int deleteThreshold)
 		{
 			Domain domain = new Domain();
-			domain.Value = settingCoordinator;
-			List<string> list = SettingCoordinator.UncheckGroup<List<string>>(domain.ReduceMethod);
-			OutlineInvoker outlineInvoker = ResourceStorage;
+			domain.Value = deleteThreshold;
+			List<string> list = Database.UncheckGroup<List<string>>(domain.ReduceMethod);
+			OutlineInvoker outlineInvoker = IncreaseAddinHandler;
 			outlineInvoker?.Invoke(list);
 			foreach (string item in list)
 			{
@@ -1205,24 +1205,24 @@ namespace IxdaRex
 			}
 		}
 
-		private void Order(Exception settingCoordinator)
+		private void Order(Exception exception)
 		{
-			DockingProvider?.Invoke(settingCoordinator);
+			ErrorHandler?.Invoke(exception);
 		}
 
-		private void BatchBuildPane(Exception settingCoordinator)
+		private void BatchBuildPane(Exception exception)
 		{
-			DockingProvider?.Invoke(settingCoordinator);
+			ErrorHandler?.Invoke(exception);
 		}
 
-		private void CheckActivator(Exception settingCoordinator)
+		private void CheckActivator(Exception exception)
 		{
-			DockingProvider?.Invoke(settingCoordinator);
+			ErrorHandler?.Invoke(exception);
 		}
 
-		private void GenerateConfig(Exception settingCoordinator)
+		private void GenerateConfig(Exception exception)
 		{
-			DockingProvider?.Invoke(settingCoordinator);
+			ErrorHandler?.Invoke(exception);
 		}
 
 		/// <summary>
@@ -1240,10 +1240,10 @@ namespace IxdaRex
 			}
 		}
 
-		private string[] CloneNetwork(SqliteConnection settingCoordinator)
+		private string[] CloneNetwork(SqliteConnection connection)
 		{
 			List<string> list = new List<string>();
-			using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+			using (SqliteCommand sqliteCommand = connection.CreateCommand())
 			{
 				sqliteCommand.CommandText = ImageStream.ReduceMethod(34511);
 				// The query is bound to the fixed value 2. A row that fails to read is reported
@@ -1259,7 +1259,7 @@ namespace IxdaRex
 					}
 					catch (Exception obj)
 					{
-						DockingProvider?.Invoke(obj);
+						ErrorHandler?.Invoke(obj);
 					}
 				}
 			}
@@ -1270,10 +1270,10 @@ namespace IxdaRex
 		/// Loads every session. A row that BuildSolution cannot parse is reported and left out, and
 		/// the rest are still returned.
 		/// </summary>
-		private Seldevel.Persistence.ISessionSnapshot[] CleanGroup(SqliteConnection settingCoordinator)
+		private Seldevel.Persistence.ISessionSnapshot[] CleanGroup(SqliteConnection connection)
 		{
 			List<Seldevel.Persistence.ISessionSnapshot> list = new List<Seldevel.Persistence.ISessionSnapshot>();
-			using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+			using (SqliteCommand sqliteCommand = connection.CreateCommand())
 			{
 				sqliteCommand.CommandText = ImageStream.ReduceMethod(34678);
 				using SqliteDataReader sqliteDataReader = sqliteCommand.ExecuteReader();
@@ -1286,7 +1286,7 @@ namespace IxdaRex
 					}
 					catch (Exception obj)
 					{
-						DockingProvider?.Invoke(obj);
+						ErrorHandler?.Invoke(obj);
 					}
 				}
 			}
@@ -1311,13 +1311,13 @@ namespace IxdaRex
 			/// Full creation of a new database. The version is stamped before the tables and
 			/// indexes are created, all on the same connection.
 			/// </summary>
-			internal void UncheckGroup(SqliteConnection settingCoordinator)
+			internal void UncheckGroup(SqliteConnection connection)
 			{
-				Instance.SearchSelection(settingCoordinator);
-				Instance.OrderIcon(settingCoordinator);
-				Instance.JoinSymbol(settingCoordinator);
-				Instance.TestActivity(settingCoordinator);
-				Instance.QuoteMenu(settingCoordinator);
+				Instance.SearchSelection(connection);
+				Instance.OrderIcon(connection);
+				Instance.JoinSymbol(connection);
+				Instance.TestActivity(connection);
+				Instance.QuoteMenu(connection);
 			}
 		}
 
@@ -1328,15 +1328,15 @@ namespace IxdaRex
 			public AspectFactory Owner;
 
 			/// <summary>
-			/// Brings an existing database up to TreeLoader. Each step runs in its own transaction
+			/// Brings an existing database up to SchemaVersion. Each step runs in its own transaction
 			/// and then advances num. If a step fails, the steps before it stay committed and the
 			/// next start resumes from the failed one.
 			/// </summary>
-			internal void ReduceMethod(SqliteConnection settingCoordinator)
+			internal void ReduceMethod(SqliteConnection connection)
 			{
 				int num;
 				bool flag;
-				using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+				using (SqliteCommand sqliteCommand = connection.CreateCommand())
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(139267);
 					num = Convert.ToInt32(sqliteCommand.ExecuteScalar());
@@ -1347,15 +1347,15 @@ namespace IxdaRex
 				{
 					// A database written by a newer schema is refused instead of being opened with
 					// definitions this code does not know.
-					if (num > TreeLoader)
+					if (num > SchemaVersion)
 					{
-						throw new ActivatorStream(string.Format(ImageStream.ReduceMethod(139454), num, TreeLoader));
+						throw new ActivatorStream(string.Format(ImageStream.ReduceMethod(139454), num, SchemaVersion));
 					}
-					Upgraded = num < TreeLoader;
+					Upgraded = num < SchemaVersion;
 					if (num < 2)
 					{
-						using SqliteTransaction sqliteTransaction = settingCoordinator.BeginTransaction();
-						using SqliteCommand sqliteCommand2 = settingCoordinator.CreateCommand();
+						using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
+						using SqliteCommand sqliteCommand2 = connection.CreateCommand();
 						sqliteCommand2.CommandText = ImageStream.ReduceMethod(139602);
 						int num2 = sqliteCommand2.ExecuteNonQuery();
 						sqliteCommand2.CommandText = ImageStream.ReduceMethod(139719);
@@ -1367,9 +1367,9 @@ namespace IxdaRex
 					}
 					if (num < 3)
 					{
-						using (SqliteTransaction sqliteTransaction2 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction2 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand3 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand3 = connection.CreateCommand();
 							sqliteCommand3.CommandText = ImageStream.ReduceMethod(139980);
 							int num5 = sqliteCommand3.ExecuteNonQuery();
 							sqliteCommand3.CommandText = ImageStream.ReduceMethod(140081);
@@ -1406,8 +1406,8 @@ namespace IxdaRex
 					}
 					if (num < 4)
 					{
-						using SqliteTransaction sqliteTransaction3 = settingCoordinator.BeginTransaction();
-						using SqliteCommand sqliteCommand4 = settingCoordinator.CreateCommand();
+						using SqliteTransaction sqliteTransaction3 = connection.BeginTransaction();
+						using SqliteCommand sqliteCommand4 = connection.CreateCommand();
 						sqliteCommand4.CommandText = ImageStream.ReduceMethod(140476);
 						int num8 = sqliteCommand4.ExecuteNonQuery();
 						sqliteCommand4.Parameters.Clear();
@@ -1418,9 +1418,9 @@ namespace IxdaRex
 					}
 					if (num < 5)
 					{
-						using (SqliteTransaction sqliteTransaction4 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction4 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand5 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand5 = connection.CreateCommand();
 							sqliteCommand5.CommandText = ImageStream.ReduceMethod(140817);
 							sqliteCommand5.ExecuteNonQuery();
 							sqliteCommand5.Parameters.Clear();
@@ -1438,9 +1438,9 @@ namespace IxdaRex
 					}
 					if (num < 6)
 					{
-						using (SqliteTransaction sqliteTransaction5 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction5 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand6 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand6 = connection.CreateCommand();
 							sqliteCommand6.CommandText = ImageStream.ReduceMethod(141047);
 							int num13 = sqliteCommand6.ExecuteNonQuery();
 							sqliteCommand6.CommandText = ImageStream.ReduceMethod(141205);
@@ -1453,9 +1453,9 @@ namespace IxdaRex
 					}
 					if (num < 7)
 					{
-						using (SqliteTransaction sqliteTransaction6 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction6 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand7 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand7 = connection.CreateCommand();
 							sqliteCommand7.CommandText = ImageStream.ReduceMethod(141410);
 							sqliteCommand7.ExecuteNonQuery();
 							sqliteCommand7.CommandText = ImageStream.ReduceMethod(142676);
@@ -1466,13 +1466,13 @@ namespace IxdaRex
 					}
 					if (num < 8)
 					{
-						using (SqliteTransaction sqliteTransaction7 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction7 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand9 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand9 = connection.CreateCommand();
 							sqliteCommand9.CommandText = ImageStream.ReduceMethod(142723);
 							using (SqliteDataReader sqliteDataReader2 = sqliteCommand9.ExecuteReader())
 							{
-								using SqliteCommand sqliteCommand10 = settingCoordinator.CreateCommand();
+								using SqliteCommand sqliteCommand10 = connection.CreateCommand();
 								sqliteCommand10.CommandText = ImageStream.ReduceMethod(142877);
 								while (sqliteDataReader2.Read())
 								{
@@ -1501,12 +1501,12 @@ namespace IxdaRex
 					}
 					if (num < 9)
 					{
-						using (SqliteTransaction sqliteTransaction9 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction9 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand11 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand11 = connection.CreateCommand();
 							// Creates the tables that came with this version, using the same
 							// definitions that fresh creation uses.
-							foreach (KeyValuePair<string, string[]> item2 in EmulatorContainer)
+							foreach (KeyValuePair<string, string[]> item2 in LaterTables)
 							{
 								KeyValuePair<string, string[]> keyValuePair = item2;
 								sqliteCommand11.CommandText = string.Format(ImageStream.ReduceMethod(33824), keyValuePair.Key, string.Join(ImageStream.ReduceMethod(3370), keyValuePair.Value));
@@ -1520,9 +1520,9 @@ namespace IxdaRex
 					}
 					if (num < 10)
 					{
-						using (SqliteTransaction sqliteTransaction10 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction10 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand12 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand12 = connection.CreateCommand();
 							sqliteCommand12.CommandText = ImageStream.ReduceMethod(143342);
 							int num22 = sqliteCommand12.ExecuteNonQuery();
 							sqliteCommand12.CommandText = ImageStream.ReduceMethod(143486);
@@ -1533,12 +1533,12 @@ namespace IxdaRex
 					}
 					if (num < 11)
 					{
-						using (SqliteTransaction sqliteTransaction11 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction11 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand13 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand13 = connection.CreateCommand();
 							// Creates the indexes that came with this version, using the same
 							// definitions that fresh creation uses.
-							foreach (SelectionSet item3 in ProcessComponent)
+							foreach (SelectionSet item3 in LaterIndexes)
 							{
 								SelectionSet selectionSet = item3;
 								string arg = string.Join(ImageStream.ReduceMethod(4276), selectionSet.Columns);
@@ -1555,13 +1555,13 @@ namespace IxdaRex
 					}
 					if (num < 12)
 					{
-						using (SqliteTransaction sqliteTransaction12 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction12 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand14 = settingCoordinator.CreateCommand();
-							// Runs the whole index list again, including the ProcessComponent
+							using SqliteCommand sqliteCommand14 = connection.CreateCommand();
+							// Runs the whole index list again, including the LaterIndexes
 							// indexes that step 11 already built. This step relies on that being
 							// harmless.
-							foreach (SelectionSet item4 in DispatcherInstance)
+							foreach (SelectionSet item4 in Indexes)
 							{
 								SelectionSet selectionSet2 = item4;
 								string arg4 = string.Join(ImageStream.ReduceMethod(4276), selectionSet2.Columns);
@@ -1578,9 +1578,9 @@ namespace IxdaRex
 					}
 					if (num < 13)
 					{
-						using (SqliteTransaction sqliteTransaction13 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction13 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand15 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand15 = connection.CreateCommand();
 							sqliteCommand15.CommandText = ImageStream.ReduceMethod(143633);
 							int num26 = sqliteCommand15.ExecuteNonQuery();
 							sqliteCommand15.CommandText = ImageStream.ReduceMethod(143789);
@@ -1591,9 +1591,9 @@ namespace IxdaRex
 					}
 					if (num < 14)
 					{
-						using (SqliteTransaction sqliteTransaction14 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction14 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand16 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand16 = connection.CreateCommand();
 							sqliteCommand16.CommandText = ImageStream.ReduceMethod(143838);
 							int num28 = sqliteCommand16.ExecuteNonQuery();
 							sqliteCommand16.CommandText = ImageStream.ReduceMethod(143941);
@@ -1614,9 +1614,9 @@ namespace IxdaRex
 					}
 					if (num < 15)
 					{
-						using (SqliteTransaction sqliteTransaction15 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction15 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand17 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand17 = connection.CreateCommand();
 							sqliteCommand17.CommandText = ImageStream.ReduceMethod(144585);
 							int num33 = sqliteCommand17.ExecuteNonQuery();
 							sqliteCommand17.CommandText = ImageStream.ReduceMethod(144692);
@@ -1633,9 +1633,9 @@ namespace IxdaRex
 					}
 					if (num < 16)
 					{
-						using (SqliteTransaction sqliteTransaction16 = settingCoordinator.BeginTransaction())
+						using (SqliteTransaction sqliteTransaction16 = connection.BeginTransaction())
 						{
-							using SqliteCommand sqliteCommand18 = settingCoordinator.CreateCommand();
+							using SqliteCommand sqliteCommand18 = connection.CreateCommand();
 							sqliteCommand18.CommandText = ImageStream.ReduceMethod(145150);
 							int num37 = sqliteCommand18.ExecuteNonQuery();
 							sqliteCommand18.CommandText = ImageStream.ReduceMethod(145275);
@@ -1647,9 +1647,9 @@ namespace IxdaRex
 				}
 				// After the step chain num is 16, so this stamp runs only when the existence check
 				// came back false and no steps ran.
-				if (num < TreeLoader)
+				if (num < SchemaVersion)
 				{
-					Owner.JoinSymbol(settingCoordinator);
+					Owner.JoinSymbol(connection);
 				}
 			}
 		}
@@ -1671,18 +1671,18 @@ namespace IxdaRex
 			/// Runs every pending write in one transaction. If one action fails, it is reported and
 			/// the rest are still committed. New session ids are collected only after the commit.
 			/// </summary>
-			internal void ReduceMethod(SqliteConnection settingCoordinator)
+			internal void ReduceMethod(SqliteConnection connection)
 			{
-				using SqliteTransaction sqliteTransaction = settingCoordinator.BeginTransaction();
+				using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
 				foreach (MemoryDictionary item in Outer.Pending)
 				{
 					try
 					{
-						item.PersistTraceAction(settingCoordinator);
+						item.PersistTraceAction(connection);
 					}
 					catch (Exception obj)
 					{
-						Outer.Owner.DockingProvider?.Invoke(obj);
+						Outer.Owner.ErrorHandler?.Invoke(obj);
 					}
 				}
 				((DbTransaction)sqliteTransaction)?.Commit();
@@ -1708,10 +1708,10 @@ namespace IxdaRex
 			/// <summary>
 			/// Returns the first column of each row, in the order the query gives them.
 			/// </summary>
-			internal List<string> UpdateMemory(SqliteConnection settingCoordinator)
+			internal List<string> UpdateMemory(SqliteConnection connection)
 			{
 				List<string> list = new List<string>();
-				SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				SqliteCommand sqliteCommand = connection.CreateCommand();
 				try
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(145324);
@@ -1732,9 +1732,9 @@ namespace IxdaRex
 				return list;
 			}
 
-			internal bool LoadPackage(SqliteConnection settingCoordinator)
+			internal bool LoadPackage(SqliteConnection connection)
 			{
-				SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				SqliteCommand sqliteCommand = connection.CreateCommand();
 				try
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(145361);
@@ -1757,9 +1757,9 @@ namespace IxdaRex
 
 			public AspectFactory Owner;
 
-			internal DatabaseFactory ReduceMethod(SqliteConnection settingCoordinator)
+			internal DatabaseFactory ReduceMethod(SqliteConnection connection)
 			{
-				using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				using SqliteCommand sqliteCommand = connection.CreateCommand();
 				// Single quotes in the id are doubled because the id is formatted straight into
 				// the SQL text.
 				sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(145420), SessionId.ToString().Replace("'", "''"));
@@ -1782,10 +1782,10 @@ namespace IxdaRex
 			/// bound is null, the result is 0 without running the other two. If no row comes back,
 			/// both bounds stay 0.
 			/// </summary>
-			internal long ReduceMethod(SqliteConnection settingCoordinator)
+			internal long ReduceMethod(SqliteConnection connection)
 			{
 				long num = 0L;
-				using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+				using (SqliteCommand sqliteCommand = connection.CreateCommand())
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(148091);
 					SqliteParameter sqliteParameter = sqliteCommand.Parameters.AddWithValue(ImageStream.ReduceMethod(148259), SessionId);
@@ -1844,10 +1844,10 @@ namespace IxdaRex
 
 			public AspectFactory Owner;
 
-			internal Seldevel.Persistence.ISessionSnapshot[] ReduceMethod(SqliteConnection settingCoordinator)
+			internal Seldevel.Persistence.ISessionSnapshot[] ReduceMethod(SqliteConnection connection)
 			{
 				List<Seldevel.Persistence.ISessionSnapshot> list = new List<Seldevel.Persistence.ISessionSnapshot>();
-				using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+				using (SqliteCommand sqliteCommand = connection.CreateCommand())
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(150539);
 					SqliteParameter sqliteParameter = sqliteCommand.Parameters.AddWithValue(ImageStream.ReduceMethod(153193), SessionId);
@@ -1861,7 +1861,7 @@ namespace IxdaRex
 						}
 						catch (Exception obj)
 						{
-							Owner.DockingProvider?.Invoke(obj);
+							Owner.ErrorHandler?.Invoke(obj);
 						}
 					}
 				}
@@ -1879,10 +1879,10 @@ namespace IxdaRex
 			/// Loads the sync state rows for a session. Null ids become 0, and a row that fails to
 			/// read is reported and skipped.
 			/// </summary>
-			internal Seldevel.Persistence.ISessionSyncState[] ReduceMethod(SqliteConnection settingCoordinator)
+			internal Seldevel.Persistence.ISessionSyncState[] ReduceMethod(SqliteConnection connection)
 			{
 				List<Seldevel.Persistence.ISessionSyncState> list = new List<Seldevel.Persistence.ISessionSyncState>();
-				using (SqliteCommand sqliteCommand = settingCoordinator.CreateCommand())
+				using (SqliteCommand sqliteCommand = connection.CreateCommand())
 				{
 					sqliteCommand.CommandText = ImageStream.ReduceMethod(153214);
 					SqliteParameter sqliteParameter = sqliteCommand.Parameters.AddWithValue(ImageStream.ReduceMethod(153193), SessionId);
@@ -1916,7 +1916,7 @@ namespace IxdaRex
 						}
 						catch (Exception obj6)
 						{
-							Owner.DockingProvider?.Invoke(obj6);
+							Owner.ErrorHandler?.Invoke(obj6);
 						}
 					}
 				}
@@ -1932,10 +1932,10 @@ namespace IxdaRex
 			/// Removes a session's rows from five tables in one transaction, so they are deleted
 			/// together or not at all.
 			/// </summary>
-			internal void ReduceMethod(SqliteConnection settingCoordinator)
+			internal void ReduceMethod(SqliteConnection connection)
 			{
-				using SqliteTransaction sqliteTransaction = settingCoordinator.BeginTransaction();
-				using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
+				using SqliteCommand sqliteCommand = connection.CreateCommand();
 				sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(154806), Id);
 				int num = sqliteCommand.ExecuteNonQuery();
 				sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(155090), Id);
@@ -1958,9 +1958,9 @@ namespace IxdaRex
 
 			public int CheckpointedFrames;
 
-			internal void ReduceMethod(SqliteConnection settingCoordinator)
+			internal void ReduceMethod(SqliteConnection connection)
 			{
-				using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				using SqliteCommand sqliteCommand = connection.CreateCommand();
 				sqliteCommand.CommandText = ImageStream.ReduceMethod(155398);
 				using SqliteDataReader sqliteDataReader = sqliteCommand.ExecuteReader();
 				// If the checkpoint query returns no row, all three counts stay at the 0 that
@@ -1978,9 +1978,9 @@ namespace IxdaRex
 		{
 			public string SessionId;
 
-			internal int ReduceMethod(SqliteConnection settingCoordinator)
+			internal int ReduceMethod(SqliteConnection connection)
 			{
-				using SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				using SqliteCommand sqliteCommand = connection.CreateCommand();
 				sqliteCommand.CommandText = ImageStream.ReduceMethod(155453);
 				SqliteParameter sqliteParameter = sqliteCommand.Parameters.AddWithValue(ImageStream.ReduceMethod(19892), SessionId);
 				using SqliteDataReader sqliteDataReader = sqliteCommand.ExecuteReader();
@@ -2001,9 +2001,9 @@ namespace IxdaRex
 
 			public AspectFactory Owner;
 
-			internal EmulatorLoader ReduceMethod(SqliteConnection settingCoordinator)
+			internal EmulatorLoader ReduceMethod(SqliteConnection connection)
 			{
-				return Owner.UncheckGroup(SessionId, settingCoordinator, Flag);
+				return Owner.UncheckGroup(SessionId, connection, Flag);
 			}
 		}
 
@@ -2015,9 +2015,9 @@ namespace IxdaRex
 			/// Runs the first statement, then reads the ids the second statement selects for Value.
 			/// Both statements have the fixed value 1 formatted into them.
 			/// </summary>
-			internal List<string> ReduceMethod(SqliteConnection settingCoordinator)
+			internal List<string> ReduceMethod(SqliteConnection connection)
 			{
-				SqliteCommand sqliteCommand = settingCoordinator.CreateCommand();
+				SqliteCommand sqliteCommand = connection.CreateCommand();
 				try
 				{
 					sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(155558), 1);
