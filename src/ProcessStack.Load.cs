@@ -16,18 +16,18 @@ namespace IxdaRex
         /// Reads the session's sample sets between two times, with some sets before the start and
         /// at most a given number of sets (-1: no limit).
         /// </summary>
-        private List<MenuList> GeneratePath(TreeNodeStream keywordsList, Hosts pathHandle, DateTime userData, DateTime versionLength, int nodeMap, int variableList, SqliteConnection connection)
+        private List<MenuList> GeneratePath(TreeNodeStream entities, Hosts hosts, DateTime start, DateTime end, int extraSamplesBefore, int maxSamplesToLoad, SqliteConnection connection)
         {
             using (OutlineFactory query = new OutlineFactory(connection))
             {
                 query.SessionParam.Value = DbID;
-                query.StartTimeParam.Value = PluginLoader.ClearOutline(userData);
-                query.EndTimeParam.Value = PluginLoader.ClearOutline(versionLength);
-                query.ExtraSamplesBeforeParam.Value = nodeMap;
-                query.MaxSamplesToLoad.Value = variableList;
+                query.StartTimeParam.Value = PluginLoader.ClearOutline(start);
+                query.EndTimeParam.Value = PluginLoader.ClearOutline(end);
+                query.ExtraSamplesBeforeParam.Value = extraSamplesBefore;
+                query.MaxSamplesToLoad.Value = maxSamplesToLoad;
                 using (SqliteDataReader reader = query.ClearOutline())
                 {
-                    return ReduceBitmap(connection, reader, keywordsList, pathHandle);
+                    return ReduceBitmap(connection, reader, entities, hosts);
                 }
             }
         }
@@ -36,9 +36,9 @@ namespace IxdaRex
         /// Merges sample sets read from the database into the session in memory; a set whose time
         /// is already there is left out.
         /// </summary>
-        private void SaveStore(TreeNodeStream keywordsList, List<MenuList> pathHandle)
+        private void SaveStore(TreeNodeStream entities, List<MenuList> sampleSets)
         {
-            keywordsList.SampleSets.QuoteMenu(pathHandle);
+            entities.SampleSets.QuoteMenu(sampleSets);
         }
     }
 }

@@ -40,12 +40,12 @@ namespace IxdaRex
         private List<OutlineFactory> openCommands = new List<OutlineFactory>();
         private ConcurrentDictionary<int, object> routesBeingRepaired = new ConcurrentDictionary<int, object>();
 
-        public ProcessStack(AspectFactory keywordsList, GroupAttribute<SqliteConnection> pathHandle, int userData, Action<Exception> versionLength)
+        public ProcessStack(AspectFactory store, GroupAttribute<SqliteConnection> connectionGroup, int id, Action<Exception> onError)
         {
-            DbID = userData;
-            persistence = keywordsList;
-            database = pathHandle;
-            errorHandler = versionLength;
+            DbID = id;
+            persistence = store;
+            database = connectionGroup;
+            errorHandler = onError;
         }
 
         public event PaneLoader ReduceMethod
@@ -255,12 +255,12 @@ namespace IxdaRex
             set { noEntitiesInserted = value; }
         }
 
-        private bool BuildSolution(TreeNodeStream keywordsList)
+        private bool BuildSolution(TreeNodeStream entities)
         {
             // True unless the loaded span is set with its start still at DateTime.MinValue.
-            if (Registry.ReduceMethod(keywordsList.ReduceMethod, DateTime.MaxValue))
+            if (Registry.ReduceMethod(entities.ReduceMethod, DateTime.MaxValue))
             {
-                return !Registry.ReduceMethod(keywordsList.UncheckGroup, DateTime.MinValue);
+                return !Registry.ReduceMethod(entities.UncheckGroup, DateTime.MinValue);
             }
             return true;
         }
@@ -284,9 +284,9 @@ namespace IxdaRex
             var semaphoreCountPrev = semaphore.Release();
         }
 
-        public bool EnablePlugin(string keywordsList, bool pathHandle = true)
+        public bool EnablePlugin(string sessionId, bool exclusive = true)
         {
-            return database.UpdateMemory(connection => EnablePlugin(keywordsList, connection, pathHandle));
+            return database.UpdateMemory(connection => EnablePlugin(sessionId, connection, exclusive));
         }
 
         /// <summary>
@@ -294,9 +294,9 @@ namespace IxdaRex
         /// </summary>
         /// <returns>true if the monitoring session was loaded; otherwise, false if the monitoring session couldn't be loaded.</returns>
         /// <exception cref="SessionAlreadyInUseException">If monitoring session already in use.</exception>
-        public bool EnablePlugin(string keywordsList, SqliteConnection pathHandle, bool userData = true)
+        public bool EnablePlugin(string sessionId, SqliteConnection connection, bool exclusive = true)
         {
-            if (userData)
+            if (exclusive)
             {
                 // Any semaphore this instance already holds is released first, so reopening under
                 // a different session id does not keep the old one locked.
@@ -311,9 +311,9 @@ namespace IxdaRex
 
                 // The named semaphore is shared by every process on the machine, so only one
                 // process can hold a given session id open at a time.
-                if (!Semaphore.TryOpenExisting("monitoring:" + keywordsList, out agn))
+                if (!Semaphore.TryOpenExisting("monitoring:" + sessionId, out agn))
                 {
-                    agn = new Semaphore(1, 1, "monitoring:" + keywordsList);
+                    agn = new Semaphore(1, 1, "monitoring:" + sessionId);
                 }
                 // A 50 ms wait means a holder in another process makes this fail at once rather
                 // than block; agn is cleared so DeleteDevice will not release a semaphore this
@@ -325,9 +325,9 @@ namespace IxdaRex
                 }
             }
 
-            SessionID = keywordsList;
+            SessionID = sessionId;
             bool loaded = false;
-            using (SqliteCommand command = pathHandle.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = @"SELECT _ID, SessionPersistenceMode, OriginalTarget, DynamicDnsMode, MagnetoID, SentinelID, HubSentinelID, CollectorMode, HubSessionID FROM Sessions WHERE SessionID = $SessionID";
                 command.Parameters.AddWithValue("$SessionID", SessionID.ToString());
@@ -363,7 +363,7 @@ namespace IxdaRex
         /// <summary>
         /// Create a new session if session hasn't been created yet.
         /// </summary>
-        public bool ClearOutline(TreeNodeStream keywordsList, Hosts pathHandle)
+        public bool ClearOutline(TreeNodeStream entities, Hosts hosts)
         {
             // A session is inserted only once: a nonzero DbID, or persistence not initialised,
             // returns false without touching the database.
@@ -438,26 +438,26 @@ namespace IxdaRex
 
                         // A brand-new session must come with an unsaved target host; one that
                         // already has a database id throws, and the transaction is rolled back.
-                        if (pathHandle.TargetHost.DbID == 0) //insert the target host
+                        if (hosts.TargetHost.DbID == 0) //insert the target host
                         {
 
                             insertCommand.CommandText = @"INSERT INTO Hosts(SessionID, IP, HostName, Description, HostID, UpdateNumber) VALUES ($SessionID, $IP, $HostName, $Description, $HostID, 0)";
                             insertCommand.Parameters.AddWithValue("$SessionID", this.DbID);
-                            insertCommand.Parameters.AddWithValue("$IP", pathHandle.TargetHost.IPAddress.ToString());
-                            insertCommand.Parameters.AddWithValue("$HostName", pathHandle.TargetHost.HostName);
-                            insertCommand.Parameters.AddWithValue("$Description", pathHandle.TargetHost.AliasName);
-                            insertCommand.Parameters.AddWithValue("$HostID", pathHandle.TargetHost.HostID);
+                            insertCommand.Parameters.AddWithValue("$IP", hosts.TargetHost.IPAddress.ToString());
+                            insertCommand.Parameters.AddWithValue("$HostName", hosts.TargetHost.HostName);
+                            insertCommand.Parameters.AddWithValue("$Description", hosts.TargetHost.AliasName);
+                            insertCommand.Parameters.AddWithValue("$HostID", hosts.TargetHost.HostID);
                             var cntHosts = insertCommand.ExecuteNonQuery();
                             insertCommand.Parameters.Clear();
                             var lastInsertedHostID = PartitionContext.ReduceMethod(connection);
-                            pathHandle.TargetHost.DbID = lastInsertedHostID;
+                            hosts.TargetHost.DbID = lastInsertedHostID;
                             insertCommand.CommandText = @"UPDATE Sessions SET TargetHostDbID = $TargetHostDbID WHERE _ID = $_ID";
                             insertCommand.Parameters.AddWithValue("$TargetHostDbID", lastInsertedHostID);
                             insertCommand.Parameters.AddWithValue("$_ID", this.DbID);
                             var cntInsertHostDB = insertCommand.ExecuteNonQuery();
                             insertCommand.Parameters.Clear();
 
-                            pathHandle.TargetHost.DbID = lastInsertedHostID;
+                            hosts.TargetHost.DbID = lastInsertedHostID;
                         }
                         else
                         {
@@ -468,7 +468,7 @@ namespace IxdaRex
                 }
                 // Saving the rest of the session runs inside the same database callback, once the
                 // session and target host rows exist.
-                IncreaseActivity(keywordsList, pathHandle, null);
+                IncreaseActivity(entities, hosts, null);
             });
 
 
@@ -476,58 +476,58 @@ namespace IxdaRex
             return true;
         }
 
-        private void QuoteLine(Hosts keywordsList)
+        private void QuoteLine(Hosts hosts)
         {
-            if (keywordsList.TargetHost == null)
+            if (hosts.TargetHost == null)
             {
                 throw new ArgumentOutOfRangeException("target host was null");
             }
         }
 
-        public void ReducePlugin(TreeNodeStream keywordsList, Hosts pathHandle, out DateTime userData, out DateTime versionLength)
+        public void ReducePlugin(TreeNodeStream entities, Hosts hosts, out DateTime start, out DateTime end)
         {
             DateTime purgeDate = DateTime.UtcNow;
             DateTime deleteBeforeDate = DateTime.UtcNow;
             database.ReduceMethod((connection) =>
            {
-               ReducePlugin(keywordsList, pathHandle, out purgeDate, out deleteBeforeDate, connection);
+               ReducePlugin(entities, hosts, out purgeDate, out deleteBeforeDate, connection);
            });
-            userData = purgeDate;
-            versionLength = deleteBeforeDate;
+            start = purgeDate;
+            end = deleteBeforeDate;
         }
 
-        public void ReducePlugin(TreeNodeStream keywordsList, Hosts pathHandle, out DateTime userData, out DateTime versionLength, SqliteConnection nodeMap)
+        public void ReducePlugin(TreeNodeStream entities, Hosts hosts, out DateTime start, out DateTime end, SqliteConnection connection)
         {
             // The earliest and latest start times are read before anything else, and they are read
             // across every session with CollectorMode 0, not only this one.
-            GenerateConfig(out userData, out versionLength, nodeMap);
+            GenerateConfig(out start, out end, connection);
 
 
             // Hosts have to be loaded before routes and comments, since routes resolve their hops
             // against these host objects.
-            UncheckForm(keywordsList, pathHandle, nodeMap);
+            UncheckForm(entities, hosts, connection);
             // Magneto sessions skip restoring the last hub sample set id.
             if (CollectorMode != CollectorMode.Magneto)
             {
-                CleanGroup(keywordsList, pathHandle, nodeMap);
+                CleanGroup(entities, hosts, connection);
             }
-            CloneNetwork(keywordsList, nodeMap);
+            CloneNetwork(entities, connection);
 
-            QuoteLine(pathHandle);
+            QuoteLine(hosts);
         }
-        private void Order(out DateTime keywordsList, SqliteConnection pathHandle)
+        private void Order(out DateTime firstStart, SqliteConnection connection)
         {
-            string reduceMethod = @"SELECT Microsoft.Data.SqliteDateTime(MIN(StartTime)) FROM Sessions WHERE CollectorMode = 0";
-            CheckActivator(out keywordsList, pathHandle, reduceMethod);
+            string query = @"SELECT Microsoft.Data.SqliteDateTime(MIN(StartTime)) FROM Sessions WHERE CollectorMode = 0";
+            CheckActivator(out firstStart, connection, query);
         }
 
-        private void BatchBuildPane(out DateTime keywordsList, SqliteConnection pathHandle)
+        private void BatchBuildPane(out DateTime lastStart, SqliteConnection connection)
         {
-            string reduceMethod = @"SELECT Microsoft.Data.SqliteDateTime(MAX(StartTime)) FROM Sessions WHERE CollectorMode = 0";
-            CheckActivator(out keywordsList, pathHandle, reduceMethod);
+            string query = @"SELECT Microsoft.Data.SqliteDateTime(MAX(StartTime)) FROM Sessions WHERE CollectorMode = 0";
+            CheckActivator(out lastStart, connection, query);
         }
 
-        private void CheckActivator(out DateTime keywordsList, SqliteConnection pathHandle, string userData)
+        private void CheckActivator(out DateTime value, SqliteConnection connection, string query)
         {
             if (!OrderWindow)
             {
@@ -541,9 +541,9 @@ namespace IxdaRex
                 throw new SessionHasNotBeenPersistedException("persistence has not been initialized");
             }
 
-            using (SqliteCommand command = pathHandle.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
-                command.CommandText = userData;
+                command.CommandText = query;
                 SqliteParameter DBIdParam = command.Parameters.AddWithValue("dbID", (object)DbID);
                 using (var reader = command.ExecuteReader())
                 {
@@ -552,36 +552,36 @@ namespace IxdaRex
                         object val = reader.GetValue(0);
                         // A NULL aggregate, for example when no sessions match, yields the current
                         // UTC time.
-                        keywordsList = val == DBNull.Value ? DateTime.UtcNow : PluginLoader.ClearTemplate((long)val);
+                        value = val == DBNull.Value ? DateTime.UtcNow : PluginLoader.ClearTemplate((long)val);
                         return;
                     }
                 }
             }
-            keywordsList = DateTime.UtcNow;
+            value = DateTime.UtcNow;
         }
 
-        public void GenerateConfig(out DateTime keywordsList, out DateTime pathHandle, SqliteConnection userData)
+        public void GenerateConfig(out DateTime start, out DateTime end, SqliteConnection connection)
         {
-            Order(out keywordsList, userData);
-            BatchBuildPane(out pathHandle, userData);
+            Order(out start, connection);
+            BatchBuildPane(out end, connection);
         }
 
-        public List<PartitionEventArgs> DisconnectLine(TreeNodeStream keywordsList, Hosts pathHandle, int userData)
+        public List<PartitionEventArgs> DisconnectLine(TreeNodeStream entities, Hosts hosts, int maxRoutes)
         {
             return database.UpdateMemory(connection =>
             {
                 List<PartitionEventArgs> routes = new List<PartitionEventArgs>();
                 using (SqliteCommand command = connection.CreateCommand())
                 {
-                    // At most userData routes are read; routes already in memory are reused rather
+                    // At most maxRoutes routes are read; routes already in memory are reused rather
                     // than loaded again.
-                    command.CommandText = string.Format(@"SELECT _ID, Popularity, RouteIDInDB FROM Routes WHERE SessionID = {0} LIMIT {1}", DbID, userData);
+                    command.CommandText = string.Format(@"SELECT _ID, Popularity, RouteIDInDB FROM Routes WHERE SessionID = {0} LIMIT {1}", DbID, maxRoutes);
                     using (var reader = command.ExecuteReader())
                     {
                         while (reader.Read())
                         {
                             long routeDbID = reader.GetInt64(0);
-                            PartitionEventArgs route = keywordsList.Routes.UpdateMemory.FirstOrDefault(loadedRoute => loadedRoute.DbID == routeDbID);
+                            PartitionEventArgs route = entities.Routes.UpdateMemory.FirstOrDefault(loadedRoute => loadedRoute.DbID == routeDbID);
                             if (route == null)
                             {
                                 route = new PartitionEventArgs() { IsComplete = false, DbID = routeDbID, ReduceMethod = reader.GetInt32(1) };
@@ -590,11 +590,11 @@ namespace IxdaRex
                                 if (!reader.IsDBNull(2))
                                 {
                                     route.RouteID = reader.GetInt64(2);
-                                    keywordsList.Routes.UnregisterView(route);
+                                    entities.Routes.UnregisterView(route);
                                 }
                                 else
                                 {
-                                    keywordsList.Routes.IncreaseActivity(route);
+                                    entities.Routes.IncreaseActivity(route);
                                     SaveBuilder(connection, route);
                                 }
                             }
@@ -616,7 +616,7 @@ namespace IxdaRex
                                     var ip = readerInner.GetInt32(0);
                                     var ttl = readerInner.GetByte(1);
                                     route.Hosts.Set(ttl,
-                                        pathHandle.GetHostsCopy()
+                                        hosts.GetHostsCopy()
                                         .FirstOrDefault(host => host.DbID == ip));
                                 }
                             }
@@ -628,10 +628,10 @@ namespace IxdaRex
             });
         }
 
-        private void UncheckForm(TreeNodeStream keywordsList, Hosts pathHandle, SqliteConnection userData)
+        private void UncheckForm(TreeNodeStream entities, Hosts hosts, SqliteConnection connection)
         {
             int emptyHostDBID = 0;
-            using (SqliteCommand command = userData.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
 
                 command.CommandText = string.Format(@"SELECT EmptyHostDBID FROM Sessions WHERE _ID = {0}", DbID);
@@ -654,30 +654,30 @@ namespace IxdaRex
                         // without one becomes the session's empty host.
                         if (host.HostID > 0)
                         {
-                            pathHandle.AddHostWithKnownID(host);
+                            hosts.AddHostWithKnownID(host);
                         }
-                        else if (pathHandle.EmptyHost.DbID == 0) //first empty host in this session, record it's DBID
+                        else if (hosts.EmptyHost.DbID == 0) //first empty host in this session, record it's DBID
                         {
-                            pathHandle.ReplaceEmptyHost(host);
+                            hosts.ReplaceEmptyHost(host);
                         }
                         else
                         {
                             // Any further empty host is merged into the first: the session points
                             // at the first one and the duplicate row is deleted.
-                            using (SqliteCommand updateCommand = userData.CreateCommand())
+                            using (SqliteCommand updateCommand = connection.CreateCommand())
                             {
-                                updateCommand.CommandText = string.Format(@"UPDATE Sessions SET EmptyHostDBID = {0} WHERE _ID = {1}", pathHandle.EmptyHost.DbID, DbID);
+                                updateCommand.CommandText = string.Format(@"UPDATE Sessions SET EmptyHostDBID = {0} WHERE _ID = {1}", hosts.EmptyHost.DbID, DbID);
                                 var ct1 = updateCommand.ExecuteNonQuery();
                                 updateCommand.CommandText = string.Format(@"DELETE FROM Hosts WHERE _ID = {0}", host.DbID);
                                 var ct2 = updateCommand.ExecuteNonQuery();
                             }
-                            host = pathHandle.EmptyHost;
+                            host = hosts.EmptyHost;
                         }
                         // The host whose id matches the stored EmptyHostDBID becomes the target
                         // host.
                         if (host.DbID == emptyHostDBID)
                         {
-                            pathHandle.SetTargetHost(host);
+                            hosts.SetTargetHost(host);
                         }
                     }
                 }
@@ -685,10 +685,10 @@ namespace IxdaRex
 
         }
 
-        private void CloneNetwork(TreeNodeStream keywordsList, SqliteConnection pathHandle)
+        private void CloneNetwork(TreeNodeStream entities, SqliteConnection connection)
         {
             //Comments
-            using (SqliteCommand command = pathHandle.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = string.Format(@"SELECT _ID, Timestamp, Comment, CommentID, UpdateNumber, Deleted FROM sessionComments WHERE SessionID = {0}", DbID);
                 List<PaneHelper> comments = new List<PaneHelper>();
@@ -727,13 +727,13 @@ namespace IxdaRex
                         if (commentRow.CommentID == 0)//no parent, add new comment
                         {
                             //look for it in the comments table
-                            PaneHelper commentQuery = keywordsList.Comments.LoadBitmap(commentRow.Date, commentRow.Contents);
+                            PaneHelper commentQuery = entities.Comments.LoadBitmap(commentRow.Date, commentRow.Contents);
                             // The transaction and update command are created only when the first
                             // comment needs updating, so a session with none opens no transaction.
                             if (InsertCommand == null)
                             {
-                                transaction = pathHandle.BeginTransaction();
-                                InsertCommand = new WindowResolver(pathHandle);
+                                transaction = connection.BeginTransaction();
+                                InsertCommand = new WindowResolver(connection);
                             }
                             InsertCommand.IDParam.Value = commentRow.DbID;
                             InsertCommand.CommentIDParam.Value = commentRow.CommentID = commentQuery.CommentID;
@@ -741,7 +741,7 @@ namespace IxdaRex
 
                             InsertCommand.LoadPackage();
                         }
-                        keywordsList.Comments.HidePage(commentRow);
+                        entities.Comments.HidePage(commentRow);
                     }
                     if (transaction != null)
                     {
@@ -763,9 +763,9 @@ namespace IxdaRex
 
         private readonly Action<Exception> errorHandler;
 
-        private void CleanGroup(TreeNodeStream keywordsList, Hosts pathHandle, SqliteConnection userData)
+        private void CleanGroup(TreeNodeStream entities, Hosts hosts, SqliteConnection connection)
         {
-            using (SqliteCommand command = userData.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = string.Format(@"SELECT LastHubSampleSetID FROM Sessions WHERE _ID = {0}", DbID);
                 var lastHubSampleSetFromDB = command.ExecuteScalar();
@@ -775,16 +775,16 @@ namespace IxdaRex
                     if (PaneContext.ReduceMethod(lastHubSampleSetFromDB) == null)
                     {
                         var lastHubSampleSet = Convert.ToInt64(lastHubSampleSetFromDB);
-                        keywordsList.Routes.LoadPackage(lastHubSampleSet);
+                        entities.Routes.LoadPackage(lastHubSampleSet);
                     }
                 }
             }
         }
 
         [Obsolete("Sometimes with oscillating routes, loading all can exhaust memory. Lazy load routes as needed with LoadRoute(..)")]
-        private void RegisterOutline(TreeNodeStream keywordsList, Hosts pathHandle, SqliteConnection userData)
+        private void RegisterOutline(TreeNodeStream entities, Hosts hosts, SqliteConnection connection)
         {
-            using (SqliteCommand command = userData.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = string.Format(@"SELECT _ID, Popularity, RouteIDInDB FROM Routes WHERE TraceSessionID = {0}", DbID);
                 using (var reader = command.ExecuteReader())
@@ -795,17 +795,17 @@ namespace IxdaRex
                         if (!reader.IsDBNull(2))
                         {
                             route.RouteID = reader.GetInt64(2);
-                            keywordsList.Routes.UnregisterView(route);
+                            entities.Routes.UnregisterView(route);
                         }
                         else
                         {
-                            keywordsList.Routes.IncreaseActivity(route);
-                            SaveBuilder(userData, route);
+                            entities.Routes.IncreaseActivity(route);
+                            SaveBuilder(connection, route);
                         }
                     }
                 }
 
-                var myRoutes = keywordsList.Routes.UpdateMemory;
+                var myRoutes = entities.Routes.UpdateMemory;
                 foreach (var route in myRoutes)
                 {
                     command.CommandText = string.Format(@"SELECT ip, hop FROM RouteHosts WHERE RouteID = {0}", route.DbID);
@@ -816,7 +816,7 @@ namespace IxdaRex
                             var ip = readerInner.GetInt32(0);
                             var ttl = readerInner.GetByte(1);
                             route.Hosts.Set(ttl,
-                                pathHandle.GetHostsCopy()
+                                hosts.GetHostsCopy()
                                 .FirstOrDefault(host => host.DbID == ip));
                         }
                     }
@@ -824,28 +824,28 @@ namespace IxdaRex
             }
         }
 
-        private PartitionEventArgs FindTemplate(TreeNodeStream keywordsList, Hosts pathHandle, long userData, SqliteConnection versionLength)
+        private PartitionEventArgs FindTemplate(TreeNodeStream entities, Hosts hosts, long routeId, SqliteConnection connection)
         {
-            using (SqliteCommand command = versionLength.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 PartitionEventArgs route = null;
-                command.CommandText = string.Format(@"SELECT ip, hop FROM RouteHosts WHERE RouteID = {0}", userData);
+                command.CommandText = string.Format(@"SELECT ip, hop FROM RouteHosts WHERE RouteID = {0}", routeId);
                 using (var reader = command.ExecuteReader())
                 {
                     while (reader.Read())
                     {
                         if (route == null)
                         {
-                            route = new PartitionEventArgs() { DbID = userData, IsComplete = true };
+                            route = new PartitionEventArgs() { DbID = routeId, IsComplete = true };
                         }
                         var ip = reader.GetInt32(0);
                         var ttl = reader.GetByte(1);
-                        route.Hosts.Set(ttl, pathHandle.GetByDbID(ip));
+                        route.Hosts.Set(ttl, hosts.GetByDbID(ip));
                     }
                 }
                 if (route != null)
                 {
-                    command.CommandText = string.Format(@"SELECT Popularity, RouteIDInDB FROM Routes WHERE _ID = {0}", userData);
+                    command.CommandText = string.Format(@"SELECT Popularity, RouteIDInDB FROM Routes WHERE _ID = {0}", routeId);
                     using (var reader = command.ExecuteReader())
                     {
                         if (reader.Read())
@@ -865,12 +865,12 @@ namespace IxdaRex
                     // routes are registered as already known.
                     if (route.RouteID == -1)
                     {
-                        keywordsList.Routes.IncreaseActivity(route);
-                        SaveBuilder(versionLength, route);
+                        entities.Routes.IncreaseActivity(route);
+                        SaveBuilder(connection, route);
                     }
                     else
                     {
-                        var unused = keywordsList.Routes.UnregisterView(route);
+                        var unused = entities.Routes.UnregisterView(route);
                     }
                 }
                 return route;
@@ -881,8 +881,8 @@ namespace IxdaRex
         /// <summary>
         /// Used to lazy load routes as needed... this reduces memory consumption considerably especially in scenarios where routes oscillate heavily.
         /// </summary>
-        /// <param name="userData">The route to load</param>
-        public PartitionEventArgs IncreaseAddin(TreeNodeStream keywordsList, Hosts pathHandle, long userData)
+        /// <param name="routeId">The route to load</param>
+        public PartitionEventArgs IncreaseAddin(TreeNodeStream entities, Hosts hosts, long routeId)
         {
             return database.UpdateMemory((connection) =>
             {
@@ -890,8 +890,8 @@ namespace IxdaRex
                 {
                     // Reads one route by its stored route id within this session, or null when
                     // there is none.
-                    PartitionEventArgs route = new PartitionEventArgs() { RouteID = userData, IsComplete = true };
-                    command.CommandText = string.Format(@"SELECT Popularity, _ID FROM Routes WHERE SessionID = {0} AND RouteIDInDB = {1}", DbID, userData);
+                    PartitionEventArgs route = new PartitionEventArgs() { RouteID = routeId, IsComplete = true };
+                    command.CommandText = string.Format(@"SELECT Popularity, _ID FROM Routes WHERE SessionID = {0} AND RouteIDInDB = {1}", DbID, routeId);
                     using (var reader = command.ExecuteReader())
                     {
                         if (!reader.Read())
@@ -908,10 +908,10 @@ namespace IxdaRex
                         {
                             var ip = reader.GetInt32(0);
                             var ttl = reader.GetByte(1);
-                            route.Hosts.Set(ttl, pathHandle.GetByDbID(ip));
+                            route.Hosts.Set(ttl, hosts.GetByDbID(ip));
                         }
                     }
-                    keywordsList.Routes.UnregisterView(route);
+                    entities.Routes.UnregisterView(route);
                     return route;
                 }
             });
@@ -920,38 +920,38 @@ namespace IxdaRex
         /// <summary>
         /// Used to lazy load sample sets as needed... this reduces memory consumption considerably especially in scenarios where routes oscillate heavily.
         /// </summary>
-        /// <param name="userData">First SampleSetID to load</param>
-        /// <param name="versionLength">last SampleSetID to load</param>
-        /// <param name="nodeMap">Limit of results to return</param>
-        public MenuList[] SplitClient(TreeNodeStream keywordsList, Hosts pathHandle, long userData, long versionLength, int nodeMap)
+        /// <param name="firstId">First SampleSetID to load</param>
+        /// <param name="lastId">last SampleSetID to load</param>
+        /// <param name="limit">Limit of results to return</param>
+        public MenuList[] SplitClient(TreeNodeStream entities, Hosts hosts, long firstId, long lastId, int limit)
         {
             List<MenuList> sampleSets = new List<MenuList>();
             List<Tuple<long, long>> missingRanges = new List<Tuple<long, long>>();
-            if (!keywordsList.SampleSets.Any())
+            if (!entities.SampleSets.Any())
             {
-                missingRanges.Add(Tuple.Create(userData, versionLength));
+                missingRanges.Add(Tuple.Create(firstId, lastId));
             }
             else
             {
                 // Sample sets with positive ids run up to persistedMax; anything below that and
-                // from userData on is treated as missing and read from the database. For example,
-                // with userData 10 and persistedMax 50, range 10–49 is queried.
-                int persistedMax = keywordsList.SampleSets.QuoteLine.Where(ss => ss.DbID > 0).Max(ss => ss.DbID);
-                if (persistedMax > userData)
+                // from firstId on is treated as missing and read from the database. For example,
+                // with firstId 10 and persistedMax 50, range 10–49 is queried.
+                int persistedMax = entities.SampleSets.QuoteLine.Where(ss => ss.DbID > 0).Max(ss => ss.DbID);
+                if (persistedMax > firstId)
                 {
-                    missingRanges.Add(Tuple.Create(userData, persistedMax - 1L));
+                    missingRanges.Add(Tuple.Create(firstId, persistedMax - 1L));
                 }
-                int loadedMax = keywordsList.SampleSets.QuoteLine.Max(ss => ss.DbID);
-                if (versionLength > loadedMax)
+                int loadedMax = entities.SampleSets.QuoteLine.Max(ss => ss.DbID);
+                if (lastId > loadedMax)
                 {
-                    // Ids past the highest loaded one, up to versionLength, are read too, e.g.
-                    // loadedMax 50 and versionLength 80 gives 51–80.
-                    missingRanges.Add(Tuple.Create(loadedMax + 1L, versionLength));
+                    // Ids past the highest loaded one, up to lastId, are read too, e.g.
+                    // loadedMax 50 and lastId 80 gives 51–80.
+                    missingRanges.Add(Tuple.Create(loadedMax + 1L, lastId));
                 }
             }
             // Complete, persisted sets already in memory inside the range are included without a
             // query.
-            sampleSets.AddRange(keywordsList.SampleSets.QuoteLine.Where(ss => ss.IsComplete && ss.DbID > 0 && ss.DbID >= userData && ss.DbID <= versionLength));
+            sampleSets.AddRange(entities.SampleSets.QuoteLine.Where(ss => ss.IsComplete && ss.DbID > 0 && ss.DbID >= firstId && ss.DbID <= lastId));
             if (missingRanges.Any())
             {
                 database.UpdateMemory((connection) =>
@@ -963,10 +963,10 @@ namespace IxdaRex
                             query.SessionParam.Value = DbID;
                             query.StartDbIDParam.Value = range.Item1;
                             query.EndDbIDParam.Value = range.Item2;
-                            query.LimitParam.Value = nodeMap;
+                            query.LimitParam.Value = limit;
                             using (SqliteDataReader reader = query.ClearOutline())
                             {
-                                sampleSets.AddRange(ReduceBitmap(connection, reader, keywordsList, pathHandle));
+                                sampleSets.AddRange(ReduceBitmap(connection, reader, entities, hosts));
                             }
                         }
                     }
@@ -988,20 +988,20 @@ namespace IxdaRex
         /// <summary>
         /// Used to lazy load sample sets as needed... this reduces memory consumption considerably especially in scenarios where routes oscillate heavily.
         /// </summary>
-        /// <param name="userData">Start time of first SampleSetID to load</param>
-        /// <param name="versionLength">End time of last SampleSetID to load</param>
+        /// <param name="start">Start time of first SampleSetID to load</param>
+        /// <param name="end">End time of last SampleSetID to load</param>
         /// <returns>ArraySegment of SampleSets.</returns>
-        public ArraySegment<MenuList> SplitClient(TreeNodeStream keywordsList, Hosts pathHandle, DateTime userData, DateTime versionLength)
+        public ArraySegment<MenuList> SplitClient(TreeNodeStream entities, Hosts hosts, DateTime start, DateTime end)
         {
             return database.UpdateMemory((connection) =>
             {
                 // Every stored set between the two times is read, then trimmed to the first and
                 // last sets whose timestamps fall inside the range.
-                MenuList[] sampleSets = GeneratePath(keywordsList, pathHandle, userData, versionLength, 2, -1, connection).ToArray();
+                MenuList[] sampleSets = GeneratePath(entities, hosts, start, end, 2, -1, connection).ToArray();
                 int first = -1;
                 for (int i = 0; i < sampleSets.Length; i++)
                 {
-                    if (BuilderSite.ReduceMethod(sampleSets[i].TraceDatime, userData))
+                    if (BuilderSite.ReduceMethod(sampleSets[i].TraceDatime, start))
                     {
                         first = i;
                         break;
@@ -1010,7 +1010,7 @@ namespace IxdaRex
                 int last = -1;
                 for (int i = sampleSets.Length - 1; i >= 0; i--)
                 {
-                    if (DiskSerializer.ReduceMethod(sampleSets[i].TraceDatime, versionLength))
+                    if (DiskSerializer.ReduceMethod(sampleSets[i].TraceDatime, end))
                     {
                         last = i;
                         break;
@@ -1025,7 +1025,7 @@ namespace IxdaRex
             });
         }
 
-        public List<MenuList> ReduceBitmap(SqliteConnection keywordsList, SqliteDataReader pathHandle, TreeNodeStream userData, Hosts versionLength)
+        public List<MenuList> ReduceBitmap(SqliteConnection connection, SqliteDataReader reader, TreeNodeStream entities, Hosts hosts)
         {
             List<MenuList> SampleSets = new List<MenuList>();
             List<int> missingSampleSetIDs = null, missingRouteIDs = null;
@@ -1033,10 +1033,10 @@ namespace IxdaRex
             bool lastTimeout = false;
             DateTime ssLast = DateTime.MinValue;
             Dictionary<long, PartitionEventArgs> htRouteDetailsById = new Dictionary<long, PartitionEventArgs>();
-            while (pathHandle.Read())
+            while (reader.Read())
             {
-                int SampleSetID = pathHandle.GetInt32(0);
-                int Route = pathHandle.GetInt32(1);
+                int SampleSetID = reader.GetInt32(0);
+                int Route = reader.GetInt32(1);
 
                 PartitionEventArgs route;
                 // Routes are cached per call by database id, so each distinct route is looked up
@@ -1044,12 +1044,12 @@ namespace IxdaRex
                 if (!htRouteDetailsById.TryGetValue(Route, out route)) //we haven't loaded the route yet
                 {
                     //get the route from the list of routes loaded this session
-                    route = userData.Routes.HidePage(Route);
+                    route = entities.Routes.HidePage(Route);
                     if (route == null)
                     {
                         // A route not yet in memory is read from the database; FindTemplate
                         // returns null when the route has no RouteHosts rows.
-                        route = FindTemplate(userData, versionLength, Route, keywordsList);
+                        route = FindTemplate(entities, hosts, Route, connection);
                     }
                     if (route != null)
                     {
@@ -1066,7 +1066,7 @@ namespace IxdaRex
                 }
 
 
-                DateTime timestamp = PluginLoader.ClearTemplate(pathHandle.GetInt64(2));
+                DateTime timestamp = PluginLoader.ClearTemplate(reader.GetInt64(2));
                 ss = new MenuList(route)
                 {
                     TraceDatime = timestamp,
@@ -1083,7 +1083,7 @@ namespace IxdaRex
                 // shorter one leaves the trailing hops at zero.
                 float[] latencies = new float[route.Hosts.LastHopNumber];
 
-                byte[] latencyBuffer = (byte[])pathHandle.GetValue(3);
+                byte[] latencyBuffer = (byte[])reader.GetValue(3);
                 Buffer.BlockCopy(latencyBuffer, 0, latencies, 0, latencyBuffer.Length);
                 // A first latency equal to NetworkSet.versionLength marks a timeout row; it is not
                 // returned itself, and it flags the next row as the start of a trace.
@@ -1127,13 +1127,13 @@ namespace IxdaRex
             return SampleSets;
         }
 
-        private void EditMemory(int[] keywordsList, int[] pathHandle)
+        private void EditMemory(int[] routeIds, int[] sampleSetIds)
         {
             var errors = new List<Exception>();
             int updated = 0;
             try
             {
-                foreach (var routeID in keywordsList)
+                foreach (var routeID in routeIds)
                 {
                     // TryAdd acts as a per-route guard, so two overlapping repairs never update
                     // the same route at once; the finally below always releases it.
@@ -1176,11 +1176,11 @@ namespace IxdaRex
             // found nothing to do stays silent.
             if (updated > 0 || errors.Count > 0)
             {
-                this.missingDataError?.Invoke(keywordsList, pathHandle, updated, errors.ToArray());
+                this.missingDataError?.Invoke(routeIds, sampleSetIds, updated, errors.ToArray());
             }
         }
 
-        public void GenerateFile(TreeNodeStream keywordsList, Hosts pathHandle, DateTime userData, DateTime versionLength, int nodeMap, int variableList)
+        public void GenerateFile(TreeNodeStream entities, Hosts hosts, DateTime start, DateTime end, int extraSamplesBefore, int maxSamplesToLoad)
         {
             if (!OrderWindow)
             {
@@ -1189,27 +1189,27 @@ namespace IxdaRex
 
             // Locked on the session data so that two loads do not merge results into it at the
             // same time.
-            lock (keywordsList)
+            lock (entities)
             {
-                DateTime startTime = userData;
-                DateTime endTime = versionLength;
+                DateTime startTime = start;
+                DateTime endTime = end;
                 // When sets are already loaded, the requested window is widened to take in the
                 // loaded span.
-                if (BuildSolution(keywordsList))
+                if (BuildSolution(entities))
                 {
-                    if (DiskSerializer.ReduceMethod(endTime, keywordsList.ReduceMethod))
+                    if (DiskSerializer.ReduceMethod(endTime, entities.ReduceMethod))
                     {
-                        endTime = keywordsList.ReduceMethod;
+                        endTime = entities.ReduceMethod;
                     }
-                    if (PcitureContext.ReduceMethod(startTime, keywordsList.UncheckGroup))
+                    if (PcitureContext.ReduceMethod(startTime, entities.UncheckGroup))
                     {
-                        startTime = keywordsList.UncheckGroup;
+                        startTime = entities.UncheckGroup;
                     }
                 }
                 bool reupdate;
-                if (BuildSolution(keywordsList) && !DiskSerializer.ReduceMethod(startTime, keywordsList.ReduceMethod))
+                if (BuildSolution(entities) && !DiskSerializer.ReduceMethod(startTime, entities.ReduceMethod))
                 {
-                    reupdate = PcitureContext.ReduceMethod(endTime, keywordsList.UncheckGroup);
+                    reupdate = PcitureContext.ReduceMethod(endTime, entities.UncheckGroup);
                 }
                 else
                 {
@@ -1219,46 +1219,46 @@ namespace IxdaRex
                 {
                     // TestActivity's negative result is taken as a bitwise complement of an
                     // insertion point; ~n - 1 turns it into the index just before it.
-                    int ssCountAfter = keywordsList.SampleSets.TestActivity(versionLength);
+                    int ssCountAfter = entities.SampleSets.TestActivity(end);
                     if (ssCountAfter < 0)
                     {
                         ssCountAfter = ~ssCountAfter - 1;
                     }
                     // Too few sets after the end time forces a reload even if the window is
                     // already covered.
-                    if ((ssCountAfter + 1) < nodeMap)
+                    if ((ssCountAfter + 1) < extraSamplesBefore)
                     {
                         reupdate = true;
                     }
                 }
                 if (reupdate)
                 {
-                    if (ResourceEventArgs.ReduceMethod(keywordsList.ReduceMethod, DateTime.MaxValue))
+                    if (ResourceEventArgs.ReduceMethod(entities.ReduceMethod, DateTime.MaxValue))
                     {
-                        if (PcitureContext.ReduceMethod(endTime, keywordsList.ReduceMethod))
+                        if (PcitureContext.ReduceMethod(endTime, entities.ReduceMethod))
                         {
-                            endTime = keywordsList.ReduceMethod;
+                            endTime = entities.ReduceMethod;
                         }
                     }
-                    var result = database.UpdateMemory(connection => GeneratePath(keywordsList, pathHandle, startTime, endTime, nodeMap, variableList, connection));
-                    SaveStore(keywordsList, result);
+                    var result = database.UpdateMemory(connection => GeneratePath(entities, hosts, startTime, endTime, extraSamplesBefore, maxSamplesToLoad, connection));
+                    SaveStore(entities, result);
                 }
 
 
             }
         }
 
-        private AssistantDictionary AddBuilder(SqliteDataReader keywordsList)
+        private AssistantDictionary AddBuilder(SqliteDataReader reader)
         {
-            int dbID = keywordsList.GetInt32(0);
-            string ip = keywordsList.GetString(1);
-            string hostName = keywordsList.GetString(2);
-            string description = AssistantProvider.ReduceMethod(keywordsList.GetValue(3));
-            int hostID = keywordsList.GetInt32(4);
+            int dbID = reader.GetInt32(0);
+            string ip = reader.GetString(1);
+            string hostName = reader.GetString(2);
+            string description = AssistantProvider.ReduceMethod(reader.GetValue(3));
+            int hostID = reader.GetInt32(4);
             AssistantDictionary host = new AssistantDictionary(hostName, ip, description);
-            if (!keywordsList.IsDBNull(5))
+            if (!reader.IsDBNull(5))
             {
-                host.UpdateNumber = keywordsList.GetInt64(5);
+                host.UpdateNumber = reader.GetInt64(5);
             }
             host.DbID = dbID;
             host.HostID = hostID;
@@ -1268,74 +1268,74 @@ namespace IxdaRex
         /// <summary>
         /// Stores a host in a session and records its db ID.
         /// </summary>
-        private void ResolveStore(Seldevel.Persistence.HostInsert keywordsList, AssistantDictionary pathHandle)
+        private void ResolveStore(Seldevel.Persistence.HostInsert insert, AssistantDictionary host)
         {
-            keywordsList.SessionParam.Value = DbID;
-            keywordsList.IPParam.Value = pathHandle.IPAddress.ToString();
-            keywordsList.DNSParam.Value = pathHandle.HostName;
-            keywordsList.DescriptionParam.Value = pathHandle.AliasName;
-            keywordsList.HostIDParam.Value = pathHandle.HostID;
-            keywordsList.UpdateNumber.Value = pathHandle.UpdateNumber;
-            pathHandle.DbID = keywordsList.IncreaseActivity();
+            insert.SessionParam.Value = DbID;
+            insert.IPParam.Value = host.IPAddress.ToString();
+            insert.DNSParam.Value = host.HostName;
+            insert.DescriptionParam.Value = host.AliasName;
+            insert.HostIDParam.Value = host.HostID;
+            insert.UpdateNumber.Value = host.UpdateNumber;
+            host.DbID = insert.IncreaseActivity();
         }
 
         /// <summary>
         /// Stores session route and its hosts.
         /// </summary>
-        private void ProcessPlugin(Seldevel.Persistence.RouteInsert keywordsList, PackageSerializer pathHandle, PartitionEventArgs userData)
+        private void ProcessPlugin(Seldevel.Persistence.RouteInsert routeInsert, PackageSerializer routeHostInsert, PartitionEventArgs route)
         {
-            keywordsList.SessionParam.Value = DbID;
-            keywordsList.PopularityParam.Value = userData.ReduceMethod;
-            keywordsList.RouteIDParam.Value = userData.RouteID;
-            userData.DbID = keywordsList.IncreaseActivity();
+            routeInsert.SessionParam.Value = DbID;
+            routeInsert.PopularityParam.Value = route.ReduceMethod;
+            routeInsert.RouteIDParam.Value = route.RouteID;
+            route.DbID = routeInsert.IncreaseActivity();
 
-            foreach (var host in userData.Hosts)
+            foreach (var host in route.Hosts)
             {
                 int hop = host.Key;
                 AssistantDictionary hs = host.Value;
-                pathHandle.RouteParam.Value = userData.DbID;
-                pathHandle.HostParam.Value = hs.DbID;
-                pathHandle.HopParam.Value = hop;
-                var insertResult = pathHandle.LoadPackage();
+                routeHostInsert.RouteParam.Value = route.DbID;
+                routeHostInsert.HostParam.Value = hs.DbID;
+                routeHostInsert.HopParam.Value = hop;
+                var insertResult = routeHostInsert.LoadPackage();
             }
         }
 
         /// <summary>
         /// Stores the route's popularity.
         /// </summary>
-        private void ListNode(ConnectionInfo keywordsList, PartitionEventArgs pathHandle)
+        private void ListNode(ConnectionInfo update, PartitionEventArgs route)
         {
-            keywordsList.IDParam.Value = pathHandle.DbID;
-            keywordsList.PopularityParam.Value = pathHandle.ReduceMethod;
-            var cntUpdate = keywordsList.LoadPackage();
-            pathHandle.PopularityUpdated = false;
+            update.IDParam.Value = route.DbID;
+            update.PopularityParam.Value = route.ReduceMethod;
+            var cntUpdate = update.LoadPackage();
+            route.PopularityUpdated = false;
         }
 
-        private void SaveBuilder(SqliteConnection keywordsList, PartitionEventArgs pathHandle)
+        private void SaveBuilder(SqliteConnection connection, PartitionEventArgs route)
         {
-            using (DeploymentQueue insertCommand = new DeploymentQueue(keywordsList))
+            using (DeploymentQueue insertCommand = new DeploymentQueue(connection))
             {
-                insertCommand.IDParam.Value = pathHandle.DbID;
-                insertCommand.RouteIDParam.Value = pathHandle.RouteID;
+                insertCommand.IDParam.Value = route.DbID;
+                insertCommand.RouteIDParam.Value = route.RouteID;
                 var insertResult = insertCommand.LoadPackage();
             }
         }
 
-        private long EnablePage(TreeNodeStream keywordsList, Seldevel.Persistence.SampleSetInsert pathHandle, SqliteCommand userData, MenuList versionLength)
+        private long EnablePage(TreeNodeStream entities, Seldevel.Persistence.SampleSetInsert insert, SqliteCommand command, MenuList sampleSet)
         {
             // A set that starts a trace is preceded by a synthetic timeout set one interval
             // earlier, with every hop at the timeout value.
-            if (versionLength.IsStartTrace)
+            if (sampleSet.IsStartTrace)
             {
-                MenuList timeoutSS = new MenuList(versionLength.ReduceMethod);
-                timeoutSS.TraceDatime = versionLength.TraceDatime.Subtract(versionLength.TraceInterval);
-                timeoutSS.TraceInterval = versionLength.TraceInterval;
+                MenuList timeoutSS = new MenuList(sampleSet.ReduceMethod);
+                timeoutSS.TraceDatime = sampleSet.TraceDatime.Subtract(sampleSet.TraceInterval);
+                timeoutSS.TraceInterval = sampleSet.TraceInterval;
                 timeoutSS.IsComplete = true;
                 if (BackupSet != null) {
                     // Should the timeout set fall at or before the last saved set, it is moved to
                     // 1 ms after that set, keeping timestamps ordered.
                     if (DialogEventArgs.ReduceMethod(timeoutSS.TraceDatime, BackupSet.TraceDatime)) {
-                        if (DiskSerializer.ReduceMethod(BackupSet.TraceDatime, versionLength.TraceDatime)) {
+                        if (DiskSerializer.ReduceMethod(BackupSet.TraceDatime, sampleSet.TraceDatime)) {
                             timeoutSS.TraceDatime = BackupSet.TraceDatime.AddMilliseconds(1);
                         }
                     }
@@ -1343,47 +1343,47 @@ namespace IxdaRex
                 foreach (var host in timeoutSS.ReduceMethod.Hosts) {
                     timeoutSS.HostLatencies[host.Key] = NetworkSet.versionLength;
                 }
-                EnablePage(keywordsList, pathHandle, userData, timeoutSS);
+                EnablePage(entities, insert, command, timeoutSS);
             }
-            pathHandle.SessionParam.Value = DbID;
-            ValidateRoute(versionLength.ReduceMethod, "process");
-            pathHandle.RouteParam.Value = versionLength.ReduceMethod.DbID;
-            pathHandle.DateTimeParam.Value = PluginLoader.ClearOutline(versionLength.TraceDatime);
-            var count = versionLength.HostLatencies.Count;
+            insert.SessionParam.Value = DbID;
+            ValidateRoute(sampleSet.ReduceMethod, "process");
+            insert.RouteParam.Value = sampleSet.ReduceMethod.DbID;
+            insert.DateTimeParam.Value = PluginLoader.ClearOutline(sampleSet.TraceDatime);
+            var count = sampleSet.HostLatencies.Count;
             // Four bytes per float latency, e.g. 12 hops give a 48-byte blob; ReduceBitmap reads
             // it back the same way.
             byte[] latencyBuffer = new byte[count * 4];
-            Buffer.BlockCopy(versionLength.HostLatencies.Values.ToArray(), 0, latencyBuffer, 0, count * 4);
+            Buffer.BlockCopy(sampleSet.HostLatencies.Values.ToArray(), 0, latencyBuffer, 0, count * 4);
 
-            pathHandle.LatenciesParam.Value = latencyBuffer;
-            versionLength.DbID = pathHandle.IncreaseActivity();
+            insert.LatenciesParam.Value = latencyBuffer;
+            sampleSet.DbID = insert.IncreaseActivity();
             // BackupSet remembers the latest saved set so the next synthetic timeout set can be
             // placed after it.
-            BackupSet = versionLength;
-            return versionLength.DbID;
+            BackupSet = sampleSet;
+            return sampleSet.DbID;
         }
 
-        private void ValidateRoute(PartitionEventArgs keywordsList, string pathHandle)
+        private void ValidateRoute(PartitionEventArgs route, string stage)
         {
-            if (keywordsList.DbID == 0)
+            if (route.DbID == 0)
             {
-                throw new Exception(string.Format("unable to insert the sample set during {0}, route not saved. IsComplete = {1}. rid = {2}", pathHandle, keywordsList.IsComplete, keywordsList.RouteID));
+                throw new Exception(string.Format("unable to insert the sample set during {0}, route not saved. IsComplete = {1}. rid = {2}", stage, route.IsComplete, route.RouteID));
             }
         }
 
-        public void IncreaseActivity(TreeNodeStream keywordsList, Hosts pathHandle, ProgressInfo userData)
+        public void IncreaseActivity(TreeNodeStream entities, Hosts sessionHosts, ProgressInfo progress)
         {
             NoEntitiesInserted = false;
-            bool userCreatedNewSession = ClearOutline(keywordsList, pathHandle);
+            bool userCreatedNewSession = ClearOutline(entities, sessionHosts);
 
-            var iwp = userData?.CancelTokenSource.Token ?? CancellationToken.None;
+            var cancellation = progress?.CancelTokenSource.Token ?? CancellationToken.None;
             float doneAmount = 0;
             // The total counts hosts, routes, sample sets and comments, which are the four loops
             // below.
-            float total = (float)pathHandle.Count
-                + keywordsList.Routes.UpdateMemory.Count
-                + keywordsList.SampleSets.Count
-                + keywordsList.Comments.IncreaseAddin;
+            float total = (float)sessionHosts.Count
+                + entities.Routes.UpdateMemory.Count
+                + entities.SampleSets.Count
+                + entities.Comments.IncreaseAddin;
 
             float lastReported = 0;
 
@@ -1398,7 +1398,7 @@ namespace IxdaRex
                     {
                         using (Seldevel.Persistence.HostInsert hostInsert = new Seldevel.Persistence.HostInsert(connection))
                         {
-                            AssistantDictionary[] hosts = pathHandle.GetHostsCopy();
+                            AssistantDictionary[] hosts = sessionHosts.GetHostsCopy();
                             // Hosts are written first so that the host ids exist before routes
                             // refer to them through RouteHosts.
                             for (int i = 0; i < hosts.Length; i++) //we want to write new hosts first so host_ids can be used in route_ips
@@ -1410,7 +1410,7 @@ namespace IxdaRex
                                 }
                                 // On cancellation the work written so far is committed, not rolled
                                 // back, so a partial save stays in the database.
-                                if (iwp.IsCancellationRequested)
+                                if (cancellation.IsCancellationRequested)
                                 {
                                     try
                                     {
@@ -1425,7 +1425,7 @@ namespace IxdaRex
                                 if ((doneAmount / total - lastReported >= 0.01f))
                                 {
                                     lastReported = doneAmount / total;
-                                    userData?.UpdateProgress(lastReported * 100, null);
+                                    progress?.UpdateProgress(lastReported * 100, null);
                                 }
                             }
                         }
@@ -1437,14 +1437,14 @@ namespace IxdaRex
                         {
                             using (PackageSerializer iPsh = new PackageSerializer(connection))
                             {
-                                foreach (var route in keywordsList.Routes.UpdateMemory)
+                                foreach (var route in entities.Routes.UpdateMemory)
                                 {
 
                                     if (route.DbID == 0)
                                     {
                                         ProcessPlugin(routeInsert, iPsh, route);
                                     }
-                                    if (iwp.IsCancellationRequested)
+                                    if (cancellation.IsCancellationRequested)
                                     {
                                         try
                                         {
@@ -1457,7 +1457,7 @@ namespace IxdaRex
                                     if ((doneAmount / total - lastReported >= 0.01f))
                                     {
                                         lastReported = doneAmount / total;
-                                        userData?.UpdateProgress(lastReported * 100, null);
+                                        progress?.UpdateProgress(lastReported * 100, null);
                                     }
                                 }
                             }
@@ -1467,16 +1467,16 @@ namespace IxdaRex
                     {
                         using (Seldevel.Persistence.SampleSetInsert sampleSetInsert = new Seldevel.Persistence.SampleSetInsert(connection))
                         {
-                            foreach (var sampleSet in keywordsList.SampleSets.QuoteLine)
+                            foreach (var sampleSet in entities.SampleSets.QuoteLine)
                             {
                                 if (sampleSet.IsComplete)
                                 {
                                     if (sampleSet.DbID == 0)
                                     {
-                                        EnablePage(keywordsList, sampleSetInsert, command, sampleSet);
+                                        EnablePage(entities, sampleSetInsert, command, sampleSet);
                                     }
                                 }
-                                if (iwp.IsCancellationRequested)
+                                if (cancellation.IsCancellationRequested)
                                 {
                                     try
                                     {
@@ -1489,7 +1489,7 @@ namespace IxdaRex
                                 if ((doneAmount / total - lastReported >= 0.01f))
                                 {
                                     lastReported = doneAmount / total;
-                                    userData?.UpdateProgress(lastReported * 100, null);
+                                    progress?.UpdateProgress(lastReported * 100, null);
                                 }
                             }
                         }
@@ -1499,7 +1499,7 @@ namespace IxdaRex
                     {
                         using (Seldevel.Persistence.CommentInsert commentInsert = new Seldevel.Persistence.CommentInsert(connection))
                         {
-                            var comments = keywordsList.Comments.ClearOutline();
+                            var comments = entities.Comments.ClearOutline();
                             for (int i = 0; i < comments.Length; i++)
                             {
                                 PaneHelper comment = comments[i];
@@ -1514,7 +1514,7 @@ namespace IxdaRex
 
                                     comment.DbID = commentInsert.IncreaseActivity();
                                 }
-                                if (iwp.IsCancellationRequested)
+                                if (cancellation.IsCancellationRequested)
                                 {
                                     try
                                     {
@@ -1527,7 +1527,7 @@ namespace IxdaRex
                                 if ((doneAmount / total - lastReported >= 0.01f))
                                 {
                                     lastReported = doneAmount / total;
-                                    userData?.UpdateProgress(lastReported * 100, null);
+                                    progress?.UpdateProgress(lastReported * 100, null);
                                 }
                             }
                         }
@@ -1540,7 +1540,7 @@ namespace IxdaRex
             persistence.QuoteLine();
         }
 
-        public void OrderIcon(PaneHelper keywordsList)
+        public void OrderIcon(PaneHelper comment)
         {
             if (!OrderWindow)
             {
@@ -1554,15 +1554,15 @@ namespace IxdaRex
 
             database.UncheckGroup(connection =>
             {
-                if (keywordsList.DbID > 0)
+                if (comment.DbID > 0)
                 {
                     using (ConditionSettings command = new ConditionSettings(connection))
                     {
-                        command.IDParam.Value = keywordsList.DbID;
-                        command.ContentsParam.Value = keywordsList.Contents;
-                        command.CommentIDParam.Value = keywordsList.CommentID;
-                        command.UpdateNumberParam.Value = keywordsList.UpdateNumber;
-                        command.DeletedParam.Value = (keywordsList.Deleted ? 1 : 0);
+                        command.IDParam.Value = comment.DbID;
+                        command.ContentsParam.Value = comment.Contents;
+                        command.CommentIDParam.Value = comment.CommentID;
+                        command.UpdateNumberParam.Value = comment.UpdateNumber;
+                        command.DeletedParam.Value = (comment.Deleted ? 1 : 0);
                         var cnt3 = command.LoadPackage();
                     }
                 }
@@ -1570,18 +1570,18 @@ namespace IxdaRex
                 {
                     using (Seldevel.Persistence.CommentInsert commentInsert = new Seldevel.Persistence.CommentInsert(connection))
                     {
-                        commentInsert.DateParam.Value = PluginLoader.ClearOutline(keywordsList.Date);
+                        commentInsert.DateParam.Value = PluginLoader.ClearOutline(comment.Date);
                         commentInsert.SessionIDParam.Value = DbID;
-                        commentInsert.ContentsParam.Value = keywordsList.Contents;
-                        commentInsert.CommentIDParam.Value = keywordsList.CommentID;
-                        commentInsert.UpdateNumberParam.Value = keywordsList.UpdateNumber;
-                        keywordsList.DbID = commentInsert.IncreaseActivity();
+                        commentInsert.ContentsParam.Value = comment.Contents;
+                        commentInsert.CommentIDParam.Value = comment.CommentID;
+                        commentInsert.UpdateNumberParam.Value = comment.UpdateNumber;
+                        comment.DbID = commentInsert.IncreaseActivity();
                     }
                 }
             });
         }
 
-        public void BatchBuildDirectory(int keywordsList)
+        public void BatchBuildDirectory(int maxSamples)
         {
             if (!OrderWindow)
             {
@@ -1597,7 +1597,7 @@ namespace IxdaRex
                 using (SqliteCommand command = connection.CreateCommand())
                 {
                     command.CommandText = @"DELETE FROM SessionComments WHERE _ID = $_ID";
-                    command.Parameters.AddWithValue("$_ID", keywordsList);
+                    command.Parameters.AddWithValue("$_ID", maxSamples);
                     var cnt3 = command.ExecuteNonQuery();
                     command.Parameters.Clear();
                 }
@@ -1605,7 +1605,7 @@ namespace IxdaRex
         }
 
 
-        public void SearchSelection(TreeNodeStream keywordsList, Hosts pathHandle, DateTime userData, DateTime versionLength)
+        public void SearchSelection(TreeNodeStream entities, Hosts hosts, DateTime start, DateTime end)
         {
             if (!OrderWindow)
             {
@@ -1628,8 +1628,8 @@ namespace IxdaRex
                     command.CommandText = @"INSERT INTO SampleSets(SessionID, DateTime, Route, Latencies) "
                             + @"SELECT $SessionID, DateTime, Route, Latencies FROM Microsoft.Data.SqliteSampleSets WHERE DateTime >= $from AND DateTime <= $to";
                     SqliteParameter DbIDParam = command.Parameters.AddWithValue("$SessionID", this.DbID);
-                    SqliteParameter FromParam = command.Parameters.AddWithValue("$from", PluginLoader.ClearOutline(userData));
-                    SqliteParameter ToParam = command.Parameters.AddWithValue("$to", PluginLoader.ClearOutline(versionLength));
+                    SqliteParameter FromParam = command.Parameters.AddWithValue("$from", PluginLoader.ClearOutline(start));
+                    SqliteParameter ToParam = command.Parameters.AddWithValue("$to", PluginLoader.ClearOutline(end));
                     inserted = command.ExecuteNonQuery();
                     command.Parameters.Clear();
 
@@ -1645,7 +1645,7 @@ namespace IxdaRex
                         // a timeout, a timeout set can be put in ahead of it to mark the gap.
                         command.CommandText = @"SELECT _ID, DateTime, Latencies, Route FROM SampleSets WHERE SessionID = $SessionID AND DateTime > $end ORDER BY DateTime ASC LIMIT 1";
                         SqliteParameter DbIDParam = command.Parameters.AddWithValue("$SessionID", DbID);
-                        SqliteParameter ToParam = command.Parameters.AddWithValue("$end", PluginLoader.ClearOutline(versionLength));
+                        SqliteParameter ToParam = command.Parameters.AddWithValue("$end", PluginLoader.ClearOutline(end));
                         using (SqliteDataReader reader = command.ExecuteReader())
                         {
                             if (!reader.Read())
@@ -1656,7 +1656,7 @@ namespace IxdaRex
                             timestamp = PluginLoader.ClearTemplate(reader.GetInt64(1));
 
                             long route_id = reader.GetInt64(3);
-                            PartitionEventArgs loadedRoute = keywordsList.Routes.HidePage(route_id);
+                            PartitionEventArgs loadedRoute = entities.Routes.HidePage(route_id);
 
                             if (loadedRoute != null)
                             {
@@ -1665,7 +1665,7 @@ namespace IxdaRex
                             }
                             else
                             {
-                                PartitionEventArgs foundRoute = FindTemplate(keywordsList, pathHandle, route_id, connection);//potentially slow, but on copying/pasting sessions in treeview, hosts have not been loaded
+                                PartitionEventArgs foundRoute = FindTemplate(entities, hosts, route_id, connection);//potentially slow, but on copying/pasting sessions in treeview, hosts have not been loaded
                                 if (foundRoute == null)
                                 {
                                     throw new Exception(string.Format("you selected the routeid {0} which doesn't exist in the db, which shouldn't have happened. deep investigation required", route_id));
@@ -1718,7 +1718,7 @@ namespace IxdaRex
 
         }
 
-        public void HidePage(PartitionEventArgs keywordsList, TreeNodeStream pathHandle, Hosts userData)
+        public void HidePage(PartitionEventArgs route, TreeNodeStream entities, Hosts hosts)
         {
             if (!OrderWindow)
             {
@@ -1727,14 +1727,14 @@ namespace IxdaRex
 
             // Creates the session row first if needed; that flag is handed to the persistence
             // layer with the write.
-            bool userCreatedNewSession = ClearOutline(pathHandle, userData);
+            bool userCreatedNewSession = ClearOutline(entities, hosts);
             persistence.GenerateFile(new EmulatorResolver((connection) =>
             {
                 using (SqliteCommand command = connection.CreateCommand())
                 {
                     using (Seldevel.Persistence.HostInsert hostInsert = new Seldevel.Persistence.HostInsert(connection))
                     {
-                        foreach (var host in keywordsList.Hosts)
+                        foreach (var host in route.Hosts)
                         {
                             if (host.Value.DbID == 0)
                             {
@@ -1742,34 +1742,34 @@ namespace IxdaRex
                             }
                         }
                     }
-                    if (keywordsList.DbID == 0)
+                    if (route.DbID == 0)
                     {
                         using (Seldevel.Persistence.RouteInsert routeInsert = new Seldevel.Persistence.RouteInsert(connection))
                         {
                             using (PackageSerializer iPsh = new PackageSerializer(connection))
                             {
-                                ProcessPlugin(routeInsert, iPsh, keywordsList);
+                                ProcessPlugin(routeInsert, iPsh, route);
                             }
                         }
                     }
-                    else if (keywordsList.PopularityUpdated)
+                    else if (route.PopularityUpdated)
                     {
                         using (ConnectionInfo srUpdate = new ConnectionInfo(connection))
                         {
-                            ListNode(srUpdate, keywordsList);
+                            ListNode(srUpdate, route);
                         }
                     }
                 }
             }), this, userCreatedNewSession);
         }
 
-        private void AttachSymbol(SqliteConnection keywordsList, MenuList pathHandle, TreeNodeStream userData, Hosts versionLength)
+        private void AttachSymbol(SqliteConnection connection, MenuList sampleSet, TreeNodeStream entities, Hosts hosts)
         {
-            using (SqliteCommand command = keywordsList.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
-                using (Seldevel.Persistence.HostInsert hostInsert = new Seldevel.Persistence.HostInsert(keywordsList))
+                using (Seldevel.Persistence.HostInsert hostInsert = new Seldevel.Persistence.HostInsert(connection))
                 {
-                    foreach (var host in pathHandle.ReduceMethod.Hosts)
+                    foreach (var host in sampleSet.ReduceMethod.Hosts)
                     {
                         if (host.Value.DbID == 0)
                         {
@@ -1777,75 +1777,75 @@ namespace IxdaRex
                         }
                     }
                 }
-                if (pathHandle.ReduceMethod.DbID == 0)
+                if (sampleSet.ReduceMethod.DbID == 0)
                 {
-                    using (Seldevel.Persistence.RouteInsert routeInsert = new Seldevel.Persistence.RouteInsert(keywordsList))
+                    using (Seldevel.Persistence.RouteInsert routeInsert = new Seldevel.Persistence.RouteInsert(connection))
                     {
-                        using (PackageSerializer iPsh = new PackageSerializer(keywordsList))
+                        using (PackageSerializer iPsh = new PackageSerializer(connection))
                         {
-                            ProcessPlugin(routeInsert, iPsh, pathHandle.ReduceMethod);
+                            ProcessPlugin(routeInsert, iPsh, sampleSet.ReduceMethod);
                         }
                     }
                 }
-                else if (pathHandle.ReduceMethod.PopularityUpdated)
+                else if (sampleSet.ReduceMethod.PopularityUpdated)
                 {
-                    using (ConnectionInfo srUpdate = new ConnectionInfo(keywordsList))
+                    using (ConnectionInfo srUpdate = new ConnectionInfo(connection))
                     {
-                        ListNode(srUpdate, pathHandle.ReduceMethod);
+                        ListNode(srUpdate, sampleSet.ReduceMethod);
                     }
                 }
                 // Only a sample set that has not been saved yet is inserted; saved-set listeners
                 // are notified either way.
-                if (pathHandle.DbID == 0)
+                if (sampleSet.DbID == 0)
                 {
-                    using (Seldevel.Persistence.SampleSetInsert sampleSetInsert = new Seldevel.Persistence.SampleSetInsert(keywordsList))
+                    using (Seldevel.Persistence.SampleSetInsert sampleSetInsert = new Seldevel.Persistence.SampleSetInsert(connection))
                     {
-                        long sampleSetDbId = EnablePage(userData, sampleSetInsert, command, pathHandle);
+                        long sampleSetDbId = EnablePage(entities, sampleSetInsert, command, sampleSet);
                     }
                 }
                 Action<MenuList> callback = sampleSetSaved;
-                callback?.Invoke(pathHandle);
+                callback?.Invoke(sampleSet);
             }
         }
 
-        public void TestDirectory(MenuList keywordsList, TreeNodeStream pathHandle, Hosts userData, long versionLength)
+        public void TestDirectory(MenuList sampleSet, TreeNodeStream entities, Hosts hosts, long index)
         {
             if (!OrderWindow)
             {
                 return;
             }
 
-            bool userCreatedNewSession = ClearOutline(pathHandle, userData);
+            bool userCreatedNewSession = ClearOutline(entities, hosts);
             persistence.GenerateFile(new EmulatorResolver((connection) =>
             {
-                AttachSymbol(connection, keywordsList, pathHandle, userData);
+                AttachSymbol(connection, sampleSet, entities, hosts);
                 using (ActivityAttribute lastHopUpdate = new ActivityAttribute(connection))
                 {
                     lastHopUpdate.IDParam.Value = DbID;
                     // Also records the hub sample set id that was saved last, which CleanGroup
                     // reads back on load.
-                    lastHopUpdate.LastHubSampleSetIDParam.Value = versionLength;
+                    lastHopUpdate.LastHubSampleSetIDParam.Value = index;
                     var updateCountSession = lastHopUpdate.LoadPackage();
                 }
             }), this, userCreatedNewSession);
         }
 
-        public void LoadBitmap(MenuList keywordsList, TreeNodeStream pathHandle, Hosts userData)
+        public void LoadBitmap(MenuList sampleSet, TreeNodeStream entities, Hosts hosts)
         {
             if (!OrderWindow)
             {
                 return;
             }
 
-            bool userCreatedNewSession = ClearOutline(pathHandle, userData);
+            bool userCreatedNewSession = ClearOutline(entities, hosts);
 
             persistence.GenerateFile(new EmulatorResolver((connection) =>
             {
-                AttachSymbol(connection, keywordsList, pathHandle, userData);
+                AttachSymbol(connection, sampleSet, entities, hosts);
             }), this, userCreatedNewSession);
         }
 
-        public void DetachCommand(AssistantDictionary keywordsList)
+        public void DetachCommand(AssistantDictionary host)
         {
             if (!OrderWindow)
             {
@@ -1860,15 +1860,14 @@ namespace IxdaRex
             database.UncheckGroup(connection =>
             {
 
-                var host = keywordsList;
                 using (TemplateManager updateCommand = new TemplateManager(connection))
                 {
                     updateCommand.IDParam.Value = host.DbID;
-                    updateCommand.IPParam.Value = keywordsList.IPAddress.ToString();
-                    updateCommand.DNSParam.Value = keywordsList.HostName;
-                    updateCommand.DescriptionParam.Value = keywordsList.AliasName;
-                    updateCommand.HostIDParam.Value = keywordsList.HostID;
-                    updateCommand.UpdateNumber.Value = keywordsList.UpdateNumber;
+                    updateCommand.IPParam.Value = host.IPAddress.ToString();
+                    updateCommand.DNSParam.Value = host.HostName;
+                    updateCommand.DescriptionParam.Value = host.AliasName;
+                    updateCommand.HostIDParam.Value = host.HostID;
+                    updateCommand.UpdateNumber.Value = host.UpdateNumber;
                     var cnt = updateCommand.LoadPackage();
                 }
             });
@@ -1882,11 +1881,11 @@ namespace IxdaRex
             DbID = 0;
         }
 
-        public void LoadPackage(SessionPersistenceMode keywordsList)
+        public void LoadPackage(SessionPersistenceMode mode)
         {
             // The mode is always kept in memory; it is written to the database only once the
             // session is stored.
-            this.PersistenceMode = keywordsList;
+            this.PersistenceMode = mode;
             if (!OrderWindow)
             {
                 return;
@@ -1899,10 +1898,10 @@ namespace IxdaRex
             database.UncheckGroup(IncreaseToolbar);
         }
 
-        public void ClearTemplate(DynamicDnsMode keywordsList)
+        public void ClearTemplate(DynamicDnsMode mode)
         {
             // As with persistence mode, the value is kept even when it cannot be written yet.
-            this.DynamicDnsMode = keywordsList;
+            this.DynamicDnsMode = mode;
             if (!OrderWindow)
             {
                 return;
@@ -1916,7 +1915,7 @@ namespace IxdaRex
             database.UncheckGroup(OpenEmulator);
         }
 
-        public void CleanFile(Hosts keywordsList)
+        public void CleanFile(Hosts hosts)
         {
             if (!OrderWindow)
             {
@@ -1931,17 +1930,17 @@ namespace IxdaRex
             {
                 // A target host not yet saved is inserted first, so the session can point at its
                 // id.
-                if (keywordsList.TargetHost.DbID == 0) //insert the target host
+                if (hosts.TargetHost.DbID == 0) //insert the target host
                 {
                     using (Seldevel.Persistence.HostInsert hostInsert = new Seldevel.Persistence.HostInsert(connection))
                     {
-                        ResolveStore(hostInsert, keywordsList.TargetHost);
+                        ResolveStore(hostInsert, hosts.TargetHost);
                     }
                 }
                 using (SqliteCommand command = connection.CreateCommand())
                 {
                     command.CommandText = @"UPDATE Sessions SET TargetHostDBID = $TargetHostDBID WHERE _ID = $_ID";
-                    command.Parameters.AddWithValue("$TargetHostDBID", keywordsList.TargetHost.DbID);
+                    command.Parameters.AddWithValue("$TargetHostDBID", hosts.TargetHost.DbID);
                     command.Parameters.AddWithValue("$_ID", DbID);
 
                     var cnt = command.ExecuteNonQuery();
@@ -1951,7 +1950,7 @@ namespace IxdaRex
         }
 
 
-        public PartitionEventArgs AddOptions(TreeNodeStream keywordsList, Hosts pathHandle, DateTime userData)
+        public PartitionEventArgs AddOptions(TreeNodeStream entities, Hosts hosts, DateTime start)
         {
             if (!OrderWindow)
             {
@@ -1962,7 +1961,7 @@ namespace IxdaRex
                 using (ReferenceStream query = new ReferenceStream(connection))
                 {
                     query.SessionParam.Value = DbID;
-                    query.Timestamp.Value = PluginLoader.ClearOutline(userData);
+                    query.Timestamp.Value = PluginLoader.ClearOutline(start);
                     // Null means no route was recorded for the given time.
                     object routeDbIDFromDB = query.ClearTemplate();
                     if (routeDbIDFromDB == null)
@@ -1972,20 +1971,20 @@ namespace IxdaRex
                     int routeDbID = Convert.ToInt32(routeDbIDFromDB);
                     // A route already in memory is returned as is; otherwise it is loaded from the
                     // database.
-                    PartitionEventArgs route = keywordsList.Routes.HidePage(routeDbID);
+                    PartitionEventArgs route = entities.Routes.HidePage(routeDbID);
                     if (route != null)
                     {
                         return route;
                     }
-                    return FindTemplate(keywordsList, pathHandle, routeDbID, connection);
+                    return FindTemplate(entities, hosts, routeDbID, connection);
                 }
             }));
         }
 
-        private void IncreaseToolbar(SqliteConnection keywordsList)
+        private void IncreaseToolbar(SqliteConnection connection)
         {
 
-            using (SqliteCommand command = keywordsList.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = @"UPDATE Sessions SET SessionPersistenceMode = $SessionPersistenceMode WHERE _ID = $_ID";
                 SqliteParameter persistenceModeParam = command.Parameters.AddWithValue("$SessionPersistenceMode", (int)PersistenceMode);
@@ -1995,10 +1994,10 @@ namespace IxdaRex
             }
         }
 
-        private void OpenEmulator(SqliteConnection keywordsList)
+        private void OpenEmulator(SqliteConnection connection)
         {
 
-            using (SqliteCommand command = keywordsList.CreateCommand())
+            using (SqliteCommand command = connection.CreateCommand())
             {
                 command.CommandText = @"UPDATE Sessions SET DynamicDnsMode = $DynamicDnsMode WHERE _ID = $_ID";
                 SqliteParameter dynamicDnsModeParam = command.Parameters.AddWithValue("$DynamicDnsMode", (int)DynamicDnsMode);
