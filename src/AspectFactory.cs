@@ -843,7 +843,7 @@ namespace IxdaRex
 			ImageConverter.ReduceMethod(ImageStream.ReduceMethod(34020));
 			OnWriterStarted?.Invoke();
 			driveInvoker.Pending = new List<MemoryDictionary>();
-			AutoResetEvent @object = new AutoResetEvent(initialState: false);
+			AutoResetEvent pause = new AutoResetEvent(initialState: false);
 			while (true)
 			{
 				try
@@ -877,13 +877,13 @@ namespace IxdaRex
 					}
 					// Grouping by session calls QuoteMenu once per session, however many items
 					// that session had in the batch.
-					foreach (var item2 in from vp in controlResolver.Outer.Pending
-						group vp by vp.SessionStorage into ctlp
-						select ctlp.Key)
+					foreach (var session in from work in controlResolver.Outer.Pending
+						group work by work.SessionStorage into bySession
+						select bySession.Key)
 					{
 						try
 						{
-							item2.QuoteMenu();
+							session.QuoteMenu();
 						}
 						catch (Exception obj4)
 						{
@@ -899,7 +899,7 @@ namespace IxdaRex
 						break;
 					}
 					QuoteLine();
-					@object.WaitOne(TimeSpan.FromMilliseconds(350.0));
+					pause.WaitOne(TimeSpan.FromMilliseconds(350.0));
 				}
 				catch (Exception obj6)
 				{
@@ -928,70 +928,70 @@ namespace IxdaRex
 		/// </summary>
 		private DatabaseFactory BuildSolution(DbDataReader reader)
 		{
-			long @int = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34117)));
-			string @string = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(34122)));
-			string string2 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7158)));
-			string string3 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7549)));
+			long dbId = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34117)));
+			string sessionId = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(34122)));
+			string originalTarget = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7158)));
+			string targetAddress = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(7549)));
 			Seldevel.Controller.CollectorMode collectorMode = (Seldevel.Controller.CollectorMode)(byte)reader.GetInt32(reader.GetOrdinal(ImageStream.ReduceMethod(34141)));
-			string text = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34168))));
-			long int2 = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34189)));
-			long int3 = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34216)));
-			string text2 = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34241))));
+			string sentinelId = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34168))));
+			long hubSentinelId = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34189)));
+			long hubSessionId = reader.GetInt64(reader.GetOrdinal(ImageStream.ReduceMethod(34216)));
+			string magnetoId = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34241))));
 			string string4 = reader.GetString(reader.GetOrdinal(ImageStream.ReduceMethod(34260)));
 			string text3 = AssistantProvider.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34267))));
 			Seldevel.Controller.DynamicDnsMode dynamicDnsMode = (Seldevel.Controller.DynamicDnsMode)reader.GetInt32(reader.GetOrdinal(ImageStream.ReduceMethod(34284)));
 			// The address column is kept as the target. If the 34267 column is non-empty it is
 			// combined in; otherwise a non-empty 34260 column is used. The 34267 column wins when
 			// both are present.
-			string text4 = string3;
+			string targetDescription = targetAddress;
 			if (!string.IsNullOrEmpty(text3))
 			{
-				text4 = ConnectionConverter.ReduceMethod(text4, ImageStream.ReduceMethod(10203), text3);
+				targetDescription = ConnectionConverter.ReduceMethod(targetDescription, ImageStream.ReduceMethod(10203), text3);
 			}
 			else if (!string.IsNullOrEmpty(string4))
 			{
-				text4 = ConnectionConverter.ReduceMethod(text4, ImageStream.ReduceMethod(10203), string4);
+				targetDescription = ConnectionConverter.ReduceMethod(targetDescription, ImageStream.ReduceMethod(10203), string4);
 			}
 			long? num = (long?)OptionsEditor.ReduceMethod(reader.GetValue(reader.GetOrdinal(ImageStream.ReduceMethod(34313))));
-			long value = num ?? 0;
-			int ordinal = reader.GetOrdinal(ImageStream.ReduceMethod(34344));
+			long persistenceMode = num ?? 0;
+			int adHocLoadCyclesOrdinal = reader.GetOrdinal(ImageStream.ReduceMethod(34344));
 			long value2;
-			if (!reader.IsDBNull(ordinal))
+			if (!reader.IsDBNull(adHocLoadCyclesOrdinal))
 			{
-				num = (long?)OptionsEditor.ReduceMethod(reader.GetValue(ordinal));
+				num = (long?)OptionsEditor.ReduceMethod(reader.GetValue(adHocLoadCyclesOrdinal));
 				value2 = num ?? 0;
 			}
 			else
 			{
 				value2 = 0L;
 			}
-			long value3 = value2;
-			int ordinal2 = reader.GetOrdinal(ImageStream.ReduceMethod(34375));
-			int ordinal3 = reader.GetOrdinal(ImageStream.ReduceMethod(34408));
-			int ordinal4 = reader.GetOrdinal(ImageStream.ReduceMethod(34437));
-			DateTime time = default(DateTime);
-			PaneInvoker.ReduceMethod(ref time);
-			DateTime time2 = default(DateTime);
-			PaneInvoker.ReduceMethod(ref time2);
-			long num2 = 0L;
-			if (!reader.IsDBNull(ordinal4))
+			long adHocLoadCycles = value2;
+			int startTimeOrdinal = reader.GetOrdinal(ImageStream.ReduceMethod(34375));
+			int endTimeOrdinal = reader.GetOrdinal(ImageStream.ReduceMethod(34408));
+			int sampleCountOrdinal = reader.GetOrdinal(ImageStream.ReduceMethod(34437));
+			DateTime startTime = default(DateTime);
+			PaneInvoker.ReduceMethod(ref startTime);
+			DateTime endTime = default(DateTime);
+			PaneInvoker.ReduceMethod(ref endTime);
+			long sampleCount = 0L;
+			if (!reader.IsDBNull(sampleCountOrdinal))
 			{
-				num2 = reader.GetInt64(ordinal4);
+				sampleCount = reader.GetInt64(sampleCountOrdinal);
 			}
-			if (!reader.IsDBNull(ordinal2))
+			if (!reader.IsDBNull(startTimeOrdinal))
 			{
-				time = PluginLoader.ClearTemplate(reader.GetInt64(ordinal2));
+				startTime = PluginLoader.ClearTemplate(reader.GetInt64(startTimeOrdinal));
 			}
-			if (!reader.IsDBNull(ordinal3))
+			if (!reader.IsDBNull(endTimeOrdinal))
 			{
-				time2 = PluginLoader.ClearTemplate(reader.GetInt64(ordinal3));
+				endTime = PluginLoader.ClearTemplate(reader.GetInt64(endTimeOrdinal));
 			}
 			bool hasSamples;
 			// A session is marked as having samples only if its sample count is positive. The
 			// timing check against the current time is made only in that case.
-			if (num2 > 0)
+			if (sampleCount > 0)
 			{
-				DateTime left = time;
+				DateTime left = startTime;
 				DateTime now = default(DateTime);
 				PaneInvoker.ReduceMethod(ref now);
 				hasSamples = ResourceEventArgs.ReduceMethod(left, now);
@@ -1002,7 +1002,7 @@ namespace IxdaRex
 			}
 			// IPAddress.Parse throws on a malformed address. The callers that list many sessions
 			// catch this per row and skip that session.
-			return new DatabaseFactory(@int, @string, time, time2, string2, text4, IPAddress.Parse(string3), (Seldevel.Persistence.SessionPersistenceMode)(int)value, (int)value3, (int)num2, dynamicDnsMode, text2, text, int2, int3, collectorMode, Seldevel.Persistence.SessionState.Unknown)
+			return new DatabaseFactory(dbId, sessionId, startTime, endTime, originalTarget, targetDescription, IPAddress.Parse(targetAddress), (Seldevel.Persistence.SessionPersistenceMode)(int)persistenceMode, (int)adHocLoadCycles, (int)sampleCount, dynamicDnsMode, magnetoId, sentinelId, hubSentinelId, hubSessionId, collectorMode, Seldevel.Persistence.SessionState.Unknown)
 			{
 				HasSamples = hasSamples
 			};
