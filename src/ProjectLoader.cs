@@ -473,14 +473,14 @@ namespace IxdaRex
 		}
 		/// <summary>
 		/// Adds one notice for each variable whose value is null, meaning it has no replacement,
-		/// that appears in userData.
+		/// that appears in text.
 		/// </summary>
-		private static void AddUnsupportedVariableNotices(Dictionary<string, string> variables, QueueAttribute target, string userData)
+		private static void AddUnsupportedVariableNotices(Dictionary<string, string> variables, QueueAttribute target, string text)
 		{
 			List<string> unsupported = variables
 				.Where(pair => pair.Value == null)
 				.Select(pair => pair.Key)
-				.Where(key => DriveInfo.ReduceMethod(userData, key))
+				.Where(key => DriveInfo.ReduceMethod(text, key))
 				.ToList();
 			if (unsupported.Count > 0)
 			{
