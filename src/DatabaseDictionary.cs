@@ -24,7 +24,7 @@ namespace IxdaRex
         string[] EnablePlugin();
         Seldevel.Persistence.ISessionSnapshot[] LoadPackage();
         long ClearOutline(string sessionId);
-        Seldevel.Persistence.ISessionSnapshot[] IncreaseActivity(string configToken);
+        Seldevel.Persistence.ISessionSnapshot[] IncreaseActivity(string sessionId);
         Seldevel.Persistence.ISessionSyncState[] ClearTemplate(string sessionId);
         void SaveStore(int dbId);
         void QuoteLine();
