@@ -123,30 +123,30 @@ namespace IxdaRex
 		/// <summary>
 		/// Gets all comments matching the predicate.
 		/// </summary>
-		public System.Collections.Generic.IList<PaneHelper> IncreaseActivity(Func<PaneHelper, bool> updateNumber)
+		public System.Collections.Generic.IList<PaneHelper> IncreaseActivity(Func<PaneHelper, bool> predicate)
 		{
 			lock (_comments)
-				return _comments.Where(updateNumber).ToList();
+				return _comments.Where(predicate).ToList();
 		}
 
 		/// <summary>
 		/// Gets all comments matching the predicate, cast to the given type. The predicate runs under the lock, so be careful doing too much there.
 		/// </summary>
-		public IList<I> IncreaseActivity<I>(Func<PaneHelper, bool> updateNumber) where I : IComment
+		public IList<I> IncreaseActivity<I>(Func<PaneHelper, bool> predicate) where I : IComment
 		{
 			lock (_comments)
-				return _comments.Where(updateNumber).Cast<I>().ToList();
+				return _comments.Where(predicate).Cast<I>().ToList();
 		}
 
 		/// <summary>
 		/// Runs a custom search over the comments. The function runs under the lock, so be careful doing too much there.
 		/// </summary>
-		/// <param name="next"></param>
+		/// <param name="search"></param>
 		/// <returns></returns>
-		public PaneHelper UnregisterView(Func<List<PaneHelper>, PaneHelper> next)
+		public PaneHelper UnregisterView(Func<List<PaneHelper>, PaneHelper> search)
 		{
 			lock (_comments)
-				return next(_comments);
+				return search(_comments);
 		}
 
 		/// <summary>
