@@ -15,10 +15,10 @@ namespace IxdaRex
 
         protected abstract void ResolvePlugin();
 
-        public XmlFileInfo(SqliteConnection nameID, SqliteTransaction fontHandle)
+        public XmlFileInfo(SqliteConnection connection, SqliteTransaction transaction)
         {
-            afv = nameID;
-            afw = fontHandle;
+            afv = connection;
+            afw = transaction;
 
             aft = afv.CreateCommand();
             if (afw != null)
@@ -33,12 +33,12 @@ namespace IxdaRex
             ResolvePlugin();
         }
 
-        protected SqliteParameter DeleteAspect(string nameID, DbType fontHandle)
+        protected SqliteParameter DeleteAspect(string name, DbType type)
         {
             var param = aft.CreateParameter();
-            param.DbType = fontHandle;
-            param.ParameterName = nameID;
-            var contentMin = aft.Parameters.Add(param);
+            param.DbType = type;
+            param.ParameterName = name;
+            aft.Parameters.Add(param);
             return param;
         }
 
