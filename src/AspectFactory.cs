@@ -474,17 +474,15 @@ namespace IxdaRex
 			// Dictionary.Add throws on a duplicate key, so no table name may appear in both
 			// dictionaries. A clash would fail the type initializer and make AspectFactory
 			// unusable.
-			foreach (KeyValuePair<string, string[]> item in LaterTables)
+			foreach (KeyValuePair<string, string[]> element in LaterTables)
 			{
-				KeyValuePair<string, string[]> element = item;
 				Tables.Add(element.Key, element.Value);
 			}
 			// Appending here means QuoteMenu on a new database builds the same index set that
 			// upgrade steps 11 and 12 leave on an old one.
-			foreach (SelectionSet item2 in LaterIndexes)
+			foreach (SelectionSet index in LaterIndexes)
 			{
-				SelectionSet item3 = item2;
-				Indexes.Add(item3);
+				Indexes.Add(index);
 			}
 		}
 
@@ -802,9 +800,8 @@ namespace IxdaRex
 		{
 			using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
 			using SqliteCommand sqliteCommand = connection.CreateCommand();
-			foreach (KeyValuePair<string, string[]> item in Tables)
+			foreach (KeyValuePair<string, string[]> keyValuePair in Tables)
 			{
-				KeyValuePair<string, string[]> keyValuePair = item;
 				sqliteCommand.CommandText = string.Format(ImageStream.ReduceMethod(33824), keyValuePair.Key, string.Join(ImageStream.ReduceMethod(3370), keyValuePair.Value));
 				int num = sqliteCommand.ExecuteNonQuery();
 			}
@@ -819,9 +816,8 @@ namespace IxdaRex
 		{
 			using SqliteTransaction sqliteTransaction = connection.BeginTransaction();
 			using SqliteCommand sqliteCommand = connection.CreateCommand();
-			foreach (SelectionSet item in Indexes)
+			foreach (SelectionSet selectionSet in Indexes)
 			{
-				SelectionSet selectionSet = item;
 				string arg = string.Join(ImageStream.ReduceMethod(4276), selectionSet.Columns);
 				string arg2 = string.Format(ImageStream.ReduceMethod(33897), selectionSet.Table, arg);
 				string arg3 = string.Join(ImageStream.ReduceMethod(3370), selectionSet.Columns);
@@ -1024,14 +1020,13 @@ namespace IxdaRex
 
 		public string[] DisconnectLine()
 		{
-			GroupAttribute<SqliteConnection> sessionStorage = Database;
 			// The delegate is cached in a static field, so later calls do not allocate a new one.
 			Func<SqliteConnection, List<string>> selector = Queries.ListSessions;
 			if (selector == null)
 			{
 				selector = Queries.ListSessions = Queries.Instance.UpdateMemory;
 			}
-			return sessionStorage.UpdateMemory(selector).ToArray();
+			return Database.UpdateMemory(selector).ToArray();
 		}
 
 		public bool UnregisterView()
@@ -1387,9 +1382,8 @@ namespace IxdaRex
 									list.Add(@int);
 								}
 							}
-							foreach (int item in list)
+							foreach (int inserted in list)
 							{
-								int inserted = item;
 								sqliteCommand3.CommandText = ImageStream.ReduceMethod(140314);
 								sqliteCommand3.Parameters.AddWithValue(ImageStream.ReduceMethod(19892), Guid.NewGuid().ToString());
 								sqliteCommand3.Parameters.AddWithValue(ImageStream.ReduceMethod(19447), inserted);
@@ -1506,9 +1500,8 @@ namespace IxdaRex
 							using SqliteCommand sqliteCommand11 = connection.CreateCommand();
 							// Creates the tables that came with this version, using the same
 							// definitions that fresh creation uses.
-							foreach (KeyValuePair<string, string[]> item2 in LaterTables)
+							foreach (KeyValuePair<string, string[]> keyValuePair in LaterTables)
 							{
-								KeyValuePair<string, string[]> keyValuePair = item2;
 								sqliteCommand11.CommandText = string.Format(ImageStream.ReduceMethod(33824), keyValuePair.Key, string.Join(ImageStream.ReduceMethod(3370), keyValuePair.Value));
 								sqliteCommand11.ExecuteNonQuery();
 							}
@@ -1538,9 +1531,8 @@ namespace IxdaRex
 							using SqliteCommand sqliteCommand13 = connection.CreateCommand();
 							// Creates the indexes that came with this version, using the same
 							// definitions that fresh creation uses.
-							foreach (SelectionSet item3 in LaterIndexes)
+							foreach (SelectionSet selectionSet in LaterIndexes)
 							{
-								SelectionSet selectionSet = item3;
 								string arg = string.Join(ImageStream.ReduceMethod(4276), selectionSet.Columns);
 								string arg2 = string.Format(ImageStream.ReduceMethod(33897), selectionSet.Table, arg);
 								string arg3 = string.Join(ImageStream.ReduceMethod(3370), selectionSet.Columns);
@@ -1561,9 +1553,8 @@ namespace IxdaRex
 							// Runs the whole index list again, including the LaterIndexes
 							// indexes that step 11 already built. This step relies on that being
 							// harmless.
-							foreach (SelectionSet item4 in Indexes)
+							foreach (SelectionSet selectionSet2 in Indexes)
 							{
-								SelectionSet selectionSet2 = item4;
 								string arg4 = string.Join(ImageStream.ReduceMethod(4276), selectionSet2.Columns);
 								string arg5 = string.Format(ImageStream.ReduceMethod(33897), selectionSet2.Table, arg4);
 								string arg6 = string.Join(ImageStream.ReduceMethod(3370), selectionSet2.Columns);
@@ -1891,28 +1882,22 @@ namespace IxdaRex
 					{
 						try
 						{
-							MethodManager methodManager = new MethodManager();
+							MethodManager syncState = new MethodManager();
 							long? num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(34117))));
-							methodManager.SessionUniqueID = AssistantProvider.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(34168))));
-							MethodManager obj = methodManager;
+							syncState.SessionUniqueID = AssistantProvider.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(34168))));
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(34216))));
-							obj.HubSessionID = num ?? 0;
-							MethodManager methodManager2 = methodManager;
+							syncState.HubSessionID = num ?? 0;
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(34189))));
-							methodManager2.HubSentinelID = num ?? 0;
-							MethodManager obj2 = methodManager;
+							syncState.HubSentinelID = num ?? 0;
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(154658))));
-							obj2.LastHostUpdateID = num ?? 0;
-							MethodManager obj3 = methodManager;
+							syncState.LastHostUpdateID = num ?? 0;
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(154699))));
-							obj3.LastCommentUpdateID = num ?? 0;
-							MethodManager obj4 = methodManager;
+							syncState.LastCommentUpdateID = num ?? 0;
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(154746))));
-							obj4.LastRouteID = num ?? 0;
-							MethodManager obj5 = methodManager;
+							syncState.LastRouteID = num ?? 0;
 							num = (long?)OptionsEditor.ReduceMethod(sqliteDataReader.GetValue(sqliteDataReader.GetOrdinal(ImageStream.ReduceMethod(154769))));
-							obj5.LastSampleSetID = num ?? 0;
-							list.Add(methodManager);
+							syncState.LastSampleSetID = num ?? 0;
+							list.Add(syncState);
 						}
 						catch (Exception obj6)
 						{
