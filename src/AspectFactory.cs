@@ -135,7 +135,7 @@ namespace IxdaRex
 
 		private bool ManualWalCheckpoints;
 
-		private GroupAttribute<SqliteConnection> Database;
+		private GroupAttribute<SqliteConnection> Connections;
 
 		private ContextAttribute AlertConfigStore;
 
@@ -488,7 +488,7 @@ namespace IxdaRex
 
 		public AspectFactory(GroupAttribute<SqliteConnection> database, Action onWriterStarted = null)
 		{
-			Database = database;
+			Connections = database;
 			OnWriterStarted = onWriterStarted;
 		}
 
@@ -760,11 +760,11 @@ namespace IxdaRex
 		public void AttachCondition()
 		{
 			DetachCommand();
-			_ = Database;
+			_ = Connections;
 			ResourceService.UncheckGroup.ReduceMethod += Order;
-			AlertConfigStorage = new PartitionStream(Database, BatchBuildPane);
-			SquadStorage = new OutlineManager(Database, CheckActivator);
-			AggregateSampleRequests = new XmlFileScope(Database, GenerateConfig);
+			AlertConfigStorage = new PartitionStream(Connections, BatchBuildPane);
+			SquadStorage = new OutlineManager(Connections, CheckActivator);
+			AggregateSampleRequests = new XmlFileScope(Connections, GenerateConfig);
 			// LongRunning gives the endless writer loop its own thread instead of holding a pool
 			// thread.
 			Task.Factory.StartNew(UncheckForm, TaskCreationOptions.LongRunning);
@@ -777,7 +777,7 @@ namespace IxdaRex
 			lineConverter.Upgraded = false;
 			// When the upgrade moved the version forward, a checkpoint follows at once. It only
 			// has an effect when manual checkpoints are enabled.
-			Database.UncheckGroup(lineConverter.ReduceMethod);
+			Connections.UncheckGroup(lineConverter.ReduceMethod);
 			if (lineConverter.Upgraded)
 			{
 				QuoteLine();
@@ -856,7 +856,7 @@ namespace IxdaRex
 						controlResolver.Outer.Pending.Add(result);
 					}
 					controlResolver.NewSessionIds = new List<string>();
-					Database.UncheckGroup(controlResolver.ReduceMethod);
+					Connections.UncheckGroup(controlResolver.ReduceMethod);
 					// New sessions are announced only after the batch transaction has committed,
 					// so a listener that reads a session back will find it. A failing listener is
 					// reported and does not stop the rest.
@@ -1015,7 +1015,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(functionLoader.ReduceMethod);
+			return Connections.UpdateMemory(functionLoader.ReduceMethod);
 		}
 
 		public string[] DisconnectLine()
@@ -1026,7 +1026,7 @@ namespace IxdaRex
 			{
 				selector = Queries.ListSessions = Queries.Instance.UpdateMemory;
 			}
-			return Database.UpdateMemory(selector).ToArray();
+			return Connections.UpdateMemory(selector).ToArray();
 		}
 
 		public bool UnregisterView()
@@ -1035,7 +1035,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(Queries.HasSessions ?? (Queries.HasSessions = Queries.Instance.LoadPackage));
+			return Connections.UpdateMemory(Queries.HasSessions ?? (Queries.HasSessions = Queries.Instance.LoadPackage));
 		}
 
 		public string[] EnablePlugin()
@@ -1044,7 +1044,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(CloneNetwork);
+			return Connections.UpdateMemory(CloneNetwork);
 		}
 
 		public Seldevel.Persistence.ISessionSnapshot[] LoadPackage()
@@ -1053,7 +1053,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(CleanGroup);
+			return Connections.UpdateMemory(CleanGroup);
 		}
 
 		public long ClearOutline(string sessionId)
@@ -1064,7 +1064,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(domainSerializer.ReduceMethod);
+			return Connections.UpdateMemory(domainSerializer.ReduceMethod);
 		}
 
 		public Seldevel.Persistence.ISessionSnapshot[] IncreaseActivity(string sessionId)
@@ -1076,7 +1076,7 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(partitionQueue.ReduceMethod);
+			return Connections.UpdateMemory(partitionQueue.ReduceMethod);
 		}
 
 		public Seldevel.Persistence.ISessionSyncState[] ClearTemplate(string sessionId)
@@ -1088,14 +1088,14 @@ namespace IxdaRex
 			{
 				DeleteDevice();
 			}
-			return Database.UpdateMemory(assemblyEditor.ReduceMethod);
+			return Connections.UpdateMemory(assemblyEditor.ReduceMethod);
 		}
 
 		public void SaveStore(int dbId)
 		{
 			MethodTable methodTable = new MethodTable();
 			methodTable.Id = dbId;
-			Database.UncheckGroup(methodTable.ReduceMethod);
+			Connections.UncheckGroup(methodTable.ReduceMethod);
 		}
 
 		/// <summary>
@@ -1112,7 +1112,7 @@ namespace IxdaRex
 			viewScope.Busy = 0;
 			viewScope.LogFrames = 0;
 			viewScope.CheckpointedFrames = 0;
-			Database.UncheckGroup(viewScope.ReduceMethod);
+			Connections.UncheckGroup(viewScope.ReduceMethod);
 			if (viewScope.LogFrames == -1)
 			{
 				throw new Exception(ImageStream.ReduceMethod(34460));
@@ -1127,7 +1127,7 @@ namespace IxdaRex
 		{
 			QueueContext queueContext = new QueueContext();
 			queueContext.SessionId = sessionId;
-			int num = Database.UpdateMemory(queueContext.ReduceMethod);
+			int num = Connections.UpdateMemory(queueContext.ReduceMethod);
 			if (num == -1)
 			{
 				return null;
@@ -1139,7 +1139,7 @@ namespace IxdaRex
 
 		public EmulatorLoader UpdateMemory(string sessionId, string originalTarget, string magnetoId = "", string sentinelId = "", long hubSentinelId = 0L, long hubSessionId = 0L, Seldevel.Controller.CollectorMode mode = Seldevel.Controller.CollectorMode.Local)
 		{
-			return new ProcessStack(this, Database, 0, ErrorHandler)
+			return new ProcessStack(this, Connections, 0, ErrorHandler)
 			{
 				SessionID = sessionId,
 				OriginalTarget = originalTarget,
@@ -1157,7 +1157,7 @@ namespace IxdaRex
 			treeNodeToken.Owner = this;
 			treeNodeToken.SessionId = sessionId;
 			treeNodeToken.Flag = readOnly;
-			return Database.UpdateMemory(treeNodeToken.ReduceMethod);
+			return Connections.UpdateMemory(treeNodeToken.ReduceMethod);
 		}
 
 		/// <summary>
@@ -1165,7 +1165,7 @@ namespace IxdaRex
 		/// </summary>
 		public EmulatorLoader UncheckGroup(string sessionId, SqliteConnection connection, bool readOnly)
 		{
-			ProcessStack processStack = new ProcessStack(this, Database, 0, ErrorHandler);
+			ProcessStack processStack = new ProcessStack(this, Connections, 0, ErrorHandler);
 			if (processStack.EnablePlugin(sessionId, connection, !readOnly))
 			{
 				return processStack;
@@ -1191,7 +1191,7 @@ namespace IxdaRex
 		{
 			Domain domain = new Domain();
 			domain.Value = deleteThreshold;
-			List<string> list = Database.UncheckGroup<List<string>>(domain.ReduceMethod);
+			List<string> list = Connections.UncheckGroup<List<string>>(domain.ReduceMethod);
 			OutlineInvoker outlineInvoker = IncreaseAddinHandler;
 			outlineInvoker?.Invoke(list);
 			foreach (string item in list)
