@@ -17,33 +17,33 @@ namespace IxdaRex
 
       private readonly IList<AlertLogEntryModel> _logEntries = new List<AlertLogEntryModel>();
 
-      public DeploymentScope(IAlertSystem keywordsList, IPingServer pathHandle)
+      public DeploymentScope(IAlertSystem alertSystem, IPingServer pingServer)
       {
          cmdCancel = new WindowInvoker(ReduceMethod);
 
-         IEnumerable<AlertLogEntry> alertLogEntries = keywordsList.GetAlertLogEntries();
+         IEnumerable<AlertLogEntry> alertLogEntries = alertSystem.GetAlertLogEntries();
 
-         var userData = new Dictionary<string, ICollector>();
+         var collectors = new Dictionary<string, ICollector>();
 
          // Collectors are cached per session ID, so each session is resolved, and loaded, at most
          // once.
          foreach (var item in alertLogEntries) {
             ICollector collector;
-            if (userData.ContainsKey(item.SessionID)) {
-               collector = userData[item.SessionID];
+            if (collectors.ContainsKey(item.SessionID)) {
+               collector = collectors[item.SessionID];
             }
             else {
-               var versionLength = pathHandle.GetCollectorIDBySessionID(item.SessionID);
-               collector = pathHandle.GetCollectorByID(versionLength);
+               var collectorID = pingServer.GetCollectorIDBySessionID(item.SessionID);
+               collector = pingServer.GetCollectorByID(collectorID);
 
                // No collector means the session is not loaded yet; loading it yields the ID to
                // look up again.
                if (collector == null) {
-                  var databaseState = pathHandle.LoadSession(item.SessionID);
-                  collector = pathHandle.GetCollectorByID(databaseState);
+                  var loadedCollectorID = pingServer.LoadSession(item.SessionID);
+                  collector = pingServer.GetCollectorByID(loadedCollectorID);
                }
 
-               userData.Add(item.SessionID, collector);
+               collectors.Add(item.SessionID, collector);
             }
 
             // Entries keep the order in which the alert system returned them.
