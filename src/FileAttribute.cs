@@ -576,8 +576,8 @@ namespace IxdaRex
                                 // The target is resolved to its collector through its session. A
                                 // null collector means the target is not running, and it gets a
                                 // warning.
-                                var sessionID = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorIDBySessionID(targetGuid);
-                                ICollector collector = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorByID(sessionID);
+                                var collectorID = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorIDBySessionID(targetGuid);
+                                ICollector collector = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorByID(collectorID);
                                 if (collector != null)
                                 {
                                     collector.SetConfiguration(existingNamedConfigGuid);
@@ -610,8 +610,8 @@ namespace IxdaRex
                                     continue;
                                 }
                                 var targetGuid = target.ReduceMethod();
-                                var sessionID = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorIDBySessionID(targetGuid);
-                                ICollector collector = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorByID(sessionID);
+                                var collectorID = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorIDBySessionID(targetGuid);
+                                ICollector collector = IxdaRex.WPF.MainWindow.Instance.PingServer.GetCollectorByID(collectorID);
                                 if (collector == null)
                                 {
                                     migrationResult.AddMigrationNote(IxdaRex.WPF.LegacyMigrations.MigrationOption.Alerts, IxdaRex.WPF.LegacyMigrations.MigrationNoteType.Warning,
