@@ -72,28 +72,28 @@ namespace Seldevel.Alerts.Conditions
 				{
 					samplesChecked++;
 
-					var sample_ = Collector.Entities.SampleSets.QuoteLine[i];
+					var iteration = Collector.Entities.SampleSets.QuoteLine[i];
 
-					if (sample_.TraceDatime < examineStart)
+					if (iteration.TraceDatime < examineStart)
 						break;
 
-					var choose = sample_.UpdateMemory(Host);
+					var latency = iteration.UpdateMemory(Host);
 
 					// A timed-out reply counts as over the limit even though it is not compared
 					// numerically.
-					if (!(choose > OverMS) && !NetworkSet.UpdateMemory(choose))
+					if (!(latency > OverMS) && !NetworkSet.UpdateMemory(latency))
 						//latency is under limit or is not applicable to the alert condition, does not count toward condition
 						continue;
 
 					var intervalThisSample = TimeSpan.Zero;
 					// A sample's span is the gap to the previous sample, or its own trace interval
 					// when it starts a trace or is the oldest loaded.
-					if (sample_.IsStartTrace || i == 0)
-						intervalThisSample = sample_.TraceInterval;
+					if (iteration.IsStartTrace || i == 0)
+						intervalThisSample = iteration.TraceInterval;
 					else
-						intervalThisSample = sample_.TraceDatime.Subtract(Collector.Entities.SampleSets.QuoteLine[i - 1].TraceDatime);
+						intervalThisSample = iteration.TraceDatime.Subtract(Collector.Entities.SampleSets.QuoteLine[i - 1].TraceDatime);
 
-					var intervalToEnd = sample_.TraceDatime.Subtract(examineStart);
+					var intervalToEnd = iteration.TraceDatime.Subtract(examineStart);
 					// Clips the span so time before the window start is not counted.
 					if (intervalThisSample > intervalToEnd)
 						intervalThisSample = intervalToEnd;
