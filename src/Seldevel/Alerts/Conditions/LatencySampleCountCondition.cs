@@ -33,7 +33,7 @@ namespace Seldevel.Alerts.Conditions
 		[Setting(5, ProductOS.NotSpecified, true)]
 		public int SamplesOver { get; set; }
 
-		[Setting((float)100, ProductOS.NotSpecified, true)]
+		[Setting(100f, ProductOS.NotSpecified, true)]
 		public float OverMS { get; set; }
 		#endregion index
 

@@ -27,7 +27,7 @@ namespace Seldevel.Alerts.Conditions
 
 		#region settings
 
-		[Setting((object)"203.0.113.1", ProductOS.NotSpecified, true)]
+		[Setting("203.0.113.1", ProductOS.NotSpecified, true)]
 		public string UserEnteredIP { get; set; }
 
 		/// <summary>
