@@ -281,12 +281,12 @@ namespace IxdaRex {
 			using (var command = connection.CreateCommand()) {
 				command.CommandText = "SELECT * FROM host_masks;";
 				using (var reader = command.ExecuteReader()) {
-					var userIDOrdinal      = reader.GetOrdinal("id");
+					var idOrdinal      = reader.GetOrdinal("id");
 					var alertIDOrdinal     = reader.GetOrdinal("alert_id");
 					var hostMaskOrdinal = reader.GetOrdinal("ip_mask");
 					while (reader.Read()) {
 						var item = new HostMaskAlertBinding() {
-							ID     = reader.GetInt32(userIDOrdinal),
+							ID     = reader.GetInt32(idOrdinal),
 							AlertID = reader.GetInt32(alertIDOrdinal),
 							IPMask = FunctionCollection.UnregisterView(reader.GetString(hostMaskOrdinal))
 						};
@@ -304,13 +304,13 @@ namespace IxdaRex {
 			using (var command = connection.CreateCommand()) {
 				command.CommandText = "SELECT * FROM session_host_alerts;";
 				using (var reader = command.ExecuteReader()) {
-					var userIDOrdinal      = reader.GetOrdinal("id");
+					var idOrdinal      = reader.GetOrdinal("id");
 					var alertIDOrdinal     = reader.GetOrdinal("alert_id");
 					var sessionIDOrdinal   = reader.GetOrdinal("session_id");
 					var hostIDOrdinal      = reader.GetOrdinal("host_id");
 					while (reader.Read()) {
 						var item = new SessionHostAlertBinding() {
-							ID     = reader.GetInt32(userIDOrdinal),
+							ID     = reader.GetInt32(idOrdinal),
 							AlertID = reader.GetInt32(alertIDOrdinal),
 							SessionID = reader.GetString(sessionIDOrdinal),
 							HostID = reader.GetInt32(hostIDOrdinal),
@@ -329,13 +329,13 @@ namespace IxdaRex {
 			using (var command = connection.CreateCommand()) {
 				command.CommandText = "SELECT * FROM alerts;";
 				using (var reader = command.ExecuteReader()) {
-					var userIDOrdinal     = reader.GetOrdinal("id");
+					var idOrdinal     = reader.GetOrdinal("id");
 					var nameOrdinal       = reader.GetOrdinal("name");
 					var conditionIDOrdinal = reader.GetOrdinal("condition_id");
 					var actionIDsOrdinal  = reader.GetOrdinal("action_ids");
 					while (reader.Read()) {
 						var item = new AlertConfig() {
-							ID = reader.GetInt32(userIDOrdinal),
+							ID = reader.GetInt32(idOrdinal),
 							Name = reader.GetString(nameOrdinal),
 							ConditionID = reader.GetInt32(conditionIDOrdinal),
 						};
@@ -463,7 +463,7 @@ namespace IxdaRex {
 			using (var command = connection.CreateCommand()) {
 				command.CommandText = "SELECT * FROM action_log;";
 				using (var reader = command.ExecuteReader()) {
-					var userIDOrdinal      = reader.GetOrdinal("id");
+					var idOrdinal      = reader.GetOrdinal("id");
 					var alertIDOrdinal     = reader.GetOrdinal("alert_id");
 					var alertActionIDOrdinal = reader.GetOrdinal("alert_action_id");
 					var alertActionTypeOrdinal = reader.GetOrdinal("alert_action_type");
@@ -475,7 +475,7 @@ namespace IxdaRex {
 					var actionDescOrdinal  = reader.GetOrdinal("action_desc");
 					while (reader.Read()) {
 						var item = new AlertLogEntry() {
-							ID     = reader.GetInt32(userIDOrdinal),
+							ID     = reader.GetInt32(idOrdinal),
 							AlertID = reader.GetInt32(alertIDOrdinal),
 							AlertActionID = reader.GetInt32(alertActionIDOrdinal),
 							AlertActionType = reader.GetString(alertActionTypeOrdinal),
