@@ -330,11 +330,11 @@ namespace Seldevel.Alerts.Actions
             // Blocking waits are used because this method runs synchronously inside the attachment
             // loop.
             var statDefs = pingServer.GetAllHostStatDefs().GetAwaiter().GetResult();
-            bool isPopulated = pingServer.IsMagnetoEnabledAsync().GetAwaiter().GetResult();
+            bool magnetoEnabled = pingServer.IsMagnetoEnabledAsync().GetAwaiter().GetResult();
 
             var statDefDict = new ActivityDictionary(statDefs);
 
-            var sharedProps = FormQueue.ReduceMethod(ConnectionSet.pathHandle, licenseService.GetCurrent().EffectiveMode, isPopulated, null);
+            var sharedProps = FormQueue.ReduceMethod(ConnectionSet.pathHandle, licenseService.GetCurrent().EffectiveMode, magnetoEnabled, null);
             sharedProps.StatDefs = statDefDict;
             var displaySettings = DisplaySettings.GetDefaults();
             // The scheduling callback runs the action at once, on this thread, and ignores the
