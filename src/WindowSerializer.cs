@@ -21,8 +21,8 @@ namespace IxdaRex
 		public const string keywordsList = "data-control-ident";
 		private Container liteHtmlContainer;
 		private readonly Dictionary<int, ControlHtmlElement> controls = new Dictionary<int, ControlHtmlElement>();
-		private ProcessProvider jSEngine;
-		private HtmlParser hTMLParser;
+		private ProcessProvider jsEngine;
+		private HtmlParser htmlParser;
 		private IHtmlDocument appliedDOM;
 		private LineLayout scriptSource;
 		private ConditionProvider dispatcher;
@@ -57,11 +57,11 @@ namespace IxdaRex
 		{
 			get
 			{
-				return this.jSEngine;
+				return this.jsEngine;
 			}
 			set
 			{
-				this.jSEngine = value;
+				this.jsEngine = value;
 			}
 		}
 		public LineLayout GetScriptSource
@@ -99,7 +99,7 @@ namespace IxdaRex
 			this.LiteHtmlContainer.ShouldCreateElementCallback = new ShouldCreateElementDelegate(this.ShouldCreateElement);
 			this.LiteHtmlContainer.CreateElementCallback = new CreateElementDelegate(this.CreateElement);
 			this.LiteHtmlContainer.AnchorClicked += new Action<string>(this.OnAnchorClicked);
-			this.hTMLParser = new HtmlParser(new HtmlParserOptions(), BrowsingContext.New(Configuration.Default.With<IEventLoop>((IBrowsingContext _) => new WindowSerializer.SynchronousEventLoop())));
+			this.htmlParser = new HtmlParser(new HtmlParserOptions(), BrowsingContext.New(Configuration.Default.With<IEventLoop>((IBrowsingContext _) => new WindowSerializer.SynchronousEventLoop())));
 		}
 		private void OnAnchorClicked(string url)
 		{
@@ -113,7 +113,7 @@ namespace IxdaRex
 				// The engine name is set before each run so that the script is tagged with where
 				// it came from. Control handlers do the same with the control's ID.
 				this.JSEngine.EngineName = PackageConverter.ReduceMethod(ImageStream.ReduceMethod(85445), url);
-				ProcessProvider processProvider = this.JSEngine.HidePage(script);
+				this.JSEngine.HidePage(script);
 			}
 		}
 		/// <summary>
@@ -133,13 +133,13 @@ namespace IxdaRex
 		}
 		public void UncheckGroup()
 		{
-			Type[] array = XmlFileDictionary.ReduceMethod(5);
-			array[0] = Type.GetTypeFromHandle(PageToken.ReduceMethod());
-			array[1] = Type.GetTypeFromHandle(IconCollection.ReduceMethod());
-			array[2] = Type.GetTypeFromHandle(StreamManager.ReduceMethod());
-			array[3] = Type.GetTypeFromHandle(CommandSerializer.ReduceMethod());
-			array[4] = Type.GetTypeFromHandle(PartitionFactory.ReduceMethod());
-			this.JSEngine = new ProcessProvider(null, array, false);
+			Type[] types = XmlFileDictionary.ReduceMethod(5);
+			types[0] = Type.GetTypeFromHandle(PageToken.ReduceMethod());
+			types[1] = Type.GetTypeFromHandle(IconCollection.ReduceMethod());
+			types[2] = Type.GetTypeFromHandle(StreamManager.ReduceMethod());
+			types[3] = Type.GetTypeFromHandle(CommandSerializer.ReduceMethod());
+			types[4] = Type.GetTypeFromHandle(PartitionFactory.ReduceMethod());
+			this.JSEngine = new ProcessProvider(null, types, false);
 			this.JSEngine.EngineName = ImageStream.ReduceMethod(85476);
 		}
 		/// <summary>
@@ -151,7 +151,7 @@ namespace IxdaRex
 		public void ReduceMethod(string source)
 		{
 			this.RemoveAllControls();
-			this.appliedDOM = this.hTMLParser.ParseDocument(source);
+			this.appliedDOM = this.htmlParser.ParseDocument(source);
 			new MutationObserver(new MutationCallback(this.OnMutations))
 				.Connect(this.appliedDOM.DocumentElement, true, true, null, null, null, null, null);
 			this.AddControls(this.appliedDOM.DocumentElement);
@@ -164,7 +164,7 @@ namespace IxdaRex
 			{
 				string src = script.GetAttribute("src");
 				this.JSEngine.EngineName = src ?? "script";
-				ProcessProvider processProvider = this.JSEngine.HidePage(src != null && this.GetScriptSource != null ? this.GetScriptSource(src) : script.TextContent);
+				this.JSEngine.HidePage(src != null && this.GetScriptSource != null ? this.GetScriptSource(src) : script.TextContent);
 			}
 			this.SplitClient();
 		}
@@ -193,12 +193,12 @@ namespace IxdaRex
 		{
 			// The fragment is copied into an array first because each AppendChild moves a node
 			// under the parent, which would change the collection while it was being enumerated.
-			INode[] array = this.hTMLParser.ParseFragment(html, parent).ToArray<INode>();
-			foreach (INode child in array)
+			INode[] nodes = this.htmlParser.ParseFragment(html, parent).ToArray<INode>();
+			foreach (INode child in nodes)
 			{
 				parent.AppendChild(child);
 			}
-			return array;
+			return nodes;
 		}
 
 		/// <summary>
@@ -274,7 +274,7 @@ namespace IxdaRex
 						// The control is told it left the DOM before its entry is dropped from the
 						// map.
 						controlHtmlElement.TriggerRemovedFromDom();
-						bool flag = this.controls.Remove(controlHtmlElement.LiteHtmlTagIdent);
+						this.controls.Remove(controlHtmlElement.LiteHtmlTagIdent);
 					}
 				}
 			}
@@ -351,7 +351,7 @@ namespace IxdaRex
 			if (!string.IsNullOrEmpty(control.OnChangeExpression))
 			{
 				this.JSEngine.EngineName = PackageConverter.ReduceMethod(control.ID, ImageStream.ReduceMethod(86158));
-				ProcessProvider processProvider = this.JSEngine.HidePage(control.OnChangeExpression);
+				this.JSEngine.HidePage(control.OnChangeExpression);
 			}
 		}
 		private void OnControlClicked(ControlHtmlElement control)
@@ -359,7 +359,7 @@ namespace IxdaRex
 			if (!string.IsNullOrEmpty(control.OnClickExpression))
 			{
 				this.JSEngine.EngineName = PackageConverter.ReduceMethod(control.ID, ImageStream.ReduceMethod(86187));
-				ProcessProvider processProvider = this.JSEngine.HidePage(control.OnClickExpression);
+				this.JSEngine.HidePage(control.OnClickExpression);
 			}
 		}
 		/// <summary>
@@ -373,46 +373,46 @@ namespace IxdaRex
 			if (ControlQueue.ReduceMethod(element) != null)
 			{
 				IHtmlInputElement htmlInputElement = ControlQueue.ReduceMethod(element);
-				string text = htmlInputElement.Type;
-				uint num = ToolbarQueue.ReduceMethod(text);
-				if (num <= 1135768689U)
+				string inputType = htmlInputElement.Type;
+				uint typeHash = ToolbarQueue.ReduceMethod(inputType);
+				if (typeHash <= 1135768689U)
 				{
-					if (num != 104373016U)
+					if (typeHash != 104373016U)
 					{
-						if (num != 467038368U)
+						if (typeHash != 467038368U)
 						{
-							if (num != 910909208U)
+							if (typeHash != 910909208U)
 							{
-								if (num == 1135768689U)
+								if (typeHash == 1135768689U)
 								{
-									if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85006)))
+									if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85006)))
 									{
 										return new ButtonControlHtmlElement(htmlInputElement, this.dispatcher);
 									}
 								}
 							}
-							else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85256)))
+							else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85256)))
 							{
 								return new TextBoxControlHtmlElement(htmlInputElement, this.dispatcher);
 							}
 						}
-						else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85273)))
+						else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85273)))
 						{
 							return new TextBoxControlHtmlElement(htmlInputElement, this.dispatcher);
 						}
 					}
-					else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(84764)))
+					else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(84764)))
 					{
 						return new CheckableControlHtmlElement(htmlInputElement, this.dispatcher);
 					}
 				}
-				else if (num <= 2867484483U)
+				else if (typeHash <= 2867484483U)
 				{
-					if (num != 2324124615U)
+					if (typeHash != 2324124615U)
 					{
-						if (num == 2867484483U)
+						if (typeHash == 2867484483U)
 						{
-							if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(86216)))
+							if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(86216)))
 							{
 								// One input type is rejected outright. This exception reaches
 								// whoever is adding controls, such as AddControls or mutation
@@ -421,29 +421,29 @@ namespace IxdaRex
 							}
 						}
 					}
-					else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85286)))
+					else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85286)))
 					{
 						return new TextBoxControlHtmlElement(htmlInputElement, this.dispatcher);
 					}
 				}
-				else if (num != 2923437748U)
+				else if (typeHash != 2923437748U)
 				{
-					if (num != 3185987134U)
+					if (typeHash != 3185987134U)
 					{
-						if (num == 4208725202U)
+						if (typeHash == 4208725202U)
 						{
-							if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85213)))
+							if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85213)))
 							{
 								return new RangeControlHtmlElement(htmlInputElement, this.dispatcher);
 							}
 						}
 					}
-					else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85247)))
+					else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(85247)))
 					{
 						return new TextBoxControlHtmlElement(htmlInputElement, this.dispatcher);
 					}
 				}
-				else if (AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(84781)))
+				else if (AspectTable.ReduceMethod(inputType, ImageStream.ReduceMethod(84781)))
 				{
 					return new RadioControlHtmlElement(htmlInputElement, this.dispatcher);
 				}
@@ -465,8 +465,8 @@ namespace IxdaRex
 		}
 		private bool ShouldCreateElement(string tag)
 		{
-			string text = tag.ToLowerInvariant();
-			return AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85982)) || AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85006)) || AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(85993)) || AspectTable.ReduceMethod(text, ImageStream.ReduceMethod(84626));
+			string tagName = tag.ToLowerInvariant();
+			return AspectTable.ReduceMethod(tagName, ImageStream.ReduceMethod(85982)) || AspectTable.ReduceMethod(tagName, ImageStream.ReduceMethod(85006)) || AspectTable.ReduceMethod(tagName, ImageStream.ReduceMethod(85993)) || AspectTable.ReduceMethod(tagName, ImageStream.ReduceMethod(84626));
 		}
 		/// <summary>
 		/// The attributes arrive as "name=value" lines separated by newlines. The first ident
@@ -481,30 +481,30 @@ namespace IxdaRex
 			}
 			char[] lineSeparators = DiskCollection.ReduceMethod(1);
 			lineSeparators[0] = '\n';
-			string[] array = attributes.Split(lineSeparators);
-			foreach (string line in array)
+			string[] lines = attributes.Split(lineSeparators);
+			foreach (string line in lines)
 			{
 				char[] valueSeparators = DiskCollection.ReduceMethod(1);
 				valueSeparators[0] = '=';
 				// Values that contain '=' are split further, and only the piece before the second
 				// '=' is read.
-				string[] array2 = line.Split(valueSeparators);
-				if (array2.Length > 1)
+				string[] nameAndValue = line.Split(valueSeparators);
+				if (nameAndValue.Length > 1)
 				{
-					if (AspectTable.ReduceMethod(array2[0].ToLower(), ImageStream.ReduceMethod(86121)))
+					if (AspectTable.ReduceMethod(nameAndValue[0].ToLower(), ImageStream.ReduceMethod(86121)))
 					{
 						// int.Parse throws on a value that is not numeric. The same applies
 						// wherever the ident attribute is parsed.
-						int num = int.Parse(array2[1]);
-						ControlHtmlElement arg;
-						if (this.controls.TryGetValue(num, out arg))
+						int ident = int.Parse(nameAndValue[1]);
+						ControlHtmlElement control;
+						if (this.controls.TryGetValue(ident, out control))
 						{
 							Action<ControlHtmlElement> action = this.LoadPackage;
 							if (action != null)
 							{
-								action(arg);
+								action(control);
 							}
-							return num;
+							return ident;
 						}
 						return 0;
 					}
