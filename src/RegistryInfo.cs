@@ -16,141 +16,141 @@ namespace IxdaRex
     /// </summary>
     class RegistryInfo
     {
-        public RegistryInfo(DirectoryType keywordsList)
+        public RegistryInfo(DirectoryType resources)
         {
-            this.keywordsList = keywordsList;
+            this.resources = resources;
         }
 
         /// <summary>
         /// Session block for a summary. Its SummaryID uses the same "session" form as the summaries
         /// list, so the front end can match the two.
         /// </summary>
-        private JObject ReduceMethod(DialogToken keywordsList)
+        private JObject ReduceMethod(DialogToken summaryView)
         {
-            JObject execution = new JObject();
+            JObject session = new JObject();
 
-            execution["Name"] = TreeNodeAttribute.ReduceMethod(keywordsList.Name);
-            execution["Focused"] = MemoryStack.ReduceMethod(!keywordsList.IsAllTargets);
-            execution["TimeGraphPeriod"] = DiskList.ReduceMethod(keywordsList.sy.TimeGraphPeriod.TotalMinutes);
-            execution["SummaryID"] = TreeNodeAttribute.ReduceMethod(PackageConverter.ReduceMethod(
+            session["Name"] = TreeNodeAttribute.ReduceMethod(summaryView.Name);
+            session["Focused"] = MemoryStack.ReduceMethod(!summaryView.IsAllTargets);
+            session["TimeGraphPeriod"] = DiskList.ReduceMethod(summaryView.sy.TimeGraphPeriod.TotalMinutes);
+            session["SummaryID"] = TreeNodeAttribute.ReduceMethod(PackageConverter.ReduceMethod(
                 "session",
-                ServerScope.UncheckGroup(keywordsList.UniqueID)));
+                ServerScope.UncheckGroup(summaryView.UniqueID)));
 
             // Focus times are written only when the summary has items; FocusPeriod is written
             // either way.
-            if (keywordsList.HasItems)
+            if (summaryView.HasItems)
             {
-                execution["FocusLeftTime"] = FormContext.ReduceMethod(keywordsList.sy.FocusLeftTime);
-                execution["FocusRightTime"] = FormContext.ReduceMethod(keywordsList.sy.FocusRightTime);
+                session["FocusLeftTime"] = FormContext.ReduceMethod(summaryView.sy.FocusLeftTime);
+                session["FocusRightTime"] = FormContext.ReduceMethod(summaryView.sy.FocusRightTime);
             }
-            execution["FocusPeriod"] = DiskList.ReduceMethod(keywordsList.sy.FocusPeriod.TotalSeconds);
+            session["FocusPeriod"] = DiskList.ReduceMethod(summaryView.sy.FocusPeriod.TotalSeconds);
 
-            execution["SessionLength"] = MenuItemEditor.ReduceMethod(keywordsList.TestDirectory().Count());
-            execution["ScaleSampleTimesMS"] = DomainEventArgs.ReduceMethod(keywordsList.tu);
+            session["SessionLength"] = MenuItemEditor.ReduceMethod(summaryView.TestDirectory().Count());
+            session["ScaleSampleTimesMS"] = DomainEventArgs.ReduceMethod(summaryView.tu);
 
-            execution["TargetHost"] = TreeNodeAttribute.ReduceMethod(keywordsList.ReduceMethod());
+            session["TargetHost"] = TreeNodeAttribute.ReduceMethod(summaryView.ReduceMethod());
             // Missing display settings are replaced on the token itself, so later calls see the
             // defaults as well.
-            if (keywordsList.sv == null)
-                keywordsList.sv = DisplaySettings.GetDefaults();
-            execution["LatencyWarnLevel"] = MenuItemEditor.ReduceMethod(keywordsList.sv.LatencyLevelWarn);
-            execution["LatencyCriticalLevel"] = MenuItemEditor.ReduceMethod(keywordsList.sv.LatencyLevelCritical);
+            if (summaryView.sv == null)
+                summaryView.sv = DisplaySettings.GetDefaults();
+            session["LatencyWarnLevel"] = MenuItemEditor.ReduceMethod(summaryView.sv.LatencyLevelWarn);
+            session["LatencyCriticalLevel"] = MenuItemEditor.ReduceMethod(summaryView.sv.LatencyLevelCritical);
 
-            return execution;
+            return session;
         }
 
         /// <summary>
         /// Session block for a single target. FocusActive and PreviewActive are always sent as 0.
         /// </summary>
-        private JObject UncheckGroup(MenuItemToken keywordsList)
+        private JObject UncheckGroup(MenuItemToken trace)
         {
-            JObject execution = new JObject();
+            JObject session = new JObject();
 
-            execution["SummaryID"] = TreeNodeAttribute.ReduceMethod(keywordsList.SessionID);
-            execution["OriginalTarget"] = TreeNodeAttribute.ReduceMethod(keywordsList.OriginalTarget);
-            execution["TargetIpAddress"] = TreeNodeAttribute.ReduceMethod(keywordsList.TargetHost.IPAddress.ToString());
-            execution["TargetName"] = TreeNodeAttribute.ReduceMethod(keywordsList.TargetHost.HostName);
+            session["SummaryID"] = TreeNodeAttribute.ReduceMethod(trace.SessionID);
+            session["OriginalTarget"] = TreeNodeAttribute.ReduceMethod(trace.OriginalTarget);
+            session["TargetIpAddress"] = TreeNodeAttribute.ReduceMethod(trace.TargetHost.IPAddress.ToString());
+            session["TargetName"] = TreeNodeAttribute.ReduceMethod(trace.TargetHost.HostName);
             // Running and Disabled both come from Status, and any other status leaves both false.
-            execution["Running"] = MemoryStack.ReduceMethod(keywordsList.Status == CollectorStatus.Running);
-            execution["Disabled"] = MemoryStack.ReduceMethod(keywordsList.Status == CollectorStatus.Uninitialized);
-            execution["UpdateIntervalMS"] = MenuItemEditor.ReduceMethod((int)keywordsList.UpdateMemory().TotalMilliseconds);
-            execution["TargetHost"] = TreeNodeAttribute.ReduceMethod(keywordsList.ReduceMethod());
+            session["Running"] = MemoryStack.ReduceMethod(trace.Status == CollectorStatus.Running);
+            session["Disabled"] = MemoryStack.ReduceMethod(trace.Status == CollectorStatus.Uninitialized);
+            session["UpdateIntervalMS"] = MenuItemEditor.ReduceMethod((int)trace.UpdateMemory().TotalMilliseconds);
+            session["TargetHost"] = TreeNodeAttribute.ReduceMethod(trace.ReduceMethod());
 
-            execution["FocusLeftTime"] = FormContext.ReduceMethod(keywordsList.sy.FocusLeftTime);
-            execution["FocusRightTime"] = FormContext.ReduceMethod(keywordsList.sy.FocusRightTime);
-            execution["FocusPeriod"] = DiskList.ReduceMethod(keywordsList.sy.FocusPeriod.TotalSeconds);
-            execution["FocusActive"] = MenuItemEditor.ReduceMethod(0);
-            execution["PreviewActive"] = MenuItemEditor.ReduceMethod(0);
+            session["FocusLeftTime"] = FormContext.ReduceMethod(trace.sy.FocusLeftTime);
+            session["FocusRightTime"] = FormContext.ReduceMethod(trace.sy.FocusRightTime);
+            session["FocusPeriod"] = DiskList.ReduceMethod(trace.sy.FocusPeriod.TotalSeconds);
+            session["FocusActive"] = MenuItemEditor.ReduceMethod(0);
+            session["PreviewActive"] = MenuItemEditor.ReduceMethod(0);
 
             // A hop row's SummaryID joins the same two IDs with the separator DirectoryType splits on,
             // so that it comes back as a host ID.
-            execution["HistoryURL"] = TreeNodeAttribute.ReduceMethod(
+            session["HistoryURL"] = TreeNodeAttribute.ReduceMethod(
                 ImageInvoker.ReduceMethod(
-                    keywordsList.SessionID, 
+                    trace.SessionID, 
                     "/history.json", 
-                    keywordsList.TargetHost.HostID));
+                    trace.TargetHost.HostID));
 
-            execution["TimeGraphPeriod"] = DiskList.ReduceMethod(keywordsList.sy.TimeGraphPeriod.TotalMinutes);
+            session["TimeGraphPeriod"] = DiskList.ReduceMethod(trace.sy.TimeGraphPeriod.TotalMinutes);
 
-            execution["LatencyWarnLevel"] = MenuItemEditor.ReduceMethod(keywordsList.sv.LatencyLevelWarn);
-            execution["LatencyCriticalLevel"] = MenuItemEditor.ReduceMethod(keywordsList.sv.LatencyLevelCritical);
+            session["LatencyWarnLevel"] = MenuItemEditor.ReduceMethod(trace.sv.LatencyLevelWarn);
+            session["LatencyCriticalLevel"] = MenuItemEditor.ReduceMethod(trace.sv.LatencyLevelCritical);
 
-            int sampleTimeMS = keywordsList.sv.ScaleSampleTimesMS;
-            execution["ScaleSampleTimesMS"] = MenuItemEditor.ReduceMethod(sampleTimeMS);
+            int sampleTimeMS = trace.sv.ScaleSampleTimesMS;
+            session["ScaleSampleTimesMS"] = MenuItemEditor.ReduceMethod(sampleTimeMS);
             // A configured scale of 0 falls back to the largest route latency in the current
             // graph.
             if (sampleTimeMS == 0)
-                execution["ScaleSampleTimesMS"] = DomainEventArgs.ReduceMethod(keywordsList.TraceGraphViewModel.MaxRouteLatency);
+                session["ScaleSampleTimesMS"] = DomainEventArgs.ReduceMethod(trace.TraceGraphViewModel.MaxRouteLatency);
 
-            return execution;
+            return session;
         }
 
         /// <summary>
         /// Position is the zero-based order of iteration, so the front end lays columns out in
         /// ColDefs order.
         /// </summary>
-        private JArray UpdateMemory(ActivityStack keywordsList)
+        private JArray UpdateMemory(ActivityStack colDefs)
         {
-            JArray execution = new JArray();
+            JArray columns = new JArray();
             int i = 0;
-            foreach (MethodStack beSel in keywordsList)
+            foreach (MethodStack colDef in colDefs)
             {
-                JObject jAvailability = new JObject();
-                jAvailability["name"] = TreeNodeAttribute.ReduceMethod(beSel.Name);
-                jAvailability["caption"] = TreeNodeAttribute.ReduceMethod(beSel.Caption);
-                jAvailability["average_speed"] = DomainEventArgs.ReduceMethod(beSel.UpdateMemory);
-                jAvailability["visible"] = MemoryStack.ReduceMethod(beSel.Visible);
-                jAvailability["position"] = MenuItemEditor.ReduceMethod(i++);
+                JObject column = new JObject();
+                column["name"] = TreeNodeAttribute.ReduceMethod(colDef.Name);
+                column["caption"] = TreeNodeAttribute.ReduceMethod(colDef.Caption);
+                column["average_speed"] = DomainEventArgs.ReduceMethod(colDef.UpdateMemory);
+                column["visible"] = MemoryStack.ReduceMethod(colDef.Visible);
+                column["position"] = MenuItemEditor.ReduceMethod(i++);
 
                 // The first check that matches picks the template code, so the order of these
                 // tests matters.
-                if (ProjectTable.ReduceMethod(beSel) != null)
-                    jAvailability["template"] = MenuItemEditor.ReduceMethod(0);
-                else if (ViewResolver.ReduceMethod(beSel) != null)
-                    jAvailability["template"] = MenuItemEditor.ReduceMethod(3);
-                else if (MenuItemContext.ReduceMethod(beSel) != null)
-                    jAvailability["template"] = MenuItemEditor.ReduceMethod(4);
-                else if (ActivityFactory.ReduceMethod(beSel) != null)
-                    jAvailability["template"] = MenuItemEditor.ReduceMethod(9);
+                if (ProjectTable.ReduceMethod(colDef) != null)
+                    column["template"] = MenuItemEditor.ReduceMethod(0);
+                else if (ViewResolver.ReduceMethod(colDef) != null)
+                    column["template"] = MenuItemEditor.ReduceMethod(3);
+                else if (MenuItemContext.ReduceMethod(colDef) != null)
+                    column["template"] = MenuItemEditor.ReduceMethod(4);
+                else if (ActivityFactory.ReduceMethod(colDef) != null)
+                    column["template"] = MenuItemEditor.ReduceMethod(9);
                 else
-                    jAvailability["template"] = MenuItemEditor.ReduceMethod(10);
+                    column["template"] = MenuItemEditor.ReduceMethod(10);
 
-                execution.Add(jAvailability);
+                columns.Add(column);
             }
 
-            return execution;
+            return columns;
         }
 
         /// <summary>
         /// The summary takes precedence and gives one row per target; otherwise there is one row
         /// per hop of the single target. With neither, the array is empty.
         /// </summary>
-        private JArray LoadPackage(MenuItemToken keywordsList, DialogToken pathHandle)
+        private JArray LoadPackage(MenuItemToken trace, DialogToken summaryView)
         {
-            JArray execution = new JArray();
-            if (pathHandle != null)
+            JArray rows = new JArray();
+            if (summaryView != null)
             {
-                foreach(DeploymentInvoker ping in pathHandle.TestDirectory())
+                foreach(DeploymentInvoker ping in summaryView.TestDirectory())
                 {
                     bool startsAcquired = ping.ul.Update(0, ping.uo, ping.um);
 
@@ -161,65 +161,65 @@ namespace IxdaRex
                     target["PacketLoss"] = DomainEventArgs.ReduceMethod(ping.ul.PacketLoss);
 
                     // hop stats
-                    foreach(MethodStack ess in pathHandle.ColDefs)
+                    foreach(MethodStack colDef in summaryView.ColDefs)
                     {
                         // Column names become JSON keys, so a column named like a fixed key such
                         // as PacketLoss replaces that value. Two columns with the same name keep
                         // only the last.
-                        target[ess.Name] = TreeNodeAttribute.ReduceMethod(ess.UncheckGroup(ping.ul));
+                        target[colDef.Name] = TreeNodeAttribute.ReduceMethod(colDef.UncheckGroup(ping.ul));
                     }
 
-                    execution.Add(target);
+                    rows.Add(target);
                 }
             }
-            else if (keywordsList != null)
+            else if (trace != null)
             {
-                DateTime focusLeftTime = keywordsList.sy.FocusLeftTime;
-                DateTime focusRightTime = keywordsList.sy.FocusRightTime;
+                DateTime focusLeftTime = trace.sy.FocusLeftTime;
+                DateTime focusRightTime = trace.sy.FocusRightTime;
                 // A zero focus period means no focus is set, so the whole stored range is used
                 // instead.
-                if (keywordsList.sy.FocusPeriod == TimeSpan.Zero)
+                if (trace.sy.FocusPeriod == TimeSpan.Zero)
                 {
-                    IDateTimeRange pendingRangeQueue = keywordsList.PrintDatabase();
-                    focusLeftTime = pendingRangeQueue.Start;
-                    focusRightTime = pendingRangeQueue.End;
+                    IDateTimeRange range = trace.PrintDatabase();
+                    focusLeftTime = range.Start;
+                    focusRightTime = range.End;
                 }
 
-                IRouteHostStats graphData = keywordsList.ReduceDialog(null, focusLeftTime, focusRightTime);
+                IRouteHostStats graphData = trace.ReduceDialog(null, focusLeftTime, focusRightTime);
                 // With no new stats, the view model keeps whatever it already holds.
                 if (graphData != null)
                 {
-                    keywordsList.TraceGraphViewModel.TestDirectory(graphData);
+                    trace.TraceGraphViewModel.TestDirectory(graphData);
                 }
 
                 // Each hop row carries its hop number alongside the same fields a target row has.
-                foreach (ProjectSet key in keywordsList.TraceGraphViewModel.IncreaseActivity())
+                foreach (ProjectSet key in trace.TraceGraphViewModel.IncreaseActivity())
                 {
                     JObject hop = new JObject();
                     hop["Hop"] = MenuItemEditor.ReduceMethod(key.Hop);
-                    hop["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(keywordsList.SessionID, ImageStream.ReduceMethod(6738), key.Host.HostID));
+                    hop["SummaryID"] = TreeNodeAttribute.ReduceMethod(ImageInvoker.ReduceMethod(trace.SessionID, ImageStream.ReduceMethod(6738), key.Host.HostID));
                     hop["TargetIpAddress"] = TreeNodeAttribute.ReduceMethod(key.Host.IPAddress.ToString());
                     hop["TargetName"] = TreeNodeAttribute.ReduceMethod(key.Host.HostName);
                     hop["PacketLoss"] = DomainEventArgs.ReduceMethod(key.PacketLoss);
 
                     // hop stats
-                    foreach (MethodStack ess in keywordsList.ColDefs)
+                    foreach (MethodStack colDef in trace.ColDefs)
                     {
-                        hop[ess.Name] = TreeNodeAttribute.ReduceMethod(ess.UncheckGroup(key));
+                        hop[colDef.Name] = TreeNodeAttribute.ReduceMethod(colDef.UncheckGroup(key));
                     }
 
-                    execution.Add(hop);
+                    rows.Add(hop);
                 }
             }
 
-            return execution;
+            return rows;
         }
 
-        public ContentResult ClearOutline(MenuItemToken keywordsList, DialogToken pathHandle, HttpRequest userData)
+        public ContentResult ClearOutline(MenuItemToken trace, DialogToken summaryView, HttpRequest request)
         {
             // Set options
             // Load Session/Target stats
-            JObject stats = ClearTemplate(keywordsList, pathHandle, userData);
+            JObject stats = ClearTemplate(trace, summaryView, request);
 
             return new ContentResult
             {
@@ -232,51 +232,51 @@ namespace IxdaRex
         /// <summary>
         /// Query settings are applied first, so every block below already reflects them.
         /// </summary>
-        public JObject ClearTemplate(MenuItemToken keywordsList, DialogToken pathHandle, HttpRequest userData)
+        public JObject ClearTemplate(MenuItemToken trace, DialogToken summaryView, HttpRequest request)
         {
             // If query string, set data
-            IncreaseActivity(keywordsList, pathHandle, userData);
+            IncreaseActivity(trace, summaryView, request);
 
             JObject data = new JObject();
 
             // With neither session given, the all-targets summary is used. If there is none,
             // ConditionStream.keywordsList stands in for its ID.
-            if (pathHandle == null && keywordsList == null)
+            if (summaryView == null && trace == null)
             {
-                pathHandle = this.keywordsList.UnregisterView(
+                summaryView = this.resources.UnregisterView(
                     PackageConverter.ReduceMethod(
                         "session", 
                         ServerScope.UncheckGroup(
-                            this.keywordsList.ReduceMethod
+                            this.resources.ReduceMethod
                                 .GetAllSummaryDetails().FirstOrDefault(
                                     details => details.IsAllTargets)?.UniqueID ?? ConditionStream.keywordsList)));
             }
 
-            if (pathHandle != null)
+            if (summaryView != null)
             {
-                pathHandle.SaveBuilder();
+                summaryView.SaveBuilder();
 
-                data["Session"] = this.ReduceMethod(pathHandle);
+                data["Session"] = this.ReduceMethod(summaryView);
 
             }
 
             // When both are given, this assignment replaces the summary's Session block.
-            if (keywordsList != null)
+            if (trace != null)
             {
-                keywordsList.TraceGraphViewModel.OrderIcon();
-                data["Session"] = this.UncheckGroup(keywordsList);
+                trace.TraceGraphViewModel.OrderIcon();
+                data["Session"] = this.UncheckGroup(trace);
             }
 
             // Each section is included when its query parameter is present; the parameter's value
             // is not read.
-            if (userData.Query["summaries"].Any())
+            if (request.Query["summaries"].Any())
             {
                 // show summaries
                 JArray summaries = new JArray();
                 JObject summary = new JObject();
                 // Sorting descending on the flag puts the all-targets summary first, and the rest
                 // follow by name.
-                foreach (Seldevel.Model.ISummaryDetails item in this.keywordsList.ReduceMethod.GetAllSummaryDetails().OrderByDescending(
+                foreach (Seldevel.Model.ISummaryDetails item in this.resources.ReduceMethod.GetAllSummaryDetails().OrderByDescending(
                     details => details.IsAllTargets).ThenBy(details => details.Name))
                 {
                     summary = new JObject();
@@ -293,28 +293,28 @@ namespace IxdaRex
 
             // Either parameter returns the columns, with summary columns taking precedence over
             // target columns.
-            if (userData.Query["columns"].Any() ||
-                userData.Query["columns-visible"].Any())
+            if (request.Query["columns"].Any() ||
+                request.Query["columns-visible"].Any())
             {
-                if (pathHandle != null)
+                if (summaryView != null)
                 {
-                    data["Columns"] = this.UpdateMemory(pathHandle.ColDefs);
+                    data["Columns"] = this.UpdateMemory(summaryView.ColDefs);
                 }
-                else if (keywordsList != null)
+                else if (trace != null)
                 {
-                    data["Columns"] = this.UpdateMemory(keywordsList.ColDefs);
+                    data["Columns"] = this.UpdateMemory(trace.ColDefs);
                 }
             }
 
-            if (userData.Query["hosts"].Any())
+            if (request.Query["hosts"].Any())
             {
-                data["Hosts"] = this.LoadPackage(keywordsList, pathHandle);
+                data["Hosts"] = this.LoadPackage(trace, summaryView);
             }
 
-            if (userData.Query["drops"].Any())
+            if (request.Query["drops"].Any())
             {
                 // populate drop downs
-                IBaseConfiguration[] dropData = this.keywordsList.ReduceMethod.GetConfigurations();
+                IBaseConfiguration[] dropData = this.resources.ReduceMethod.GetConfigurations();
 
                 // Each entry is an array holding the ID and then the name.
                 JArray dropsArr = new JArray();
@@ -333,44 +333,44 @@ namespace IxdaRex
         /// <summary>
         /// Applies settings passed in the query string before the data is built.
         /// </summary>
-        private void IncreaseActivity(MenuItemToken keywordsList, DialogToken pathHandle, HttpRequest userData)
+        private void IncreaseActivity(MenuItemToken trace, DialogToken summaryView, HttpRequest request)
         {
             // set values
-            if (userData.Query["col_widths"].Any())
+            if (request.Query["col_widths"].Any())
             {
                 // Columns of the summary win over those of the target when both are given.
-                ActivityStack colDefs = keywordsList?.ColDefs;
-                if (pathHandle != null)
-                    colDefs = pathHandle.ColDefs;
+                ActivityStack colDefs = trace?.ColDefs;
+                if (summaryView != null)
+                    colDefs = summaryView.ColDefs;
 
                 // Set Col Widths
                 for (int i = 0; i < colDefs.Count; i++)
                 {
                     // Query numbering starts at 1: width_col3=120.5 sets colDefs[2] to 120.5. A
                     // value that cannot be parsed leaves the width unchanged.
-                    if (userData.Query[$"width_col{(i + 1)}"].Any())
+                    if (request.Query[$"width_col{(i + 1)}"].Any())
                     {
                         float doubleWidth = 0;
-                        if (float.TryParse(userData.Query[$"width_col{(i + 1)}"], out doubleWidth))
+                        if (float.TryParse(request.Query[$"width_col{(i + 1)}"], out doubleWidth))
                             colDefs[i].UpdateMemory = doubleWidth;
                     }
                 }
             }
 
-            if (userData.Query["columns-visible"].Any())
+            if (request.Query["columns-visible"].Any())
             {
-                ActivityStack colDefs = keywordsList?.ColDefs;
-                if (pathHandle != null)
-                    colDefs = pathHandle.ColDefs;
+                ActivityStack colDefs = trace?.ColDefs;
+                if (summaryView != null)
+                    colDefs = summaryView.ColDefs;
 
                 for (int i = 0; i < colDefs.Count; i++)
                 {
                     // Visibility uses the same numbering, for example width_col2-visible=false
                     // hides colDefs[1]. Only values bool.TryParse accepts take effect.
-                    if (userData.Query[$"width_col{(i + 1)}-visible"].Any())
+                    if (request.Query[$"width_col{(i + 1)}-visible"].Any())
                     {
                         bool boolWidth = false;
-                        if (bool.TryParse(userData.Query[$"width_col{(i + 1)}-visible"], out boolWidth))
+                        if (bool.TryParse(request.Query[$"width_col{(i + 1)}-visible"], out boolWidth))
                             colDefs[i].Visible = boolWidth;
                     }
                 }
@@ -378,52 +378,52 @@ namespace IxdaRex
 
             // The period is in minutes, so TimeGraphPeriod=60 gives one hour. Here the target
             // takes precedence over the summary, the reverse of the column handling above.
-            if (userData.Query["TimeGraphPeriod"].Any())
+            if (request.Query["TimeGraphPeriod"].Any())
             {
                 int graphTime = 0;
-                if (int.TryParse(userData.Query["TimeGraphPeriod"], out graphTime))
+                if (int.TryParse(request.Query["TimeGraphPeriod"], out graphTime))
                 {
-                    if (keywordsList != null)
+                    if (trace != null)
                     {
-                        keywordsList.sy.TimeGraphPeriod = TimeSpan.FromMinutes(graphTime);
+                        trace.sy.TimeGraphPeriod = TimeSpan.FromMinutes(graphTime);
                     }
                     else
                     {
-                        pathHandle.sy.TimeGraphPeriod = TimeSpan.FromMinutes(graphTime);
+                        summaryView.sy.TimeGraphPeriod = TimeSpan.FromMinutes(graphTime);
                     }
                 }
             }
 
             // Only a single-target session has an update interval. The value is in milliseconds,
             // so update_time=2500 gives 2.5 seconds.
-            if (userData.Query["update_time"].Any() && keywordsList != null)
+            if (request.Query["update_time"].Any() && trace != null)
             {
                 // Collectors have an update time, this is per host
                 int updateTime = 0;
-                if (int.TryParse(userData.Query["update_time"], out updateTime))
+                if (int.TryParse(request.Query["update_time"], out updateTime))
                 {
                     TimeSpan updateTimeSpan = TimeSpan.FromMilliseconds(updateTime);
-                    keywordsList.LoadPackage(updateTimeSpan);
+                    trace.LoadPackage(updateTimeSpan);
                 }
             }
 
             // Sorting applies only to a summary. The parameter must equal a column Name exactly,
             // and an unknown name is ignored.
-            if (userData.Query["sort"].Any() && pathHandle != null)
+            if (request.Query["sort"].Any() && summaryView != null)
             {
-                string sort = userData.Query["sort"];
-                MethodStack scrollableinfo = pathHandle.ColDefs.FirstOrDefault(
+                string sort = request.Query["sort"];
+                MethodStack sortColumn = summaryView.ColDefs.FirstOrDefault(
                     column => column.Name == sort);
 
-                if (scrollableinfo != null)
+                if (sortColumn != null)
                 {
-                    pathHandle.RebuildToolbox(scrollableinfo, true);
+                    summaryView.RebuildToolbox(sortColumn, true);
                 }
             }
 
             return;
         }
 
-        DirectoryType keywordsList;
+        DirectoryType resources;
     }
 }
