@@ -51,63 +51,62 @@ namespace IxdaRex
       /// Returns true only after the server has started and stopped again; any exception while
       /// building, binding or stopping yields false.
       /// </summary>
-      public static async Task<bool> UncheckGroup(uint keywordsList)
+      public static async Task<bool> UncheckGroup(uint port)
       {
 
-         CancellationTokenSource pathHandle = default(CancellationTokenSource);
-         TextFileAttribute userData = default(TextFileAttribute);
-         Task<bool> versionLength = default(Task<bool>);
-         IWebHost databaseState = default(IWebHost);
+         CancellationTokenSource cancellation = default(CancellationTokenSource);
+         TextFileAttribute lifetimeWaits = default(TextFileAttribute);
+         Task<bool> stopped = default(Task<bool>);
+         IWebHost webHost = default(IWebHost);
 
          // Only index 0 is filled, so the returned array must have at least one slot.
-         string[] codepage = TreeNodeQueue.ReduceMethod(1);
-         codepage[0] = string.Format(ImageStream.ReduceMethod(6385), keywordsList);
-         string[] array = codepage;
+         string[] urls = TreeNodeQueue.ReduceMethod(1);
+         urls[0] = string.Format(ImageStream.ReduceMethod(6385), port);
          IWebHostBuilder serverBuilder = new WebHostBuilder()
-            .UseUrls(array)
+            .UseUrls(urls)
             .UseStartup<StubInvoker>()
             .UseKestrel();
 
          try {
             IWebHost host = serverBuilder.Build();
-            databaseState = host;
+            webHost = host;
 
             try {
                IApplicationLifetime applicationLifetime = host.Services.GetService<IApplicationLifetime>();
 
-               userData = new TextFileAttribute();
-               userData.keywordsList = applicationLifetime;
+               lifetimeWaits = new TextFileAttribute();
+               lifetimeWaits.keywordsList = applicationLifetime;
 
                // Both waits run on pool threads so the lifetime signals can be awaited without
                // blocking this method.
-               Task<bool> start = Task.Run((Func<bool>)userData.ReduceMethod);
-               Task<bool> done = Task.Run((Func<bool>)userData.UncheckGroup);
+               Task<bool> start = Task.Run((Func<bool>)lifetimeWaits.ReduceMethod);
+               Task<bool> done = Task.Run((Func<bool>)lifetimeWaits.UncheckGroup);
 
-               versionLength = done;
-               pathHandle = new CancellationTokenSource();
+               stopped = done;
+               cancellation = new CancellationTokenSource();
 
                host.Start();
                await start;
-               pathHandle.Cancel();
+               cancellation.Cancel();
                // Stopping is what raises ApplicationStopped, so it must come before awaiting done
                // or that wait never ends.
-               userData.keywordsList.StopApplication();
+               lifetimeWaits.keywordsList.StopApplication();
                await done;
-               userData = null;
-               versionLength = null;
-               pathHandle = null;
+               lifetimeWaits = null;
+               stopped = null;
+               cancellation = null;
             }
             finally {
                // Disposing in finally releases the port even when a wait throws.
-               if (userData != null) {
-                  userData.keywordsList.StopApplication();
+               if (lifetimeWaits != null) {
+                  lifetimeWaits.keywordsList.StopApplication();
                }
-               if (databaseState != null) {
-                  ((IDisposable)databaseState).Dispose();
+               if (webHost != null) {
+                  ((IDisposable)webHost).Dispose();
                }
             }
 
-            databaseState = null;
+            webHost = null;
             return true;
          }
          catch (IOException) {
@@ -119,23 +118,23 @@ namespace IxdaRex
          }
       } 
 
-      public static bool ReduceMethod(uint keywordsList)
+      public static bool ReduceMethod(uint port)
       {
          // Running on the pool keeps the awaits from resuming on the caller's synchronization
          // context, so blocking on Result from a UI thread does not deadlock.
-         return Task.Run(async () => await UncheckGroup(keywordsList)).Result;
+         return Task.Run(async () => await UncheckGroup(port)).Result;
       }
 
       /// <summary>
       /// Runs a program from the system directory with the port, domain and user name formatted
       /// into its arguments; whatever ViewDesigner.UncheckGroup returns is passed back.
       /// </summary>
-      public static DatabaseAttribute UpdateMemory(uint keywordsList)
+      public static DatabaseAttribute UpdateMemory(uint port)
       {
          string userDomainName = Environment.UserDomainName;
          string userName = Environment.UserName;
          string fileName = Path.Combine(Environment.SystemDirectory, ImageStream.ReduceMethod(118990));
-         string arguments = string.Format(ImageStream.ReduceMethod(119009), keywordsList, userDomainName, userName);
+         string arguments = string.Format(ImageStream.ReduceMethod(119009), port, userDomainName, userName);
          return ViewDesigner.UncheckGroup(fileName, arguments);
       }
    }
