@@ -18,9 +18,9 @@ namespace IxdaRex
 		public class ComponentService : IObjectConverter
 		{
 			private ControlSettings owner;
-			public ComponentService(ControlSettings keywordsList)
+			public ComponentService(ControlSettings owner)
 			{
-				this.owner = keywordsList;
+				this.owner = owner;
 			}
 			public bool TryConvert(object value, out JsValue result)
 			{
@@ -128,21 +128,21 @@ namespace IxdaRex
 		{
 			return new List<object>(items).ToArray();
 		}
-		public ControlSettings(bool keywordsList = false)
+		public ControlSettings(bool debug = false)
 		{
 			this.designer = new ComponentDesigner();
 			this.keywordsList = new ProcessProvider(delegate(Options options)
 			{
 				this.adp = options;
 				options.AddObjectConverter(new ControlSettings.ComponentService(this));
-				options.DebugMode(keywordsList);
-				options.AllowDebuggerStatement(keywordsList);
+				options.DebugMode(debug);
+				options.AllowDebuggerStatement(debug);
 			}, new Type[]
 			{
 				Type.GetTypeFromHandle(StubResolver.ReduceMethod()),
 				Type.GetTypeFromHandle(NetworkContext.ReduceMethod()),
 				Type.GetTypeFromHandle(GroupDictionary.ReduceMethod())
-			}, keywordsList);
+			}, debug);
 		}
 		/// <summary>
 		/// Parses the template, exposes the helper functions and caller values to the script, runs
