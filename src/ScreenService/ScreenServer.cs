@@ -94,14 +94,14 @@ namespace ScreenService
             {
                 request.Page = System.IO.Path.Combine(request.Page ?? "", "default.html");
             }
-            string directoryHTML = _loader.GetResourceString(request.Page);
+            string pageHTML = _loader.GetResourceString(request.Page);
 
             // Lets subscribers set up the script engine before the page script runs.
             if (OnScriptAboutToLoad != null)
             {
                 OnScriptAboutToLoad(scriptHelper.template.keywordsList.JintEngine, _loader, scriptHelper.template.ReduceMethod);
             }
-            result.HTML = scriptHelper.template.TestDirectory(request.Page, directoryHTML, args, _loader);
+            result.HTML = scriptHelper.template.TestDirectory(request.Page, pageHTML, args, _loader);
 
             // Returns the state object the script may have changed, so it goes back to the caller.
             result.WorkingStateData = request.WorkingStateData;
