@@ -326,7 +326,7 @@ namespace IxdaRex
                 }
 
                 // keep only the latest bundle for this stack trace
-                var defaultBundles = exceptionLog.Bundles.RemoveAll(b => AspectTable.ReduceMethod(b.StackTraceHash, s.StackTraceHash));
+                var removed = exceptionLog.Bundles.RemoveAll(b => AspectTable.ReduceMethod(b.StackTraceHash, s.StackTraceHash));
 
                 exceptionLog.Bundles.Add(s);
                 knownOccurrence.OccurrenceTimestamps.Add(s.DateTimeOccured);
