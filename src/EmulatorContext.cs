@@ -32,15 +32,15 @@ namespace IxdaRex
 		private int column;
 		private int line;
 		private ComponentDesigner designer = new ComponentDesigner();
-		public EmulatorContext(ComponentFactory keywordsList, string pathHandle)
+		public EmulatorContext(ComponentFactory factory, string fileName)
 		{
-			this.factory = keywordsList;
-			this.fileName = pathHandle;
+			this.factory = factory;
+			this.fileName = fileName;
 		}
 		public static void ReduceMethod(string fileName, string text, ComponentDesigner design, ComponentFactory resourceFactory)
 		{
-			EmulatorContext myVariables = new EmulatorContext(resourceFactory, fileName);
-			myVariables.ClearTemplate(text, design);
+			EmulatorContext myTemplateEngine = new EmulatorContext(resourceFactory, fileName);
+			myTemplateEngine.ClearTemplate(text, design);
 			resourceFactory.ReduceMethod(fileName, design.adm, design.IncreaseActivity());
 		}
 		/// <summary>
