@@ -45,20 +45,20 @@ namespace IxdaRex
 
         private PcitureStream<DeploymentInvoker> items = new PcitureStream<DeploymentInvoker>();
 
-        public DialogToken(IPingServer keywordsList, ISummary pathHandle, DisplaySettings userData, GeneralSettings versionLength, ActivityStack nodeMap, LicenseStatusMode variableList, bool firstCancel = false) : base(keywordsList, userData, versionLength)
+        public DialogToken(IPingServer pingServer, ISummary summaryModel, DisplaySettings displaySettings, GeneralSettings generalSettings, ActivityStack defaultColDefs, LicenseStatusMode effectiveMode, bool loadHosts = false) : base(pingServer, displaySettings, generalSettings)
         {
-            sz = keywordsList;
-            summary = pathHandle;
-            EffectiveMode = variableList;
+            sz = pingServer;
+            summary = summaryModel;
+            EffectiveMode = effectiveMode;
             this.configurationId = summary.ConfigurationID;
-            ColDefs = nodeMap.UpdateMemory();
-            DefaultColDefs = nodeMap;
+            ColDefs = defaultColDefs.UpdateMemory();
+            DefaultColDefs = defaultColDefs;
             // Existing summary hosts are loaded without waiting. Failures go to UnregisterView.
-            if (firstCancel)
+            if (loadHosts)
             {
                 BatchBuildDirectory();
             }
-            TgvmCollection = new Toolbar(keywordsList, this, true, EffectiveMode);
+            TgvmCollection = new Toolbar(pingServer, this, true, EffectiveMode);
             TgvmCollection.JumpPointRequested = new Toolbar.BookmarkEditor(ExtractAssembly);
             TgvmCollection.ScrollError += new OutlineLayout(UnregisterView);
             TgvmCollection.AddedRemovedTimegraphHost += new Action<BuilderStream>(DeleteDevice);
@@ -83,9 +83,9 @@ namespace IxdaRex
             return items.ReduceMethod().AsReadOnly();
         }
 
-        public bool LoadBitmap(out int keywordsList)
+        public bool LoadBitmap(out int count)
         {
-            return items.ClearOutline<int>(list => list.Count, out keywordsList);
+            return items.ClearOutline<int>(list => list.Count, out count);
         }
 
         public bool HasItems
@@ -123,13 +123,13 @@ namespace IxdaRex
         /// async void, so every exception must be handled here. An escaping one would not reach any
         /// caller. The ID is stored before awaiting so ReduceMethod reports the new value at once.
         /// </summary>
-        public override async void UncheckGroup(string keywordsList)
+        public override async void UncheckGroup(string configID)
         {
             try
             {
-                configurationId = keywordsList;
+                configurationId = configID;
 
-                await summary.SetConfigIDAsync(keywordsList).ConfigureAwait(false);
+                await summary.SetConfigIDAsync(configID).ConfigureAwait(false);
             }
             catch (OperationCanceledException)
             {
@@ -145,9 +145,9 @@ namespace IxdaRex
             return timeWindow;
         }
 
-        public override void LoadPackage(TimeSpan keywordsList)
+        public override void LoadPackage(TimeSpan traceInterval)
         {
-            timeWindow = keywordsList;
+            timeWindow = traceInterval;
         }
 
         #endregion
@@ -221,22 +221,22 @@ namespace IxdaRex
         /// DisconnectLine is raised even when no item matches the host. The item change itself goes
         /// through the render queue.
         /// </summary>
-        private void CleanFile(ITargetHostChangedArgs keywordsList)
+        private void CleanFile(ITargetHostChangedArgs args)
         {
-            DockingPaneToken dai = new DockingPaneToken
+            DockingPaneToken change = new DockingPaneToken
             {
                 Change = SummaryChangeType.HostIPChanged
             };
-            DeploymentInvoker target = items.UnregisterView(item => item.CollectorID == keywordsList.CollectorID && item.um.HostID == keywordsList.HostID);
+            DeploymentInvoker target = items.UnregisterView(item => item.CollectorID == args.CollectorID && item.um.HostID == args.HostID);
 
             if (target != null)
             {
-                ((AssistantDictionary)target.um).IPAddress = keywordsList.IPAddress;
-                dai.TargetItem = target;
-                scheduleInRenderQueue?.Invoke(() => onItemChange(dai));
+                ((AssistantDictionary)target.um).IPAddress = args.IPAddress;
+                change.TargetItem = target;
+                scheduleInRenderQueue?.Invoke(() => onItemChange(change));
             }
 
-            DisconnectLine?.Invoke(keywordsList);
+            DisconnectLine?.Invoke(args);
         }
 
         #endregion
@@ -293,7 +293,7 @@ namespace IxdaRex
             Task.Factory.StartNew(AttachSymbol, TaskCreationOptions.LongRunning);
         }
 
-        public void SearchSelection(ResourceInvoker keywordsList, EmulatorSettings pathHandle, Action userData)
+        public void SearchSelection(ResourceInvoker scheduler, EmulatorSettings itemChangeHandler, Action renderCompleteHandler)
         {
             // The render queue can be set up only once. pendingChanges is created here, and
             // Dispose uses its presence to know that OrderIcon was subscribed.
@@ -301,9 +301,9 @@ namespace IxdaRex
             {
                 throw new Exception("The render queue has already been set up.");
             }
-            scheduleInRenderQueue = keywordsList;
-            onItemChange = pathHandle;
-            onRenderComplete = userData;
+            scheduleInRenderQueue = scheduler;
+            onItemChange = itemChangeHandler;
+            onRenderComplete = renderCompleteHandler;
             pendingChanges = new ConcurrentQueue<DockingPaneToken>();
             ReducePlugin += new ToolbarConverter(OrderIcon);
         }
@@ -312,11 +312,11 @@ namespace IxdaRex
         /// This is subscribed to ReducePlugin, so every item change is batched here. The changes
         /// reach onItemChange on the render queue, not on the thread that raised them.
         /// </summary>
-        private void OrderIcon(DockingPaneToken keywordsList)
+        private void OrderIcon(DockingPaneToken change)
         {
-            if (keywordsList != null)
+            if (change != null)
             {
-                pendingChanges.Enqueue(keywordsList);
+                pendingChanges.Enqueue(change);
             }
             if (scheduleInRenderQueue != null)
             {
@@ -345,15 +345,14 @@ namespace IxdaRex
         /// <summary>
         /// Returns 0 when the host has no item or the item has no hop yet.
         /// </summary>
-        private int ExtractAssembly(IHost keywordsList, string pathHandle)
+        private int ExtractAssembly(IHost host, string collectorID)
         {
-            var collectorID = pathHandle;
-            DeploymentInvoker uiController = ProcessPlugin(collectorID, keywordsList.HostID);
+            DeploymentInvoker uiController = ProcessPlugin(collectorID, host.HostID);
             int? num = (uiController?.ul?.Hop);
             return num == null ? 0 : num.GetValueOrDefault();
         }
 
-        private void DeleteDevice(BuilderStream keywordsList)
+        private void DeleteDevice(BuilderStream args)
         {
             if (!TgvmCollection.HasTimeGraphs)
             {
@@ -381,16 +380,16 @@ namespace IxdaRex
         /// Only items whose configuration name actually differs are changed and reported, so a
         /// repeated event produces no extra display updates.
         /// </summary>
-        private void DetachCommand(IConfigurationChangedArgs keywordsList) { IConfigurationChangedArgs fl = keywordsList; foreach (var device in items.SplitClient(o => o.CollectorID == keywordsList.CollectorID && o.ul.ConfigName != fl.ConfigurationName)) { device.ul.ConfigName = fl.ConfigurationName; IncreaseToolbar(device); }; GenerateFile?.Invoke(fl); }
+        private void DetachCommand(IConfigurationChangedArgs args) { foreach (var device in items.SplitClient(o => o.CollectorID == args.CollectorID && o.ul.ConfigName != args.ConfigurationName)) { device.ul.ConfigName = args.ConfigurationName; IncreaseToolbar(device); }; GenerateFile?.Invoke(args); }
         /// <summary>
         /// As above, only items whose status differs are updated and reported.
         /// </summary>
-        private void JoinSymbol(ICollectorStatusEventArgs keywordsList) { ICollectorStatusEventArgs fl = keywordsList; foreach (var device in items.SplitClient(o => o.CollectorID == keywordsList.CollectorID && o.ul.CollectorStatus != fl.NewStatus)) { device.ul.CollectorStatus = fl.NewStatus; IncreaseToolbar(device); } }
-        private void TestActivity(string keywordsList, string pathHandle) { SymbolTable iu = IncreaseAddin; iu?.Invoke(keywordsList, pathHandle); }
+        private void JoinSymbol(ICollectorStatusEventArgs args) { foreach (var device in items.SplitClient(o => o.CollectorID == args.CollectorID && o.ul.CollectorStatus != args.NewStatus)) { device.ul.CollectorStatus = args.NewStatus; IncreaseToolbar(device); } }
+        private void TestActivity(string summaryUniqueID, string newName) { SymbolTable handler = IncreaseAddin; handler?.Invoke(summaryUniqueID, newName); }
 
-        private void QuoteMenu(IHostNameResolutionArgs keywordsList)
+        private void QuoteMenu(IHostNameResolutionArgs args)
         {
-            DeploymentInvoker uiController = ProcessPlugin((keywordsList).CollectorID, keywordsList.HostID);
+            DeploymentInvoker uiController = ProcessPlugin((args).CollectorID, args.HostID);
             if (uiController != null)
             {
                 OpenEmulator(uiController, ProcessDesigner.keywordsList);
@@ -400,7 +399,7 @@ namespace IxdaRex
         /// <summary>
         /// async void, so all failures are routed to UnregisterView instead of escaping.
         /// </summary>
-        private async void OrderWindow(ISummaryChangedEventArgs keywordsList)
+        private async void OrderWindow(ISummaryChangedEventArgs args)
         {
             try
             {
@@ -408,33 +407,33 @@ namespace IxdaRex
                 // HostAdded builds or reuses the item. HostRemoved drops matching items without
                 // closing their collectors. Any other change with a host ID targets that one item.
                 // Without a host ID it targets every item of the collector.
-                if (keywordsList.ChangeType == SummaryChangeType.HostAdded)
+                if (args.ChangeType == SummaryChangeType.HostAdded)
                 {
-                    DeploymentInvoker host = await CleanGroup(keywordsList.CollectorID, keywordsList.HostID).ConfigureAwait(false);
+                    DeploymentInvoker host = await CleanGroup(args.CollectorID, args.HostID).ConfigureAwait(false);
                     many.Add(host);
                 }
-                else if (keywordsList.ChangeType == SummaryChangeType.HostRemoved)
+                else if (args.ChangeType == SummaryChangeType.HostRemoved)
                 {
                     items.ReduceMethod().ForEach(i =>
                     {
-                        if (i.um.HostID == keywordsList.HostID && i.CollectorID == keywordsList.CollectorID)
+                        if (i.um.HostID == args.HostID && i.CollectorID == args.CollectorID)
                         {
                             SaveStore(i, false);
                             many.Add(i);
                         }
                     });
                 }
-                else if (keywordsList.HostID > 0)
+                else if (args.HostID > 0)
                 {
-                    var host = items.UnregisterView(item => item.um.HostID == keywordsList.HostID && item.CollectorID == keywordsList.CollectorID);
+                    var host = items.UnregisterView(item => item.um.HostID == args.HostID && item.CollectorID == args.CollectorID);
                     if (host != null)
                     {
                         many.Add(host);
                     }
                 }
-                else if (!string.IsNullOrEmpty(keywordsList.CollectorID))
+                else if (!string.IsNullOrEmpty(args.CollectorID))
                 {
-                    many = items.SplitClient(item => item.CollectorID == keywordsList.CollectorID);
+                    many = items.SplitClient(item => item.CollectorID == args.CollectorID);
                 }
 
                 if (ReducePlugin != null)
@@ -444,7 +443,7 @@ namespace IxdaRex
                         ReducePlugin?.Invoke(new DockingPaneToken()
                         {
                             TargetItem = item,
-                            Change = keywordsList.ChangeType
+                            Change = args.ChangeType
                         });
                     }
                 }
@@ -459,34 +458,34 @@ namespace IxdaRex
 
         #region Public API
 
-        public void BuildSolution(string keywordsList)
+        public void BuildSolution(string collectorID)
         {
             try
             {
-                this.summary.RemoveAllHostsFromSession(keywordsList);
+                this.summary.RemoveAllHostsFromSession(collectorID);
             }
             catch (OperationCanceledException)
             {
             }
         }
 
-        public void EnablePlugin(DeploymentInvoker keywordsList)
+        public void EnablePlugin(DeploymentInvoker item)
         {
             // A null item is ignored. Only the summary is told, and the list itself is not changed
             // here.
-            if (keywordsList != null)
+            if (item != null)
             {
-                summary.RemoveHost(keywordsList.CollectorID, keywordsList.um.HostID);
+                summary.RemoveHost(item.CollectorID, item.um.HostID);
             }
         }
 
-        private void SaveStore(DeploymentInvoker keywordsList, bool pathHandle)
+        private void SaveStore(DeploymentInvoker item, bool closeCollector)
         {
-            if (pathHandle)
+            if (closeCollector)
             {
-                keywordsList.Collector.Close(false);
+                item.Collector.Close(false);
             }
-            items.IncreaseActivity(keywordsList);
+            items.IncreaseActivity(item);
         }
 
         private void QuoteLine()
@@ -516,18 +515,18 @@ namespace IxdaRex
             }
         }
 
-        private void CheckActivator(ITraceEventArgs keywordsList)
+        private void CheckActivator(ITraceEventArgs args)
         {
             // A host ID of 0 is ignored, because ProcessPlugin throws on it.
-            if (keywordsList.HostID != 0)
+            if (args.HostID != 0)
             {
-                var uiController = ProcessPlugin(keywordsList.CollectorID, keywordsList.HostID);
+                var uiController = ProcessPlugin(args.CollectorID, args.HostID);
 
                 if (uiController != null)
                 {
-                    if (sy.MostRecentTrace < keywordsList.TraceDate)
+                    if (sy.MostRecentTrace < args.TraceDate)
                     {
-                        sy.MostRecentTrace = keywordsList.TraceDate;
+                        sy.MostRecentTrace = args.TraceDate;
                     }
 
                     // The hop is queued for a stats refresh only when instant updates are on.
@@ -538,16 +537,16 @@ namespace IxdaRex
                         updateSignal.Set();
                     }
 
-                    TgvmCollection.SyncResult(keywordsList, true);
+                    TgvmCollection.SyncResult(args, true);
                 }
             }
         }
 
-        public async Task<ICollector> GenerateConfig(string keywordsList, string pathHandle, TimeSpan userData, long versionLength)
+        public async Task<ICollector> GenerateConfig(string targetDescription, string configID, TimeSpan traceInterval, long sentinelID)
         {
             // The trace is created on the backend first, then its collector is fetched and its
             // target host is added to the list and the summary.
-            string traceID = await sz.CreateNewTraceOnSentinel(keywordsList, pathHandle, userData, versionLength, false).ConfigureAwait(false);
+            string traceID = await sz.CreateNewTraceOnSentinel(targetDescription, configID, traceInterval, sentinelID, false).ConfigureAwait(false);
 
             ICollector collector = await sz.GetCollectorByIDAsync(traceID).ConfigureAwait(false);
 
@@ -555,9 +554,9 @@ namespace IxdaRex
             return collector;
         }
 
-        public async Task<ICollector> UncheckForm(string keywordsList, string pathHandle, IPAddress userData, string versionLength, TimeSpan nodeMap, bool variableList = true)
+        public async Task<ICollector> UncheckForm(string targetDescription, string targetHostname, IPAddress targetIP, string configID, TimeSpan traceInterval, bool autoStart = true)
         {
-            string traceID = await sz.CreateNewTraceAsync(keywordsList, userData, pathHandle, versionLength, nodeMap, null, variableList).ConfigureAwait(false);
+            string traceID = await sz.CreateNewTraceAsync(targetDescription, targetIP, targetHostname, configID, traceInterval, null, autoStart).ConfigureAwait(false);
 
             ICollector collector = await sz.GetCollectorByIDAsync(traceID).ConfigureAwait(false);
             await CloneNetwork(collector.CollectorID, collector.TargetHost.HostID).ConfigureAwait(false);
@@ -569,37 +568,37 @@ namespace IxdaRex
         /// The host is added to the summary only after its item was built, so the summary never
         /// lists a host without a list item.
         /// </summary>
-        public async Task<DeploymentInvoker> CloneNetwork(string keywordsList, int pathHandle)
+        public async Task<DeploymentInvoker> CloneNetwork(string collectorID, int hostID)
         {
-            DeploymentInvoker devInv = await CleanGroup(keywordsList, pathHandle).ConfigureAwait(false);
+            DeploymentInvoker devInv = await CleanGroup(collectorID, hostID).ConfigureAwait(false);
 
             if (devInv != null)
             {
-                summary.AddHost(keywordsList, pathHandle);
+                summary.AddHost(collectorID, hostID);
             }
 
             return devInv;
         }
 
-        private async Task<DeploymentInvoker> CleanGroup(string keywordsList, int pathHandle)
+        private async Task<DeploymentInvoker> CleanGroup(string collectorID, int hostID)
         {
             DeploymentInvoker dev = DomainFactory.Value;
-            ICollector collector = await sz.GetCollectorByIDAsync(keywordsList).ConfigureAwait(false);
+            ICollector collector = await sz.GetCollectorByIDAsync(collectorID).ConfigureAwait(false);
 
             if (collector != null)
             {
-                IHost host = collector.GetHost(pathHandle);
+                IHost host = collector.GetHost(hostID);
                 DeploymentInvoker devInv = CleanGroup(collector, host);
                 dev = devInv;
             }
             return dev;
         }
 
-        private DeploymentInvoker CleanGroup(ICollector keywordsList, IHost pathHandle)
+        private DeploymentInvoker CleanGroup(ICollector collector, IHost host)
         {
             DeploymentInvoker devInv = DomainFactory.Value;
 
-            if (keywordsList == null)
+            if (collector == null)
             {
                 return null;
             }
@@ -607,72 +606,72 @@ namespace IxdaRex
             bool isTargetHost = false;
             // A null host means the collector's target host. Otherwise the host counts as the
             // target only when it is that same instance.
-            if (pathHandle == null)
+            if (host == null)
             {
-                pathHandle = keywordsList.TargetHost;
+                host = collector.TargetHost;
                 isTargetHost = true;
             }
             else
             {
-                isTargetHost = (keywordsList.TargetHost == pathHandle);
+                isTargetHost = (collector.TargetHost == host);
             }
 
-            if (pathHandle != null)
+            if (host != null)
             {
                 // An empty collector ID or a host ID of 0 cannot be looked up later by
                 // ProcessPlugin, so both are rejected before an item is created.
-                if (string.IsNullOrEmpty(keywordsList.CollectorID))
+                if (string.IsNullOrEmpty(collector.CollectorID))
                 {
                     throw new Exception("Trace ID is not valid!");
                 }
 
-                if (pathHandle.HostID == 0)
+                if (host.HostID == 0)
                 {
                     throw new Exception("Host ID is not valid!");
                 }
 
-                string traceName = keywordsList.GetConfigurationName();
-                CollectorStatus status = keywordsList.GetStatus();
-                string sentinelName = keywordsList.GetSentinelName();
+                string traceName = collector.GetConfigurationName();
+                CollectorStatus status = collector.GetStatus();
+                string sentinelName = collector.GetSentinelName();
 
                 // Get-or-add keyed by SessionID and HostID. A second call for the same host
                 // returns the existing item instead of creating a duplicate.
-                devInv = items.UpdateMemory(item => item.SessionID == keywordsList.SessionID && item.um.HostID == pathHandle.HostID, () => { return new DeploymentInvoker[] { new DeploymentInvoker(pathHandle, keywordsList, isTargetHost, traceName, status, sentinelName) }; }).FirstOrDefault();
+                devInv = items.UpdateMemory(item => item.SessionID == collector.SessionID && item.um.HostID == host.HostID, () => { return new DeploymentInvoker[] { new DeploymentInvoker(host, collector, isTargetHost, traceName, status, sentinelName) }; }).FirstOrDefault();
 
                 // MostRecentTrace only ever moves forward, to the latest data end seen.
-                if (sy.MostRecentTrace < keywordsList.GetDataTemporals().End)
+                if (sy.MostRecentTrace < collector.GetDataTemporals().End)
                 {
-                    sy.MostRecentTrace = keywordsList.GetDataTemporals().End;
+                    sy.MostRecentTrace = collector.GetDataTemporals().End;
                 }
             }
 
             return devInv;
         }
 
-        public void RegisterOutline(DeploymentInvoker keywordsList)
+        public void RegisterOutline(DeploymentInvoker item)
         {
-            keywordsList.Collector.Start();
+            item.Collector.Start();
         }
 
-        public void FindTemplate(DeploymentInvoker keywordsList)
+        public void FindTemplate(DeploymentInvoker item)
         {
-            CollectorStatus closed = keywordsList.Collector.Pause();
+            CollectorStatus closed = item.Collector.Pause();
         }
 
-        public void GeneratePath(DeploymentInvoker keywordsList)
+        public void GeneratePath(DeploymentInvoker item)
         {
-            CollectorStatus closed = keywordsList.Collector.Close(false);
-            TgvmCollection.RemoveView(keywordsList.um);
+            CollectorStatus closed = item.Collector.Close(false);
+            TgvmCollection.RemoveView(item.um);
         }
 
-        public bool ReduceBitmap(string keywordsList)
+        public bool ReduceBitmap(string collectorID)
         {
-            return items.TestDirectory(item => item.CollectorID == keywordsList);
+            return items.TestDirectory(item => item.CollectorID == collectorID);
         }
 
-        public ClientCollection EditMemory(int keywordsList, string pathHandle)
+        public ClientCollection EditMemory(int hostID, string collectorID)
         {
-            DeploymentInvoker uiController = ProcessPlugin(pathHandle, keywordsList);
+            DeploymentInvoker uiController = ProcessPlugin(collectorID, hostID);
 
             if (uiController != null)
             {
@@ -682,34 +681,34 @@ namespace IxdaRex
             throw new Exception("No hosts exist for the specified collector ID and host ID.");
         }
 
-        public void AddBuilder(ICollector keywordsList, IHost pathHandle)
+        public void AddBuilder(ICollector collector, IHost host)
         {
-            var instance = ProcessPlugin(keywordsList.CollectorID, pathHandle.HostID);
+            var instance = ProcessPlugin(collector.CollectorID, host.HostID);
 
             if (instance != null)
             {
-                instance.Collector.ReResolveDnsName(pathHandle.HostID);
+                instance.Collector.ReResolveDnsName(host.HostID);
             }
         }
 
-        public void ResolveStore(ICollector keywordsList, IHost pathHandle, string userData)
+        public void ResolveStore(ICollector collector, IHost host, string newName)
         {
-            var instance = ProcessPlugin(keywordsList.CollectorID, pathHandle.HostID);
+            var instance = ProcessPlugin(collector.CollectorID, host.HostID);
 
             if (instance != null)
             {
-                instance.Collector.RenameHost(pathHandle.HostID, userData);
+                instance.Collector.RenameHost(host.HostID, newName);
             }
         }
 
-        public ClientCollection EditMemory(DeploymentInvoker keywordsList)
+        public ClientCollection EditMemory(DeploymentInvoker item)
         {
-            return EditMemory(keywordsList.Collector, keywordsList.um);
+            return EditMemory(item.Collector, item.um);
         }
 
-        public ClientCollection EditMemory(ICollector keywordsList, IHost pathHandle)
+        public ClientCollection EditMemory(ICollector collector, IHost host)
         {
-            var dashboard = TgvmCollection.HostView(pathHandle, keywordsList.CollectorID);
+            var dashboard = TgvmCollection.HostView(host, collector.CollectorID);
             var timeRange = dashboard.Collector.GetDataTemporals();
             // The dashboard's time bounds are set from the collector's current data range.
             dashboard.MostRecentTime = timeRange.End;
@@ -717,27 +716,27 @@ namespace IxdaRex
             return dashboard;
         }
 
-        public DeploymentInvoker ProcessPlugin(string keywordsList, int pathHandle)
+        public DeploymentInvoker ProcessPlugin(string collectorID, int hostID)
         {
             // The same rules as item creation apply: a non-empty collector ID and a nonzero host
             // ID. Returns null when no item matches.
-            if (string.IsNullOrEmpty(keywordsList))
+            if (string.IsNullOrEmpty(collectorID))
             {
                 throw new Exception("CollectorID is not valid!");
             }
 
-            if (pathHandle == 0)
+            if (hostID == 0)
             {
                 throw new Exception("HostID is not valid!");
             }
 
             try
             {
-                return items.UnregisterView(item => item.CollectorID == keywordsList && item.um.HostID == pathHandle);
+                return items.UnregisterView(item => item.CollectorID == collectorID && item.um.HostID == hostID);
             }
             catch (InvalidOperationException ex)
             {
-                throw new Exception(string.Format("Multiple hosts exist with the given CollectorID ({0}) and HostID ({1}). This should absolutely not be possible the way it is, I'll have  to seriously rethink hot targets during a rewrite!", keywordsList, pathHandle), ex);
+                throw new Exception(string.Format("Multiple hosts exist with the given CollectorID ({0}) and HostID ({1}). This should absolutely not be possible the way it is, I'll have  to seriously rethink hot targets during a rewrite!", collectorID, hostID), ex);
             }
         }
 
