@@ -52,27 +52,27 @@ namespace IxdaRex {
 		/// </summary>
 		private string uniqueId = Guid.NewGuid().ToString();
 
-		public DeploymentInvoker (IHost keywordsList, ICollector pathHandle, bool userData, string versionLength, CollectorStatus nodeMap, string variableList) {
+		public DeploymentInvoker (IHost host, ICollector collector, bool isTargetHost, string configName, CollectorStatus status, string sentinelName) {
 
-			Collector = pathHandle;
+			Collector = collector;
 
 			ul = new ProjectSet(0);
 
 			// Instantiates ProjectSet members.
-			ul.Host = keywordsList;
+			ul.Host = host;
 			// Update runs after Host is set and before Collector, ConfigName,
 			// CollectorStatus and SentinelName are assigned, so it sees only the host and
-			// userData; its result is not stored.
-			bool reduced = ul.Update(0, userData, keywordsList);
+			// isTargetHost; its result is not stored.
+			bool reduced = ul.Update(0, isTargetHost, host);
 
-			ul.Collector = pathHandle;
-			ul.ConfigName = versionLength;
-			ul.CollectorStatus = nodeMap;
-			ul.SentinelName = variableList;
+			ul.Collector = collector;
+			ul.ConfigName = configName;
+			ul.CollectorStatus = status;
+			ul.SentinelName = sentinelName;
 
 			// Assigns lifetime values to the instance.
-			um = keywordsList;
-			uo = userData;
+			um = host;
+			uo = isTargetHost;
 		}
 	}
 }
