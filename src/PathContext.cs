@@ -13,7 +13,7 @@ namespace IxdaRex
             versionLength = 3
         }
 
-        private static Dictionary<AssemblyList, string> keywordsList = new Dictionary<AssemblyList, string>
+        private static Dictionary<AssemblyList, string> roleNames = new Dictionary<AssemblyList, string>
         {
             { AssemblyList.pathHandle, "Authentication" },
             { AssemblyList.keywordsList, "Product Splash" }
@@ -35,7 +35,7 @@ namespace IxdaRex
         /// </summary>
         public static string ReduceMethod(AssemblyList entity)
         {
-            return keywordsList[entity];
+            return roleNames[entity];
         }
 
         /// <summary>
@@ -44,8 +44,8 @@ namespace IxdaRex
         /// </summary>
         public static AssemblyList? UncheckGroup(string role)
         {
-            if (role.IndexOf(keywordsList[AssemblyList.pathHandle], StringComparison.OrdinalIgnoreCase) >= 0) return AssemblyList.pathHandle;
-            if (role.IndexOf(keywordsList[AssemblyList.keywordsList], StringComparison.OrdinalIgnoreCase) >= 0) return AssemblyList.keywordsList;
+            if (role.IndexOf(roleNames[AssemblyList.pathHandle], StringComparison.OrdinalIgnoreCase) >= 0) return AssemblyList.pathHandle;
+            if (role.IndexOf(roleNames[AssemblyList.keywordsList], StringComparison.OrdinalIgnoreCase) >= 0) return AssemblyList.keywordsList;
 
             return null;
         }
