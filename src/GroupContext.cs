@@ -5,24 +5,24 @@ namespace IxdaRex
     /// </summary>
     public class GroupContext
     {
-        private string keywordsList;
-        private string pathHandle;
+        private string fileName;
+        private string filePath;
 
-        public GroupContext(string keywordsList, string pathHandle)
+        public GroupContext(string fileName, string filePath)
         {
-            FileName = keywordsList;
-            FilePath = pathHandle;
+            FileName = fileName;
+            FilePath = filePath;
         }
 
         public string FileName
         {
             get
             {
-                return keywordsList;
+                return fileName;
             }
             set
             {
-                keywordsList = value;
+                fileName = value;
             }
         }
 
@@ -30,11 +30,11 @@ namespace IxdaRex
         {
             get
             {
-                return pathHandle;
+                return filePath;
             }
             set
             {
-                pathHandle = value;
+                filePath = value;
             }
         }
     }
