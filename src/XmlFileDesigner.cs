@@ -10,18 +10,18 @@ namespace IxdaRex
     /// </summary>
     public class XmlFileDesigner
     {
-        private readonly byte[] keywordsList;
-        private readonly List<Action> aub = new List<Action>();
+        private readonly byte[] zipData;
+        private readonly List<Action> callbacks = new List<Action>();
 
-        public XmlFileDesigner(byte[] keywordsList, IEnumerable<Action> pathHandle)
+        public XmlFileDesigner(byte[] zipData, IEnumerable<Action> actions)
         {
-            this.keywordsList = keywordsList;
-            aub.AddRange(pathHandle);
+            this.zipData = zipData;
+            callbacks.AddRange(actions);
         }
 
         public byte[] ZipData
         {
-            get { return keywordsList; }
+            get { return zipData; }
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace IxdaRex
         public void ReduceMethod()
         {
             var errors = new List<Exception>();
-            foreach (var cb in aub)
+            foreach (var cb in callbacks)
             {
                 try
                 {
