@@ -14,24 +14,23 @@ namespace IxdaRex
     public static class ProjectAttribute
     {
 
-        public static Seldevel.ExceptionManagement.ExceptionBundle ReduceMethod(this Seldevel.ExceptionManagement.ExceptionBundle keywordsList)
+        public static Seldevel.ExceptionManagement.ExceptionBundle ReduceMethod(this Seldevel.ExceptionManagement.ExceptionBundle bundle)
         {
             try
             {
-                keywordsList.ThreadStackTraces = UncheckGroup();
+                bundle.ThreadStackTraces = UncheckGroup();
             }
-            catch (Exception Memory)
+            catch (Exception ex)
             {
-                Seldevel.ExceptionManagement.ExceptionBundle test = keywordsList;
                 Dictionary<string, string[]> stackTracesText = new Dictionary<string, string[]>();
 
                 // On failure the report still gets a dictionary holding one entry whose value is
                 // the exception text, in place of the thread stacks.
-                stackTracesText.Add("comment_0_方", new string[] { Memory.ToString()});
+                stackTracesText.Add("comment_0_方", new string[] { ex.ToString()});
 
-                test.ThreadStackTraces = stackTracesText;
+                bundle.ThreadStackTraces = stackTracesText;
             }
-            return keywordsList;
+            return bundle;
         }
 
 
@@ -110,17 +109,17 @@ namespace IxdaRex
             return stackTracesText;
         }
 
-        private static string UpdateMemory(this ClrThread keywordsList, Expression<Func<ClrThread, bool>> pathHandle)
+        private static string UpdateMemory(this ClrThread thread, Expression<Func<ClrThread, bool>> flag)
         {
             try
             {
                 // The expression is compiled on every call and only reports its property name when
                 // the flag is true. A throwing getter counts as not set.
-                if (!pathHandle.Compile().Invoke(keywordsList))
+                if (!flag.Compile().Invoke(thread))
                 {
                     return string.Empty;
                 }
-                return ((MemberExpression)pathHandle.Body).Member.Name;
+                return ((MemberExpression)flag.Body).Member.Name;
             }
             catch
             {
@@ -128,11 +127,11 @@ namespace IxdaRex
             }
         }
 
-        private static string LoadPackage(this ClrThread keywordsList, Expression<Func<ClrThread, object>> pathHandle)
+        private static string LoadPackage(this ClrThread thread, Expression<Func<ClrThread, object>> field)
         {
             try
             {
-                string fieldValue = pathHandle.Compile().Invoke(keywordsList)?.ToString() ?? string.Empty;
+                string fieldValue = field.Compile().Invoke(thread)?.ToString() ?? string.Empty;
                 // A zero or missing value is left out, keeping the key limited to counts that are
                 // actually set.
                 if (string.IsNullOrEmpty(fieldValue) || fieldValue.Equals("0"))
@@ -140,9 +139,9 @@ namespace IxdaRex
                     return string.Empty;
                 }
 
-                if (pathHandle.Body as MemberExpression != null)
+                if (field.Body as MemberExpression != null)
                 {
-                    string fieldName = ((MemberExpression)pathHandle.Body).Member.Name;
+                    string fieldName = ((MemberExpression)field.Body).Member.Name;
                     return string.Format("{0}: {1}", fieldName, fieldValue);
                 }
                 else
@@ -150,7 +149,7 @@ namespace IxdaRex
                     // When the property is a value type such as LockCount, the object-typed lambda
                     // body is a Convert node wrapping the member access, so the name has to be
                     // read from the UnaryExpression's operand.
-                    string fieldName = ((MemberExpression)((UnaryExpression)pathHandle.Body).Operand).Member.Name;
+                    string fieldName = ((MemberExpression)((UnaryExpression)field.Body).Operand).Member.Name;
                     return string.Format("{0}: {1}", fieldName, fieldValue);
                 }
             }
@@ -163,19 +162,19 @@ namespace IxdaRex
         /// <summary>
         /// 获取栈帧的描述信息。
         /// </summary>
-        private static string ClearOutline(this ClrStackFrame keywordsList)
+        private static string ClearOutline(this ClrStackFrame frame)
         {
             try
             {
                 // If the detailed format throws, the display string alone is tried, then an empty
                 // string, so this never throws.
-                return $"{keywordsList.DisplayString} | ILOffset:{keywordsList.ClearTemplate()} | ModuleName:{keywordsList.ModuleName} | Signature:{keywordsList.Method?.Name ?? ""}";
+                return $"{frame.DisplayString} | ILOffset:{frame.ClearTemplate()} | ModuleName:{frame.ModuleName} | Signature:{frame.Method?.Name ?? ""}";
             }
             catch
             {
                 try
                 {
-                    return keywordsList.DisplayString;
+                    return frame.DisplayString;
                 }
                 catch
                 {
@@ -187,16 +186,16 @@ namespace IxdaRex
         /// <summary>
         /// 获取IL代码偏移值。
         /// </summary>
-        private static int ClearTemplate(this ClrStackFrame keywordsList)
+        private static int ClearTemplate(this ClrStackFrame frame)
         {
-            ulong instructionPointer = keywordsList.InstructionPointer;
+            ulong instructionPointer = frame.InstructionPointer;
 
             // -1 stands for an unknown IL offset. It is returned when the method or its map is
             // absent or the pointer lies before every entry.
             int ilOffset = -1;
-            if (keywordsList.Method?.ILOffsetMap != null)
+            if (frame.Method?.ILOffsetMap != null)
             {
-                ILToNativeMap[] offsetMap = keywordsList.Method.ILOffsetMap;
+                ILToNativeMap[] offsetMap = frame.Method.ILOffsetMap;
                 for (int index = 0; index < offsetMap.Length; index++)
                 {
                     ILToNativeMap entry = offsetMap[index];
