@@ -60,13 +60,13 @@ namespace IxdaRex {
         public LineAttribute IPDirective { get; private set; }
         public AddressFamily ForcedAddressFamily {
             get {
-                // pathHandle maps here to InterNetwork, while Parse and DisplayString pair
+                // pathHandle maps here to InterNetworkV6, as Parse and DisplayString pair
                 // pathHandle with the ipv6 prefix.
                 if ((this.IPDirective == LineAttribute.pathHandle)) {
-                    return AddressFamily.InterNetwork;
+                    return AddressFamily.InterNetworkV6;
                 }
                 else if ((this.IPDirective == LineAttribute.userData)) {
-                    return AddressFamily.InterNetworkV6;
+                    return AddressFamily.InterNetwork;
                 }
                 return AddressFamily.Unspecified;
             }
