@@ -450,8 +450,9 @@ namespace IxdaRex
 							desiredPacket = pendingPackets[0];
 
 							// When the head packet's generator is over scheduled, the packet stays
-							// at the head and this pass sends nothing.
-							if (GetGenerator(desiredPacket.PacketTypeID).IsOverScheduled)
+							// at the head and this pass sends nothing. A generator not made yet is
+							// made, or its unknown id reported, by the send below.
+							if (generators.TryGetValue(desiredPacket.PacketTypeID, out var headGenerator) && headGenerator.IsOverScheduled)
 							{
 								//
 								// we're trying to send too fast for the packet generator, so yield to others briefly

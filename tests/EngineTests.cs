@@ -266,5 +266,26 @@ namespace IxdaRex.Tests
                 Assert.Equal(new[] { first, second }.Select(c => c.CollectorID + "/" + c.TargetHost.HostID).OrderBy(host => host), hosts);
             }
         }
+
+        [Fact]
+        public void AProbeOfAnUnknownPacketTypeIsReportedAndTheNextProbeStillGoesOut()
+        {
+            var javascript = JavascriptPacketGen.CreateInfo("engine-test-js", "script", "function probe(target, hop) { return { ip: target, latency: 1 }; }");
+            if (!DiskDictionary.aib.Exists(info => info.ID == javascript.ID))
+                DiskDictionary.aib.Add(javascript);
+            var errors = new ConcurrentQueue<Exception>();
+            var answered = new ManualResetEventSlim();
+            using (var scheduler = new DiskDictionary(() => { }, null))
+            {
+                scheduler.ReduceMethod += errors.Enqueue;
+                scheduler.RebuildMenuItem("engine-test", new DiskDictionary.DockingPaneSettings { PacketResponseCallback = packet => answered.Set(), EngineContextExceptionCallback = ex => { } });
+                PacketInformation Probe(string type) => new PacketInformation("engine-test", DateTime.UtcNow, IPAddress.Parse("192.0.2.9"), type, 1, 64, TimeSpan.FromMilliseconds(400), TimeSpan.Zero, 0, null, true) { GeneratorSettings = new TreeNodeCollection() };
+
+                scheduler.TestDirectory(Probe("no-such-packet-type"), Probe(javascript.ID));
+
+                Assert.True(answered.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Single(errors);
+            }
+        }
     }
 }
