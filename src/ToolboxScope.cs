@@ -91,11 +91,11 @@ namespace IxdaRex
             }
             else if (value == NetworkSet.userData)
             {
-                return ToolboxScope.StreamFactory.pathHandle;
+                return ToolboxScope.StreamFactory.versionLength;
             }
             else if (value == NetworkSet.pathHandle)
             {
-                return ToolboxScope.StreamFactory.versionLength;
+                return ToolboxScope.StreamFactory.pathHandle;
             }
             else if (value == NetworkSet.versionLength)
             {
@@ -148,6 +148,9 @@ namespace IxdaRex
 
                     case 3:
                         return NetworkSet.versionLength;
+
+                    case 4:
+                        return NetworkSet.userData;
 
                     default:
                         // Any unrecognised negative code falls back to nodeMap.

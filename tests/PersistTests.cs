@@ -236,5 +236,12 @@ namespace IxdaRex.Tests
                 Directory.Delete(dataFolder, true);
             }
         }
+
+        [Fact]
+        public void SpecialLatenciesReadBackFromTheirSessionFileCodes()
+        {
+            foreach (var special in new[] { NetworkSet.bal, NetworkSet.pathHandle, NetworkSet.userData, NetworkSet.versionLength })
+                Assert.Equal(special, ToolboxScope.ClearTemplate(ToolboxScope.ClearOutline(special)));
+        }
     }
 }
