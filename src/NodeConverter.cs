@@ -318,24 +318,30 @@ namespace IxdaRex
 			{
 				long now = DomainInvoker.PublishIcon();
 
-				// The receive buffer starts with the 20-byte IPv4 header, so the ICMP type is at
-				// byte 20 and the code at byte 21.
-				QueueSerializer.AddinEditor type = (QueueSerializer.AddinEditor)buffer[20];
+				// The IPv4 receive buffer starts with the 20-byte IPv4 header, so the ICMP type is at
+				// byte 20 and the code at byte 21; an ICMPv6 socket delivers no IPv6 header, so
+				// there they are bytes 0 and 1.
+				short icmpStart = (short)(family == AddressFamily.InterNetworkV6 ? 0 : 20);
+				QueueSerializer.AddinEditor type = (QueueSerializer.AddinEditor)buffer[icmpStart];
 
-				byte code = buffer[21];
+				byte code = buffer[icmpStart + 1];
 
 				short headerOffset;
 				switch (type)
 				{
 					case 0:
-						// For an echo reply the ICMP header starts at 20, putting the identifier
-						// at 24 and the sequence at 26.
-						headerOffset = 20;
+					case (QueueSerializer.AddinEditor)129 when family == AddressFamily.InterNetworkV6:
+						// For an echo reply (ICMPv6 type 129) the ICMP header starts at icmpStart,
+						// putting the identifier at 24 and the sequence at 26 for IPv4, 4 and 6 for
+						// IPv6.
+						headerOffset = icmpStart;
 						break;
 
 					case QueueSerializer.AddinEditor.firstUserData:
-						// For the other accepted type the identifier and sequence come from the
-						// quoted original probe: 20 outer IP + 8 ICMP + 20 quoted IP header = 48.
+					case (QueueSerializer.AddinEditor)3 when family == AddressFamily.InterNetworkV6:
+						// For the other accepted type (ICMPv6 time exceeded, type 3) the identifier
+						// and sequence come from the quoted original probe: 20 outer IP + 8 ICMP +
+						// 20 quoted IP header = 48, or 8 ICMPv6 + 40 quoted IPv6 header = 48.
 						headerOffset = 48;
 						break;
 
