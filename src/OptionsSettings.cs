@@ -73,7 +73,7 @@ namespace IxdaRex
 				var exceptionLogDirInfo = new DirectoryInfo(filePath);
 				var dirSec = exceptionLogDirInfo.GetAccessControl();
 
-				dirSec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+				dirSec.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
 					FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
 					PropagationFlags.NoPropagateInherit, AccessControlType.Allow
 				));
