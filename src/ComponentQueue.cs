@@ -586,13 +586,12 @@ public class ComponentQueue
                     currentRouteHash = dataset.Entities.Routes.LoadBitmap(currentRouteHash, out routeExists);
 
                     if (!routeExists)
-                        routeHashes.Add(currentRouteHash.GetHashCode(), currentRouteHash);
+                        routeHashes[currentRouteHash.GetHashCode()] = currentRouteHash;
                     hashToUse = currentRouteHash;
                 }
                 else
                 {
-                    routeExists = false;
-                    dataset.Entities.Routes.IncreaseActivity(currentRouteHash);
+                    currentRouteHash = dataset.Entities.Routes.LoadBitmap(currentRouteHash, out routeExists);
                     routeHashes.Add(currentRouteHash.GetHashCode(), currentRouteHash);
                     hashToUse = currentRouteHash;
                 }
