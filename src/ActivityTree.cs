@@ -1890,7 +1890,7 @@ ALTER TABLE Session ADD sshPublicKeyPath TEXT NULL DEFAULT NULL";
             var snapList = new List<ISessionSnapshot>();
             using (var command = wrapperCount.CreateCommand())
             {
-                command.CommandText = "select * from session where id in (select grou.sessionID from sampleset grou where grou.longSample";
+                command.CommandText = "select * from session where id in (select grou.sessionID from sampleset grou where grou.longSample)";
                 using (var response = command.ExecuteReader())
                 {
                     while (response.Read())
