@@ -60,7 +60,7 @@ namespace IxdaRex
                 {
                     return string.Empty;
                 }
-                string path = windowsInstaller.ProductInfo[string.Format(@"ProductState_FeatureEnabled", guidUpgradeCode.ToString().ToUpperInvariant()), "INSTALLLOCATION"];
+                string path = windowsInstaller.ProductInfo[string.Format(@"{{{0}}}", guidUpgradeCode.ToString().ToUpperInvariant()), "INSTALLLOCATION"];
 
                 string result = string.Empty;
                 if (!Path.IsPathRooted(path) && fileToFind != null)
