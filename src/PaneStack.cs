@@ -67,12 +67,14 @@ namespace IxdaRex
             try
             {
                 System.IO.DirectoryInfo folder = new System.IO.DirectoryInfo(path);
-                // Includes both explicit and inherited rules, with identities resolved as NT
-                // accounts.
-                foreach (FileSystemAccessRule rule in folder.GetAccessControl(AccessControlSections.Access).GetAccessRules(true, true, typeof(NTAccount)))
+                WindowsIdentity user = WindowsIdentity.GetCurrent();
+                // Includes both explicit and inherited rules, with identities as security
+                // identifiers so that they compare with the current user's and its groups'.
+                foreach (FileSystemAccessRule rule in folder.GetAccessControl(AccessControlSections.Access).GetAccessRules(true, true, typeof(SecurityIdentifier)))
                 {
-                    // Only rules that grant every Modify bit count; partial grants are ignored.
-                    if ((rule.FileSystemRights & FileSystemRights.Modify) == FileSystemRights.Modify)
+                    // Only rules for the current user or one of its groups that grant every Modify
+                    // bit count; partial grants are ignored.
+                    if ((rule.IdentityReference.Equals(user.User) || user.Groups.Contains(rule.IdentityReference)) && (rule.FileSystemRights & FileSystemRights.Modify) == FileSystemRights.Modify)
                     {
                         if (rule.AccessControlType == AccessControlType.Allow)
                             result = true;
