@@ -517,13 +517,13 @@ namespace IxdaRex
         }
         private void Order(out DateTime firstStart, SqliteConnection connection)
         {
-            string query = @"SELECT Microsoft.Data.SqliteDateTime(MIN(StartTime)) FROM Sessions WHERE CollectorMode = 0";
+            string query = @"SELECT MIN(StartTime) FROM Sessions WHERE CollectorMode = 0";
             CheckActivator(out firstStart, connection, query);
         }
 
         private void BatchBuildPane(out DateTime lastStart, SqliteConnection connection)
         {
-            string query = @"SELECT Microsoft.Data.SqliteDateTime(MAX(StartTime)) FROM Sessions WHERE CollectorMode = 0";
+            string query = @"SELECT MAX(StartTime) FROM Sessions WHERE CollectorMode = 0";
             CheckActivator(out lastStart, connection, query);
         }
 

@@ -243,5 +243,31 @@ namespace IxdaRex.Tests
             foreach (var special in new[] { NetworkSet.bal, NetworkSet.pathHandle, NetworkSet.userData, NetworkSet.versionLength })
                 Assert.Equal(special, ToolboxScope.ClearTemplate(ToolboxScope.ClearOutline(special)));
         }
+
+        /// <summary>
+        /// Loading a stored session (ProcessStack.ReducePlugin) first reads the earliest and latest
+        /// start of the sessions (GenerateConfig) through the literal SQL of ProcessStack.
+        /// </summary>
+        [Fact]
+        public void TheEarliestAndLatestSessionStartsAreRead()
+        {
+            WithTables(LiteralTables + ";ALTER TABLE Sessions ADD COLUMN StartTime INTEGER", group =>
+            {
+                var session = new ProcessStack(new AspectFactory(group), group, 0, e => throw e) { SessionID = "trace-3", OriginalTarget = "localhost" };
+                session.LoadPackage(SessionPersistenceMode.PersistLocally);
+                var hosts = new Seldevel.Model.Hosts();
+                hosts.SetTargetHost(hosts.GetOrAddHost("localhost", IPAddress.Loopback, ""));
+                Assert.True(session.ClearOutline(new TreeNodeStream(), hosts));
+                var first = new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+                Scalar(group, "UPDATE Sessions SET CollectorMode = 0, StartTime = " + PluginLoader.ClearOutline(first) + "; INSERT INTO Sessions(SessionID, CollectorMode, StartTime) VALUES ('trace-4', 0, " + PluginLoader.ClearOutline(first.AddHours(1)) + "); SELECT 0");
+
+                DateTime start = default(DateTime), end = default(DateTime);
+                group.UncheckGroup(c => session.GenerateConfig(out start, out end, c));
+
+                Assert.Equal(first, start);
+                Assert.Equal(first.AddHours(1), end);
+                session.DeleteDevice();
+            });
+        }
     }
 }
