@@ -230,13 +230,11 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// Query settings are applied first, so every block below already reflects them.
+        /// Query settings are applied once the session is chosen, so every block below already
+        /// reflects them.
         /// </summary>
         public JObject ClearTemplate(MenuItemToken trace, DialogToken summaryView, HttpRequest request)
         {
-            // If query string, set data
-            IncreaseActivity(trace, summaryView, request);
-
             JObject data = new JObject();
 
             // With neither session given, the all-targets summary is used. If there is none,
@@ -251,6 +249,9 @@ namespace IxdaRex
                                 .GetAllSummaryDetails().FirstOrDefault(
                                     details => details.IsAllTargets)?.UniqueID ?? ConditionStream.keywordsList)));
             }
+
+            // If query string, set data
+            IncreaseActivity(trace, summaryView, request);
 
             if (summaryView != null)
             {

@@ -103,6 +103,49 @@ namespace IxdaRex.Tests
             }
         }
 
+        /// <summary>
+        /// The dashboard's JSON for a query that names no session, from the web server of a
+        /// running service.
+        /// </summary>
+        static async Task<JObject> Dashboard(string query)
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-web-" + Guid.NewGuid().ToString("N"));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            Directory.CreateDirectory(Path.Combine(dataFolder, "user-data"));
+            var storage = new SettingStorage(Path.Combine(dataFolder, "user-data"), MethodQueue.ReadResourceFile);
+            var serverSettings = storage.GetServerSettings();
+            serverSettings.WebServerSettings.ServerEnabled = true;
+            serverSettings.WebServerSettings.Port = port;
+            serverSettings.WebServerSettings.Authenticate = false;
+            storage.SaveServerSettings(serverSettings);
+            try
+            {
+                using (await EngineService.Start(dataFolder))
+                using (var web = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") })
+                    return JObject.Parse(await Get(web, "cmd" + query));
+            }
+            finally
+            {
+                Directory.Delete(dataFolder, true);
+            }
+        }
+
+        [Fact]
+        public async Task ColumnWidthsWithNoSessionGivenReachTheAllTargetsSummary()
+        {
+            Assert.Equal(50.0, (double)(await Dashboard("?col_widths&width_col1=50&columns"))["Columns"][0]["average_speed"]);
+        }
+
+        [Fact]
+        public async Task TimeGraphPeriodWithNoSessionGivenReachesTheAllTargetsSummary()
+        {
+            Assert.Equal(60.0, (double)(await Dashboard("?TimeGraphPeriod=60"))["Session"]["TimeGraphPeriod"]);
+        }
+
         [Fact]
         public void BasicAuthenticationLetsOnlyTheRightCredentialsThrough()
         {
