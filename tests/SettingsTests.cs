@@ -127,5 +127,36 @@ namespace IxdaRex.Tests
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", profileFolder);
             }
         }
+
+        /// <summary>
+        /// The settings window with an engine that gave no settings: a client setting changed and
+        /// saved is in client_settings.json.
+        /// </summary>
+        [Fact]
+        public void AClientSettingIsStoredWhenTheEngineGaveNoSettings()
+        {
+            var storage = new SettingStorage(dataFolder, MethodQueue.ReadResourceFile);
+            var viewModel = new SettingsViewModel(Stub<ILicense>.Create, Stub<IPingServer>.Create(), storage);
+            viewModel.Load();
+            viewModel.Settings["ClientSettings.General.TimeGraphHeight"].SetValue(90);
+            viewModel.Save();
+
+            Assert.Equal(90, new SettingStorage(dataFolder, MethodQueue.ReadResourceFile).GetClientSettings().General.TimeGraphHeight);
+        }
+
+        /// <summary>An interface whose every member returns null or zero.</summary>
+        sealed class Stub<T> : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            Stub() : base(typeof(T)) { }
+
+            public static T Create() => (T)new Stub<T>().GetTransparentProxy();
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+                var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null, null, 0, call.LogicalCallContext, call);
+            }
+        }
     }
 }

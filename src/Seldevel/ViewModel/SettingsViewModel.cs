@@ -512,6 +512,11 @@ namespace Seldevel.ViewModel
 
 				_pingServer.SaveMetaSettings(newServerSettings);
             }
+			else
+			{
+				// Save to the client settings
+				_storage.SaveClientSettings(_clientSettings);
+			}
         }
     }
 }
