@@ -144,6 +144,19 @@ namespace IxdaRex.Tests
             Assert.Equal(90, new SettingStorage(dataFolder, MethodQueue.ReadResourceFile).GetClientSettings().General.TimeGraphHeight);
         }
 
+        /// <summary>
+        /// An options file whose stored value does not parse for its setting: the setting takes its
+        /// default and the error is reported.
+        /// </summary>
+        [Fact]
+        public void AStoredOptionThatDoesNotParseIsReported()
+        {
+            var options = Seldevel.Common.SerializableSettings.Deserialize<DriveEditor>(new System.Collections.Generic.Dictionary<string, string> { { "DebugMode", "yes" } }, out var errors);
+
+            Assert.False(options.DebugMode);
+            Assert.Single(errors);
+        }
+
         /// <summary>An interface whose every member returns null or zero.</summary>
         sealed class Stub<T> : System.Runtime.Remoting.Proxies.RealProxy
         {

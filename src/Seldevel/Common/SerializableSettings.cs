@@ -209,7 +209,8 @@ namespace Seldevel.Common {
                         object propVal = settingStringToObject(dict[prop.Name], prop.PropertyType);
                         prop.SetValue(instance, propVal);
                     }
-                    catch (Exception) {
+                    catch (Exception e) {
+                        exceptions.Add(new ComponentOptions(e, ((SerializableSettings)instance).GroupName, prop.Name, dict[prop.Name]));
                         object propVal = settingStringToObject(settingObjectToString(prop.GetValue(defaultInstance)), prop.PropertyType);
                         prop.SetValue(instance, propVal);
                     }
