@@ -157,6 +157,15 @@ namespace IxdaRex.Tests
             Assert.Single(errors);
         }
 
+        /// <summary>
+        /// Settings left at their defaults, given as text for a number or a flag, are not written.
+        /// </summary>
+        [Fact]
+        public void SettingsAtTheirTextDefaultsAreNotWritten()
+        {
+            Assert.Equal("{}", new Seldevel.Settings.Server.WebServerSettings().Serialize());
+        }
+
         /// <summary>An interface whose every member returns null or zero.</summary>
         sealed class Stub<T> : System.Runtime.Remoting.Proxies.RealProxy
         {

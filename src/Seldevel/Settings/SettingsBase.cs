@@ -103,6 +103,9 @@ namespace Seldevel.Settings {
 			var props = type.GetProperties().Where (prop => prop.IsDefined (typeof(SettingAttribute)));
 			foreach (PropertyInfo prop in props) {
 				var defaultValue = GetPropertyDefault (prop);
+				if (defaultValue != null && defaultValue.GetType () != prop.PropertyType) {
+					defaultValue = Convert.ChangeType (defaultValue, prop.PropertyType);
+				}
 				var val = prop.GetValue (value);
 				// object.Equals compares boxed values, so a double 5.0 matches a default converted
 				// to 5.0.
