@@ -166,6 +166,35 @@ namespace IxdaRex.Tests
             Assert.Equal("{}", new Seldevel.Settings.Server.WebServerSettings().Serialize());
         }
 
+        /// <summary>
+        /// Settings whose defaults were changed, one with a default for each platform, are not
+        /// written while they hold the changed defaults.
+        /// </summary>
+        [Fact]
+        public void SettingsAtTheirChangedDefaultsAreNotWritten()
+        {
+            var settings = new ChangedDefaults { Port = 8080, Retries = 3 };
+            settings.ChangeDefaults();
+
+            Assert.Equal("{}", settings.Serialize());
+        }
+
+        class ChangedDefaults : SettingsBase
+        {
+            [Setting(80)]
+            public int Port { get; set; }
+
+            [Setting(1)]
+            [Setting(2, Seldevel.Common.ProductOS.Windows)]
+            public int Retries { get; set; }
+
+            public void ChangeDefaults()
+            {
+                UpdatePropDefault(nameof(Port), 8080);
+                UpdatePropDefault(nameof(Retries), 3);
+            }
+        }
+
         /// <summary>An interface whose every member returns null or zero.</summary>
         sealed class Stub<T> : System.Runtime.Remoting.Proxies.RealProxy
         {

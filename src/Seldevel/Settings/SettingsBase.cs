@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -28,11 +29,20 @@ namespace Seldevel.Settings {
 		}
 
 		/// <summary>
-		/// A platform-specific attribute matching ProductInfo.ProductOS wins at once. Among
-		/// non-specific ones, the last one seen wins. Returns null when none applies.
+		/// Defaults changed by UpdatePropDefault, by declaring type and property name.
+		/// </summary>
+		private static readonly ConcurrentDictionary<Tuple<Type, string>, object> updatedDefaults = new ConcurrentDictionary<Tuple<Type, string>, object> ();
+
+		/// <summary>
+		/// A default changed by UpdatePropDefault wins. Otherwise a platform-specific attribute
+		/// matching ProductInfo.ProductOS wins at once. Among non-specific ones, the last one seen
+		/// wins. Returns null when none applies.
 		/// </summary>
 		private object GetPropertyDefault(PropertyInfo property) {
 			object val = null;
+			if (updatedDefaults.TryGetValue (Tuple.Create (property.DeclaringType, property.Name), out val)) {
+				return val;
+			}
 			var attributs = property.GetCustomAttributes (typeof(SettingAttribute), false);
 			for (int i = 0; i < attributs.Length; i++) {
 				SettingAttribute setting = (SettingAttribute)attributs [i];
@@ -47,14 +57,14 @@ namespace Seldevel.Settings {
 		}
 
 		/// <summary>
-		/// Changes the attribute instance that reflection returns. Later default lookups and
-		/// serialization only see the change if the runtime returns that same instance again.
+		/// Changes the property's default for every later default lookup and serialization,
+		/// whatever platform attributes it carries. Reflection builds a new attribute instance on
+		/// each lookup, so the change is kept here and not in the attribute.
 		/// </summary>
 		protected void UpdatePropDefault( string propName, object defaultValue )
 		{
 			var prop = GetType().GetProperty(propName);
-			var attr = prop.GetCustomAttribute<SettingAttribute>();
-			attr.DefaultValue = defaultValue;
+			updatedDefaults [Tuple.Create (prop.DeclaringType, prop.Name)] = defaultValue;
 		}
 
 		/// <summary>
