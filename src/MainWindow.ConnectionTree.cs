@@ -336,9 +336,10 @@ namespace IxdaRex
 
         private void treeView_ContextMenuClosing(object sender, ContextMenuEventArgs e)
         {
-            // Closing the menu clears the captured node, so the mi*_Click handlers do nothing
-            // unless the menu was opened on a configuration node.
-            mi_selectedInfoContext = null;
+            // The menu closes before the clicked item's Click runs (queued at Render priority), so
+            // the captured node is cleared after it, at Background priority; the mi*_Click handlers
+            // still do nothing unless the menu was opened on a configuration node.
+            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() => mi_selectedInfoContext = null));
         }
 
         private class TreeNodeInfo
