@@ -85,15 +85,15 @@ namespace IxdaRex
             if (htmlPanel == null)
                 throw new Exception("The HTML panel has not been created.");
 
-            // The page is rendered first; the page info filled in afterwards is used by later
-            // renders and link resolution.
-            string html = resourceLoader.ReducePlugin(page, templateModel);
-            ((LiteHtmlSharp.Container)htmlPanel.Container).Render(html);
-
+            // The page info is filled in first, so the template of the page being rendered reads
+            // this page's info.
             pageInfo.keywordsList = PathStack.SelectPackage(Connection.LicenseService.GetCurrent());
             pageInfo.versionLength = Path.GetFileNameWithoutExtension(page);
             pageInfo.userData = "Windows";
             pageInfo.pathHandle = resourceLoader.TestDirectory(page);
+
+            string html = resourceLoader.ReducePlugin(page, templateModel);
+            ((LiteHtmlSharp.Container)htmlPanel.Container).Render(html);
         }
 
         private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
