@@ -71,5 +71,21 @@ namespace IxdaRex.Tests
 
             Assert.Equal("Hello Ann", boxes["greeting"].Text);
         }
+
+        // A slider with only its value callback assigned takes a new minimum, and still reports its
+        // value.
+        [Fact]
+        public void ASliderWithOnlyAValueCallbackTakesANewMinimumAndReportsItsValue()
+        {
+            var input = (AngleSharp.Html.Dom.IHtmlInputElement)new AngleSharp.Html.Parser.HtmlParser()
+                .ParseDocument("<input type='range' min='0' max='10' value='5'>").QuerySelector("input");
+            var slider = new RangeControlHtmlElement(input, action => action());
+            var values = new List<float>();
+            slider.ValueChanged = (_, value) => values.Add(value);
+            slider.Min = 2;
+            slider.Value = 7;
+
+            Assert.Equal(new[] { 7f }, values);
+        }
     }
 }
