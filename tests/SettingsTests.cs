@@ -63,6 +63,26 @@ namespace IxdaRex.Tests
         }
 
         /// <summary>
+        /// A byte setting keeps its value when the settings are saved through the remote API.
+        /// </summary>
+        [Fact]
+        public async Task AByteSettingKeepsItsValueThroughTheRemoteApi()
+        {
+            Directory.CreateDirectory(Path.Combine(dataFolder, "user-data"));
+            var storage = new SettingStorage(Path.Combine(dataFolder, "user-data"), (name, required) => null);
+            storage.EnsureDefaultSettingsCreated(LicenseStatusMode.Unknown);
+            var server = storage.GetServerSettings();
+            server.Configurations[0].Engine.TosDSCPHeaderByte = 46;
+            storage.SaveServerSettings(server);
+            using (var service = await EngineService.Start(dataFolder))
+            {
+                service.PingServer.SaveMetaSettings(MetaUI.MetaSettings.Deserialize(service.PingServer.GetSettingMetaUI(null).Settings));
+            }
+
+            Assert.Equal(46, new SettingStorage(Path.Combine(dataFolder, "user-data"), (name, required) => null).GetServerSettings().Configurations[0].Engine.TosDSCPHeaderByte);
+        }
+
+        /// <summary>
         /// The settings screen's layout from the running service: the program's settings.reference.json,
         /// whose traits find the engine's settings sent with it.
         /// </summary>

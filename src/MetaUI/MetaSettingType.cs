@@ -19,6 +19,8 @@ namespace MetaUI
         Decimal,
         DateTime,
         Timespan,
-        List
+        List,
+        Guid,
+        Byte
     }
 }

@@ -604,6 +604,14 @@ namespace MetaUI
             else if (type == typeof(DateTime))
             {
                 ValueType = MetaSettingType.DateTime;
+            }
+            else if (type == typeof(System.Guid))
+            {
+                ValueType = MetaSettingType.Guid;
+            }
+            else if (type == typeof(Byte))
+            {
+                ValueType = MetaSettingType.Byte;
             };
 
             SetValueTypeType();
@@ -806,6 +814,18 @@ namespace MetaUI
                     Boolean.TryParse(value, out bvalue);
                     result = bvalue;
                     break;
+
+                case MetaSettingType.Guid:
+                    System.Guid guid;
+                    System.Guid.TryParse(value, out guid);
+                    result = guid;
+                    break;
+
+                case MetaSettingType.Byte:
+                    Byte num9 = 0;
+                    Byte.TryParse(value, out num9);
+                    result = num9;
+                    break;
             }
 
             return result;
@@ -878,6 +898,14 @@ namespace MetaUI
 
                 case MetaSettingType.Bool:
                     ValueTypeType = typeof(Boolean);
+                    break;
+
+                case MetaSettingType.Guid:
+                    ValueTypeType = typeof(System.Guid);
+                    break;
+
+                case MetaSettingType.Byte:
+                    ValueTypeType = typeof(Byte);
                     break;
             }
         }
