@@ -17,9 +17,9 @@ namespace IxdaRex
             switch (family)
             {
                 case AddressFamily.InterNetwork:
-                    return LineAttribute.pathHandle;
-                case AddressFamily.InterNetworkV6:
                     return LineAttribute.userData;
+                case AddressFamily.InterNetworkV6:
+                    return LineAttribute.pathHandle;
                 default:
                     return LineAttribute.keywordsList;
             }

@@ -56,5 +56,14 @@ namespace IxdaRex.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A /target with the ipv4 prefix resolves to the host's IPv4 address.
+        /// </summary>
+        [Fact]
+        public async Task AnIpv4TargetResolvesToItsIpv4Address()
+        {
+            Assert.Equal(System.Net.IPAddress.Loopback, await QueueLayout.LoadPackage(AddressTuple.Parse("ipv4:localhost")));
+        }
     }
 }
