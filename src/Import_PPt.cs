@@ -655,13 +655,12 @@ namespace IxdaRex
                     ha = cha.ChartSets.ChartRoutes.InjectSeqNum(ha, out blnHashHostAlreadyExistent);
                     if (blnHashHostAlreadyExistent == false)
                     {
-                        loadedRoutes.Add(ha.GetHashCode(), ha);
+                        loadedRoutes[ha.GetHashCode()] = ha;
                     }
                 }
                 else
                 {
-                    blnHashHostAlreadyExistent = false;
-                    cha.ChartSets.ChartRoutes.Add(ha);
+                    ha = cha.ChartSets.ChartRoutes.InjectSeqNum(ha, out blnHashHostAlreadyExistent);
                     loadedRoutes.Add(ha.GetHashCode(), ha);
                     
                 }
