@@ -19,7 +19,7 @@ namespace IxdaRex
 		{
 			var exceptionDirectoryPath = Path.Combine(OptionsInfo.UpdateMemory(OptionsInfo.DiskEditor.keywordsList), ImageStream.ReduceMethod(93334));
 
-			ExceptionLogManager = new FormStack(exceptionDirectoryPath, new ViewProvider(GrantEveryoneAccess));
+			ExceptionLogManager = new FormStack(exceptionDirectoryPath, new ViewProvider(GrantOwnAccountAccess));
 			workerThread = new Thread(RunDispatcherThread)
 			{
 				Name = ImageStream.ReduceMethod(93363)
@@ -82,14 +82,14 @@ namespace IxdaRex
 		#region Helper methods
 
 		/// <summary>
-		///     让Everyone能够有读写文件夹的权限。解决dump文件被锁的问题
+		///     Gives the process's own account full control of the folder and what it holds.
 		/// </summary>
-		private static void GrantEveryoneAccess(string directoryPath)
+		private static void GrantOwnAccountAccess(string directoryPath)
 		{
 			var directoryInfo = new System.IO.DirectoryInfo(directoryPath);
 			var directorySecurity = directoryInfo.GetAccessControl();
 			directorySecurity.AddAccessRule(
-				new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+				new FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
 					FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
 					PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
 			directoryInfo.SetAccessControl(directorySecurity);
