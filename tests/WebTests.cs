@@ -41,14 +41,11 @@ namespace IxdaRex.Tests
         static string Basic(string credentials) => "Basic " + Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(credentials));
 
         /// <summary>
-        /// The service with its web server enabled on a loopback port, as a user sets it in the
-        /// server settings: the page, a running trace's JSON and its pause verb under /cmd, its
-        /// graph as a PNG under /getimage, and a wrong password refused.
+        /// Enables the web server on a free loopback port in the server settings under dataFolder,
+        /// as a user sets it, and returns the port.
         /// </summary>
-        [Fact]
-        public async Task TheRunningServiceServesATraceOnItsWebPort()
+        static int EnableWebServer(string dataFolder, Action<Seldevel.Settings.Server.WebServerSettings> set)
         {
-            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-web-" + Guid.NewGuid().ToString("N"));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -59,10 +56,26 @@ namespace IxdaRex.Tests
             var serverSettings = storage.GetServerSettings();
             serverSettings.WebServerSettings.ServerEnabled = true;
             serverSettings.WebServerSettings.Port = port;
-            serverSettings.WebServerSettings.Authenticate = true;
-            serverSettings.WebServerSettings.Username = "admin";
-            serverSettings.WebServerSettings.Password = "secret";
+            set(serverSettings.WebServerSettings);
             storage.SaveServerSettings(serverSettings);
+            return port;
+        }
+
+        /// <summary>
+        /// The service with its web server enabled on a loopback port, as a user sets it in the
+        /// server settings: the page, a running trace's JSON and its pause verb under /cmd, its
+        /// graph as a PNG under /getimage, and a wrong password refused.
+        /// </summary>
+        [Fact]
+        public async Task TheRunningServiceServesATraceOnItsWebPort()
+        {
+            var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-web-" + Guid.NewGuid().ToString("N"));
+            int port = EnableWebServer(dataFolder, web =>
+            {
+                web.Authenticate = true;
+                web.Username = "admin";
+                web.Password = "secret";
+            });
 
             try
             {
@@ -110,18 +123,7 @@ namespace IxdaRex.Tests
         static async Task<JObject> Dashboard(string query)
         {
             var dataFolder = Path.Combine(Path.GetTempPath(), "ixdarex-web-" + Guid.NewGuid().ToString("N"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            Directory.CreateDirectory(Path.Combine(dataFolder, "user-data"));
-            var storage = new SettingStorage(Path.Combine(dataFolder, "user-data"), MethodQueue.ReadResourceFile);
-            var serverSettings = storage.GetServerSettings();
-            serverSettings.WebServerSettings.ServerEnabled = true;
-            serverSettings.WebServerSettings.Port = port;
-            serverSettings.WebServerSettings.Authenticate = false;
-            storage.SaveServerSettings(serverSettings);
+            int port = EnableWebServer(dataFolder, web => web.Authenticate = false);
             try
             {
                 using (await EngineService.Start(dataFolder))
