@@ -936,7 +936,7 @@ namespace IxdaRex
                 // Sample sets with positive ids run up to persistedMax; anything below that and
                 // from firstId on is treated as missing and read from the database. For example,
                 // with firstId 10 and persistedMax 50, range 10–49 is queried.
-                int persistedMax = entities.SampleSets.QuoteLine.Where(ss => ss.DbID > 0).Max(ss => ss.DbID);
+                int persistedMax = entities.SampleSets.QuoteLine.Where(ss => ss.DbID > 0).Select(ss => ss.DbID).DefaultIfEmpty().Max();
                 if (persistedMax > firstId)
                 {
                     missingRanges.Add(Tuple.Create(firstId, persistedMax - 1L));

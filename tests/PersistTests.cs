@@ -269,5 +269,26 @@ namespace IxdaRex.Tests
                 session.DeleteDevice();
             });
         }
+
+        /// <summary>
+        /// Loading sample sets by id (ProcessStack.SplitClient) while the session holds sample sets
+        /// that none has been saved yet reads the range from the database; its query (ComponentProvider)
+        /// is hidden SQL here, so the read stops at that statement.
+        /// </summary>
+        [Fact]
+        public void SampleSetsAreLoadedByIdBeforeAnyIsSaved()
+        {
+            WithTables(LiteralTables, group =>
+            {
+                var session = new ProcessStack(new AspectFactory(group), group, 0, e => throw e) { SessionID = "trace-5", OriginalTarget = "localhost" };
+                var entities = new TreeNodeStream();
+                var hosts = new Seldevel.Model.Hosts();
+                var route = entities.Routes.LoadBitmap(new PartitionEventArgs(new[] { hosts.GetOrAddHost("localhost", IPAddress.Loopback, "") }), out _);
+                entities.SampleSets.DeleteDevice(new MenuList(true, DateTime.UtcNow, TimeSpan.FromSeconds(1), route) { IsComplete = true });
+
+                Assert.Throws<SqliteException>(() => session.SplitClient(entities, hosts, 1, 10, -1));
+                session.DeleteDevice();
+            });
+        }
     }
 }
