@@ -21,7 +21,7 @@ namespace IxdaRex
         public const decimal nodeMap = 4.00m;//文件版本
         public const decimal variableList = 4.01m; //文件版本
         /// <summary>
-        /// From this version on, two length-prefixed extension strings follow the version field.
+        /// Before this version, two length-prefixed extension strings follow the version field.
         /// </summary>
         public const decimal firstCancel = 4.10m; //文件版本，该版本中增加了扩展信息
 
@@ -81,8 +81,8 @@ namespace IxdaRex
             {
                 throw new Exception(ImageStream.ReduceMethod(55142));
             }
-            // Older files have no extension strings, so both outputs are set to empty there.
-            if (header.FileVersion >= new decimal(4.10))
+            // Files from 4.10 on have no extension strings, so both outputs are set to empty there.
+            if (header.FileVersion < new decimal(4.10))
             {
                 firstExtension = ToolboxScope.UpdateMemory(reader);
                 secondExtension = ToolboxScope.UpdateMemory(reader);
@@ -106,7 +106,7 @@ namespace IxdaRex
             writer.Write(System.Text.Encoding.ASCII.GetBytes(HeaderString));
             writer.Write(ToolbarProvider.ReduceMethod(1));
             writer.Write((double)ToolbarEditor.ReduceMethod(FileVersion));
-            // Extension strings are not written here, so the output follows the pre-4.10 layout
+            // Extension strings are not written here, so the output follows the 4.10 layout
             // whatever FileVersion says.
             writer.Write(IsCompressed);
         }
