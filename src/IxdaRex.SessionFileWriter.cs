@@ -594,13 +594,13 @@ namespace IxdaRex
 				return FastCodeWrapper.A500;
 			}
 			else if (value == EditorService.userDataInitialized) {
-				return FastCodeWrapper.A501;
+				return FastCodeWrapper.A503;
 			}
 			else if (value == EditorService.handlerInitialized) {
-				return FastCodeWrapper.A502;
+				return FastCodeWrapper.A501;
 			}
 			else if (value == EditorService.node) {
-				return FastCodeWrapper.A503;
+				return FastCodeWrapper.A502;
 			}
 
 			// Values below -4194304 throw; other negative values store as 0, and the sentinel
@@ -633,6 +633,8 @@ namespace IxdaRex
 					return EditorService.handlerInitialized;
 				case 3:
 					return EditorService.node;
+				case 4:
+					return EditorService.userDataInitialized;
 				default:
 					return EditorService.namesInstance;
 			}
