@@ -369,12 +369,12 @@ namespace IxdaRex
             }
         }
 
-        private void BatchBuildDrive(SqliteConnection wrapperCount)
+        private void BatchBuildDrive(SqliteConnection wrapperCount, int version = SchemaVersion)
         {
             using (var command = wrapperCount.CreateCommand())
             {
-                // Asks SQLite to checkpoint automatically once the WAL reaches 16 pages.
-                command.CommandText = string.Format(@"PRAGMA wal_autocheckpoint = {0}", (object)16);
+                // Stamps the schema version: SchemaVersion (16), or the step an upgrade has reached.
+                command.CommandText = string.Format(@"PRAGMA user_version = {0}", (object)version);
                 
                 command.ExecuteNonQuery();
             }
@@ -603,9 +603,10 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// Brings the schema up to date one step at a time. Each "if (pageCount &lt; N)" block runs
-        /// in its own transaction and then raises pageCount to N, so the steps apply in order. A
-        /// failing step rolls back only itself and throws out of here.
+        /// Brings the schema up to date one step at a time. pageCount is the stored schema version
+        /// (user_version). Each "if (pageCount &lt; N)" block runs in its own transaction, stores N
+        /// as the version and then raises pageCount to N, so the steps apply in order. A failing
+        /// step rolls back only itself and throws out of here; the next open resumes from it.
         /// </summary>
         private void UncheckStore()
         {
@@ -616,21 +617,22 @@ namespace IxdaRex
                 bool isRow;
                 using (var command = conn.CreateCommand ())
                 {
-                    command.CommandText = @"pragma page_count";
-                    // This count is the value every upgrade step below is compared against.
+                    command.CommandText = @"pragma user_version";
+                    // This stored schema version is the value every upgrade step below is compared against.
                     pageCount = Convert.ToInt32 (command.ExecuteScalar ());
 
-                    command.CommandText = @"pragma wal_checkpoint";
+                    // True when the database holds any table, that is a schema to upgrade.
+                    command.CommandText = @"SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'";
                     isRow = Convert.ToBoolean (command.ExecuteScalar ());
                 }
 
                 if (isRow)
                 {
-                    // A count above SchemaVersion (16) is refused with an exception rather than
-                    // opened as is. A count below it marks the WAL for a checkpoint once the
+                    // A version above SchemaVersion (16) is refused with an exception rather than
+                    // opened as is. A version below it marks the WAL for a checkpoint once the
                     // connection is released.
                     if (pageCount > SchemaVersion)
-                        throw new StubHelper (string.Format (@"WAL ({0} pages) exceeds maximum autothickness of {1} pages.", pageCount, SchemaVersion));
+                        throw new StubHelper (string.Format (@"Database schema version {0} is newer than the supported version {1}.", pageCount, SchemaVersion));
                     else
                         deleteWal = pageCount < SchemaVersion;
 
@@ -658,6 +660,7 @@ namespace IxdaRex
 
                             command2.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 2);
                             trans?.Commit();
                         }
                         pageCount = 2;
@@ -717,6 +720,7 @@ namespace IxdaRex
         DELETE FROM Magneto";
                           
                             command3.ExecuteNonQuery();
+                            BatchBuildDrive(conn, 3);
                             trans?.Commit();
                         }
                         pageCount = 3;
@@ -740,6 +744,7 @@ namespace IxdaRex
                           
                            var loaderList = command4.ExecuteNonQuery();
                            
+                            BatchBuildDrive(conn, 4);
                             trans?.Commit();
                         }
                         pageCount = 4;
@@ -776,6 +781,7 @@ ADD assemblyVersion INTEGER NOT NULL DEFAULT 1000000";
                           
                             var loaderList2 = command5.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 5);
                             trans?.Commit();
                         }
                         pageCount = 5;
@@ -804,6 +810,7 @@ ALTER TABLE SessionType ADD COLUMN isAdhoc INTEGER NOT NULL DEFAULT 0";
                             command6.ExecuteNonQuery();
                             command6.Parameters.Clear();
 
+                            BatchBuildDrive(conn, 6);
                             trans?.Commit();
                         }
                         pageCount = 6;
@@ -824,6 +831,7 @@ ALTER TABLE SessionType ADD COLUMN isAdhoc INTEGER NOT NULL DEFAULT 0";
                           
                             var reasonCount3 = command7.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 7);
                             trans?.Commit();
                         }
                         pageCount = 7;
@@ -874,6 +882,7 @@ SELECT id, dataSource FROM Session";
                             command8.CommandText = @"ALTER TABLE Session ADD hubSessionID INTEGER NULL";
                           
                             var changedList = command8.ExecuteNonQuery();
+                            BatchBuildDrive(conn, 8);
                             trans?.Commit();
                         }
                         pageCount = 8;
@@ -900,6 +909,7 @@ SELECT id, dataSource FROM Session";
                           
                             var loaderList = command10.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 9);
                             trans?.Commit();
                         }
                         pageCount = 9;
@@ -924,6 +934,7 @@ SELECT id, dataSource FROM Session";
                           
                             var reasonCount = command11.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 10);
                             trans?.Commit();
                         }
                         pageCount = 10;
@@ -957,6 +968,7 @@ SELECT id, dataSource FROM Session";
 
                             command12.CommandText = @"UPDATE SessionSetting SET symbol=replace(symbol, 'Data Source=', '')";
                             command12.ExecuteNonQuery ();
+                            BatchBuildDrive(conn, 11);
                             trans?.Commit ();
                         }
                         pageCount = 11;
@@ -989,6 +1001,7 @@ SELECT id, dataSource FROM Session";
                             // indexes.
                             command13.CommandText = @"DELETE FROM ConfigItemHistory";
                             var selectedLoader = command13.ExecuteNonQuery ();
+                            BatchBuildDrive(conn, 12);
                             trans?.Commit ();
                         }
                         pageCount = 12;
@@ -1012,6 +1025,7 @@ SELECT id, dataSource FROM Session";
                             var reasonCount2 = command14.ExecuteNonQuery();
                             command14.Parameters.Clear();
 
+                            BatchBuildDrive(conn, 13);
                             trans?.Commit();
                         }   
                         pageCount = 13;
@@ -1066,6 +1080,7 @@ ALTER TABLE CollectorSetting ADD emailSendFailureThresholdPercentage INTEGER NOT
 
                             command15.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 14);
                             trans?.Commit();
                         }
                         pageCount = 14;
@@ -1101,6 +1116,7 @@ ALTER TABLE Session ADD alertEquipmentSet INTEGER NULL DEFAULT NULL";
 
                             command16.ExecuteNonQuery();
 
+                            BatchBuildDrive(conn, 15);
                             trans?.Commit();
                         }
                         pageCount = 15;
@@ -1120,14 +1136,15 @@ ALTER TABLE Session ADD alertEquipmentSet INTEGER NULL DEFAULT NULL";
 ALTER TABLE Session ADD sshPublicKeyPath TEXT NULL DEFAULT NULL";
 
                             var i18 = command17.ExecuteNonQuery();
+                            BatchBuildDrive(conn, 16);
                             trans?.Commit();
                         }
                         pageCount = 16;
                     }
                 }
 
-                // Reapplies the 16-page autocheckpoint when the count is still below
-                // SchemaVersion.
+                // Stamps SchemaVersion when the version is still below it, that is when the
+                // database held no table and no step ran.
                 if (pageCount < SchemaVersion)
                     BatchBuildDrive (conn);
             });
