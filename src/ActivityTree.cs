@@ -213,7 +213,7 @@ namespace IxdaRex
             };
 
             // Merges the upgrade-time tables into tableIndexes, so a new database opened through
-            // SaveAssembly gets every index without running the upgrade steps.
+            // SaveAssembly gets every table without running the upgrade steps.
             foreach (var kv in upgradeTableIndexes)
             {
                 tableIndexes.Add(kv.Key, kv.Value);
@@ -422,8 +422,8 @@ namespace IxdaRex
         }
 
         /// <summary>
-        /// Creates the plain indexes named IX_&lt;table&gt; inside one transaction. IF NOT EXISTS
-        /// makes repeated opens harmless.
+        /// Creates the tables of tableIndexes (table name and column definitions) inside one
+        /// transaction. IF NOT EXISTS makes repeated opens harmless.
         /// </summary>
         private void OpenDisk(SqliteConnection wrapperCount)
         {
@@ -433,7 +433,7 @@ namespace IxdaRex
                 foreach (var kv in tableIndexes)
                 {
                     command.CommandText = string.Format (@"
-            CREATE INDEX IF NOT EXISTS IX_{0} ON {0} ({1})", kv.Key, string.Join (@",", kv.Value));
+            CREATE TABLE IF NOT EXISTS {0} ({1})", kv.Key, string.Join (@",", kv.Value));
 
                     var addressAvailable = command.ExecuteNonQuery ();
                 }
@@ -888,7 +888,7 @@ SELECT id, dataSource FROM Session";
                         pageCount = 8;
                     }
 
-                    // Creates indexes for the tables added to upgradeTableIndexes, plus one on
+                    // Creates the tables of upgradeTableIndexes, plus an index on
                     // SampleSet(sessionID). IF NOT EXISTS keeps this harmless when the
                     // fresh-create path already built them.
                     if(pageCount <9)
@@ -899,7 +899,7 @@ SELECT id, dataSource FROM Session";
                             foreach (var kv in upgradeTableIndexes)
                             {
                                 command10.CommandText = string.Format(@"
-            CREATE INDEX IF NOT EXISTS IX_{0} ON {0} ({1})", kv.Key, string.Join(@",", kv.Value));
+            CREATE TABLE IF NOT EXISTS {0} ({1})", kv.Key, string.Join(@",", kv.Value));
 
                                 var reasonCount = command10.ExecuteNonQuery();
                             }
