@@ -368,17 +368,21 @@ namespace IxdaRex
 		/// </summary>
 		private IPacketGenerator GetGenerator(string packetTypeId)
 		{
-			if (!generators.TryGetValue(packetTypeId , out var generator)) 
+			IPacketGenerator generator;
+			lock (pendingLock)
 			{
-				var info = aib.FirstOrDefault ( node => node.ID == packetTypeId ) ;
-
-				if( info != null ) 
+				if (!generators.TryGetValue(packetTypeId , out generator)) 
 				{
-					generator                   = info.CreateGenerator(info);
-					generator.ThreadPrioritySetter = threadPrioritySetter;
-					generator.OnPacketResponse  += OnPacketResponse;
-					generator.ContextException        += OnContextException;
-					generators.Add ( packetTypeId , generator ) ;
+					var info = aib.FirstOrDefault ( node => node.ID == packetTypeId ) ;
+
+					if( info != null ) 
+					{
+						generator                   = info.CreateGenerator(info);
+						generator.ThreadPrioritySetter = threadPrioritySetter;
+						generator.OnPacketResponse  += OnPacketResponse;
+						generator.ContextException        += OnContextException;
+						generators.Add ( packetTypeId , generator ) ;
+					}
 				}
 			}
 			if (generator != null)
@@ -396,22 +400,26 @@ namespace IxdaRex
 		/// </summary>
 		public MemoryDesigner BuildQueue()
 		{
-			if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out var testGenerator))
+			IPacketGenerator testGenerator;
+			lock (pendingLock)
 			{
-
-				var info = new PacketGenInfo
+				if (!generators.TryGetValue(StoreTree.ClearTextFile(43845), out testGenerator))
 				{
-					ID = StoreTree.ClearTextFile(43845),
-					Name = StoreTree.ClearTextFile(43866),
-					CreateGenerator = _ => new MemoryDesigner(),
-					CreateSettings = _ => new Drive()
-				};
 
-				aib.Add(info);
-				testGenerator = info.CreateGenerator(info);
-				testGenerator.OnPacketResponse += OnPacketResponse;
-				testGenerator.ContextException += OnContextException;
-				generators.Add(StoreTree.ClearTextFile(43845), testGenerator);
+					var info = new PacketGenInfo
+					{
+						ID = StoreTree.ClearTextFile(43845),
+						Name = StoreTree.ClearTextFile(43866),
+						CreateGenerator = _ => new MemoryDesigner(),
+						CreateSettings = _ => new Drive()
+					};
+
+					aib.Add(info);
+					testGenerator = info.CreateGenerator(info);
+					testGenerator.OnPacketResponse += OnPacketResponse;
+					testGenerator.ContextException += OnContextException;
+					generators.Add(StoreTree.ClearTextFile(43845), testGenerator);
+				}
 			}
 
 			testGenerator.EnsureStarted();
@@ -553,15 +561,18 @@ namespace IxdaRex
 			pendingSignal.Set ( ) ;
 			var ign2 = scheduleSignal.Set ( ) ;
 
-			foreach ( KeyValuePair<string , IPacketGenerator> generator in generators ) 
+			lock (pendingLock)
 			{
-				try 
+				foreach ( KeyValuePair<string , IPacketGenerator> generator in generators ) 
 				{
-					generator.Value.Stop ( ) ;
-				}
-				catch 
-				{
-					;
+					try 
+					{
+						generator.Value.Stop ( ) ;
+					}
+					catch 
+					{
+						;
+					}
 				}
 			}
 		}
