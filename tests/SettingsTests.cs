@@ -215,6 +215,23 @@ namespace IxdaRex.Tests
             }
         }
 
+        /// <summary>
+        /// A nullable number setting holding a value is written as that number and read back.
+        /// </summary>
+        [Fact]
+        public void ANullableSettingKeepsItsValue()
+        {
+            var settings = new NullableSetting { Limit = 5 };
+
+            Assert.Equal(5, SettingsBase.Deserialize<NullableSetting>(settings.Serialize()).Limit);
+        }
+
+        class NullableSetting : SettingsBase
+        {
+            [Setting]
+            public int? Limit { get; set; }
+        }
+
         /// <summary>An interface whose every member returns null or zero.</summary>
         sealed class Stub<T> : System.Runtime.Remoting.Proxies.RealProxy
         {

@@ -94,6 +94,7 @@ namespace Seldevel.Settings {
 		}
 
 		private bool IsPrimitive(Type type) {
+			type = Nullable.GetUnderlyingType (type) ?? type;
 			return type.GetTypeInfo().IsPrimitive || type == typeof(decimal) || type == typeof(string) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type.GetTypeInfo().IsEnum;
 		}
 
