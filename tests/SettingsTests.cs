@@ -226,9 +226,27 @@ namespace IxdaRex.Tests
             Assert.Equal(5, SettingsBase.Deserialize<NullableSetting>(settings.Serialize()).Limit);
         }
 
+        /// <summary>
+        /// A nullable number setting with a default takes it, and is not written while it holds it.
+        /// </summary>
+        [Fact]
+        public void ANullableSettingTakesItsDefault()
+        {
+            var settings = new NullableDefault();
+
+            Assert.Equal(5, settings.Limit);
+            Assert.Equal("{}", settings.Serialize());
+        }
+
         class NullableSetting : SettingsBase
         {
             [Setting]
+            public int? Limit { get; set; }
+        }
+
+        class NullableDefault : SettingsBase
+        {
+            [Setting(5)]
             public int? Limit { get; set; }
         }
 

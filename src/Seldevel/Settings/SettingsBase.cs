@@ -21,7 +21,7 @@ namespace Seldevel.Settings {
 				var defaultVal = GetPropertyDefault (prop);
 				if (defaultVal != null) {
 					if (defaultVal.GetType () != prop.PropertyType) {
-						defaultVal = Convert.ChangeType (defaultVal, prop.PropertyType);
+						defaultVal = Convert.ChangeType (defaultVal, Nullable.GetUnderlyingType (prop.PropertyType) ?? prop.PropertyType);
 					}
 				}
 				prop.SetValue (this, defaultVal);
@@ -115,7 +115,7 @@ namespace Seldevel.Settings {
 			foreach (PropertyInfo prop in props) {
 				var defaultValue = GetPropertyDefault (prop);
 				if (defaultValue != null && defaultValue.GetType () != prop.PropertyType) {
-					defaultValue = Convert.ChangeType (defaultValue, prop.PropertyType);
+					defaultValue = Convert.ChangeType (defaultValue, Nullable.GetUnderlyingType (prop.PropertyType) ?? prop.PropertyType);
 				}
 				var val = prop.GetValue (value);
 				// object.Equals compares boxed values, so a double 5.0 matches a default converted
