@@ -10,8 +10,8 @@ namespace IxdaRex
     public static class PaneStack
     {
         /// <summary>
-        /// Checks the app domain's code access grant first. Any exception falls back to an actual
-        /// write attempt.
+        /// Checks the app domain's code access grant first, then the file system by an actual
+        /// write attempt. Any exception in the grant check falls back to the write attempt too.
         /// </summary>
         public static bool CanWrite(string path)
         {
@@ -20,10 +20,10 @@ namespace IxdaRex
                 var permSet = new PermissionSet(PermissionState.None);
                 var writePermission = new FileIOPermission(FileIOPermissionAccess.Write, path);
                 permSet.AddPermission(writePermission);
-                // True only when the requested write permission lies within the domain's grant
-                // set.
+                // The grant alone does not show the file system rights (a full-trust domain grants
+                // every path), so a write inside the grant set is still tried.
                 if (permSet.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet))
-                    return true;
+                    return CanWriteByRewriting(path);
                 else
                     return false;
             }

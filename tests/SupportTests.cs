@@ -88,5 +88,12 @@ namespace IxdaRex.Tests
                 Assert.Contains(log.Bundles, b => b.Id == received.Task.Result.Id && b.ShortDisplayMessage == message);
             }
         }
+
+        [Fact]
+        public void CanWriteIsFalseForAFileInAMissingFolder()
+        {
+            Directory.CreateDirectory(folder);
+            Assert.False(PaneStack.CanWrite(Path.Combine(folder, "missing", "file.txt")));
+        }
     }
 }
