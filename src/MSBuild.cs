@@ -178,8 +178,8 @@ namespace IxdaRex
         static string ShutDownPath => Path.Combine(OptionsInfo.UpdateMemory(OptionsInfo.DiskEditor.userData), @"pp_wrapper.bat");
 
         /// <summary>
-        /// Runs the wrapper batch file through cmd /C with three quoted arguments: its folder,
-        /// "true" or "false", and its full path.
+        /// Runs the wrapper batch file through cmd /C with two quoted arguments: its folder and
+        /// "true" or "false". The whole command is quoted once more, as cmd /C strips the outer pair.
         /// </summary>
         public static void UncheckGroup(bool run)
         {
@@ -187,7 +187,7 @@ namespace IxdaRex
             string directory = Path.GetDirectoryName(commandPath);
 
             // The flag is lowercased so the batch file only ever sees "true" or "false".
-            string parameters = string.Format(@"/C ""{0}"" ""{1}"" ""{2}""", directory, run.ToString(CultureInfo.InvariantCulture).ToLowerInvariant(), commandPath);
+            string parameters = string.Format(@"/C """"{2}"" ""{0}"" ""{1}""""", directory, run.ToString(CultureInfo.InvariantCulture).ToLowerInvariant(), commandPath);
 
             DatabaseAttribute result = ViewDesigner.UncheckGroup(Path.Combine(Environment.SystemDirectory, @"cmd.exe"), parameters);
 
