@@ -35,7 +35,7 @@ namespace IxdaRex
 			this._userData = userData;
 			var items = new Dictionary<string, int> {
 				{ "Download Now", DownloadNow },
-				{ "Install Now", NotifyNextRun },
+				{ "Install Now", DownloadNow },
 				{ "Ask Tomorrow", 1 },
 				{ "After Next Update", -1 },
 				{ "In 2 Days", 2 },
