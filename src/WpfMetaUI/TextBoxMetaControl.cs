@@ -129,11 +129,11 @@ namespace WpfMetaUI
             {
                 return;
             }
-            this.Tree.InvokeScript(this, MetaUI.ScriptType.OnChangedValue);
             if (this.Setting != null)
             {
                 this.SetSettingValue();
             }
+            this.Tree.InvokeScript(this, MetaUI.ScriptType.OnChangedValue);
         }
 
         public override void SetSettingValue()
