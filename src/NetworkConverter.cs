@@ -75,10 +75,10 @@ namespace IxdaRex
         }
 
         public static DependencyProperty SelectedCommand =
-                DependencyProperty.Register("SelectedCommand", typeof(ICommand), typeof(NetworkConverter));
+                DependencyProperty.Register("Command", typeof(ICommand), typeof(NetworkConverter));
         
         public static DependencyProperty ContentCommand =
-                DependencyProperty.Register("ContentCommand", typeof(object), typeof(NetworkConverter), _ContentCommand);
+                DependencyProperty.Register("ButtonContent", typeof(object), typeof(NetworkConverter), _ContentCommand);
 
         public object ButtonContent
         {
