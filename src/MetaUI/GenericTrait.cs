@@ -64,7 +64,7 @@ namespace MetaUI
     public string Validation;
 
     [DefaultValue((string)null)]
-    [XmlAttribute("Attributes")]
+    [XmlIgnore]
     public ExpandoObject Attributes;
 
     //--------------------END OF FORMAL XML DEFINITION ------------------------
