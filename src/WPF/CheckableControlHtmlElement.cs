@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
+using Seldevel.ScriptedDOMPage;
 using System;
 
 namespace IxdaRex.WPF
@@ -9,7 +10,7 @@ namespace IxdaRex.WPF
 	/// </summary>
 	public class CheckableControlHtmlElement : ControlHtmlElement
 	{
-		public CheckableControlHtmlElement( IHtmlInputElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public CheckableControlHtmlElement( IHtmlInputElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			if( htmlElement.Type == "checkbox" == false
 				&& htmlElement.Type == "radio" == false)
