@@ -1,12 +1,13 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
+using Seldevel.ScriptedDOMPage;
 using System;
 
 namespace IxdaRex.WPF
 {
 	public class ButtonControlHtmlElement : ControlHtmlElement
 	{
-		public ButtonControlHtmlElement( AngleSharp.Html.Dom.IHtmlElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public ButtonControlHtmlElement( AngleSharp.Html.Dom.IHtmlElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			// Accepts a button element, or an input whose type is "button". Anything else throws.
 			if( (htmlElement.AsInputElement() == null && htmlElement.AsButtonElement() == null) ||

@@ -9,7 +9,7 @@ namespace IxdaRex.WPF
 	/// </summary>
 	public class RadioControlHtmlElement : CheckableControlHtmlElement
 	{
-		public RadioControlHtmlElement( IHtmlInputElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public RadioControlHtmlElement( IHtmlInputElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			if( htmlElement.Type == "radio" == false)
 			{

@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
+using Seldevel.ScriptedDOMPage;
 using System;
 using System.Globalization;
 
@@ -19,7 +20,7 @@ namespace IxdaRex.WPF
 		public Action<RangeControlHtmlElement, float> StepChanged;
 		public Action<RangeControlHtmlElement, float> ValueChanged;
 
-		public RangeControlHtmlElement( IHtmlInputElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public RangeControlHtmlElement( IHtmlInputElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 		}
 		public IHtmlInputElement HtmlElement => (IHtmlInputElement)base.HtmlElement;

@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
+using Seldevel.ScriptedDOMPage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace IxdaRex.WPF
 		/// raises SelectedIndexChanged.
 		/// </summary>
 		private int _lastSelectedIndexChange = int.MaxValue;
-		public SelectControlHtmlElement( IHtmlElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public SelectControlHtmlElement( IHtmlElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			if( htmlElement.AsSelectElement() == null )
 			{

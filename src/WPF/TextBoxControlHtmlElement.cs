@@ -1,5 +1,6 @@
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
+using Seldevel.ScriptedDOMPage;
 using System;
 using System.Linq;
 
@@ -7,7 +8,7 @@ namespace IxdaRex.WPF
 {
 	public class TextBoxControlHtmlElement : ControlHtmlElement
 	{
-		public TextBoxControlHtmlElement( IHtmlElement htmlElement, Action invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
+		public TextBoxControlHtmlElement( IHtmlElement htmlElement, ConditionProvider invokeOnUIThread ) : base( htmlElement, invokeOnUIThread )
 		{
 			// Accepts a text-like input or a textarea.
 			if( HtmlElement.AsInputElement() == null && HtmlElement.AsMultilineInputElement() == null)
